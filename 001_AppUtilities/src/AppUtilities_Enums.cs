@@ -11,6 +11,7 @@ namespace AppUtilities
 		None = 0,
 		Nano = 1,
 		LantaLor = 2,
+		TnD = LantaLor,				// the client code stored as "TnD"
 		Brarara = 3
 	}
 

@@ -11,6 +11,7 @@ namespace AppUtilities {
     /// </summary>
     public enum ModuleTypes : byte {
         NanoBase,
+        Base = NanoBase,
         IOSlot1,
         IOSlot2,
         IOSlot3,

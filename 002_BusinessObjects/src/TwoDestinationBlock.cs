@@ -4,8 +4,6 @@ using System.Xml.Serialization;
 using System.Windows.Forms;
 
 using AppUtilities;
-using static AppUtilities.Constants;
-using static AppUtilities.GlobalStatics;
 
 namespace BusinessObjects
 {
