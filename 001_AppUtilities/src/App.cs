@@ -144,8 +144,8 @@ namespace AppUtilities
             // this as a temporary measure for TIS35 until I can do it the right way.
             //
             AppPath = System.Windows.Forms.Application.ExecutablePath;
-            // This drops the file name and the last backslash: "C:\App\fp.exe" gives "C:\App".
-            AppPath = AppPath.Substring(0, AppPath.LastIndexOf("\\"));
+            // This drops the file name and the last separator: "C:\App\fp.exe" gives "C:\App".
+            AppPath = AppPath.Substring(0, AppPath.LastIndexOf(Path.DirectorySeparatorChar));
 
             //
             // Product part numbers, display names and preferences folder setup
@@ -518,18 +518,18 @@ namespace AppUtilities
                 Directory.CreateDirectory(PreferencesPath);
 
             // The defaults are taken from the executable's folder. The substring keeps the
-            // trailing backslash: "C:\App\fp.exe" gives "C:\App\".
+            // trailing separator: "C:\App\fp.exe" gives "C:\App\".
             if (!File.Exists(PreferencesPath + @"\" + UserPreferencesFile))
             {
                 string appPath = Application.ExecutablePath;
-                appPath = appPath.Substring(0, appPath.LastIndexOf(@"\") + 1);
+                appPath = appPath.Substring(0, appPath.LastIndexOf(Path.DirectorySeparatorChar) + 1);
                 File.Copy(appPath + UserPreferencesFile, PreferencesPath + @"\" + UserPreferencesFile);
             }
 
             if (!File.Exists(PreferencesPath + @"\" + DefaultProjectPreferencesFile))
             {
                 string appPath = Application.ExecutablePath;
-                appPath = appPath.Substring(0, appPath.LastIndexOf(@"\") + 1);
+                appPath = appPath.Substring(0, appPath.LastIndexOf(Path.DirectorySeparatorChar) + 1);
                 File.Copy(appPath + DefaultProjectPreferencesFile, PreferencesPath + @"\" + DefaultProjectPreferencesFile);
             }
 

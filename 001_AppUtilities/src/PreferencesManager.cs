@@ -103,7 +103,7 @@ namespace AppUtilities
 				if ( !File.Exists( PreferencesPath + "\\" + PreferencesFile ) )
 				{
 					string sourcePath = Application.ExecutablePath;		// full path and filename
-					sourcePath = sourcePath.Substring( 0, sourcePath.LastIndexOf( "\\" ) + 1 );
+					sourcePath = sourcePath.Substring( 0, sourcePath.LastIndexOf( Path.DirectorySeparatorChar ) + 1 );
 					File.Copy( sourcePath + PreferencesFile, PreferencesPath + "\\" + PreferencesFile );
 				}
 			}

@@ -811,7 +811,7 @@ namespace BusinessObjects
                     string filter = string.Format("TypeID={0} AND HardwareID={1}",
                                                   DeviceConfig.ModuleTypeID[cfg.Type], // enum value for type
                                                   cfg.HardwareID); // hardware ID setting from device
-                    DataRow[] drs = ConfigurationDS.Tables["NanoModule"].Select(filter);
+                    DataRow[] drs = ConfigurationDS.Tables["BrararaModule"].Select(filter);
                     // An unknown type/hardware pair fails the upload, while a duplicate row in the
                     // lookup table throws.
                     if (0 == drs.Length)
