@@ -72,9 +72,9 @@ namespace BusinessObjects
       // A first operand of type Int means there are no conditions, so only the plain power-on text
       // is shown.
       if (Expression.DecisionItems[0].Operand.DiType == DITypes.Int)
-        _InsideBlockOperatorList.Add(Resources.FlowChart_Resources.BlockDisplay_PowerOn);
+        _InsideBlockOperatorList.Add(FlowChart_Resources.BlockDisplay_PowerOn);
       else
-        _InsideBlockOperatorList.Add(Resources.FlowChart_Resources.BlockDisplay_PowerOnAnd);
+        _InsideBlockOperatorList.Add(FlowChart_Resources.BlockDisplay_PowerOnAnd);
       for (int i = 0; i < Expression.DecisionItems.Length; i++)
       {
         DecisionItem decisionItem = Expression.DecisionItems[i];
@@ -115,7 +115,7 @@ namespace BusinessObjects
           continue;
         DataItem logicalItem = GetDataItem(decisionItem.Operand);
         FlowChart.Project.XRef.AddBlockXRefItem(logicalItem, this, FlowChart.DAL_ID,
-          string.Format(Resources.FlowChart_Resources.XRef_DecisionAction, decisionItem.ConditionDisplayText));
+          string.Format(FlowChart_Resources.XRef_DecisionAction, decisionItem.ConditionDisplayText));
       }
     }
     /// <summary>
@@ -147,14 +147,14 @@ namespace BusinessObjects
         if (decisionItem.Operand.IsDeleted)
         {
           FlowChart.AdjustBlockMessage(CompileMessageTable.MsgTypes.FlowblockMsg, CompileMessageTable.MsgLevels.Error,
-            Resources.FlowChart_Resources.CompileError_DeletedDataItemInBlock, this);
+            FlowChart_Resources.CompileError_DeletedDataItemInBlock, this);
           return false;
         }
         // NOTE: This is checked in DecisionItem.DecisionItemOperandFilter also.
         if (decisionItem.IsTransitionCondition() && !FlowChart.Project.Configuration.BaseAllowsTransitionsEx)
         {
           FlowChart.AdjustBlockMessage(CompileMessageTable.MsgTypes.FlowblockMsg, CompileMessageTable.MsgLevels.Warning,
-            Resources.FlowChart_Resources.CompileWarning_TransitionsNotSupported, this);
+            FlowChart_Resources.CompileWarning_TransitionsNotSupported, this);
         }
       }
       // Recorded before base.Compile writes anything, so FinishCompile can measure the whole

@@ -156,13 +156,13 @@ namespace BusinessObjects
       if (Expression.ObjectChartMissing)
       {
         FlowChart.AdjustBlockMessage(CompileMessageTable.MsgTypes.FlowblockMsg, CompileMessageTable.MsgLevels.Error,
-          Resources.FlowChart_Resources.CompileError_ObjectChartMissing, this);
+          FlowChart_Resources.CompileError_ObjectChartMissing, this);
         return false;
       }
       if (Expression.ObjectChart == null)
       {
         FlowChart.AdjustBlockMessage(CompileMessageTable.MsgTypes.FlowblockMsg, CompileMessageTable.MsgLevels.Error,
-          Resources.FlowChart_Resources.CompileError_ObjectChartNotSelected, this);
+          FlowChart_Resources.CompileError_ObjectChartNotSelected, this);
         return false;
       }
       // BUG #1873.  Add the ObjectChart to the EasyTracBlockInfo.  

@@ -51,11 +51,6 @@ namespace BusinessObjects
         /// Event to notify the client components of Load Progress Messages
         /// </summary>
         public delegate void LoadProgressEventHandler(string msg);
-
-        /// <summary>
-        /// Event to notify the client components of Compile Progress Messages
-        /// </summary>
-        public delegate void CompileProgressEventHandler(string msg);
         #endregion EVENTS
 
         #region EVENT HANDLERS
