@@ -103,9 +103,9 @@ namespace RenbeTo.NanoMaintenance
          Debug.Assert(sfxPathname != null);
 
          _Host = host;
-         // The connection string is stored upper-cased, and that form is what is traced and passed
-         // to FlashUpdater.
-         _ConnectionString = connectionString.ToUpper();
+         // The connection string is stored as given (a Unix device path must keep its case), and
+         // that form is what is traced and passed to FlashUpdater.
+         _ConnectionString = connectionString;
          _ComPortNumber = comPortNumber;
          _BaudRate = baudRate;
          _OscFreq = oscillatorFrequency;
@@ -250,7 +250,31 @@ namespace RenbeTo.NanoMaintenance
             // Subscribe before BeginUpdate so that no early state or progress events are missed.
             _Updater.StateChangeEvent += OnUpdaterStateChanged;
             _Updater.ProgressChangeEvent += OnUpdaterProgressChanged;
-            _Updater.BeginUpdate();
+            try
+            {
+               _Updater.BeginUpdate();
+            }
+            catch (DllNotFoundException ex)
+            {
+               // No flashing library on this system: no run was started, so undo the switch to
+               // Cancel here (as CLEANUP would) and say why.
+               _Updater.StateChangeEvent -= OnUpdaterStateChanged;
+               _Updater.ProgressChangeEvent -= OnUpdaterProgressChanged;
+               BtnStart.Text = _dlgRsrcMgr.GetString("BtnStart.Text");
+               BtnClose.Enabled = true;
+               this.ControlBox = true;
+               BtnBrowse.Enabled = true;
+               BtnStart.Click -= new EventHandler(BtnStart_Click_Cancel);
+               BtnStart.Click += new EventHandler(BtnStart_Click);
+               _Updater.Dispose();
+               _Updater = null;
+
+               StatusTextBox.Text = NanoMaintenance.FlashUpdateAbortedStr;
+               MessageBox.Show("Firmware update is not supported on this system: the flashing library could not be loaded.\n\n" + ex.Message,
+                               NanoMaintenance.UpdateErrorTitleStr,
+                               MessageBoxButtons.OK,
+                               MessageBoxIcon.Error);
+            }
          }
          else
          {

@@ -100,7 +100,7 @@ namespace RenbeTo.NanoMaintenance
             System.Diagnostics.Debug.Assert(_State.DisplayConnectionMode == ConnectionModeT.NEVER_SET);
 
 
-            _ConnectionString = connectionString.ToUpper();
+            _ConnectionString = connectionString;
             _ComPortNumber = comPortNumber;
             _BaudRate = baudRate;
             _OscFreq = oscillatorFrequency;
@@ -135,7 +135,9 @@ namespace RenbeTo.NanoMaintenance
 
             _Thread = null;
             Cancel = false;
-            _ThreadExitEvent = new System.Threading.ManualResetEvent(false);
+            // Signalled while no run is in progress (BeginUpdate resets it), so Dispose does not wait
+            // for a run that never started, such as when BeginUpdate finds no FlashMagic library.
+            _ThreadExitEvent = new System.Threading.ManualResetEvent(true);
 
             // Ends CONSTRUCT so that State.Reset in BeginUpdate finds an ended stage.
             _State.EndStage();
@@ -3573,7 +3575,9 @@ namespace RenbeTo.NanoMaintenance
 
                     try
                     {
-                        string sfxCmdLineArgs = " -d\"" + _SfxExtractLocation;
+                        // The quote is closed: Mono refuses to start a command line with an unfinished
+                        // quote ("process_create: Unfinished quote").
+                        string sfxCmdLineArgs = " -d\"" + _SfxExtractLocation + "\"";
                         TraceInfo("FlashUpdater: Creating SFX process.");
                         System.Diagnostics.Process sfxProcess = System.Diagnostics.Process.Start(_SfxPathname, sfxCmdLineArgs);
 

@@ -258,9 +258,9 @@ namespace TELRITRO.Brarara
                     }
 
                     _NanoDevice.Errors.ResetErrors();
-                    string commSettings = App.Preferences[pt.User].Item("Primary").ToUpper();
+                    string commSettings = App.Preferences[pt.User].Item("Primary");
                     // Serial is tried first. The TCP attempt runs only if the serial connect
-                    // returns false, and it uses the same upper-cased preference with
+                    // returns false, and it uses the same preference with
                     // ",115200,N,8,1" appended, so "COM3" is tried again as "COM3,115200,N,8,1".
                     if (_NanoDevice.Connect(commSettings, ConnectMethod.Serial) ||
                         _NanoDevice.Connect(commSettings + ",115200,N,8,1", ConnectMethod.Tcp))
@@ -944,11 +944,12 @@ namespace TELRITRO.Brarara
             if (_NanoDevice.Connected)
                 BackupProject();
 
-            string commSettings = App.Preferences[pt.User].Item("Primary").ToUpper();
+            string commSettings = App.Preferences[pt.User].Item("Primary");
             // Takes every character after the first three of the port name as a number: "COM3"
-            // gives 3, "COM12" gives 12. A value not in "COMn" form, or an n above 65535, makes
-            // ushort.Parse throw before any flash dialog opens.
-            uint init_baud_rate = ushort.Parse(commSettings.Substring(3));
+            // gives 3, "COM12" gives 12. A name not in "COMn" form (such as /dev/ttyS0 or
+            // 127.0.0.1:port) has no COM number, and 1 is passed instead.
+            ushort comPortNumber;
+            uint init_baud_rate = ushort.TryParse(commSettings.Substring(3), out comPortNumber) ? comPortNumber : 1u;
             // Firmware lives in a sibling of the executable's folder: an executable in C:\App\bin
             // gives C:\App\ followed by FirmwareSubDirectory.
             string execPath = System.IO.Path.GetDirectoryName(System.Windows.Forms.Application.ExecutablePath);
@@ -1011,7 +1012,7 @@ namespace TELRITRO.Brarara
             if (!_NanoDevice.Connected)
             {
                 _NanoDevice.Errors.ResetErrors();
-                string commSettings = App.Preferences[pt.User].Item("Primary").ToUpper();
+                string commSettings = App.Preferences[pt.User].Item("Primary");
 
                 // Serial only here, unlike ConnectToNano, which also tries TCP.
                 if (!_NanoDevice.Connect(commSettings, ConnectMethod.Serial))

@@ -444,7 +444,7 @@ namespace TELRITRO.Brarara
             }
             Cursor.Current = Cursors.WaitCursor;
             Project.ControllerCom.Errors.ResetErrors();
-            string primaryPort = App.Preferences[pt.User].Item("Primary").ToUpper();
+            string primaryPort = App.Preferences[pt.User].Item("Primary");
             if (!Project.ControllerCom.Connect(primaryPort + "," + Project.Configuration.ConnectionString, Project.Configuration.ConnectionMethod))
             {
                 // A connect failure on COM3 or COM4 gets its own message instead of the generic
