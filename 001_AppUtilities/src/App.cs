@@ -486,7 +486,8 @@ namespace AppUtilities
                 {HelpID.Form_LadderDiagramEditor, "310"  },
                 { HelpID.Dialog_BeginBlock, "320" },
                 { HelpID.Dialog_ExActionBlock, "330" },
-                { HelpID.Dialog_ExTestBlock, "340" }
+                { HelpID.Dialog_ExTestBlock, "340" },
+                { HelpID.DLG_UPDATE_NI_FW, "280" }     // the firmware-update dialog, same topic as Dialog_FlashManager
             };
             // In debug builds this checks that every HelpID has a keyword. A new HelpID value must
             // get an entry in this table.

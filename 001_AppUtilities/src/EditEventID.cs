@@ -46,6 +46,7 @@ namespace AppUtilities {
         CellHasMissingBlock = 1300,
         CellBlockIsDeleted = 1301,
         CellHasNullBlock2 = 1302,
+        FCE_Cells_Error_ConnectorSegmentDetectedOnBlock = 1303,   // a block cell that also has a centre connector segment
 
         // FCE Connector validation events - General
         FCECon_NullSourceBlock = 1400,
@@ -112,6 +113,10 @@ namespace AppUtilities {
         FCECon_SegLinkDifferent,
         FCECon_SegLinkBroken,
 
-        ValidationEventsEnd = 1999
+        ValidationEventsEnd = 1999,
+
+        // Other names callers use for the members above (same values).
+        EditOp_FCEEditorStateValidate_Success = FCE_Validated,
+        FCE_ValidateFCBlocksAgainstCells_BlockDeleted = BlockIsDeleted
     }
 }

@@ -3,7 +3,17 @@ namespace AppUtilities {
         None,
         Normal,
         DoLoop,
-        LoopBack
+        LoopBack,
+
+        // Other names callers use for the members above (same values).
+        Single = Normal,
+        BlockConnection = Normal,
+        Dashed = DoLoop,
+        DashLine = DoLoop,
+        Package = DoLoop,
+        Loopback = LoopBack,
+        AutoLoop = LoopBack,
+        Orthogonal = LoopBack
     }
 
     /// <summary>
@@ -18,7 +28,23 @@ namespace AppUtilities {
         BaseSlot1,
         BaseSlot2,
         ComSlot,
-        Display
+        Display,
+        NanoLineController_Base = NanoBase,     // FlashUpdater's names for the base and the display
+        TerminalDisplay_Display = Display,
+
+        // DeviceConfig's names (ModuleTypeList is in file-ID order, the same order as above) and
+        // Project's module slots (Main, then Expansion1 to Expansion7).
+        LogicMaster = NanoBase,
+        BaseType = NanoBase,
+        Main = NanoBase,
+        IOModule1 = IOSlot1,
+        Expansion1 = IOSlot1,
+        IOModule2 = IOSlot2,
+        IOModule3 = IOSlot3,
+        OptionalModule1 = BaseSlot1,
+        RealTimeClock = BaseSlot2,
+        ComModule = ComSlot,
+        OptionalModule2 = Display
     }
 
     public enum ObjectChartActions {
@@ -38,6 +64,25 @@ namespace AppUtilities {
         Enable,
         Done,
         Preset,
-        Accumulator
+        Accumulator,
+        DateField,
+        TimeField,
+        V,
+        W,
+        WriteAccess,
+        Description,
+        TB = None,
+        Unknown = None,
+        Enabled = Enable,
+        TT = Enable,
+        RC = Done,
+        DN = Preset,
+        TCPre = Preset,
+        Count = Accumulator,
+        Current = Accumulator,
+        CV = Accumulator,
+        TCCurr = Accumulator,
+        DateValue = DateField,
+        TODValue = TimeField
     }
 }

@@ -7,7 +7,10 @@ namespace AppUtilities {
         Note,
         Row,
         Column,
-        Rung
+        Rung,
+
+        // Another name callers use for None (same value).
+        Unknown = None
     }
 
     /// <summary>

@@ -49,6 +49,7 @@ namespace AppUtilities {
         Dialog_FlashManager,
         Dialog_OffsetDataItems,
         Dialog_ImportFlowcharts,
-        Form_LadderDiagramEditor
+        Form_LadderDiagramEditor,
+        DLG_UPDATE_NI_FW
     }
 }

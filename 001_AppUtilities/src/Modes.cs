@@ -10,6 +10,14 @@ namespace AppUtilities {
     public enum Modes {
         New,
         Existing,
-        Uploaded
+        Uploaded,
+
+        // Other names callers use for the members above (same values). Project and the chart
+        // editor share this enum; Normal and Edit mean a saved (existing) project or chart.
+        NewMode = New,
+        Offline = New,              // a project built from a controller upload, not yet saved
+        Normal = Existing,
+        Edit = Existing,
+        UploadMode = Uploaded
     }
 }

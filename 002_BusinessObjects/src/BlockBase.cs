@@ -851,7 +851,7 @@ namespace BusinessObjects
             {
                 // These types may have an empty expression string; every other type needs one.
                 return (Type == BlockTypes.Enable || Type == BlockTypes.Return ||
-                        Type == BlockTypes.Comment || Type == BlockTypes.NoOp ||
+                        Type == BlockTypes.Begin || Type == BlockTypes.NoOp ||
                         Type == BlockTypes.EndCollect);
             }
         }
@@ -894,7 +894,7 @@ namespace BusinessObjects
                         return FlowChart_Resources.Name_MoveBlock;
                     case BlockTypes.NoOp:
                         return FlowChart_Resources.Name_NoOpBlock;
-                    case BlockTypes.Out:
+                    case BlockTypes.Begin:
                         return FlowChart_Resources.Name_ReturnBlock;
                     case BlockTypes.EndCollect:
                         return FlowChart_Resources.Name_RungEndBlock;

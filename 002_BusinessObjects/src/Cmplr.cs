@@ -425,7 +425,7 @@ namespace BusinessObjects
             {
                 case DITypes.DI_KMatrix_Terminal:
                     operand.DiType = DITypes.DI_HSC;
-                    operand.TCField = TCFields.Status;
+                    operand.TCField = TCFields.Preset;
                     break;
                 case DITypes.DI_KMatrix_Device:
                     operand.DiType = DITypes.DI_HSC;
@@ -489,7 +489,7 @@ namespace BusinessObjects
                 // left in the buffer.
                 switch (operand.DiSubType)
                 {
-                    case DISubTypes.Constant:
+                    case DISubTypes.Integer:
                         // emit the constant as 4 bytes, LSB first
                         int operandValue = operand.GetIntegerValue();
                         for (int i = 0; i < 4; i++)
@@ -502,7 +502,7 @@ namespace BusinessObjects
                         }
                         break;
 
-                    case DISubTypes.RTC_DateDM:
+                    case DISubTypes.Date:
                         DateTime date = operand.GetDateTimeValue();
                         // 0xFF in any field means that field is ignored. Each date value is day,
                         // month, and year as an offset from 2000, followed by a zero pad byte, so
@@ -522,7 +522,7 @@ namespace BusinessObjects
                         compileBuffer.Add(0); // padding
                         break;
 
-                    case DISubTypes.RTC_TimeHMS:
+                    case DISubTypes.Time:
                         DateTime time = operand.GetDateTimeValue();
                         // The time value is laid out as second, minute, hour, then a pad byte.
                         // This is the reverse of how the time reads. An ignored field is written
@@ -542,7 +542,7 @@ namespace BusinessObjects
                         compileBuffer.Add(0); // padding
                         break;
 
-                    case DISubTypes.RTC_DayOfWeek:
+                    case DISubTypes.DayOfWeek:
                         int dow = operand.GetDayOfWeekValue();
                         // The day of the week takes one byte and is padded with three zeros, so it
                         // fills the same four-byte slot as the other values.
@@ -552,7 +552,7 @@ namespace BusinessObjects
                         compileBuffer.Add(0);
                         break;
 
-                    case DISubTypes.RTC_HMS:
+                    case DISubTypes.HrsMinSec:
                         int nval = operand.GetHrsMinSecValue();
                         for (int i = 0; i < 4; i++)
                         {
@@ -561,7 +561,7 @@ namespace BusinessObjects
                         }
                         break;
 
-                    case DISubTypes.RTC_Msec:
+                    case DISubTypes.MSec:
                         int nv = operand.GetMSecValue();
                         for (int i = 0; i < 4; i++)
                         {

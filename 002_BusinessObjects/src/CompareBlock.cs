@@ -544,7 +544,7 @@ namespace BusinessObjects
 
                     // Timer/counter and high-speed counter operands are always rebuilt with the
                     // Value field before the project item is looked up.
-                    Expression.FirstOperand.TCField = TCFields.Value;
+                    Expression.FirstOperand.TCField = TCFields.Accumulator;
                     Expression.FirstOperand.LogicalIndex = uploadBuffer.GetByte();
                     tempDataItem = FlowChart.Project.GetDataItem(Expression.FirstOperand);
                     Expression.FirstOperand.DiSubType = tempDataItem.SubType;

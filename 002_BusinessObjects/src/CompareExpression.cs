@@ -250,7 +250,7 @@ namespace BusinessObjects
         public override bool IsEmpty()
         {
             return FirstOperand.DiType == DITypes.NotDefined &&
-                Operator.Type == CompareOperator.OpTypes.NotDefined &&
+                Operator.Type == CompareOperator.OpTypes.None &&
                 SecondOperand.DiType == DITypes.NotDefined;
         }
 

@@ -727,12 +727,12 @@ namespace BusinessObjects
         private static BlockTypes GetBlockTypeFromToken(int blockIndex, int col, byte blockToken)
         {
             // The first block of every flowchart is taken as Start regardless of its token.
-            if (blockIndex == 0) return BlockTypes.Start;
-            if (blockToken >= 0x40 && blockToken <= 0x5F) return (col == 5) ? BlockTypes.NextPage : BlockTypes.Action;
+            if (blockIndex == 0) return BlockTypes.Enable;
+            if (blockToken >= 0x40 && blockToken <= 0x5F) return (col == 5) ? BlockTypes.Return : BlockTypes.Control;
             if (blockToken >= 0x70 && blockToken <= 0x75) return BlockTypes.Decision;
-            if (blockToken == 0x78) return BlockTypes.Stop;
+            if (blockToken == 0x78) return BlockTypes.Move;
             if (blockToken == 0x7A) return BlockTypes.Call;
-            if (blockToken >= 0x7C && blockToken <= 0x7E) return BlockTypes.Comment;
+            if (blockToken >= 0x7C && blockToken <= 0x7E) return BlockTypes.Wait;
             if (blockToken >= 0x80 && blockToken <= 0xFF) return BlockTypes.DecisionC;
             return BlockTypes.Default;
         }

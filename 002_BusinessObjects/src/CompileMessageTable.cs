@@ -27,7 +27,12 @@ namespace BusinessObjects
             Diagnostic,
             Information,
             Warning,
-            Error
+            Error,
+
+            // Other names callers use for the members above (same values).
+            IMPORTANT_EVENT = Information,
+            WARNING = Warning,
+            ERROR = Error
         }
 
         public delegate void CompileMessasgeUpdateCallBack();

@@ -125,7 +125,7 @@ namespace BusinessObjects
 		///	</summary>
 		public static bool TopAnchor_Destination(Connection Test)
 		{
-			return ( Test._DestAnchor == Anchors.AN_TOP );
+			return ( Test._DestAnchor == Anchors.BlockTop );
 		}
 
 		/// <summary>
@@ -133,7 +133,7 @@ namespace BusinessObjects
 		///	</summary>
 		public static bool LeftSideAnchor_Destination(Connection Test)
 		{
-			return ( Test._DestAnchor == Anchors.AN_LEFT_BRANCH );
+			return ( Test._DestAnchor == Anchors.BlockLeftSide );
 		}
 
 		/// <summary>
@@ -141,7 +141,7 @@ namespace BusinessObjects
 		///	</summary>
 		public static bool LeftSideAnchor_Source(Connection Test)
 		{
-			return (Test._SourceAnchor == Anchors.AN_LEFT_BRANCH);
+			return (Test._SourceAnchor == Anchors.BlockLeftSide);
 		}
 
 		/// <summary>
@@ -149,7 +149,7 @@ namespace BusinessObjects
 		///	</summary>
 		public static bool BottomAnchor_Source(Connection Test)
 		{
-			return (Test._SourceAnchor == Anchors.AN_RT);
+			return (Test._SourceAnchor == Anchors.BottomCenter);
 		}
 
 		/// <summary>
@@ -157,7 +157,7 @@ namespace BusinessObjects
 		///	</summary>
 		public static bool RightSideAnchor_Source(Connection Test)
 		{
-			return (Test._SourceAnchor == Anchors.AN_RT_BRANCH);
+			return (Test._SourceAnchor == Anchors.BlockRightSide);
 		}
 
 		/// <summary>
@@ -260,10 +260,10 @@ namespace BusinessObjects
 		public Connection()
 		{
 			_DestBlock = null;
-			_Type = ConnectionTypes.COT_ZERO;
+			_Type = ConnectionTypes.None;
 			_OneScanWait = false;
-			_SourceAnchor = Anchors.AN_NNN;
-			_DestAnchor = Anchors.AN_NNN;
+			_SourceAnchor = Anchors.None;
+			_DestAnchor = Anchors.None;
 		}
 		/// <summary>
 		/// Routed is not copied, so a copy always starts out unrouted. The destination block
@@ -282,8 +282,8 @@ namespace BusinessObjects
 			_DestBlock = destBlock;
 			_Type = type;
 			_OneScanWait = false;
-			_SourceAnchor = Anchors.AN_NNN;
-			_DestAnchor = Anchors.AN_NNN;
+			_SourceAnchor = Anchors.None;
+			_DestAnchor = Anchors.None;
 		}
 		public Connection(BlockBase destBlock, ConnectionTypes type, bool oneScanWait, Anchors sourceAnchor, Anchors destAnchor)
 		{
@@ -372,7 +372,7 @@ namespace BusinessObjects
 		{
 			if (_DestBlock == null)
 				return string.Format("Type='{0}',SrcA={1},DstA={2},DstBlk=null", _Type.ToString(), App.DbgAnchorNames[_SourceAnchor],App.DbgAnchorNames[_DestAnchor]);
-			if (_DestBlock.Type == BlockTypes.BLK_ENDRUNG)
+			if (_DestBlock.Type == BlockTypes.RungEnd)
 				return string.Format("Type='{0}',SrcA={1},DstA={2},DstBlk={3}<RungEnd>", _Type.ToString(), App.DbgAnchorNames[_SourceAnchor],App.DbgAnchorNames[_DestAnchor],_DestBlock.Address.ToString());
 			return string.Format("Type='{0}',SrcA={1},DstA={2},DstBlk={3}", _Type.ToString(), App.DbgAnchorNames[_SourceAnchor],App.DbgAnchorNames[_DestAnchor],_DestBlock.Address.ToString());
 		}
@@ -391,12 +391,12 @@ namespace BusinessObjects
 			// connector search below never runs.
 			if (_DestBlock == null)
 			{
-				if (_DestAnchor != Anchors.AN_NNN)
+				if (_DestAnchor != Anchors.None)
 				{
 					errors.Add(string.Format("Invalid Connection (Code=2); No DestBlock, DestAnchor should be None; SrcBlk:({0}), Conn:{1})",
 						block.Address.ToString(), this.ToString()));
 					errors.Add("  Destination anchor was reset to Anchors.None!");
-					_DestAnchor = Anchors.AN_NNN;
+					_DestAnchor = Anchors.None;
 					block.ChangesMade = true;
 					return 2;
 				}
@@ -407,21 +407,21 @@ namespace BusinessObjects
 			// two-destination block with no right-branch source yet gets the middle branch if its
 			// height is even and the right branch if odd; otherwise it falls back to the bottom.
 			// Any other block kind keeps AN_NNN, yet code 3 is still returned.
-			if (_SourceAnchor == Anchors.AN_NNN) {
+			if (_SourceAnchor == Anchors.None) {
 				errors.Add(string.Format("Invalid Connection (Code=3); DestBlock valid, SourceAnchor should NOT be None; SrcBlk:({0}); Connection:({1})",
 					block.Address.ToString(), this.ToString()));
 				// This should only happen if dest is a single dest block, right?
 				if (block is OneDestinationBlock)
-					_SourceAnchor = Anchors.AN_RT;
+					_SourceAnchor = Anchors.BottomCenter;
 				else if (block is TwoDestinationBlock) {
 					if (block.Connections.Find(Connections.RightSideAnchor_Source) == null) {
 						if (block.Height % 2 == 0)
-							_SourceAnchor = Anchors.AN_MID_BRANCH;
+							_SourceAnchor = Anchors.BlockRightBottomSide;
 						else
-							_SourceAnchor = Anchors.AN_RT_BRANCH;
+							_SourceAnchor = Anchors.BlockRightSide;
 					}
 					else
-						_SourceAnchor = Anchors.AN_RT;
+						_SourceAnchor = Anchors.BottomCenter;
 				}
 				errors.Add(string.Format("  Source Anchor was reset to {0}.", _SourceAnchor));
 				block.ChangesMade = true;
@@ -433,7 +433,7 @@ namespace BusinessObjects
 			// The connector starts on the block's bottom row for AN_RT and on its middle row
 			// otherwise. For example, Height 3 gives offset 2 for AN_RT and (3-1)/2 = 1 for the
 			// others.
-			if (_SourceAnchor == Anchors.AN_RT)
+			if (_SourceAnchor == Anchors.BottomCenter)
 				connRowOffs = block.Height - 1;
 			else
 				connRowOffs = (block.Height - 1) / 2;
@@ -449,8 +449,8 @@ namespace BusinessObjects
 				}
 			}
 			switch (_DestAnchor) {
-				case Anchors.AN_NNN:
-				case Anchors.AN_DESTNONE:
+				case Anchors.None:
+				case Anchors.NullConnectorAnchor:
 					if (foundIx != -1) {
 						errors.Add(string.Format("Invalid Connection (Code=4); DestAnchor is None, no connector should start here; SrcBlk:({0}); Connection:({1})",
 							block.Address.ToString(), this.ToString()));
@@ -469,7 +469,7 @@ namespace BusinessObjects
 							block.Address.ToString(), this.ToString()));
 						// The destination block reference is kept; only the anchor is cleared,
 						// which lets the next pass treat this as an unconnected output.
-						_DestAnchor = Anchors.AN_NNN;
+						_DestAnchor = Anchors.None;
 						errors.Add("  Destination Anchor was reset to Anchors.None.");
 						block.ChangesMade = true;
 						return 5;

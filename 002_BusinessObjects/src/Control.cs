@@ -33,7 +33,8 @@ namespace BusinessObjects
             Disable,
             Reenable,
             LDE_Set,
-            LDE_Reset
+            LDE_Reset,
+            Undefined = None    // another name callers use for None (same value)
         }
 
         /// <summary>
@@ -428,15 +429,15 @@ namespace BusinessObjects
                 case DITypes.FlowTimerBit:
                     switch (_Operand.DiSubType)
                     {
-                        case DISubTypes.TMR_GENERAL:
-                        case DISubTypes.TMR_PUMP_CYCLE:
+                        case DISubTypes.HrsMinSec:
+                        case DISubTypes.MSec:
                             // Restart, Start, Stop and Reset for pauseable timers
                             drc.Add(new Object[] { i++, ActionTypes.Restart, FlowChart_Resources.BlockText_Restart });
                             drc.Add(new Object[] { i++, ActionTypes.Start, FlowChart_Resources.BlockText_Start });
                             drc.Add(new Object[] { i++, ActionTypes.Stop, FlowChart_Resources.BlockText_Stop });
                             drc.Add(new Object[] { i++, ActionTypes.Reset, FlowChart_Resources.BlockText_Reset });
                             break;
-                        case DISubTypes.TMR_COUNTER:
+                        case DISubTypes.Integer:
                             // Increment, Decrement and Reset for counters
                             drc.Add(new Object[] { i++, ActionTypes.Increment, FlowChart_Resources.BlockText_Increment });
                             drc.Add(new Object[] { i++, ActionTypes.Decrement, FlowChart_Resources.BlockText_Decrement });
@@ -687,14 +688,14 @@ namespace BusinessObjects
                 // Convert Has .. back to Is ...
                 switch (Term.Condition)
                 {
-                    case DecisionItem.TestCondition.TIMEOUT:
-                    case DecisionItem.TestCondition.RUNNING:
-                    case DecisionItem.TestCondition.STOPPED:
-                    case DecisionItem.TestCondition.AT_TIME: // 'AT_TIME' is a transition test that becomes 'STARTED'. Convert back to 'AT_TIME'
-                        Term.Operand.TCField = TCFields.TC_TIMER;
+                    case DecisionItem.TestCondition.EnableFALLING:
+                    case DecisionItem.TestCondition.EnableON:
+                    case DecisionItem.TestCondition.EnableOFF:
+                    case DecisionItem.TestCondition.EnableRISING: // 'AT_TIME' is a transition test that becomes 'STARTED'. Convert back to 'AT_TIME'
+                        Term.Operand.TCField = TCFields.Done;
                         break;
                     default:
-                        Term.Operand.TCField = TCFields.NA1_OPERAND;
+                        Term.Operand.TCField = TCFields.None;
                         break;
                 }
             }

@@ -131,26 +131,26 @@ namespace BusinessObjects
                         }
                         break;
 
-                    case DITypes.TmrCntr_I:
+                    case DITypes.DITCACCUMLATOR:
                         _ControlItems[item].Operand.DiType = DITypes.TmrCntr;
                         _ControlItems[item].Operand.TCField = TCFields.Current;
                         break;
-                    case DITypes.TmrCntr_P:
+                    case DITypes.DITCPRESET:
                         _ControlItems[item].Operand.DiType = DITypes.TmrCntr;
                         _ControlItems[item].Operand.TCField = TCFields.Enabled;
                         break;
-                    case DITypes.HSC_I:
+                    case DITypes.DIHSCACCUMLATOR:
                         _ControlItems[item].Operand.DiType = DITypes.HSC;
                         _ControlItems[item].Operand.TCField = TCFields.Current;
                         break;
-                    case DITypes.HSC_P:
+                    case DITypes.DIHSCPRESET:
                         _ControlItems[item].Operand.DiType = DITypes.HSC;
                         _ControlItems[item].Operand.TCField = TCFields.Enabled;
                         break;
-                    case DITypes.TmrCntr_E:
-                    case DITypes.TmrCntr_D:
-                    case DITypes.HSC_E:
-                    case DITypes.HSC_D:
+                    case DITypes.DITCENABLE:
+                    case DITypes.DITCDONE:
+                    case DITypes.DIHSCENABLE:
+                    case DITypes.DIHSCDONE:
                         Debug.Fail("Invalid DIType");
                         break;
                     case DITypes.Constant:

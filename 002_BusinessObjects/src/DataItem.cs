@@ -438,7 +438,7 @@ namespace BusinessObjects
             //
             // If this is a preset register then set type to constant uint.
             //
-            if (type == DITypes.Register && subType != DISubTypes.Bit)
+            if (type == DITypes.Register && subType != DISubTypes.None)
             {
                 type = DITypes.PublicConstUint;
             }
@@ -458,7 +458,7 @@ namespace BusinessObjects
                     if (value.ToUpper() == Project_Resources.DataItem_BitText_ON.ToUpper()) return 1;
                     throw new Exception("DataItem.ConvertDataItemValueStringToInt32: Invalid value for a bit type.");
 
-                case DITypes.Int:
+                case DITypes.DINUMBER:
                 case DITypes.Real:
                     // Int and Real are both parsed as integers with invariant culture; text with a
                     // decimal point throws FormatException. Empty text gives 0.
@@ -552,7 +552,7 @@ namespace BusinessObjects
             switch (type)
             {
                 case DITypes.UInt:
-                case DITypes.Int:
+                case DITypes.DINUMBER:
                 case DITypes.Real:
                     return value.ToString();
 
@@ -562,7 +562,7 @@ namespace BusinessObjects
                     return value == 0 ? Project_Resources.DataItem_BitText_OFF : Project_Resources.DataItem_BitText_ON;
 
                 case DITypes.PublicConstUint:
-                case DITypes.PublicConstInt:
+                case DITypes.DIFIXEDINTEGER:
                 case DITypes.PublicConstBit:
                     switch (subType)
                     {

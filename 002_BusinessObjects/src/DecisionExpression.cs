@@ -159,30 +159,30 @@ namespace BusinessObjects
 						}
 						break;
 
-					case DITypes.ChartTransitionsReset:
+					case DITypes.DITCDONE:
 						_DecisionItems[x].Operand.DiType = DITypes.ChartTransitions;
 						_DecisionItems[x].Operand.TCField = TCFields.Done;
 						break;
 
-					case DITypes.ChartTransitionsEnable:
+					case DITypes.DITCENABLE:
 						_DecisionItems[x].Operand.DiType = DITypes.ChartTransitions;
 						_DecisionItems[x].Operand.TCField = TCFields.Enabled;
 						break;
 
-					case DITypes.TransitionsReset:
+					case DITypes.DITIMERDONE:
 						_DecisionItems[x].Operand.DiType = DITypes.Transitions;
 						_DecisionItems[x].Operand.TCField = TCFields.Done;
 						break;
 
-					case DITypes.TransitionsEnable:
+					case DITypes.DITIMERENABLE:
 						_DecisionItems[x].Operand.DiType = DITypes.Transitions;
 						_DecisionItems[x].Operand.TCField = TCFields.Enabled;
 						break;
 
-					case DITypes.HighSpeedCounter: // fall through
-					case DITypes.HighSpeedCounterFrequency: // fall through
-					case DITypes.HighSpeedCounterMatch: // fall through
-					case DITypes.HighSpeedCounterReady:
+					case DITypes.DIHSC: // fall through
+					case DITypes.DIHSCACCUMLATOR: // fall through
+					case DITypes.DIHSCPRESET: // fall through
+					case DITypes.DIHSCDONE:
 						System.Diagnostics.Debug.Fail("Invalid DIType");
 						break;
 				}
@@ -347,7 +347,7 @@ namespace BusinessObjects
 			System.Data.DataRowCollection rows = _OperandTypeDataTable.Rows;
 			
 			rows.Clear();
-			rows.Add( new object[] { index++, DITypes.Integer, App.DINameLocalized[ DITypes.Integer ] } );
+			rows.Add( new object[] { index++, DITypes.DIINPUT, App.DINameLocalized[ DITypes.DIINPUT ] } );
 			rows.Add( new object[] { index++, DITypes.Bit, App.DINameLocalized[ DITypes.Bit ] } );
 			rows.Add( new object[] { index++, DITypes.Long, App.DINameLocalized[ DITypes.Long ] } );
 
@@ -400,7 +400,7 @@ namespace BusinessObjects
 			switch( operand.DiType )
 			{
 				case DITypes.Bit:
-				case DITypes.Integer:
+				case DITypes.DIINPUT:
 				case DITypes.Long:
 				case DITypes.Stage:
 					rows.Add( new object[] { i++, DecisionItem.TestCondition.ON, FlowChart_Resources.BlockText_ON } );

@@ -351,7 +351,7 @@ namespace BusinessObjects
 				switch( DataItem.RootType( _Operand.DiType ) )
 				{
 					case DITypes.Bit: // fall through
-					case DITypes.Integer: // fall through
+					case DITypes.DIINPUT: // fall through
 					case DITypes.Long: // fall through
 					case DITypes.Stage:
 						switch( _Condition )

@@ -13,7 +13,8 @@ namespace BusinessObjects
     {
         #region Definitions
         public enum HSCModes : byte
-        { Disabled = 0, RisingEdge, FallingEdge, BothEdges };
+        { Disabled = 0, RisingEdge, FallingEdge, BothEdges,
+          None = Disabled, Off = Disabled };    // other names callers use for Disabled
         public enum HSCMatches : byte { ResetContinue = 0, StopDisable }
         public enum HSCOutputs : byte { None = 0, Clear, Set, Toggle }
         public enum AnalogModes : byte { Unknown = 0,
@@ -1208,7 +1209,7 @@ namespace BusinessObjects
                     return Convert.ToInt32(BaseConfigRow.RegisterCount);
                 case DITypes.OutputRegister:
                     return Convert.ToInt32(BaseConfigRow.TmrCntrCount);
-                case DITypes.FKey:
+                case DITypes.DIFKEY:
                     return Convert.ToInt32(BaseConfigRow.FKeyCount);
                 case DITypes.Message:
                     return Convert.ToInt32(BaseConfigRow.MessageCount);
@@ -1224,7 +1225,7 @@ namespace BusinessObjects
                 case DITypes.HSCReg:
                     return App.Max_HSCs;
                 case DITypes.AnalogFaultFlag:
-                case DITypes.StatusFlag:
+                case DITypes.DISYSFLAG:
                 case DITypes.Window:
                     break;
             }

@@ -24,7 +24,8 @@ namespace BusinessObjects
 		public enum LockMode
 		{
 			Lock,		// Lock controller to prevent updates.
-			UnLock		// Unlock controller to allow udpates.
+			UnLock,		// Unlock controller to allow udpates.
+			locked = Lock	// another name callers use for Lock (same value)
 		}
 
 		// Current device operational mode (e.g., run, stop, reset, etc.)

@@ -56,7 +56,7 @@ namespace BusinessObjects
     public ExStopBlock(FlowChart flowchart) : base(flowchart)
     {
       CommonCtor();
-      Expression.ObjectChartType = ChartTypes.AppAction; 
+      Expression.ObjectChartType = ChartTypes.TaskChart; 
       // -1 means no chart has been chosen yet. Compile reports this through its ObjectChart
       // checks.
       Expression.ObjectChartExecutionID = -1;

@@ -1356,7 +1356,7 @@ namespace BusinessObjects
 				bool parseResult = int.TryParse(token.Substring(1), System.Globalization.NumberStyles.HexNumber, System.Globalization.NumberFormatInfo.InvariantInfo, out parsedToken);
 				Debug.Assert(parseResult, "parseResult == true");
 
-				this._DiSubType = DISubTypes.Boolean;
+				this._DiSubType = DISubTypes.None;
 				// Bits 20-27 of the stored token hold the DITypes value and bits 0-19 hold the
 				// index. For example 0x0320000A gives type 0x32 and index 10.
 				this._DiType = (DITypes)((parsedToken & 0x0FF00000) >> 20);
@@ -1545,7 +1545,7 @@ namespace BusinessObjects
 				Debug.Assert(parseResult, "parseResult == true");
 				// A token containing "." becomes READDOUBLE. GetToken has no case for that type
 				// and throws on it.
-				this._DiType = DITypes.READDOUBLE;
+				this._DiType = DITypes.DIFIXEDDOUBLE;
 				this._Value = token;
 				}
 			else

@@ -27,7 +27,7 @@ namespace BusinessObjects
 		/// </summary>
 		private void CommonCtor()
 		{
-			Type = BlockTypes.MathBlock;
+			Type = BlockTypes.Math;
 			// The new expression is given this block as its owner.
 			Expression = new MathExpression(this);
 		}

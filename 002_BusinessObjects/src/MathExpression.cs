@@ -101,7 +101,7 @@ namespace BusinessObjects
             _ResultOperand = new ExpressionOperand(block.FlowChart.Project, _Errors) ;
             // Only these subtypes are offered for math operands; dates and times of day are
             // handled as numeric values here.
-            _AllowedSubTypeList = new List<DISubTypes> { DISubTypes.DateValue, DISubTypes.TODValue, DISubTypes.Numeric } ;
+            _AllowedSubTypeList = new List<DISubTypes> { DISubTypes.Date, DISubTypes.Time, DISubTypes.Numeric } ;
         }
         #endregion
 

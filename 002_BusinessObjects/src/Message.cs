@@ -272,10 +272,10 @@ namespace BusinessObjects
                         case DISubTypes.Time:
                             text = "&detim;";    //     "[Time]"
                             break;
-                        case DISubTypes.DayofWeek:
+                        case DISubTypes.DayOfWeek:
                             text = "&dedow;";    //     "[Day of Week]"
                             break;
-                        case DISubTypes.HoursMinSec:
+                        case DISubTypes.HrsMinSec:
                             text = "&dehms;";    //     "[HH:MM:SS]"
                             break;
                         case DISubTypes.Seconds:

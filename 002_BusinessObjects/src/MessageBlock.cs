@@ -22,7 +22,7 @@ namespace BusinessObjects
 
         private void CommonCtor()
         {
-            this.Type = BlockTypes.DisplayMessage;
+            this.Type = BlockTypes.Message;
             this.Expression = new MessageExpression(this) ;
         }
 

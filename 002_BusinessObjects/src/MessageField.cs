@@ -290,12 +290,12 @@ namespace BusinessObjects
 			DataEntryTokensDT.PrimaryKey = new DataColumn[] { DataEntryTokensDT.Columns[0] };
 
 			// add in the culture appropriate data
-			DataEntryTokensDT.Rows.Add(new object[] { DISubTypes.DE_Integer, "&deint;", Project_Resources.MessageEditor_DE_Integer, 8, App.SubTypeNameLocalized[DISubTypes.DE_Integer] });
-			DataEntryTokensDT.Rows.Add(new object[] { DISubTypes.DE_Date, "&dedat;", Project_Resources.MessageEditor_DE_Date, 8, App.SubTypeNameLocalized[DISubTypes.DE_Date] });
-			DataEntryTokensDT.Rows.Add(new object[] { DISubTypes.DE_Time, "&detim;", Project_Resources.MessageEditor_DE_Time, 8, App.SubTypeNameLocalized[DISubTypes.DE_Time] });
-			DataEntryTokensDT.Rows.Add(new object[] { DISubTypes.DE_DayOfWeek, "&dedow;", Project_Resources.MessageEditor_DE_DOW, 4, App.SubTypeNameLocalized[DISubTypes.DE_DayOfWeek] });
-			DataEntryTokensDT.Rows.Add(new object[] { DISubTypes.DE_HrMinSec, "&dehms;", Project_Resources.MessageEditor_DE_HMS, 8, App.SubTypeNameLocalized[DISubTypes.DE_HrMinSec] });
-			DataEntryTokensDT.Rows.Add(new object[] { DISubTypes.DE_TotalSeconds, "&desec;", Project_Resources.MessageEditor_DE_Seconds, 8, App.SubTypeNameLocalized[DISubTypes.DE_TotalSeconds] });
+			DataEntryTokensDT.Rows.Add(new object[] { DISubTypes.Integer, "&deint;", Project_Resources.MessageEditor_DE_Integer, 8, App.SubTypeNameLocalized[DISubTypes.Integer] });
+			DataEntryTokensDT.Rows.Add(new object[] { DISubTypes.Date, "&dedat;", Project_Resources.MessageEditor_DE_Date, 8, App.SubTypeNameLocalized[DISubTypes.Date] });
+			DataEntryTokensDT.Rows.Add(new object[] { DISubTypes.Time, "&detim;", Project_Resources.MessageEditor_DE_Time, 8, App.SubTypeNameLocalized[DISubTypes.Time] });
+			DataEntryTokensDT.Rows.Add(new object[] { DISubTypes.DayOfWeek, "&dedow;", Project_Resources.MessageEditor_DE_DOW, 4, App.SubTypeNameLocalized[DISubTypes.DayOfWeek] });
+			DataEntryTokensDT.Rows.Add(new object[] { DISubTypes.HrsMinSec, "&dehms;", Project_Resources.MessageEditor_DE_HMS, 8, App.SubTypeNameLocalized[DISubTypes.HrsMinSec] });
+			DataEntryTokensDT.Rows.Add(new object[] { DISubTypes.MSec, "&desec;", Project_Resources.MessageEditor_DE_Seconds, 8, App.SubTypeNameLocalized[DISubTypes.MSec] });
 
 			// initialize the data display tokens
 			DataDisplayTokensDT_Invariant = new System.Data.DataTable();

@@ -7,7 +7,13 @@ namespace BusinessObjects
     {
         None = 0,
         PreferencesOnly = 1,
-        Changes = 2
+        Changes = 2,
+
+        // Other names callers use for Changes (same value): the project has unsaved changes.
+        Application = Changes,
+        Code = Changes,
+        Modified = Changes,
+        Project = Changes
     }
 
     // Internal enum used to store the commands that are known by a Brarara controller.
@@ -117,7 +123,13 @@ namespace BusinessObjects
         Running = 0,
         RunningNoProj = 1,
         Stopped = 2,
-        Edit = 3
+        Edit = 3,
+        BOOTLOADER = 5,     // SetRunMode before SetBootLoadMode (FlashUpdater)
+        OffLine = 4,        // accepted with Running after a run request (FrmMain.3)
+
+        // Other names callers use for the members above (same values).
+        Run = Running,
+        Stop = Stopped
     }
 
     public enum DeviceStoppedMode
@@ -134,7 +146,17 @@ namespace BusinessObjects
         BadBattery = 5,
         WrongOpPanel = 6,
         WrongComMod = 7,
-        BadRetMem = 8
+        BadRetMem = 8,
+
+        // Other names callers use for the members above (same values; they match the resource
+        // names of the stop messages).
+        ErrorBaseID = WrongBase,
+        ErrorIO = WrongIO,
+        ErrorRTC = MissingRTC,
+        BatteryLow = BadBattery,
+        ErrorNOP = WrongOpPanel,
+        ErrorNOC = WrongComMod,
+        ErrorRetained = BadRetMem
     }
 
     public enum DeviceType
@@ -145,10 +167,22 @@ namespace BusinessObjects
         /// </summary>
         None = 0,
         nanoLC = 1,
+        NanoLineController = nanoLC,
         nanoMM,
         Brarara,
         nanoSimulator,
-        BrararaVex
+        BrararaVex,
+        Nano40,
+        NanoFBD,
+        PocketFlow,
+
+        // Other names callers use for the members above (same values).
+        Nano = nanoLC,
+        NanoLC = nanoLC,
+        Controller = nanoLC,
+        MemoryModule = nanoMM,
+        Simulator = nanoSimulator,
+        VisionEx = BrararaVex
     }
     public struct ControllerFlowchartStatus
     {
@@ -178,6 +212,14 @@ namespace BusinessObjects
         Done = 0x03, // Enable = 0 state, but only return this to PC once
 
         Stopped = 0x04, // Enable = 0 state, cannot be reset or executed due to fault
+
+        // Other names callers use for the members above (same values).
+        Off = Disabled,
+        Current = Enabled,
+        WaitForTrigger_Process = Waiting,
+        Pending = Waiting,
+        Done_Completed = Done,
+        Stop_Aborted = Stopped,
     }
 
     [Flags]
@@ -188,7 +230,12 @@ namespace BusinessObjects
         /// </summary>
         LCDisplay = 1,   // alarm/general message
         CommExpansion = 2,   // Future, not yet implemented
-        SerialModule = 4     // Log to serial module port
+        SerialModule = 4,    // Log to serial module port
+
+        // Other names callers use for the flags above (same values).
+        LC_Display = LCDisplay,
+        Comm_Expansion = CommExpansion,
+        Serial_Module = SerialModule
     }
 
     

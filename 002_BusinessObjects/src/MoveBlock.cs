@@ -13,7 +13,7 @@ namespace BusinessObjects
 
         private void CommonCtor()
         {
-            Type = BlockTypes.MoveFlow;
+            Type = BlockTypes.Move;
             Expression = new MoveExpression(this);
         }
 
@@ -480,7 +480,7 @@ namespace BusinessObjects
                     break;
                 case DITypes.TA:
                 case DITypes.TD:
-                    Expression.OperandFromStart.TCField = TCFields.A;
+                    Expression.OperandFromStart.TCField = TCFields.Accumulator;
                     break;
                 case DITypes.TCA:
                 case DITypes.TCP:
@@ -575,7 +575,7 @@ namespace BusinessObjects
                     {
                         case DITypes.TA:
                         case DITypes.TD:
-                            Expression.OperandToStart.TCField = TCFields.P;
+                            Expression.OperandToStart.TCField = TCFields.Preset;
                             break;
                         case DITypes.TCA:
                         case DITypes.TCP:

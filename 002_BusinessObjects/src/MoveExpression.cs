@@ -645,7 +645,7 @@ namespace BusinessObjects
                             // yields only the Expando row.
                             Debug.Assert(_OperandFromStart.DiSubType != DISubTypes.Unknown, "_OperandFromStart.DiSubType != DISubTypes.Unconfigured");
                             break;
-                        case DISubTypes.Undefined:
+                        case DISubTypes.None:
                             break;
                         case DISubTypes.Short:
                             rows.Add(index++, DITypes.LocalStr, App.DINameLocalized[DITypes.LocalStr]);

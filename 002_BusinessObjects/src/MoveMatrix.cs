@@ -175,11 +175,11 @@ namespace BusinessObjects
                 case "Time":
                     return DITypes.Time;
                 case "DOW":
-                    return DITypes.DayOfWeek;
+                    return DITypes.DICURRENTDOW;
                 case "DOM":
-                    return DITypes.DayOfMonth;
+                    return DITypes.DICURRENTDOM;
                 case "DOY":
-                    return DITypes.DayOfYear;
+                    return DITypes.DICURRENTDOY;
                 case "AIN":
                     return DITypes.AIN;
                 case "AOUT":
@@ -206,7 +206,7 @@ namespace BusinessObjects
         {
             // A blank or unrecognised subtype becomes Bool, not an Unknown value, so a typo in the
             // sheet quietly yields a Bool rule.
-            if (rowItem == DBNull.Value) return DISubTypes.Bool;
+            if (rowItem == DBNull.Value) return DISubTypes.None;
 
             switch ((String)rowItem)
             {
@@ -223,7 +223,7 @@ namespace BusinessObjects
                 case "mSec":
                     return DISubTypes.mSec;
                 default:
-                    return DISubTypes.Bool;
+                    return DISubTypes.None;
             }
         }
 

@@ -18,7 +18,9 @@ namespace BusinessObjects
     public class NanoSimulator
     {
 		// Public items
-        public enum ScanModes { Stopped, Running, Paused, SingleScan, SingleStep };
+        public enum ScanModes { Stopped, Running, Paused, SingleScan, SingleStep,
+            // Other names callers use for the members above (same values).
+            Run = Running, smRunning = Running, smInactive = Stopped, smScanPause = Paused };
 
 		// VB26 Direct Commed interface
 		// Constants
@@ -475,7 +477,7 @@ namespace BusinessObjects
                 {
                     // For counters, Done is only set here when the accumulator reaches the preset.
                     // It is never cleared here, and Increment/DecrementValue do not touch it.
-                    if (_SubType[i] == DISubTypes.dsCounter)
+                    if (_SubType[i] == DISubTypes.Integer)
                     {
                         if (_Values[i] >= _Presets[i])
                         {
@@ -1274,7 +1276,7 @@ namespace BusinessObjects
 					}
 
 					Connection exitConnection;
-					if (startAtBlock.Type == BlockTypes.DIWAIT)
+					if (startAtBlock.Type == BlockTypes.Wait)
 					{
 						WaitBlock wb = (WaitBlock)startAtBlock;
 						bool preDecision = false;
@@ -1400,9 +1402,9 @@ namespace BusinessObjects
 							Debug.Assert(exitConnection != null, "connection != null");
 
 							// Look ahead for special "off branch" decision item.
-							if (fcState.Flowchart.Type == ChartTypes.PID &&
-								exitConnection.Type == ConnectionTypes.FALSEPATH &&
-								exitConnection.DestBlock.Type == BlockTypes.DIDECISION)
+							if (fcState.Flowchart.Type == ChartTypes.LadderChart &&
+								exitConnection.Type == ConnectionTypes.Out &&
+								exitConnection.DestBlock.Type == BlockTypes.Decision)
 							{
 								// Look ahead to the decision item to test "in off branch".
 								exitConnection = exitConnection.DestBlock.Connections.Find(Connections.OutConnection);
@@ -1530,16 +1532,16 @@ namespace BusinessObjects
                     // matches the packed form read by wait blocks and ConvertHMS2MSec.
                     value = (now.Hour << 16) + (now.Minute << 8) + (now.Second);
                     break;
-                case DITypes.DIDAY:
+                case DITypes.DICURRENTDOW:
                     DateTime tod = DateTime.Today;
                     // Sunday is 0 through Saturday 6, following DayOfWeek.
                     value = (int)tod.DayOfWeek;
                     break;
-                case DITypes.DIXDATE:
+                case DITypes.DICURRENTDOM:
                     DateTime toxd = DateTime.Today;
                     value = toxd.Day;
                     break;
-                case DITypes.DIXDAY:
+                case DITypes.DICURRENTDOY:
                     DateTime tody = DateTime.Today;
                     value = tody.DayOfYear;
                     break;
@@ -1853,7 +1855,7 @@ namespace BusinessObjects
 				// Short-time fields are 4 placeholder characters and all other types are 8.
 				// Writing them goes through AddFieldText, so it can flag a cancel on a field that
 				// is still active.
-				if (_DataEntryType == DISubTypes.dsShortTime)
+				if (_DataEntryType == DISubTypes.DayOfWeek)
 				{
 					AddFieldText("____", startCell);
 				}

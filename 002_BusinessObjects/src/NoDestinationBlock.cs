@@ -28,7 +28,7 @@ namespace BusinessObjects
 			// This must be a COT_OUT, no Yes/No connection.
 			this._Connections[0]._Type = ConnectionTypes.COT_OUT;
 			// Always need to set the OUT connection's SourceAnchor.
-			this._Connections[0]._SourceAnchor = Anchors.AN_RT;
+			this._Connections[0]._SourceAnchor = Anchors.BottomCenter;
 		}
 
 		// "Constructor" used by the CopyBlock(Block) function.
@@ -82,7 +82,7 @@ namespace BusinessObjects
 				// The OUT connection is assumed to exist; if it were missing, Find would return
 				// null and this line would throw. A DestAnchor of AN_NNN means no connector is
 				// drawn.
-				return _Connections.Find(BusinessObjects.Connections.OutConnection).DestAnchor != Anchors.AN_NNN;
+				return _Connections.Find(BusinessObjects.Connections.OutConnection).DestAnchor != Anchors.None;
 			}
 		}
 	}

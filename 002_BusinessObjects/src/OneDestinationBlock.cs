@@ -37,7 +37,7 @@ namespace BusinessObjects
             //       record the destination anchor, so there we override and call the base class (but don't record anything
             //       from the Block itself).
             //
-            if ((Type == BlockTypes.FromBlock) && (FlowChart.Type == ChartTypes.ContBlock) && (Col <= App.Product.MaxColIndex))
+            if ((Type == BlockTypes.Enable) && (FlowChart.Type == ChartTypes.Flowchart) && (Col <= App.Product.MaxColIndex))
             {
                 // Skipped!
             }
@@ -110,7 +110,7 @@ namespace BusinessObjects
             // New blocks leave from the right anchor; the destination stays unset until a link is
             // made.
             _Connections[0]._Type = ConnectionTypes.OUT;
-            _Connections[0]._SourceAnchor = Anchors.RIGHT;
+            _Connections[0]._SourceAnchor = Anchors.BottomCenter;
         }
         // DUPE CTOR
         public OneDestinationBlock(BlockBase originalBlock) : base(originalBlock)
@@ -197,7 +197,7 @@ namespace BusinessObjects
             if (DestinationBlock == null)
             {
                 _Connections.Find(Connections.OutConnection).DestBlock = null;
-                _Connections.Find(Connections.OutConnection).DestAnchor = Anchors.NONE;
+                _Connections.Find(Connections.OutConnection).DestAnchor = Anchors.None;
             }
             else
             {
@@ -215,7 +215,7 @@ namespace BusinessObjects
         /// <summary>
         /// True if block has a connection (arrow) out
         /// </summary>
-        public bool HasConnector { [DebuggerStepThrough] get { return _Connections.Find(Connections.OutConnection).DestAnchor != Anchors.NONE; } }
+        public bool HasConnector { [DebuggerStepThrough] get { return _Connections.Find(Connections.OutConnection).DestAnchor != Anchors.None; } }
 
         /// <summary>
         /// Evaluate block against Nano Simulator

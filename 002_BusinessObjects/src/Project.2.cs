@@ -823,7 +823,7 @@ namespace BusinessObjects
                     {
                         throw new Exception("FrmMain.Load(NewProject): Duplicate modules found in NanoModule table!");
                     }
-                    if (ModuleTypes.BaseUnit == type)
+                    if (ModuleTypes.NanoBase == type)
                     {
                         // The base unit counts are applied inside LoadBaseUnitConfiguration.
                         LoadBaseUnitConfiguration(true);
@@ -832,16 +832,16 @@ namespace BusinessObjects
                     // Set the configuration with as much as possible!
                     // ChangeModuleConfigWithVerify also does the compatibility chack as well as update the cfg.Count
                     // For the base unit, the count is actually set on the call to LoadBaseUnitConfiguration
-                    cfg.Count[DITypes.DI] = Convert.ToInt32(drs[0]["DINCount"]);
+                    cfg.Count[DITypes.DIINPUT] = Convert.ToInt32(drs[0]["DINCount"]);
                     cfg.Count[DITypes.DO] = Convert.ToInt32(drs[0]["DOUTCount"]);
-                    cfg.Count[DITypes.AI] = Convert.ToInt32(drs[0]["AINCount"]);
+                    cfg.Count[DITypes.DIAIN] = Convert.ToInt32(drs[0]["AINCount"]);
                     cfg.Count[DITypes.AO] = Convert.ToInt32(drs[0]["AOUTCount"]);
                     cfg.Count[DITypes.HSC] = Convert.ToInt32(drs[0]["HSCCount"]);
                     cfg.Count[DITypes.Flag] = Convert.ToInt32(drs[0]["FlagCount"]);
                     cfg.Count[DITypes.Register] = Convert.ToInt32(drs[0]["RegisterCount"]);
                     cfg.Count[DITypes.Tmr_Cntr] = Convert.ToInt32(drs[0]["TmrCntrCount"]);
                     cfg.Count[DITypes.SystemFlag] = Convert.ToInt32(drs[0]["SystemFlagCount"]);
-                    cfg.Count[DITypes.SystemRegister] = Convert.ToInt32(drs[0]["SystemRegCount"]);
+                    cfg.Count[DITypes.DISYSREGISTER] = Convert.ToInt32(drs[0]["SystemRegCount"]);
                     ChangeModuleConfig(cfg, true);
                 }
 
@@ -920,7 +920,7 @@ namespace BusinessObjects
 
                         // Hack to ensure CompileBuffer.GetStringCRC returns the same since we have memset to 0x00 earlier.
                         if (value != 0)
-                            dvr["Initial_Value"] = DataItem.ConvertInt32ToDataItemValueString(di.Type, di.SubType, value, signed:false, hex:false);
+                            dvr["Initial_Value"] = DataItem.ConvertInt32ToDataItemValueString(di.Type, di.SubType, value, false, false);
                     }
 
                     break;

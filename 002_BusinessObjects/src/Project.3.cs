@@ -363,30 +363,30 @@ namespace BusinessObjects
             // Rows 0 to 8 of the SubType table are assumed to be in this fixed order, so the
             // localized names land on the matching subtypes only if the file keeps that row order;
             // adding or reordering subtype rows means updating these indexes.
-            _ProjectDS.SubType.Rows[0][1] = App.SubTypeNameLocalized[DISubTypes.ds_ASCII9];
+            _ProjectDS.SubType.Rows[0][1] = App.SubTypeNameLocalized[DISubTypes.Unconfigured];
             _ProjectDS.SubType.Rows[1][1] = App.SubTypeNameLocalized[DISubTypes.ds_NONE];
             _ProjectDS.SubType.Rows[2][1] = App.SubTypeNameLocalized[DISubTypes.ds_INTEGER];
             _ProjectDS.SubType.Rows[3][1] = App.SubTypeNameLocalized[DISubTypes.ds_STATUS];
-            _ProjectDS.SubType.Rows[4][1] = App.SubTypeNameLocalized[DISubTypes.ds_TIMESEARCH];
-            _ProjectDS.SubType.Rows[5][1] = App.SubTypeNameLocalized[DISubTypes.ds_HISTORIAN];
-            _ProjectDS.SubType.Rows[6][1] = App.SubTypeNameLocalized[DISubTypes.ds_DATALOGGING];
-            _ProjectDS.SubType.Rows[7][1] = App.SubTypeNameLocalized[DISubTypes.ds_LINETRACE];
-            _ProjectDS.SubType.Rows[8][1] = App.SubTypeNameLocalized[DISubTypes.ds_TEXT];
+            _ProjectDS.SubType.Rows[4][1] = App.SubTypeNameLocalized[DISubTypes.Time];
+            _ProjectDS.SubType.Rows[5][1] = App.SubTypeNameLocalized[DISubTypes.Date];
+            _ProjectDS.SubType.Rows[6][1] = App.SubTypeNameLocalized[DISubTypes.DayOfWeek];
+            _ProjectDS.SubType.Rows[7][1] = App.SubTypeNameLocalized[DISubTypes.HrsMinSec];
+            _ProjectDS.SubType.Rows[8][1] = App.SubTypeNameLocalized[DISubTypes.MSec];
 
             // Ensure that there is an entry in the BlockType table for each of these block types
             List<object[]> block = new List<object[]>
             {
-                new object[] {BlockTypes.bt_MATH, "Math"},
-                new object[] {BlockTypes.bt_NOP, "NoOp"},
-                new object[] {BlockTypes.bt_RUNGEND, "RungEnd"},
-                new object[] {BlockTypes.bt_BEGIN, "Begin"},
-                new object[] {BlockTypes.bt_RETURN, "Return"},
-                new object[] {BlockTypes.bt_EXACTION, "ExAction"},
-                new object[] {BlockTypes.bt_EXSTART, "ExStart"},
-                new object[] {BlockTypes.bt_EXRESTART, "ExRestart"},
-                new object[] {BlockTypes.bt_EXTEST, "ExTest"},
-                new object[] {BlockTypes.bt_EXSTOP, "ExStop"},
-                new object[] {BlockTypes.bt_EXABORT, "ExAbort"}
+                new object[] {BlockTypes.Math, "Math"},
+                new object[] {BlockTypes.NoOp, "NoOp"},
+                new object[] {BlockTypes.RungEnd, "RungEnd"},
+                new object[] {BlockTypes.Begin, "Begin"},
+                new object[] {BlockTypes.Return, "Return"},
+                new object[] {BlockTypes.ExAction, "ExAction"},
+                new object[] {BlockTypes.ExStart, "ExStart"},
+                new object[] {BlockTypes.ExRestart, "ExRestart"},
+                new object[] {BlockTypes.ExTest, "ExTest"},
+                new object[] {BlockTypes.ExStop, "ExStop"},
+                new object[] {BlockTypes.ExAbort, "ExAbort"}
             };
             foreach (object[] blk in block) 
             {
@@ -436,8 +436,8 @@ namespace BusinessObjects
 
             // System flags and registers are appended after the stored ones, so their first index
             // equals the number of stored items; Save removes them before writing.
-            _FirstSystemFlagIndex = _DataItemViews[DITypes.IB].Count;
-            _FirstSystemRegisterIndex = _DataItemViews[DITypes.SR].Count;
+            _FirstSystemFlagIndex = _DataItemViews[DITypes.DIFLAG].Count;
+            _FirstSystemRegisterIndex = _DataItemViews[DITypes.DIREGISTER].Count;
             AddSystemFlags();
             AddSystemRegisters();
             LocalizeLogicalID(true);
@@ -466,11 +466,11 @@ namespace BusinessObjects
             {
                 FlowChart chart = new FlowChart(this, flowChartRows[i].ID, flowChartRows[i].Name, (ChartTypes)flowChartRows[i].Type, flowChartRows[i].Execution_Order, flowChartRows[i].Execution_ID,
                                         flowChartRows[i].Version, flowChartRows[i].Create_Date, flowChartRows[i].Last_Edit_Date, flowChartRows[i].Last_Compile_Date, flowChartRows[i].Zoom_Factor, flowChartRows[i].AutoRouteOnOpen);
-                if (chart.Type == ChartTypes.Flowchart || chart.Type == ChartTypes.Subroutine)
+                if (chart.Type == ChartTypes.Flowchart || chart.Type == ChartTypes.Subchart)
                 {
                     _FlowCharts.Add(chart);
                 }
-                else if (chart.Type == ChartTypes.Function || chart.Type == ChartTypes.Procedure || chart.Type == ChartTypes.Trigger)
+                else if (chart.Type == ChartTypes.ActionObj || chart.Type == ChartTypes.TestObj || chart.Type == ChartTypes.TaskChart)
                 {
                     _ObjectCharts.Add(chart);
                 }
@@ -497,7 +497,7 @@ namespace BusinessObjects
             // Need to load DI first before messages, since message constructor 
             // requires the DI to locate the message.
             DataRow[] msgDataItemRows =
-                    _ProjectDS.DataItem.Select("DataType_ID=" + Convert.ToString((int)DITypes.TXT), "Logical_ID");
+                    _ProjectDS.DataItem.Select("DataType_ID=" + Convert.ToString((int)DITypes.DIMESSAGE), "Logical_ID");
 
             for (int index = 0; index < msgDataItemRows.Length; ++index)
             {

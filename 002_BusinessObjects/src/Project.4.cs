@@ -15,6 +15,8 @@ using DataAccessLayer;
 
 using MessageID = System.Byte;		
 using RegisterValue = System.Int32;
+using AnchorTypes = AppUtilities.Anchors;
+using LineTypes_Enumeration = AppUtilities.LineTypes;
 
 namespace BusinessObjects
 {
@@ -426,7 +428,7 @@ namespace BusinessObjects
 			// example, a FlagCount of 64 puts the first system flag at index 64.
 			_Configuration.ModuleConfigList[ModuleTypes.BaseType].HardwareID = baseConfigRow.HardwareID;
 			_Configuration.ModuleConfigList[ModuleTypes.BaseType].FirstIndex[DITypes.SystemFlag] = _FirstSystemFlagIndex;
-			_Configuration.ModuleConfigList[ModuleTypes.BaseType].FirstIndex[DITypes.RegisterMirror] = _FirstSystemRegisterIndex;
+			_Configuration.ModuleConfigList[ModuleTypes.BaseType].FirstIndex[DITypes.DISYSREGISTER] = _FirstSystemRegisterIndex;
 
 			/* Create the BasicMessage message objects */
             DataRow[] messageRows = _ProjectDS.DataItem.Select(string.Format("DataType_ID={0}", (int)DITypes.Message), "Logical_ID");
@@ -533,16 +535,16 @@ namespace BusinessObjects
             Blocks.Add( new object[]{ (int)BlockTypes.Move, "Move" } );
             Blocks.Add( new object[]{ (int)BlockTypes.Wait, "Wait" } );
             Blocks.Add( new object[]{ (int)BlockTypes.Note, "Note" } );
-            Blocks.Add( new object[]{ (int)BlockTypes.NoOperation, "NoOp" } );
+            Blocks.Add( new object[]{ (int)BlockTypes.NoOp, "NoOp" } );
             Blocks.Add( new object[]{ (int)BlockTypes.RungEnd, "RungEnd" } );
             Blocks.Add( new object[]{ (int)BlockTypes.Begin, "Begin" } );
             Blocks.Add( new object[]{ (int)BlockTypes.Return, "Return" } );
-            Blocks.Add( new object[]{ (int)BlockTypes.ExecAction, "ExAction" } );
-            Blocks.Add( new object[]{ (int)BlockTypes.ExecStart, "ExStart" } );
-            Blocks.Add( new object[]{ (int)BlockTypes.ExecRestart, "ExRestart" } );
-            Blocks.Add( new object[]{ (int)BlockTypes.ExecTest, "ExTest" } );
-            Blocks.Add( new object[]{ (int)BlockTypes.ExecStop, "ExStop" } );
-            Blocks.Add( new object[]{ (int)BlockTypes.ExecAbort, "ExAbort" } );
+            Blocks.Add( new object[]{ (int)BlockTypes.ExAction, "ExAction" } );
+            Blocks.Add( new object[]{ (int)BlockTypes.ExStart, "ExStart" } );
+            Blocks.Add( new object[]{ (int)BlockTypes.ExRestart, "ExRestart" } );
+            Blocks.Add( new object[]{ (int)BlockTypes.ExTest, "ExTest" } );
+            Blocks.Add( new object[]{ (int)BlockTypes.ExStop, "ExStop" } );
+            Blocks.Add( new object[]{ (int)BlockTypes.ExAbort, "ExAbort" } );
 
 			DataRowCollection Connections = _ProjectDS.ConnectionType.Rows;
 			Connections.Add( new object[]{ (int)ConnectionTypes.Out, "Out" } );
@@ -574,12 +576,12 @@ namespace BusinessObjects
 			DataRowCollection SubTypes = _ProjectDS.SubType.Rows;
 			SubTypes.Add( new object[]{ (int)DISubTypes.User, App.SubTypeNameLocalized[DISubTypes.User] } );
 			SubTypes.Add( new object[]{ (int)DISubTypes.Diagnostic, App.SubTypeNameLocalized[DISubTypes.Diagnostic] } );
-            SubTypes.Add( new object[]{ (int)DISubTypes.System, App.SubTypeNameLocalized[DISubTypes.System] } );
-			SubTypes.Add( new object[]{ (int)DISubTypes.MiscNoTrack, App.SubTypeNameLocalized[DISubTypes.MiscNoTrack] } );
-			SubTypes.Add( new object[]{ (int)DISubTypes.MiscRetentive, App.SubTypeNameLocalized[DISubTypes.MiscRetentive] } );
-			SubTypes.Add( new object[]{ (int)DISubTypes.MiscLatchingOn, App.SubTypeNameLocalized[DISubTypes.MiscLatchingOn] } );
-			SubTypes.Add( new object[]{ (int)DISubTypes.MiscLatchingOff, App.SubTypeNameLocalized[DISubTypes.MiscLatchingOff] } );
-			SubTypes.Add( new object[]{ (int)DISubTypes.MiscCrossUnitReceive, App.SubTypeNameLocalized[DISubTypes.MiscCrossUnitReceive] } );
+            SubTypes.Add( new object[]{ (int)DISubTypes.Integer, App.SubTypeNameLocalized[DISubTypes.Integer] } );
+			SubTypes.Add( new object[]{ (int)DISubTypes.Counter_OLD, App.SubTypeNameLocalized[DISubTypes.Counter_OLD] } );
+			SubTypes.Add( new object[]{ (int)DISubTypes.Time, App.SubTypeNameLocalized[DISubTypes.Time] } );
+			SubTypes.Add( new object[]{ (int)DISubTypes.Date, App.SubTypeNameLocalized[DISubTypes.Date] } );
+			SubTypes.Add( new object[]{ (int)DISubTypes.DayOfWeek, App.SubTypeNameLocalized[DISubTypes.DayOfWeek] } );
+			SubTypes.Add( new object[]{ (int)DISubTypes.HrsMinSec, App.SubTypeNameLocalized[DISubTypes.HrsMinSec] } );
 			SubTypes.Add( new object[]{ (int)DISubTypes.MiscCrossUnitTransmit, App.SubTypeNameLocalized[DISubTypes.MiscCrossUnitTransmit] } );
 
 			/* DataTypes.ID values are referenced programically so they values are by enum, not index */

@@ -26,12 +26,12 @@ namespace BusinessObjects
             DeviceConfig.ModuleConfig[] modules = new DeviceConfig.ModuleConfig[8] {
                 _Configuration.ModuleConfigList[ModuleTypes.Main],
                 _Configuration.ModuleConfigList[ModuleTypes.Expansion1],
-                _Configuration.ModuleConfigList[ModuleTypes.Expansion2],
-                _Configuration.ModuleConfigList[ModuleTypes.Expansion3],
-                _Configuration.ModuleConfigList[ModuleTypes.Expansion4],
-                _Configuration.ModuleConfigList[ModuleTypes.Expansion5],
-                _Configuration.ModuleConfigList[ModuleTypes.Expansion6],
-                _Configuration.ModuleConfigList[ModuleTypes.Expansion7]
+                _Configuration.ModuleConfigList[ModuleTypes.IOSlot2],
+                _Configuration.ModuleConfigList[ModuleTypes.IOSlot3],
+                _Configuration.ModuleConfigList[ModuleTypes.BaseSlot1],
+                _Configuration.ModuleConfigList[ModuleTypes.BaseSlot2],
+                _Configuration.ModuleConfigList[ModuleTypes.ComSlot],
+                _Configuration.ModuleConfigList[ModuleTypes.Display]
             };
             // The module type's numeric value is used as the position in the modules array, so the
             // enum values must match the array order.
@@ -152,10 +152,10 @@ namespace BusinessObjects
                             // from the project dataset, because the indexer is called on a null
                             // row.
                             case DITypes.AnalogDINoUI:
-                                pdiRow.SubType_ID = Convert.ToInt64( _ProjectDS.SubType.FindByID( Convert.ToInt64( DISubTypes.AnalogUnused ) )["ID"] );
+                                pdiRow.SubType_ID = Convert.ToInt64( _ProjectDS.SubType.FindByID( Convert.ToInt64( DISubTypes.None ) )["ID"] );
                                 break;
                             case DITypes.Register:
-                            case DITypes.FloatRegister:
+                            case DITypes.DITMRCNTR:
                                 pdiRow.SubType_ID = Convert.ToInt64( _ProjectDS.SubType.FindByID( Convert.ToInt64( DISubTypes.Normal ) )["ID"] );
                                 break;
                             // The PtpRegister case is never reached: the row's type was already
@@ -798,7 +798,7 @@ namespace BusinessObjects
                             ( fc.Type == chartType || chartType == ChartTypes.Object_Chart ) )
                             return fc;
                     break;
-                case ChartTypes.Any_Logic_Chart:
+                case ChartTypes.LogicChart:
                 case ChartTypes.Logic_Chart:
                 case ChartTypes.Null_CallBack_Logic_Chart:
                     foreach( FlowChart fc in _FlowCharts )

@@ -241,7 +241,7 @@ namespace BusinessObjects
                                         }
                                     }
                                     break;
-                                case DISubTypes.DateTime:
+                                case DISubTypes.Time:
                                     if(s.Length > 0)
                                     {
                                         try
@@ -684,7 +684,7 @@ namespace BusinessObjects
         private void RemoveDIDups()
         {
             // Only these types are de-duplicated. Other types keep repeated Logical_IDs.
-            DITypes[] diTypesRemove = { DITypes.Flag, DITypes.Output, DITypes.Calculation, DITypes.UserData, DITypes.Event };
+            DITypes[] diTypesRemove = { DITypes.Flag, DITypes.Output, DITypes.DIREGISTER, DITypes.DITMRCNTR, DITypes.Event };
             foreach (DITypes t in diTypesRemove)
             {
                 DataView view = DataItemView(t);
@@ -896,12 +896,12 @@ namespace BusinessObjects
                     // These block types can point at an object on another chart. That chart is
                     // looked up again by name in this project and the expression text is rebuilt,
                     // so it does not keep pointing into the source project.
-                    if(block.Type == BlockTypes.Task ||
-                        block.Type == BlockTypes.Goto ||
-                        block.Type == BlockTypes.Select ||
-                        block.Type == BlockTypes.Branch ||
-                        block.Type == BlockTypes.LongBranch ||
-                        block.Type == BlockTypes.Jsr)
+                    if(block.Type == BlockTypes.ExAction ||
+                        block.Type == BlockTypes.ExStart ||
+                        block.Type == BlockTypes.ExRestart ||
+                        block.Type == BlockTypes.ExTest ||
+                        block.Type == BlockTypes.ExStop ||
+                        block.Type == BlockTypes.ExAbort)
                     {
                         if(block.ExpressionObj is ExObjectExpression)
                         {

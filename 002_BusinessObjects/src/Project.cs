@@ -663,7 +663,7 @@ namespace BusinessObjects
             }
 
             // Write out all data item metadata.
-            System.Data.DataView diData = new System.Data.DataView(_ProjectDS.DataItem, "DataType_ID=" + Convert.ToString((long)DITypes.FLOAT), "Logical_ID", System.Data.DataViewRowState.CurrentRows);
+            System.Data.DataView diData = new System.Data.DataView(_ProjectDS.DataItem, "DataType_ID=" + Convert.ToString((long)DITypes.DIREGISTER), "Logical_ID", System.Data.DataViewRowState.CurrentRows);
             DataItem di;
 
             // The view is sorted by Logical_ID, and system registers come after user registers, so
@@ -732,23 +732,23 @@ namespace BusinessObjects
             // Dump the retentive values into the retentive bit mask.
             System.Data.DataView diData;
 
-            diData = new System.Data.DataView(_ProjectDS.DataItem, "DataType_ID=" + Convert.ToString((long)DITypes.REG), "Logical_ID", System.Data.DataViewRowState.CurrentRows);
+            diData = new System.Data.DataView(_ProjectDS.DataItem, "DataType_ID=" + Convert.ToString((long)DITypes.DIOUTPUT), "Logical_ID", System.Data.DataViewRowState.CurrentRows);
 
             foreach (System.Data.DataRowView diRow in diData)
             {
                 if (Convert.ToBoolean(diRow["Retentive"]))
-                    bitBuf.SetBit(DITypes.REG, DataItem.GetLogicalIndex(diRow));
+                    bitBuf.SetBit(DITypes.DIOUTPUT, DataItem.GetLogicalIndex(diRow));
             }
 
-            diData = new System.Data.DataView(_ProjectDS.DataItem, "DataType_ID=" + Convert.ToString((long)DITypes.LONGCNTR), "Logical_ID", System.Data.DataViewRowState.CurrentRows);
+            diData = new System.Data.DataView(_ProjectDS.DataItem, "DataType_ID=" + Convert.ToString((long)DITypes.DITMRCNTR), "Logical_ID", System.Data.DataViewRowState.CurrentRows);
 
             foreach (System.Data.DataRowView diRow in diData)
             {
                 if (Convert.ToBoolean(diRow["Retentive"]))
-                    bitBuf.SetBit(DITypes.LONGCNTR, DataItem.GetLogicalIndex(diRow));
+                    bitBuf.SetBit(DITypes.DITMRCNTR, DataItem.GetLogicalIndex(diRow));
             }
 
-            diData = new System.Data.DataView(_ProjectDS.DataItem, "DataType_ID=" + Convert.ToString((long)DITypes.BIT), "Logical_ID", System.Data.DataViewRowState.CurrentRows);
+            diData = new System.Data.DataView(_ProjectDS.DataItem, "DataType_ID=" + Convert.ToString((long)DITypes.DIFLAG), "Logical_ID", System.Data.DataViewRowState.CurrentRows);
 
             foreach (System.Data.DataRowView diRow in diData)
             {
@@ -763,21 +763,21 @@ namespace BusinessObjects
 
                 if (Convert.ToBoolean(diRow["Retentive"]))
                 {
-                    bitBuf.SetBit(DITypes.BIT, DataItem.GetLogicalIndex(diRow));
+                    bitBuf.SetBit(DITypes.DIFLAG, DataItem.GetLogicalIndex(diRow));
                 }
             }
 
-            diData = new System.Data.DataView(_ProjectDS.DataItem, "DataType_ID=" + Convert.ToString((long)DITypes.INT), "Logical_ID", System.Data.DataViewRowState.CurrentRows);
+            diData = new System.Data.DataView(_ProjectDS.DataItem, "DataType_ID=" + Convert.ToString((long)DITypes.DIAOUT), "Logical_ID", System.Data.DataViewRowState.CurrentRows);
 
             foreach (System.Data.DataRowView diRow in diData)
             {
                 if (Convert.ToBoolean(diRow["Retentive"]))
                 {
-                    bitBuf.SetBit(DITypes.INT, DataItem.GetLogicalIndex(diRow));
+                    bitBuf.SetBit(DITypes.DIAOUT, DataItem.GetLogicalIndex(diRow));
                 }
             }
 
-            diData = new System.Data.DataView(_ProjectDS.DataItem, "DataType_ID=" + Convert.ToString((long)DITypes.FLOAT), "Logical_ID", System.Data.DataViewRowState.CurrentRows);
+            diData = new System.Data.DataView(_ProjectDS.DataItem, "DataType_ID=" + Convert.ToString((long)DITypes.DIREGISTER), "Logical_ID", System.Data.DataViewRowState.CurrentRows);
 
             foreach (System.Data.DataRowView diRow in diData)
             {
@@ -792,7 +792,7 @@ namespace BusinessObjects
 
                 if (Convert.ToBoolean(diRow["Retentive"]))
                 {
-                    bitBuf.SetBit(DITypes.FLOAT, DataItem.GetLogicalIndex(diRow));
+                    bitBuf.SetBit(DITypes.DIREGISTER, DataItem.GetLogicalIndex(diRow));
                 }
             }
 

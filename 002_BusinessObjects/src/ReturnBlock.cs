@@ -27,7 +27,7 @@ namespace BusinessObjects
         /// </summary>
         private void CommonCtor()
         {
-            Type = BlockTypes.ReturnExit;
+            Type = BlockTypes.Return;
             Expression = new ReturnExpression(this);
         }
 

@@ -178,108 +178,108 @@ namespace TELRITRO.Brarara
             {
                 switch (Start.Anchor)
                 {
-                    case Anchors.BlockTop:
+                    case Anchors.TopCenter:
                         switch (End.Anchor)
                         {
-                            case Anchors.BlockTopLeft: return SegmentID.TL_TC;
-                            case Anchors.BlockTopRight: return SegmentID.TC_TR;
-                            case Anchors.BlockCenter: return SegmentID.TC_CC;
-                            case Anchors.BlockBackTop: return SegmentID.TC_BkT;
-                            case Anchors.BlockBottom: return SegmentID.TC_pBC;
+                            case Anchors.TopLeft: return SegmentID.TL_TC;
+                            case Anchors.TopRight: return SegmentID.TC_TR;
+                            case Anchors.Center: return SegmentID.TC_CC;
+                            case Anchors.BlockTop: return SegmentID.TC_BkT;
+                            case Anchors.BottomCenter: return SegmentID.TC_pBC;
                             default: return SegmentID.BadCellSegmentID;
                         }
-                    case Anchors.BlockTopLeft:
+                    case Anchors.TopLeft:
                         switch (End.Anchor)
                         {
-                            case Anchors.BlockTop: return SegmentID.TL_TC;
-                            case Anchors.BlockLeft: return SegmentID.TL_CL;
-                            case Anchors.BlockBottomLeft: return SegmentID.TL_pBL;
-                            case Anchors.BlockTopRight: return SegmentID.TL_pTR;
+                            case Anchors.TopCenter: return SegmentID.TL_TC;
+                            case Anchors.Left: return SegmentID.TL_CL;
+                            case Anchors.BottomLeft: return SegmentID.TL_pBL;
+                            case Anchors.TopRight: return SegmentID.TL_pTR;
                             default: return SegmentID.BadCellSegmentID;
                         }
-                    case Anchors.BlockLeft:
+                    case Anchors.Left:
                         switch (End.Anchor)
                         {
-                            case Anchors.BlockTopLeft: return SegmentID.TL_CL;
-                            case Anchors.BlockCenter: return SegmentID.CL_CC;
-                            case Anchors.BlockBottomLeft: return SegmentID.CL_BL;
-                            case Anchors.BlockBackLeft: return SegmentID.CL_BkL;
-                            case Anchors.BlockRight: return SegmentID.CL_pCR;
+                            case Anchors.TopLeft: return SegmentID.TL_CL;
+                            case Anchors.Center: return SegmentID.CL_CC;
+                            case Anchors.BottomLeft: return SegmentID.CL_BL;
+                            case Anchors.BlockLeftSide: return SegmentID.CL_BkL;
+                            case Anchors.Right: return SegmentID.CL_pCR;
                             default: return SegmentID.BadCellSegmentID;
                         }
-                    case Anchors.BlockBottomLeft:
+                    case Anchors.BottomLeft:
                         switch (End.Anchor)
                         {
-                            case Anchors.BlockLeft: return SegmentID.CL_BL;
-                            case Anchors.BlockBottom:
-                            case Anchors.BlockBottomBack: return SegmentID.BL_BC;
-                            case Anchors.BlockTopLeft: return SegmentID.BL_nTL;
-                            case Anchors.BlockBottomRight: return SegmentID.BL_pBR;
+                            case Anchors.Left: return SegmentID.CL_BL;
+                            case Anchors.BottomCenter:
+                            case Anchors.BlockBottom: return SegmentID.BL_BC;
+                            case Anchors.TopLeft: return SegmentID.BL_nTL;
+                            case Anchors.BottomRight: return SegmentID.BL_pBR;
                             default: return SegmentID.BadCellSegmentID;
                         }
+                    case Anchors.BottomCenter:
                     case Anchors.BlockBottom:
-                    case Anchors.BlockBottomBack:
                         switch (End.Anchor)
                         {
-                            case Anchors.BlockCenter: return SegmentID.CC_BC;
-                            case Anchors.BlockBottomLeft: return SegmentID.BL_BC;
-                            case Anchors.BlockBottomRight: return SegmentID.BC_BR;
-                            case Anchors.BlockTop: return SegmentID.BC_nTC;
+                            case Anchors.Center: return SegmentID.CC_BC;
+                            case Anchors.BottomLeft: return SegmentID.BL_BC;
+                            case Anchors.BottomRight: return SegmentID.BC_BR;
+                            case Anchors.TopCenter: return SegmentID.BC_nTC;
                             default: return SegmentID.BadCellSegmentID;
                         }
-                    case Anchors.BlockBottomRight:
+                    case Anchors.BottomRight:
                         switch (End.Anchor)
                         {
-                            case Anchors.BlockRight: return SegmentID.CR_BR;
-                            case Anchors.BlockBottom:
-                            case Anchors.BlockBottomBack: return SegmentID.BC_BR;
-                            case Anchors.BlockBottomLeft: return SegmentID.BR_nBL;
-                            case Anchors.BlockTopRight: return SegmentID.BR_nTR;
-                            case Anchors.BlockBackBottomRight: return SegmentID.BkBR_BR;
+                            case Anchors.Right: return SegmentID.CR_BR;
+                            case Anchors.BottomCenter:
+                            case Anchors.BlockBottom: return SegmentID.BC_BR;
+                            case Anchors.BottomLeft: return SegmentID.BR_nBL;
+                            case Anchors.TopRight: return SegmentID.BR_nTR;
+                            case Anchors.BlockRightBottomSide: return SegmentID.BkBR_BR;
                             default: return SegmentID.BadCellSegmentID;
                         }
-                    case Anchors.BlockRight:
+                    case Anchors.Right:
                         switch (End.Anchor)
                         {
-                            case Anchors.BlockTopRight: return SegmentID.TR_CR;
-                            case Anchors.BlockCenter: return SegmentID.CC_CR;
-                            case Anchors.BlockLeft: return SegmentID.CR_nCL;
-                            case Anchors.BlockBottomRight: return SegmentID.CR_BR;
-                            case Anchors.BlockBackRight: return SegmentID.BkR_CR;
+                            case Anchors.TopRight: return SegmentID.TR_CR;
+                            case Anchors.Center: return SegmentID.CC_CR;
+                            case Anchors.Left: return SegmentID.CR_nCL;
+                            case Anchors.BottomRight: return SegmentID.CR_BR;
+                            case Anchors.BlockRightSide: return SegmentID.BkR_CR;
                             default: return SegmentID.BadCellSegmentID;
                         }
-                    case Anchors.BlockTopRight:
+                    case Anchors.TopRight:
                         switch (End.Anchor)
                         {
-                            case Anchors.BlockTop: return SegmentID.TC_TR;
-                            case Anchors.BlockTopLeft: return SegmentID.TR_nTL;
-                            case Anchors.BlockRight: return SegmentID.TR_CR;
-                            case Anchors.BlockBottomRight: return SegmentID.TR_pBR;
+                            case Anchors.TopCenter: return SegmentID.TC_TR;
+                            case Anchors.TopLeft: return SegmentID.TR_nTL;
+                            case Anchors.Right: return SegmentID.TR_CR;
+                            case Anchors.BottomRight: return SegmentID.TR_pBR;
                             default: return SegmentID.BadCellSegmentID;
                         }
-                    case Anchors.BlockCenter:
+                    case Anchors.Center:
                         switch (End.Anchor)
                         {
-                            case Anchors.BlockTop: return SegmentID.TC_CC;
-                            case Anchors.BlockLeft: return SegmentID.CL_CC;
-                            case Anchors.BlockRight: return SegmentID.CC_CR;
-                            case Anchors.BlockBottom:
-                            case Anchors.BlockBottomBack: return SegmentID.CC_BC;
+                            case Anchors.TopCenter: return SegmentID.TC_CC;
+                            case Anchors.Left: return SegmentID.CL_CC;
+                            case Anchors.Right: return SegmentID.CC_CR;
+                            case Anchors.BottomCenter:
+                            case Anchors.BlockBottom: return SegmentID.CC_BC;
                             default: return SegmentID.BadCellSegmentID;
                         }
-                    case Anchors.BlockBackTop:
-                        if (End.Anchor == Anchors.BlockTop) return SegmentID.TC_BkT;
-                        if (End.Anchor == Anchors.BlockBackRight) return SegmentID.BkR_BkT;
+                    case Anchors.BlockTop:
+                        if (End.Anchor == Anchors.TopCenter) return SegmentID.TC_BkT;
+                        if (End.Anchor == Anchors.BlockRightSide) return SegmentID.BkR_BkT;
                         return SegmentID.BadCellSegmentID;
-                    case Anchors.BlockBackLeft:
-                        if (End.Anchor == Anchors.BlockLeft) return SegmentID.CL_BkL;
+                    case Anchors.BlockLeftSide:
+                        if (End.Anchor == Anchors.Left) return SegmentID.CL_BkL;
                         return SegmentID.BadCellSegmentID;
-                    case Anchors.BlockBackRight:
-                        if (End.Anchor == Anchors.BlockRight) return SegmentID.BkR_CR;
-                        if (End.Anchor == Anchors.BlockBackTop) return SegmentID.BkR_BkT;
+                    case Anchors.BlockRightSide:
+                        if (End.Anchor == Anchors.Right) return SegmentID.BkR_CR;
+                        if (End.Anchor == Anchors.BlockTop) return SegmentID.BkR_BkT;
                         return SegmentID.BadCellSegmentID;
-                    case Anchors.BlockBackBottomRight:
-                        if (End.Anchor == Anchors.BlockBottomRight) return SegmentID.BkBR_BR;
+                    case Anchors.BlockRightBottomSide:
+                        if (End.Anchor == Anchors.BottomRight) return SegmentID.BkBR_BR;
                         return SegmentID.BadCellSegmentID;
                 }
                 return SegmentID.BadCellSegmentID;
@@ -421,13 +421,13 @@ namespace TELRITRO.Brarara
             if (Count == 1)
             {
                 if (base[0].Type != LineTypes.DoLoop)
-                    App.TraceEditEvent(TraceEventType.Verbose, EditEventID.L1900, "Connector with only one segment is not flagged as a loopback segment.");
+                    App.TraceEditEvent(TraceEventType.Verbose, EditEventID.FCECon_1SegNotLoopback, "Connector with only one segment is not flagged as a loopback segment.");
                 else if (base[0].Start.Address != base[0].End.Address)
-                    App.TraceEditEvent(TraceEventType.Verbose, EditEventID.L1901, "Start and end points of a loopback segment have different addresses.");
-                else if (base[0].Start.Anchor != Anchors.BlockBackRight)
-                    App.TraceEditEvent(TraceEventType.Verbose, EditEventID.L1902, "First point in loopback connector not anchored at BlockRightSide.");
-                else if (base[0].End.Anchor != Anchors.BlockBackTop)
-                    App.TraceEditEvent(TraceEventType.Verbose, EditEventID.L1903, "Second point in loopback connector anchored at BlockTop.");
+                    App.TraceEditEvent(TraceEventType.Verbose, EditEventID.FCECon_LoopbackToDiffBlock, "Start and end points of a loopback segment have different addresses.");
+                else if (base[0].Start.Anchor != Anchors.BlockRightSide)
+                    App.TraceEditEvent(TraceEventType.Verbose, EditEventID.FCECon_LoopbackStartNotRight, "First point in loopback connector not anchored at BlockRightSide.");
+                else if (base[0].End.Anchor != Anchors.BlockTop)
+                    App.TraceEditEvent(TraceEventType.Verbose, EditEventID.FCECon_LoopbackEndNotTop, "Second point in loopback connector anchored at BlockTop.");
             }
             else
             {
@@ -435,7 +435,7 @@ namespace TELRITRO.Brarara
                 {
                     if (base[srcSegmentIndex].Type == LineTypes.Normal ||
                         base[srcSegmentIndex].Type == LineTypes.DoLoop)
-                        App.TraceEditEvent(TraceEventType.Verbose, EditEventID.L1904, "Normal or DoLoop segment marked as a LoopBack.");
+                        App.TraceEditEvent(TraceEventType.Verbose, EditEventID.FCECon_LoopbackNot1Seg, "Normal or DoLoop segment marked as a LoopBack.");
 
                     // Every segment has to span exactly one step in its stated direction. The
                     // checks are chained, so only the first mismatch per segment is traced.
@@ -446,20 +446,20 @@ namespace TELRITRO.Brarara
                         base[srcSegmentIndex].End.Anchor);
 
                     if (Distance.Direction == Directions.None)
-                        App.TraceEditEvent(TraceEventType.Verbose, EditEventID.L1905, "Start and end point in a segment are not in a line.");
+                        App.TraceEditEvent(TraceEventType.Verbose, EditEventID.FCECon_SegPointsNotInLine, "Start and end point in a segment are not in a line.");
                     else if (Distance.Direction != base[srcSegmentIndex].Direction)
-                        App.TraceEditEvent(TraceEventType.Verbose, EditEventID.L1906, "Segment direction does not match actual direction.");
+                        App.TraceEditEvent(TraceEventType.Verbose, EditEventID.FCECon_SegDirectionWrong, "Segment direction does not match actual direction.");
                     else if (Distance.Segments == 0)
-                        App.TraceEditEvent(TraceEventType.Verbose, EditEventID.L1907, "Start and end point in a segment are the same point.");
+                        App.TraceEditEvent(TraceEventType.Verbose, EditEventID.FCECon_SegPointsSame, "Start and end point in a segment are the same point.");
                     else if (Distance.Segments != 1)
-                        App.TraceEditEvent(TraceEventType.Verbose, EditEventID.L1908, "Start and end points are further apart then one segment.");
+                        App.TraceEditEvent(TraceEventType.Verbose, EditEventID.FCECon_SegTooLong, "Start and end points are further apart then one segment.");
 
                     // Neighbouring segments have to meet: each End must equal the next Start. The
                     // last segment has no neighbour to compare with.
                     if (srcSegmentIndex < Count - 1)
                     {
                         if (base[srcSegmentIndex].End != base[srcSegmentIndex + 1].Start)
-                            App.TraceEditEvent(TraceEventType.Verbose, EditEventID.L1910, "End point of a segment is not the same as the start point of the next segment.");
+                            App.TraceEditEvent(TraceEventType.Verbose, EditEventID.FCECon_SegLinkBroken, "End point of a segment is not the same as the start point of the next segment.");
                     }
                 }
             }

@@ -4,7 +4,6 @@ using System.Drawing;
 
 using AppUtilities;
 using BusinessObjects;
-using FlashUpdater;
 
 namespace TELRITRO.Brarara
 {

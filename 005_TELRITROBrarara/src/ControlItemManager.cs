@@ -226,19 +226,19 @@ namespace TELRITRO.Brarara
                 {
                     switch (_Item.Action)
                     {
-                        case ControlItem.ActionTypes.StartIfOverflow:
-                        case ControlItem.ActionTypes.StopIfOverflow:
-                        case ControlItem.ActionTypes.RunIfOverflow:
-                        case ControlItem.ActionTypes.HoldIfOverflow:
+                        case ControlItem.ActionTypes.Increment:
+                        case ControlItem.ActionTypes.Decrement:
+                        case ControlItem.ActionTypes.Enable:
+                        case ControlItem.ActionTypes.Reenable:
                             _Item.Operand.TCField = TCFields.Preset;
                             break;
 
                         case ControlItem.ActionTypes.Start:
                         case ControlItem.ActionTypes.Stop:
-                        case ControlItem.ActionTypes.Run:
-                        case ControlItem.ActionTypes.Hold:
+                        case ControlItem.ActionTypes.Restart:
+                        case ControlItem.ActionTypes.Disable:
                         case ControlItem.ActionTypes.Reset:
-                            _Item.Operand.TCField = TCFields.AccumulatedTime;
+                            _Item.Operand.TCField = TCFields.Accumulator;
                             break;
 
                         // Any other action here means the action table offered one this switch
@@ -360,7 +360,7 @@ namespace TELRITRO.Brarara
                 // Only HSC indexes 0 and 1 are checked against the configuration; an HSC whose
                 // mode is Undefined is refused and focus stays in the entry so the user must pick
                 // another.
-                if (((_Item.Operand.LogicalIndex == 0) && (_Host.Project.Configuration.HSC[0].Mode == DeviceConfig.HSCModes.Undefined)) || ((_Item.Operand.LogicalIndex == 1) && (_Host.Project.Configuration.HSC[1].Mode == DeviceConfig.HSCModes.Undefined)))
+                if (((_Item.Operand.LogicalIndex == 0) && (_Host.Project.Configuration.HSC[0].Mode == DeviceConfig.HSCModes.Disabled)) || ((_Item.Operand.LogicalIndex == 1) && (_Host.Project.Configuration.HSC[1].Mode == DeviceConfig.HSCModes.Disabled)))
                 {
                     MessageBox.Show(string.Format(global::TELRITRO.Brarara.FlowChart_Resources.Error_BlockEdit_InvalidHSC, _Item.Operand.LogicalIndex));
                     diEntry.Focus();

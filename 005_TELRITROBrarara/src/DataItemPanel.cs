@@ -349,7 +349,7 @@ namespace TELRITRO.Brarara
             switch (dataType)
               {
               //BOOL
-              case DITypes.Inputs:
+              case DITypes.DIINPUT:
                   if (_ShowLogColumn
                     )
                     {
@@ -372,7 +372,7 @@ namespace TELRITRO.Brarara
                     ColumnIndex++;
                     }
                   break;
-              case DITypes.Outputs:
+              case DITypes.DIAOUT:
                   if (_ShowLogColumn
                     )
                     {
@@ -390,7 +390,7 @@ namespace TELRITRO.Brarara
                     ColumnIndex++;
                     }
                   break;
-              case DITypes.Memory:
+              case DITypes.DIFKEY:
               case DITypes.Markers:
                   if (_ShowLogColumn
                     )
@@ -502,8 +502,8 @@ namespace TELRITRO.Brarara
                   col.DisplayIndex = ColumnIndex;
                   // This view offers only the Pulse and FlashPulse subtypes. It is created here
                   // and disposed in IDisposable.Dispose through _OutputTypeComboColumn.
-                  col.DataSource = new DataView(_Project.SubTypeDT, @"ID=" + Convert.ToInt64(DISubTypes.Pulse).ToString() +
-                                                            @" OR ID=" + Convert.ToInt64(DISubTypes.FlashPulse).ToString(), String.Empty, DataViewRowState.CurrentRows);
+                  col.DataSource = new DataView(_Project.SubTypeDT, @"ID=" + Convert.ToInt64(DISubTypes.MSec).ToString() +
+                                                            @" OR ID=" + Convert.ToInt64(DISubTypes.HrsMinSec).ToString(), String.Empty, DataViewRowState.CurrentRows);
                   col.DisplayMember = @"Description";
                   col.ValueMember = @"ID";
                   col.DataPropertyName = @"SubType_ID";
@@ -534,7 +534,7 @@ namespace TELRITRO.Brarara
 
                   break;
 
-              case DITypes.Registers:
+              case DITypes.DIAIN:
                   if (_ShowLogColumn
                     )
                     {
@@ -739,9 +739,9 @@ namespace TELRITRO.Brarara
                   // _RegisterTypeComboColumn.
                   col.DataSource = new DataView(_Project.SubTypeDT, @"ID=" + Convert.ToInt64(DISubTypes.OnOff).ToString() +
                                                             @" OR ID=" + Convert.ToInt64(DISubTypes.Integer).ToString() +
-                                                            @" OR ID=" + Convert.ToInt64(DISubTypes.SintSignedDecimal1).ToString() +
-                                                            @" OR ID=" + Convert.ToInt64(DISubTypes.SintSignedDecimal2).ToString() +
-                                                            @" OR ID=" + Convert.ToInt64(DISubTypes.SintSignedDecimal3).ToString() +
+                                                            @" OR ID=" + Convert.ToInt64(DISubTypes.Date).ToString() +
+                                                            @" OR ID=" + Convert.ToInt64(DISubTypes.Time).ToString() +
+                                                            @" OR ID=" + Convert.ToInt64(DISubTypes.DayOfWeek).ToString() +
                                                             @" OR ID=" + Convert.ToInt64(DISubTypes.HMS).ToString() +
                                                             @" OR ID=" + Convert.ToInt64(DISubTypes.Seconds).ToString(), String.Empty, DataViewRowState.CurrentRows);
                   col.DisplayMember = @"Description";
@@ -772,9 +772,9 @@ namespace TELRITRO.Brarara
                   break;
 
               //Unused ATM
-              case DITypes.TextRegisters:
+              case DITypes.DIMESSAGE:
                   break;
-              case DITypes.ExposedVariables:
+              case DITypes.DIHSC:
                   //Add
                   dataGrid1.Columns.Add(new DataGridViewComboBoxColumn());
 
@@ -1130,13 +1130,13 @@ namespace TELRITRO.Brarara
                 DataRowView drv = (DataRowView) grid.Rows[e.RowIndex + i].DataBoundItem;
                 DataItem di = new DataItem(drv.Row);
                 DataGridViewRow r = grid.Rows[e.RowIndex + i];
-                if (di.IsAttributeSet(DIAttributes.Preconfigured) || di.IsAttributeSet(DIAttributes.NonConfigurable))
+                if (di.IsAttributeSet(DIAttributes.SystemDI) || di.IsAttributeSet(DIAttributes.ReadOnly))
                 {
                     r.ReadOnly = true;
                     r.DefaultCellStyle.BackColor = Color.Snow;
                     r.DefaultCellStyle.ForeColor = Color.Gray;
                 }
-                else if (di.IsAttributeSet(DIAttributes.SkipAddress))
+                else if (di.IsAttributeSet(DIAttributes.NotEditable))
                 {
                     r.ReadOnly = true;
                     r.DefaultCellStyle.BackColor = Color.Snow;

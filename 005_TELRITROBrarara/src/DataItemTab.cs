@@ -176,16 +176,16 @@ namespace TELRITRO.Brarara
 
             switch (_type)
             {
-                case DITypes.DigitalIn:
+                case DITypes.DIINPUT:
                     break;
 
-                case DITypes.DigitalInVirtual:
+                case DITypes.DIFKEY:
                     break;
 
-                case DITypes.Number:
+                case DITypes.DIAIN:
                     break;
 
-                case DITypes.DigitalOutVirtual:
+                case DITypes.DIFLAG:
                     break;
 
                 case DITypes.DigitalOut:
@@ -301,7 +301,7 @@ namespace TELRITRO.Brarara
                     comboBoxColumn.AutoSizeMode = DataGridViewAutoSizeColumnMode.AllCells;
                     comboBoxColumn.DisplayIndex = i;
                     comboBoxColumn.DataSource = new DataView(_project.SubTypeDT,
-                                                             "ID=" + Convert.ToInt64(DISubTypes.Normal) + " OR ID=" + Convert.ToInt64(DISubTypes.CounterInt) + " OR ID=" + Convert.ToInt64(DISubTypes.TimerSeconds) + " OR ID=" + Convert.ToInt64(DISubTypes.ChangeOfState) + " OR ID=" + Convert.ToInt64(DISubTypes.TransitionPositive) + " OR ID=" + Convert.ToInt64(DISubTypes.TimerHMSRTC) + " OR ID=" + Convert.ToInt64(DISubTypes.TimerSecondsRTC),
+                                                             "ID=" + Convert.ToInt64(DISubTypes.Normal) + " OR ID=" + Convert.ToInt64(DISubTypes.CounterInt) + " OR ID=" + Convert.ToInt64(DISubTypes.Date) + " OR ID=" + Convert.ToInt64(DISubTypes.Time) + " OR ID=" + Convert.ToInt64(DISubTypes.DayOfWeek) + " OR ID=" + Convert.ToInt64(DISubTypes.TimerHMSRTC) + " OR ID=" + Convert.ToInt64(DISubTypes.TimerSecondsRTC),
                                                              String.Empty,
                                                              DataViewRowState.CurrentRows);
                     comboBoxColumn.DisplayMember = "Description";
@@ -328,13 +328,13 @@ namespace TELRITRO.Brarara
                     i++;
                     break;
 
-                case DITypes.Float:
+                case DITypes.DIAOUT:
                     break;
 
-                case DITypes.NumberVirtual:
+                case DITypes.DIMESSAGE:
                     break;
 
-                case DITypes.NanoCanBusOut:
+                case DITypes.DIHSC:
                     // == Attribute: SubType Editable
                     gridView.Columns.Add(new DataGridViewComboBoxColumn());
                     comboBoxColumn = (DataGridViewComboBoxColumn)gridView.Columns[i];
@@ -533,16 +533,16 @@ namespace TELRITRO.Brarara
                 // read-only points are also locked but shown in dark goldenrod so they can be told
                 // apart. All other rows are editable again, because a row could be re-added with
                 // different attributes.
-                if ((dataItem.IsAttributeSet(DIAttributes.SystemRO)) ||
-                    (dataItem.IsAttributeSet(DIAttributes.Hidden)) ||
-                    (dataItem.IsAttributeSet(DIAttributes.Lookup)))
+                if ((dataItem.IsAttributeSet(DIAttributes.SystemDI)) ||
+                    (dataItem.IsAttributeSet(DIAttributes.Unavailable)) ||
+                    (dataItem.IsAttributeSet(DIAttributes.ReadOnly)))
                 {
                     row.ReadOnly = true; //lock system use DataItems from editing
                     row.DefaultCellStyle.BackColor = Color.Snow;
                     row.DefaultCellStyle.ForeColor = Color.Gray;
 
                 }
-                else if (dataItem.IsAttributeSet(DIAttributes.EmbeddedRO))
+                else if (dataItem.IsAttributeSet(DIAttributes.NotEditable))
                 {
                     row.ReadOnly = true; //lock embedded use DataItems from editing
                     row.DefaultCellStyle.BackColor = Color.Snow;

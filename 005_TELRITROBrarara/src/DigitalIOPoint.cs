@@ -3,7 +3,7 @@ using System.Diagnostics;
 using System.Windows.Forms;
 using System.Drawing;
 
-using BusinessObjects.NanoSimulator;
+using static BusinessObjects.NanoSimulator;
 using BusinessObjects;
 
 using AppUtilities;

@@ -172,12 +172,12 @@ namespace TELRITRO.Brarara
 
         private void DlgConnectionSettings_HelpButtonClicked(object sender, CancelEventArgs e)
         {
-            Help.ShowHelp(_Host, App.HelpFile, HelpNavigator.TopicId, App.HelpKeywords[HelpID.FlashLoadCustomise]);
+            Help.ShowHelp(_Host, App.HelpFile, HelpNavigator.TopicId, App.HelpKeywords[HelpID.Dialog_ConnectionSettings]);
         }
 
         private void DlgConnectionSettings_HelpRequested(object sender, HelpEventArgs hlpevent)
         {
-            Help.ShowHelp(_Host, App.HelpFile, HelpNavigator.TopicId, App.HelpKeywords[HelpID.FlashLoadCustomise]);
+            Help.ShowHelp(_Host, App.HelpFile, HelpNavigator.TopicId, App.HelpKeywords[HelpID.Dialog_ConnectionSettings]);
         }
     }
 }

@@ -54,9 +54,9 @@ namespace TELRITRO.Brarara
             InitializeComponent();
 
             DataGridViewComboBoxColumn typeColumn = (DataGridViewComboBoxColumn)dgvParams.Columns[(int)GridCols.Type];
-            typeColumn.Items.Add(ExpressionOperand.ParamTypeDisplay[ExpressionOperand.ParamTypes.DIGITALFLAG]);
-            typeColumn.Items.Add(ExpressionOperand.ParamTypeDisplay[ExpressionOperand.ParamTypes.ANALOGTHRESHOLD]);
-            typeColumn.Items.Add(ExpressionOperand.ParamTypeDisplay[ExpressionOperand.ParamTypes.TIMEOVERRIDE]);
+            typeColumn.Items.Add(ExpressionOperand.ParamTypeDisplay[ExpressionOperand.ParamTypes.MapRequired]);
+            typeColumn.Items.Add(ExpressionOperand.ParamTypeDisplay[ExpressionOperand.ParamTypes.MapOptional]);
+            typeColumn.Items.Add(ExpressionOperand.ParamTypeDisplay[ExpressionOperand.ParamTypes.Local]);
 
             OffsetRequested = false;
         }
@@ -81,7 +81,7 @@ namespace TELRITRO.Brarara
             userPropertiesUI.Setup(host, block, _FlowChartEditor, this);
 
             // Standard method to pass the focus tab(s)
-            if (tab == EditDialogTab.EXPRESSION)
+            if (tab == EditDialogTab.Expression)
                 tabControl.SelectTab("tabExpression");
             else
                 tabControl.SelectTab("tabProperties");
@@ -107,13 +107,13 @@ namespace TELRITRO.Brarara
 
             switch (_Block.FlowChart.Type)
             {
-                case ChartTypes.ACTION:
+                case ChartTypes.ActionObj:
                     Text = "Begin Action Object";
                     break;
-                case ChartTypes.TEST:
+                case ChartTypes.TestObj:
                     Text = "Begin Test Object";
                     break;
-                case ChartTypes.TASK:
+                case ChartTypes.TaskChart:
                     Text = "Begin Task Object";
                     break;
             }
@@ -296,12 +296,12 @@ namespace TELRITRO.Brarara
         #region Help
         private void DlgEditBegin_HelpButtonClicked(object sender, CancelEventArgs e)
         {
-            Help.ShowHelp(_Host, App.HelpFile, HelpNavigator.TopicId, App.HelpKeywords[HelpID.EditBeginObject]);
+            Help.ShowHelp(_Host, App.HelpFile, HelpNavigator.TopicId, App.HelpKeywords[HelpID.Dialog_BeginBlock]);
         }
 
         private void DlgEditBegin_HelpRequested(object sender, HelpEventArgs hlpevent)
         {
-            Help.ShowHelp(_Host, App.HelpFile, HelpNavigator.TopicId, App.HelpKeywords[HelpID.EditBeginObject]);
+            Help.ShowHelp(_Host, App.HelpFile, HelpNavigator.TopicId, App.HelpKeywords[HelpID.Dialog_BeginBlock]);
         }
         #endregion
     }

@@ -621,7 +621,7 @@ namespace TELRITRO.Brarara
 		/// </summary>
 		private bool IsIntegerTimerCounter(ExpressionOperand operand)
 		{
-			return (operand.DiType == DITypes.diTimerDI && (operand.DiSubType == DISubTypes.diReadOnly || operand.DiSubType == DISubTypes.diProgram));
+			return (operand.DiType == DITypes.diTimerDI && (operand.DiSubType == DISubTypes.Counter_OLD || operand.DiSubType == DISubTypes.diProgram));
 		}
 
 		private void ResetFirstGroup()
@@ -1285,12 +1285,12 @@ namespace TELRITRO.Brarara
 		//HandleHelpRequests
 		private void DlgEditCompare_HelpButtonClicked(object sender, System.ComponentModel.CancelEventArgs e)
 		{
-			Help.ShowHelp(_Host, App.HelpFile, HelpNavigator.TopicId, App.HelpKeywords[HelpID.EditBlockCompareExp]);
+			Help.ShowHelp(_Host, App.HelpFile, HelpNavigator.TopicId, App.HelpKeywords[HelpID.Dialog_CompareBlock]);
 		}
 
 		private void DlgEditCompare_HelpRequested(object sender, HelpEventArgs hlpevent)
 		{
-			Help.ShowHelp(_Host, App.HelpFile, HelpNavigator.TopicId, App.HelpKeywords[HelpID.EditBlockCompareExp]);
+			Help.ShowHelp(_Host, App.HelpFile, HelpNavigator.TopicId, App.HelpKeywords[HelpID.Dialog_CompareBlock]);
 		}
 		#endregion
 

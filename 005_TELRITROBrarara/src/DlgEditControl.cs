@@ -151,7 +151,7 @@ namespace TELRITRO.Brarara
             _StartingExpressionStr = block.ExpressionStr;
             userPropertiesUI.Setup(host, block, _FlowChartEditor, this);
 
-            if (tab == EditDialogTab.tabEditExpression)
+            if (tab == EditDialogTab.Expression)
                 tabControl.SelectTab("tabExpression");
             else
                 tabControl.SelectTab("tabProperties");
@@ -416,13 +416,13 @@ namespace TELRITRO.Brarara
         private void DlgEditControl_HelpButtonClicked(object sender, System.ComponentModel.CancelEventArgs e)
         {
             // The help button and F1 both open the same control dialog topic.
-            Help.ShowHelp(_Host, App.HelpFile, HelpNavigator.TopicId, App.HelpKeywords[HelpID.ControlDialog]);
+            Help.ShowHelp(_Host, App.HelpFile, HelpNavigator.TopicId, App.HelpKeywords[HelpID.Dialog_ControlBlock]);
         }
 
 
         private void DlgEditControl_HelpRequested(object sender, HelpEventArgs hlpevent)
         {
-            Help.ShowHelp(_Host, App.HelpFile, HelpNavigator.TopicId, App.HelpKeywords[HelpID.ControlDialog]);
+            Help.ShowHelp(_Host, App.HelpFile, HelpNavigator.TopicId, App.HelpKeywords[HelpID.Dialog_ControlBlock]);
         }
 
 

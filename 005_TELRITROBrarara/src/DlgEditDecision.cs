@@ -764,17 +764,17 @@ namespace TELRITRO.Brarara
 		private void DlgEditDecision_HelpButtonClicked(object sender, CancelEventArgs e)
 		{
 			if (_Block.Type == BlockTypes.Enable)
-				Help.ShowHelp(_Host, App.HelpFile, HelpNavigator.TopicId, App.HelpKeywords[HelpID.DlgEditEnable]);
+				Help.ShowHelp(_Host, App.HelpFile, HelpNavigator.TopicId, App.HelpKeywords[HelpID.Dialog_EnableBlock]);
 			else
-				Help.ShowHelp(_Host, App.HelpFile, HelpNavigator.TopicId, App.HelpKeywords[HelpID.DlgEditDecision]);
+				Help.ShowHelp(_Host, App.HelpFile, HelpNavigator.TopicId, App.HelpKeywords[HelpID.Dialog_DecisionBlock]);
 		}
 
 		private void DlgEditDecision_HelpRequested(object sender, HelpEventArgs hlpevent)
 		{
 			if (_Block.Type == BlockTypes.Enable)
-				Help.ShowHelp(_Host, App.HelpFile, HelpNavigator.TopicId, App.HelpKeywords[HelpID.DlgEditEnable]);
+				Help.ShowHelp(_Host, App.HelpFile, HelpNavigator.TopicId, App.HelpKeywords[HelpID.Dialog_EnableBlock]);
 			else
-				Help.ShowHelp(_Host, App.HelpFile, HelpNavigator.TopicId, App.HelpKeywords[HelpID.DlgEditDecision]);
+				Help.ShowHelp(_Host, App.HelpFile, HelpNavigator.TopicId, App.HelpKeywords[HelpID.Dialog_DecisionBlock]);
 		}
 
 		#region Designer Generated Code

@@ -839,7 +839,7 @@ namespace TELRITRO.Brarara
         /// </summary>
         private void DlgEditCalc_HelpButtonClicked(object sender, CancelEventArgs e)
         {
-            Help.ShowHelp(_Host, App.HelpFile, HelpNavigator.TopicId, App.HelpKeywords[HelpID.Expression]);
+            Help.ShowHelp(_Host, App.HelpFile, HelpNavigator.TopicId, App.HelpKeywords[HelpID.Dialog_MathBlock]);
         } // DlgEditCalc_HelpButtonClicked ...
 
         /// <summary>
@@ -848,7 +848,7 @@ namespace TELRITRO.Brarara
         /// </summary>
         private void DlgEditCalc_HelpRequested(object sender, HelpEventArgs hlpevent)
         {
-            Help.ShowHelp(_Host, App.HelpFile, HelpNavigator.TopicId, App.HelpKeywords[HelpID.Expression]);
+            Help.ShowHelp(_Host, App.HelpFile, HelpNavigator.TopicId, App.HelpKeywords[HelpID.Dialog_MathBlock]);
         } // DlgEditCalc_HelpRequested ...
 
         /// <summary>

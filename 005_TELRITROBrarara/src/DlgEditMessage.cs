@@ -82,7 +82,7 @@ namespace TELRITRO.Brarara
 			userPropertiesUI.Setup(host, block, _FlowChartEditor, this);
 
 			//=========================================== Select starting tab
-			if (tab == EditDialogTab.BlockText)
+			if (tab == EditDialogTab.Expression)
 				tabControl.SelectTab("tabExpression"); 
 			else
 				tabControl.SelectTab("tabProperties");
@@ -230,12 +230,12 @@ namespace TELRITRO.Brarara
 		#region Help
 		private void DlgEditMessage_HelpButtonClicked(object sender, System.ComponentModel.CancelEventArgs e)
 		{
-			Help.ShowHelp(_Host, App.HelpFile, HelpNavigator.TopicId, App.HelpKeywords[HelpID.HELP_MESSAGE_OBJECT]);
+			Help.ShowHelp(_Host, App.HelpFile, HelpNavigator.TopicId, App.HelpKeywords[HelpID.Dialog_MessageBlock]);
 		}
 
 		private void DlgEditMessage_HelpRequested(object sender, System.Windows.Forms.HelpEventArgs hlpevent)
 		{
-			Help.ShowHelp(_Host, App.HelpFile, HelpNavigator.TopicId, App.HelpKeywords[HelpID.HELP_MESSAGE_OBJECT]);
+			Help.ShowHelp(_Host, App.HelpFile, HelpNavigator.TopicId, App.HelpKeywords[HelpID.Dialog_MessageBlock]);
 		}
 		#endregion
 

@@ -8,7 +8,6 @@ using System.Collections.Generic;
 
 using BusinessObjects;
 using AppUtilities;
-using FlashUpdater;
 
 #endregion
 
@@ -1331,12 +1330,12 @@ namespace TELRITRO.Brarara
 		}
 		private void DlgEditMoveHelpButtonClicked(object sender, System.ComponentModel.CancelEventArgs e)
 		{
-			Help.ShowHelp( _Host , App.HelpFile , HelpNavigator.TopicId, App.HelpKeywords [HelpID.Move_Block] ) ;
+			Help.ShowHelp( _Host , App.HelpFile , HelpNavigator.TopicId, App.HelpKeywords [HelpID.Dialog_MoveBlock] ) ;
 		}
 
 		private void DlgEditMoveHelpRequested(object sender, HelpEventArgs hlpevent)
 		{
-			Help.ShowHelp( _Host , App.HelpFile , HelpNavigator.TopicId, App.HelpKeywords [HelpID.Move_Block] ) ;
+			Help.ShowHelp( _Host , App.HelpFile , HelpNavigator.TopicId, App.HelpKeywords [HelpID.Dialog_MoveBlock] ) ;
 		}
 		#endregion
 

@@ -44,12 +44,12 @@ namespace TELRITRO.Brarara
                 btnOK.Text=Nano_Resources.DlgEnterValue_Enter;
             }
             _Operand = new ExpressionOperand(_Project,_Errors) { DiType = DITypes.Constant,DiSubType=diSubType };
-            if (diType==DITypes.Metering && diSubType==DISubTypes.Integer)
+            if (diType==DITypes.DIAOUT && diSubType==DISubTypes.Integer)
             {
                 _Operand.MinIntegerValue=App.Min_IntValue;
                 _Operand.MaxIntegerValue=App.Max_IntValue;
             }
-            else if (diType==DITypes.ControlProgram && diSubType==DISubTypes.Integer)
+            else if (diType==DITypes.DITMRCNTR && diSubType==DISubTypes.Integer)
             {
                 // Control program integers may not be negative.
                 _Operand.MinIntegerValue = 0;

@@ -70,7 +70,7 @@ namespace TELRITRO.Brarara
             lblProjectIsLoading.Visible = true;
 
             // Load the new project.
-            _SourceProject = new Project(Modes.Runtime);
+            _SourceProject = new Project(Modes.Existing);
             _SourceProject.FileName = SourceFile;
             Cursor.Current = Cursors.WaitCursor;
             _SourceProject.Load();
@@ -833,13 +833,13 @@ namespace TELRITRO.Brarara
 
         private void DlgFlowChartImport_HelpButtonClicked(object sender, System.ComponentModel.CancelEventArgs e)
         {
-            Help.ShowHelp(_Host, App.HelpFile, HelpNavigator.TopicId, App.HelpKeywords[HelpID.HelpDIImport]);
+            Help.ShowHelp(_Host, App.HelpFile, HelpNavigator.TopicId, App.HelpKeywords[HelpID.Dialog_ImportFlowcharts]);
 
         }
 
         private void DlgFlowChartImport_HelpRequested(object sender, HelpEventArgs hlpevent)
         {
-            Help.ShowHelp(_Host, App.HelpFile, HelpNavigator.TopicId, App.HelpKeywords[HelpID.HelpDIImport]);
+            Help.ShowHelp(_Host, App.HelpFile, HelpNavigator.TopicId, App.HelpKeywords[HelpID.Dialog_ImportFlowcharts]);
         }
 
         private void treeViewFlowcharts_AfterCheck(object sender, TreeViewEventArgs e)

@@ -1109,12 +1109,12 @@ namespace TELRITRO.Brarara
             // we get the right mapping. We use the FlowChartManager's topic
             // number but resolved through the main window's help file pointer.
 
-            Help.ShowHelp(_Host,App.HelpFile,HelpNavigator.TopicId,App.HelpKeywords[HelpID.FlowChartExplorer]);
+            Help.ShowHelp(_Host,App.HelpFile,HelpNavigator.TopicId,App.HelpKeywords[HelpID.Dialog_FlowchartManager]);
             }
 
         private void DlgFlowChartManager_HelpRequested(object sender,HelpEventArgs hlpevent)
             {
-            Help.ShowHelp(_Host,App.HelpFile,HelpNavigator.TopicId,App.HelpKeywords[HelpID.FlowChartExplorer]);
+            Help.ShowHelp(_Host,App.HelpFile,HelpNavigator.TopicId,App.HelpKeywords[HelpID.Dialog_FlowchartManager]);
             }
         #endregion
 

@@ -184,13 +184,13 @@ namespace TELRITRO.Brarara
         private void DlgGetNanoPassword_HelpButtonClicked(object sender, CancelEventArgs e)
         {
             Help.ShowHelp(_Host, App.HelpFile, HelpNavigator.TopicId               // Display HTML help file.
-                , App.HelpKeywords[HelpID.GetPassword]);
+                , App.HelpKeywords[HelpID.Dialog_Protection]);
         }
 
         private void DlgGetNanoPassword_HelpRequested(object sender, HelpEventArgs hlpevent)
         {
             Help.ShowHelp(_Host, App.HelpFile, HelpNavigator.TopicId               // Display HTML help file.
-                , App.HelpKeywords[HelpID.GetPassword]);
+                , App.HelpKeywords[HelpID.Dialog_Protection]);
         }
 
         /// <summary>

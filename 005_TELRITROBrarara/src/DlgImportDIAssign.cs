@@ -81,7 +81,7 @@ namespace TELRITRO.Brarara
                 // Listed only if the subtype is 0 or matches, or if it is an ID item that is not a
                 // pending import and has no cross-references.
                 if ((d.SubType == 0) || (d.SubType == _SrcDI.SubType)
-                    || ((d.Type == DITypes.ID) && (!bImpDI) && (_Project.XRef.GetReferences(d).Length == 0)))
+                    || ((d.Type == DITypes.DIINPUT) && (!bImpDI) && (_Project.XRef.GetReferences(d).Length == 0)))
                 {
                     _DIText[_DICount] = d.DisplayText;
                     // Keeps the slot number, since skipped slots make the list index differ. If

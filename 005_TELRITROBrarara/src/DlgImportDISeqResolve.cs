@@ -93,8 +93,8 @@ namespace TELRITRO.Brarara
 
             // int, logic and timer types carry subtypes: existing items with a
             // different subtype can neither be used nor overwritten
-            if (!(_SrcDILo.Type != DITypes.INT && _SrcDILo.Type != DITypes.LOGIC) ||
-                _SrcDILo.Type == DITypes.TIMER)
+            if (!(_SrcDILo.Type != DITypes.DIREGISTER && _SrcDILo.Type != DITypes.DIOUTPUT) ||
+                _SrcDILo.Type == DITypes.DITMRCNTR)
             {
                 DataItem srcDI = new DataItem(srcProject, _SrcDILo.Logical_ID);
                 DataItem dstDI = new DataItem(project, _SrcDILo.Logical_ID);
@@ -115,7 +115,7 @@ namespace TELRITRO.Brarara
             }
 
             // Int and analog sequences are never offered dynamic assignment.
-            if (_SrcDILo.Type == DITypes.INT || _SrcDILo.Type == DITypes.ANALOG)
+            if (_SrcDILo.Type == DITypes.DIREGISTER || _SrcDILo.Type == DITypes.ANALOG)
                 btnDynAsg.Enabled = false;
         }
 

@@ -727,7 +727,7 @@ namespace TELRITRO.Brarara
                                     Nano_Resources.MsgBox_StartupDialog, MessageBoxButtons.OK, MessageBoxIcon.Information);
                                 return;
                             }
-                            _NanoDevice.SetLockMode((int)getPW.EnteredPassword, 0, DeviceStatus.LockMode.Unlocked);
+                            _NanoDevice.SetLockMode((int)getPW.EnteredPassword, 0, DeviceStatus.LockMode.UnLock);
                         }
                     } //if
                     _Results = System.Windows.Forms.DialogResult.OK;
@@ -1051,12 +1051,12 @@ namespace TELRITRO.Brarara
 
         private void DlgNanoConnectionManager_HelpButtonClicked(object sender, CancelEventArgs e)
         {
-            Help.ShowHelp(_Host, App.HelpFile, HelpNavigator.TopicId, App.HelpKeywords[HelpID.ConnectionManagerDialog]);
+            Help.ShowHelp(_Host, App.HelpFile, HelpNavigator.TopicId, App.HelpKeywords[HelpID.Dialog_ConnectionManager]);
         } //DlgNanoConnectionManager_HelpButtonClicked
 
         private void DlgNanoConnectionManager_HelpRequested(object sender, HelpEventArgs hlpevent)
         {
-            Help.ShowHelp(_Host, App.HelpFile, HelpNavigator.TopicId, App.HelpKeywords[HelpID.ConnectionManagerDialog]);
+            Help.ShowHelp(_Host, App.HelpFile, HelpNavigator.TopicId, App.HelpKeywords[HelpID.Dialog_ConnectionManager]);
         } //DlgNanoConnectionManager_HelpRequested
 
         #endregion

@@ -16,13 +16,13 @@ namespace TELRITRO.Brarara
         /// </summary>
         private static readonly DITypes[] _TypeList = new DITypes[]
             {
-                DITypes.Analog,
-                DITypes.GuidanceAnalog,
-                DITypes.Digital,
-                DITypes.GuidanceBarChart,
-                DITypes.GuidanceFillArea,
-                DITypes.GuidanceFillLevel,
-                DITypes.GuidancePeakHold
+                DITypes.DIAIN,
+                DITypes.DIAOUT,
+                DITypes.DIINPUT,
+                DITypes.DIOUTPUT,
+                DITypes.DIFLAG,
+                DITypes.DIREGISTER,
+                DITypes.DITMRCNTR
             };
 
         private FrmMain _Host;
@@ -258,7 +258,7 @@ namespace TELRITRO.Brarara
         #region Help
         private void DlgOffsetDataItems_HelpButtonClicked(object sender, System.ComponentModel.CancelEventArgs e)
         {
-            Help.ShowHelp(_Host, App.HelpFile, HelpNavigator.TopicId, App.HelpKeywords[HelpID.OffsetDataItems]);
+            Help.ShowHelp(_Host, App.HelpFile, HelpNavigator.TopicId, App.HelpKeywords[HelpID.Dialog_OffsetDataItems]);
             // Cancelling stops the form from entering its own context-help mode after the help
             // file has been opened.
             e.Cancel = true;
@@ -267,7 +267,7 @@ namespace TELRITRO.Brarara
 
         private void DlgOffsetDataItems_HelpRequested(object sender, HelpEventArgs hlpevent)
         {
-            Help.ShowHelp(_Host, App.HelpFile, HelpNavigator.TopicId, App.HelpKeywords[HelpID.OffsetDataItems]);
+            Help.ShowHelp(_Host, App.HelpFile, HelpNavigator.TopicId, App.HelpKeywords[HelpID.Dialog_OffsetDataItems]);
         }
         #endregion
 

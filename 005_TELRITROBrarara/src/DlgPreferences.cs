@@ -1214,12 +1214,12 @@ namespace TELRITRO.Brarara
         /// </summary>
         private void DlgPreferences_HelpButtonClicked(object sender, CancelEventArgs e)
         {
-            Help.ShowHelp(_Host, App.HelpFile, HelpNavigator.TopicId, App.HelpKeywords[HelpID.Preferences]);
+            Help.ShowHelp(_Host, App.HelpFile, HelpNavigator.TopicId, App.HelpKeywords[HelpID.Dialog_Preferences]);
         }
 
         private void DlgPreferences_HelpRequested(object sender, HelpEventArgs hlpevent)
         {
-            Help.ShowHelp(_Host, App.HelpFile, HelpNavigator.TopicId, App.HelpKeywords[HelpID.Preferences]);
+            Help.ShowHelp(_Host, App.HelpFile, HelpNavigator.TopicId, App.HelpKeywords[HelpID.Dialog_Preferences]);
         }
 
         #endregion

@@ -103,12 +103,12 @@ namespace TELRITRO.Brarara
 
 		private void DlgPreferencesSave_HelpButtonClicked(object sender, System.ComponentModel.CancelEventArgs e)
 		{
-			Help.ShowHelp(this, App.HelpFile, HelpNavigator.TopicId, App.HelpKeywords[HelpID.PreferencesSave]);
+			Help.ShowHelp(this, App.HelpFile, HelpNavigator.TopicId, App.HelpKeywords[HelpID.Dialog_PreferencesSave]);
 		}
 
 		private void DlgPreferencesSave_HelpRequested(object sender, System.Windows.Forms.HelpEventArgs hlpevent)
 		{
-			Help.ShowHelp(this, App.HelpFile, HelpNavigator.TopicId, App.HelpKeywords[HelpID.PreferencesSave]);
+			Help.ShowHelp(this, App.HelpFile, HelpNavigator.TopicId, App.HelpKeywords[HelpID.Dialog_PreferencesSave]);
 		}
 
 		#endregion

@@ -139,12 +139,12 @@ namespace TELRITRO.Brarara
 		private void DlgProjectMerge_HelpButtonClicked(object sender, System.ComponentModel.CancelEventArgs e)
 		{
 			// Help is parented to the host window passed to Setup, not to this dialog.
-			Help.ShowHelp(_Host, App.HelpFile, HelpNavigator.TopicId, App.HelpKeywords[HelpID.ProjectMerge]);
+			Help.ShowHelp(_Host, App.HelpFile, HelpNavigator.TopicId, App.HelpKeywords[HelpID.Dialog_Merge]);
 		}
 
 		private void DlgProjectMerge_HelpRequested(object sender, System.Windows.Forms.HelpEventArgs hlpevent)
 		{
-			Help.ShowHelp(_Host, App.HelpFile, HelpNavigator.TopicId, App.HelpKeywords[HelpID.ProjectMerge]);
+			Help.ShowHelp(_Host, App.HelpFile, HelpNavigator.TopicId, App.HelpKeywords[HelpID.Dialog_Merge]);
 		}
 
 		#endregion

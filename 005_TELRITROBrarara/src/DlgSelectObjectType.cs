@@ -33,7 +33,7 @@ namespace TELRITRO.Brarara
 			// Closing without pressing a button leaves Cancel and Undefined, so callers can tell
 			// that nothing was chosen.
 			DialogResult = DialogResult.Cancel;
-			ChartType = AppUtilities.ChartTypes.Undefined;
+			ChartType = AppUtilities.ChartTypes.None;
 		}
 
 		#endregion
@@ -54,14 +54,14 @@ namespace TELRITRO.Brarara
 		private void btnTestObject_Click(object sender, System.EventArgs e)
 		{
 			DialogResult = DialogResult.OK;
-			ChartType = AppUtilities.ChartTypes.ControllerTestObject;
+			ChartType = AppUtilities.ChartTypes.TestObj;
 			this.Close();
 		}
 
 		private void btnTaskObject_Click(object sender, System.EventArgs e)
 		{
 			DialogResult = DialogResult.OK;
-			ChartType = AppUtilities.ChartTypes.ControllerTaskShell;
+			ChartType = AppUtilities.ChartTypes.TaskChart;
 			this.Close();
 		}
 

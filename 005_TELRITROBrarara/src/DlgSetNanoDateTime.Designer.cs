@@ -106,12 +106,12 @@ namespace TELRITRO.Brarara
 		#region Dialog Help Events
 		private void DlgSetNanoDateTime_HelpButtonClicked(object sender, System.ComponentModel.CancelEventArgs e)
 		{
-			Help.ShowHelp(_Host, AppUtilities.App.HelpFile, HelpNavigator.TopicId, AppUtilities.App.HelpKeywords[AppUtilities.HelpID.aviListControllerTime]);
+			Help.ShowHelp(_Host, AppUtilities.App.HelpFile, HelpNavigator.TopicId, AppUtilities.App.HelpKeywords[AppUtilities.HelpID.Dialog_SetDateTime]);
 		}
 
 		private void DlgSetNanoDateTime_HelpRequested(object sender, System.Windows.Forms.HelpEventArgs hlpevent)
 		{
-			Help.ShowHelp(_Host, AppUtilities.App.HelpFile, HelpNavigator.TopicId, AppUtilities.App.HelpKeywords[AppUtilities.HelpID.aviListControllerTime]);
+			Help.ShowHelp(_Host, AppUtilities.App.HelpFile, HelpNavigator.TopicId, AppUtilities.App.HelpKeywords[AppUtilities.HelpID.Dialog_SetDateTime]);
 		}
 		#endregion
 

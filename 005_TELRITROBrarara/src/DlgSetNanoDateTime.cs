@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using AppUtilities;
 using Microsoft.VisualBasic.CompilerServices;
-using TELRITRO.Brarara.BusinessObjects;
 
 namespace TELRITRO.Brarara
 {

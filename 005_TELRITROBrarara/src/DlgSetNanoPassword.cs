@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 using AppUtilities;
-using TELRITRO.Devices.Nano;
 using System.Media;
 using System.Globalization;
 
@@ -278,12 +277,12 @@ namespace TELRITRO.Brarara
         private void DlgSetNanoPassword_HelpButtonClicked(object sender, System.ComponentModel.CancelEventArgs e)
         {
             // Both help routes open the same topic, parented to the host set in Setup.
-            Help.ShowHelp(_Host, App.HelpFile, HelpNavigator.TopicId, App.HelpKeywords[HelpID.FlowNano_ConnectWarning]);
+            Help.ShowHelp(_Host, App.HelpFile, HelpNavigator.TopicId, App.HelpKeywords[HelpID.Dialog_Protection]);
         }
 
         private void DlgSetNanoPassword_HelpRequested(object sender, HelpEventArgs hlpevent)
         {
-            Help.ShowHelp(_Host, App.HelpFile, HelpNavigator.TopicId, App.HelpKeywords[HelpID.FlowNano_ConnectWarning]);
+            Help.ShowHelp(_Host, App.HelpFile, HelpNavigator.TopicId, App.HelpKeywords[HelpID.Dialog_Protection]);
         }
 
         #endregion help

@@ -195,12 +195,12 @@ namespace TELRITRO.Brarara
 
         private void DlgStartup_HelpButtonClicked(object sender, System.ComponentModel.CancelEventArgs e)
         {
-            Help.ShowHelp(this, App.HelpFile, HelpNavigator.TopicId, App.HelpKeywords[HelpID.BraraRa_Startup_Form]);
+            Help.ShowHelp(this, App.HelpFile, HelpNavigator.TopicId, App.HelpKeywords[HelpID.Dialog_StartUp]);
         }
 
         private void DlgStartup_HelpRequested(object sender, HelpEventArgs hlpevent)
         {
-            Help.ShowHelp(this, App.HelpFile, HelpNavigator.TopicId, App.HelpKeywords[HelpID.BraraRa_Startup_Form]);
+            Help.ShowHelp(this, App.HelpFile, HelpNavigator.TopicId, App.HelpKeywords[HelpID.Dialog_StartUp]);
         }
 
         private void DlgStartup_KeyDown(object sender, KeyEventArgs e)

@@ -1,6 +1,6 @@
 using System.Drawing;
 using System.Resources;
-using TELRITRO.AppUtilities;
+using AppUtilities;
 
 
 namespace TELRITRO.Brarara

@@ -8,10 +8,9 @@ using System.Media;
 using System.Text;
 using System.Windows.Forms;
 using Microsoft.VisualBasic;
-using TELRITRO.BusinessObjects;
-using TELRITRO.AppUtilities;
+using BusinessObjects;
+using AppUtilities;
 using TELRITRO.Brarara;
-using TELRITRO;
 namespace TELRITRO.Brarara
 {
     /// <summary>

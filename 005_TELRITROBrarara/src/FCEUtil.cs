@@ -133,7 +133,7 @@ namespace TELRITRO.Brarara
         internal static bool OnTheHorizontalCenter(Anchors TargetAnchor)
         {
             // The middle row. RightIcon counts here, but TopIcon does not.
-            return (TargetAnchor == Anchors.Left || TargetAnchor == Anchors.Center || TargetAnchor == Anchors.Right || TargetAnchor == Anchors.RightIcon);
+            return (TargetAnchor == Anchors.Left || TargetAnchor == Anchors.Center || TargetAnchor == Anchors.Right || TargetAnchor == Anchors.BlockRightSide);
         }
 
         /// Check if a given Anchor should be considered to be in the vertical center
@@ -148,7 +148,7 @@ namespace TELRITRO.Brarara
         internal static bool OnTheVerticalCenter(Anchors TargetAnchor)
         {
             // The middle column. TopIcon and RightCenter count here.
-            return (TargetAnchor == Anchors.TopCenter || TargetAnchor == Anchors.Center || TargetAnchor == Anchors.BottomCenter || TargetAnchor == Anchors.TopIcon || TargetAnchor == Anchors.RightCenter);
+            return (TargetAnchor == Anchors.TopCenter || TargetAnchor == Anchors.Center || TargetAnchor == Anchors.BottomCenter || TargetAnchor == Anchors.BlockTop || TargetAnchor == Anchors.BlockRightBottomSide);
         }
 
         /// <summary>
@@ -227,7 +227,7 @@ namespace TELRITRO.Brarara
             // unknown anchors give -1 and do not throw, unlike SubCol.
             switch (anchor)
             {
-                case Anchors.NotSet:
+                case Anchors.None:
                     return -1;
                 case Anchors.TopLeft:
                 case Anchors.TopCenter:
@@ -237,17 +237,17 @@ namespace TELRITRO.Brarara
                 case Anchors.Left:
                 case Anchors.Right:
                 case Anchors.Center:
-                case Anchors.TopIcon:
-                case Anchors.RightIcon:
-                case Anchors.RungBorder:
+                case Anchors.BlockTop:
+                case Anchors.BlockRightSide:
+                case Anchors.BlockBottom:
                     return 1;
                 case Anchors.BottomLeft:
                 case Anchors.BottomCenter:
                 // RightCenter and LeftCenter count as the bottom third here, while SubCol puts
                 // them in the middle column.
                 case Anchors.BottomRight:
-                case Anchors.RightCenter:
-                case Anchors.LeftCenter:
+                case Anchors.BlockRightBottomSide:
+                case Anchors.BlockLeftSide:
                     // Handle row 2:
                     return 2;
                 default:
@@ -271,18 +271,18 @@ namespace TELRITRO.Brarara
                 case Anchors.TopCenter:
                 case Anchors.Center:
                 case Anchors.BottomCenter:
-                case Anchors.LeftCenter:
-                case Anchors.RightCenter:
-                case Anchors.TopIcon:
-                case Anchors.RightIcon:
-                case Anchors.RungBorder:
+                case Anchors.BlockLeftSide:
+                case Anchors.BlockRightBottomSide:
+                case Anchors.BlockTop:
+                case Anchors.BlockRightSide:
+                case Anchors.BlockBottom:
                     return 1;
                 case Anchors.TopRight:
                 case Anchors.Right:
                 case Anchors.BottomRight:
                     // Handle Col 2:
                     return 2;
-                case Anchors.NotSet:
+                case Anchors.None:
                     throw new Exception("FC.SubCol: Invalid anchor!");
                 default:
                     throw new Exception("FC.SubCol: Invalid anchor!");
@@ -352,7 +352,7 @@ namespace TELRITRO.Brarara
         {
             // NotSet gives -1 from SubRow and throws in SubCol, so it has to be filtered out here,
             // before any arithmetic.
-            if (startAnchor == Anchors.NotSet || endAnchor == Anchors.NotSet)
+            if (startAnchor == Anchors.None || endAnchor == Anchors.None)
             {
                 return Measurement.NullRoute;
             }
@@ -360,12 +360,12 @@ namespace TELRITRO.Brarara
             {
                 // Inside one cell, BottomCenter to TopIcon and BottomCenter to RungBorder are not
                 // measured as a distance and are returned as NullRoute.
-                if (startAnchor == Anchors.BottomCenter & endAnchor == Anchors.TopIcon)
+                if (startAnchor == Anchors.BottomCenter & endAnchor == Anchors.BlockTop)
                 {
                     return Measurement.NullRoute;
                 }
 
-                if (startAnchor == Anchors.BottomCenter && endAnchor == Anchors.RungBorder)
+                if (startAnchor == Anchors.BottomCenter && endAnchor == Anchors.BlockBottom)
                 {
                     return Measurement.NullRoute;
                 }
@@ -666,16 +666,16 @@ namespace TELRITRO.Brarara
                             returnList.Add(currSegment);
                         break;
                     case MouseSegments.BlockTop_Top:
-                        if ((currSegment.Start.Anchor == Anchors.TopCenter && currSegment.End.Anchor == Anchors.TopIcon) || (currSegment.End.Anchor == Anchors.TopCenter && currSegment.Start.Anchor == Anchors.TopIcon))
+                        if ((currSegment.Start.Anchor == Anchors.TopCenter && currSegment.End.Anchor == Anchors.BlockTop) || (currSegment.End.Anchor == Anchors.TopCenter && currSegment.Start.Anchor == Anchors.BlockTop))
                             returnList.Add(currSegment);
                         break;
                     case MouseSegments.BlockRightSide_Right:
                         // Only the RightIcon-to-Right direction is matched here, not the reverse.
-                        if ((currSegment.Start.Anchor == Anchors.RightIcon && currSegment.End.Anchor == Anchors.Right))
+                        if ((currSegment.Start.Anchor == Anchors.BlockRightSide && currSegment.End.Anchor == Anchors.Right))
                             returnList.Add(currSegment);
                         break;
                     case MouseSegments.LoopBack:
-                        if (currSegment.Type == LineTypes.DoubleBack)
+                        if (currSegment.Type == LineTypes.LoopBack)
                         {
                             returnList.Add(currSegment);
                             // Returns after the first DoubleBack segment, so at most one is
@@ -703,7 +703,7 @@ namespace TELRITRO.Brarara
         internal static void StraightLine(int ConnectorNumber, Cells cells, List<Segment> SegmentList, Directions Direction, LineTypes Type, BlockAddress StartAddress, Anchors StartAnchor, BlockAddress EndAddress, Anchors EndAnchor)
         {
             Anchors localAnchor = StartAnchor;
-            Anchors localAdjacentAnchor = Anchors.NotSet;
+            Anchors localAdjacentAnchor = Anchors.None;
 
             BlockAddress newDestination = new BlockAddress(StartAddress.Row, StartAddress.Col);
 
@@ -801,7 +801,7 @@ namespace TELRITRO.Brarara
                                 // block to Center.
                                 if (Occupied)
                                 {
-                                    return Anchors.RightIcon;
+                                    return Anchors.BlockRightSide;
                                 }
                                 else
                                 {
@@ -811,7 +811,7 @@ namespace TELRITRO.Brarara
                                 return Anchors.BottomCenter;
                             // RightIcon is handled only for Left moves, and TopIcon only for Down
                             // moves. Any other icon or direction pair throws.
-                            case Anchors.RightIcon:
+                            case Anchors.BlockRightSide:
                                 return Anchors.Center;
                             default:
                                 throw new Exception("FrmFlowChartEditor.AdjacentAnchor: Invalid Anchor passed");
@@ -856,7 +856,7 @@ namespace TELRITRO.Brarara
                             case Anchors.TopCenter:
                                 if (Occupied)
                                 {
-                                    return Anchors.TopIcon;
+                                    return Anchors.BlockTop;
                                 }
                                 else
                                 {
@@ -872,7 +872,7 @@ namespace TELRITRO.Brarara
                                 return Anchors.BottomRight;
                             case Anchors.BottomRight:
                                 return Anchors.TopRight;
-                            case Anchors.TopIcon:
+                            case Anchors.BlockTop:
                                 return Anchors.Center;
                             default:
                                 throw new Exception("FrmFlowChartEditor.AdjacentAnchor: Invalid Anchor passed");

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
-using TELRITRO.AppUtilities;
-using TELRITRO.BusinessObjects;
+using AppUtilities;
+using BusinessObjects;
 using GDI = System.Drawing;
 using Drawing2D = System.Drawing.Drawing2D;
 namespace TELRITRO.Brarara {
@@ -317,7 +317,7 @@ namespace TELRITRO.Brarara {
             g.SmoothingMode = Drawing2D.SmoothingMode.Default;
             // The line from the TopMiddle anchor down to the shape top is drawn after smoothing is
             // reset, so it stays a crisp vertical pixel line.
-            g.DrawLine(_DrawingCache.BlockEdgePen, DrawingMetrics.AnchorPoints[(Int32)Anchors.TopMiddle].X, DrawingMetrics.AnchorPoints[(Int32)Anchors.TopMiddle].Y, DrawingMetrics.AnchorPoints[(Int32)Anchors.TopMiddle].X, DrawingMetrics.EnableTopStart.Y);
+            g.DrawLine(_DrawingCache.BlockEdgePen, DrawingMetrics.AnchorPoints[(Int32)Anchors.TopCenter].X, DrawingMetrics.AnchorPoints[(Int32)Anchors.TopCenter].Y, DrawingMetrics.AnchorPoints[(Int32)Anchors.TopCenter].X, DrawingMetrics.EnableTopStart.Y);
         }
 
         /// <summary>
@@ -406,7 +406,7 @@ namespace TELRITRO.Brarara {
             // and No on the right. Otherwise No is at the bottom and Yes on the right. The labels,
             // the connections and the monitor states are all swapped together so they stay
             // matched.
-            if (yesFlag.SourceAnchor == Anchors.South) {
+            if (yesFlag.SourceAnchor == Anchors.BottomCenter) {
                 BottomSideLabel = FlowChart_Resources.Label_Yes;
                 RightSideLabel = FlowChart_Resources.Label_No;
                 BottomSide = yesFlag;
@@ -507,7 +507,7 @@ namespace TELRITRO.Brarara {
             // While blocks get two extra vertical lines from the top edge ends down to the bottom
             // edge ends, which sets them apart from a plain decision. The lines use the unshifted
             // bottom Y, so they do not follow block height.
-            if (targetBlock.Type == BlockTypes.While) {
+            if (targetBlock.Type == BlockTypes.Compare) {
                 g.DrawLine(_DrawingCache.BlockEdgePen,
                         DrawingMetrics.DiamondRightTopEnd.X,
                         DrawingMetrics.DiamondRightTopEnd.Y,
@@ -585,7 +585,7 @@ namespace TELRITRO.Brarara {
 
             GDI.Brush lineBrush = _DrawingCache.LineBrush;
             // The arrowhead points down into the TopMiddle anchor. It is never drawn as selected.
-            DrawPermanentLineEnd(g, Directions.Down, DrawingMetrics.AnchorPoints[(Int32)Anchors.TopMiddle], loopLinePen, lineBrush, false);
+            DrawPermanentLineEnd(g, Directions.Down, DrawingMetrics.AnchorPoints[(Int32)Anchors.TopCenter], loopLinePen, lineBrush, false);
 
             // For DoLoop, Yes is fixed at the bottom and No on the right. Only the labels are
             // drawn on the right; there is no right connector line.
@@ -664,19 +664,19 @@ namespace TELRITRO.Brarara {
             switch (targetBlock.Type) {
                 // DestinationTop links the arrow tip down to the South anchor when the first
                 // connection has a destination anchor, and only to BottomMiddle when it does not.
-                case BlockTypes.DestinationTop:
+                case BlockTypes.Begin:
                     // This assumes the first connection in the list is the one that decides the
                     // link. An empty list would throw here.
                     if (targetBlock.Connections[0].DestAnchor != Anchors.None) {
-                        g.DrawLine(_DrawingCache.BlockEdgePen, new GDI.PointF(DrawingMetrics.BlockCenter.X, DrawingMetrics.ArrowBottomPoint.Y), DrawingMetrics.AnchorPoints[(Int32)Anchors.South]);
+                        g.DrawLine(_DrawingCache.BlockEdgePen, new GDI.PointF(DrawingMetrics.BlockCenter.X, DrawingMetrics.ArrowBottomPoint.Y), DrawingMetrics.AnchorPoints[(Int32)Anchors.BottomCenter]);
                     } else {
-                        g.DrawLine(_DrawingCache.BlockEdgePen, new GDI.PointF(DrawingMetrics.BlockCenter.X, DrawingMetrics.ArrowBottomPoint.Y), DrawingMetrics.AnchorPoints[(Int32)Anchors.BottomMiddle]);
+                        g.DrawLine(_DrawingCache.BlockEdgePen, new GDI.PointF(DrawingMetrics.BlockCenter.X, DrawingMetrics.ArrowBottomPoint.Y), DrawingMetrics.AnchorPoints[(Int32)Anchors.BottomCenter]);
                     }
                     break;
                 // DestinationRight links the TopMiddle anchor down to the arrow's top edge
                 // instead. Other block types get no link line.
-                case BlockTypes.DestinationRight:
-                    g.DrawLine(_DrawingCache.BlockEdgePen, DrawingMetrics.AnchorPoints[(Int32)Anchors.TopMiddle], new GDI.PointF(DrawingMetrics.BlockCenter.X, DrawingMetrics.ArrowRightSideTop.Y));
+                case BlockTypes.Return:
+                    g.DrawLine(_DrawingCache.BlockEdgePen, DrawingMetrics.AnchorPoints[(Int32)Anchors.TopCenter], new GDI.PointF(DrawingMetrics.BlockCenter.X, DrawingMetrics.ArrowRightSideTop.Y));
                     break;
             }
 
@@ -988,7 +988,7 @@ namespace TELRITRO.Brarara {
             EasyTracStates bottomState;
             EasyTracStates rightState;
 
-            if (yesFlag.SourceAnchor == Anchors.South) {
+            if (yesFlag.SourceAnchor == Anchors.BottomCenter) {
                 BottomSideLabel = FlowChart_Resources.Label_Yes;
                 RightSideLabel = FlowChart_Resources.Label_No;
                 BottomSide = yesFlag;
@@ -1147,8 +1147,8 @@ namespace TELRITRO.Brarara {
 
             // The top link stops half the absolute 3D Y offset above the oval top, so it meets the
             // moved back rim instead of the front edge.
-            g.DrawLine(_DrawingCache.BlockEdgePen, DrawingMetrics.AnchorPoints[(Int32)Anchors.TopMiddle].X, DrawingMetrics.AnchorPoints[(Int32)Anchors.TopMiddle].Y, DrawingMetrics.AnchorPoints[(Int32)Anchors.TopMiddle].X, DrawingMetrics.OvalTopStart_3D.Y - Math.Abs(DrawingMetrics.Offset3D.Y) / 2F);
-            g.DrawLine(_DrawingCache.BlockEdgePen, DrawingMetrics.AnchorPoints[(Int32)Anchors.BottomMiddle].X, DrawingMetrics.OvalBottomStart_3D.Y, DrawingMetrics.AnchorPoints[(Int32)Anchors.BottomMiddle].X, DrawingMetrics.AnchorPoints[(Int32)Anchors.BottomMiddle].Y);
+            g.DrawLine(_DrawingCache.BlockEdgePen, DrawingMetrics.AnchorPoints[(Int32)Anchors.TopCenter].X, DrawingMetrics.AnchorPoints[(Int32)Anchors.TopCenter].Y, DrawingMetrics.AnchorPoints[(Int32)Anchors.TopCenter].X, DrawingMetrics.OvalTopStart_3D.Y - Math.Abs(DrawingMetrics.Offset3D.Y) / 2F);
+            g.DrawLine(_DrawingCache.BlockEdgePen, DrawingMetrics.AnchorPoints[(Int32)Anchors.BottomCenter].X, DrawingMetrics.OvalBottomStart_3D.Y, DrawingMetrics.AnchorPoints[(Int32)Anchors.BottomCenter].X, DrawingMetrics.AnchorPoints[(Int32)Anchors.BottomCenter].Y);
 
             Connection bottomConnection = targetCell.Block.Connections.Find(Connections.OutConnection);
             if (bottomConnection.SourceAnchor != Anchors.None) {
@@ -1219,7 +1219,7 @@ namespace TELRITRO.Brarara {
             // 3 at row 5 searches row 7, the same column. Other anchors are searched in the
             // block's own cell.
             if (((targetCell.Block.Height > 1)
-                        && (originAnchor == Anchors.South))) {
+                        && (originAnchor == Anchors.BottomCenter))) {
                 varTargetCell = cells[(targetCell.Address.Row + (targetCell.Block.Height - 1)), targetCell.Address.Col];
             } else {
                 varTargetCell = targetCell;
@@ -1572,7 +1572,7 @@ namespace TELRITRO.Brarara {
                             break;
                         case LineStyles.Permanent:
                             switch (targetSegment.Type) {
-                                case LineTypes.Draw:
+                                case LineTypes.Normal:
                                 case LineTypes.Loopback:
                                     linePen = _DrawingCache.LinePen;
                                     lineBrush = _DrawingCache.LineBrush;
@@ -1675,10 +1675,10 @@ namespace TELRITRO.Brarara {
 
                 // Find centre point of the line and the appropriate size used to draw
                 // an arrowhead in the middle.
-                float lineEndYMiddle = DrawingMetrics.AnchorPoints[(int)Anchors.Center].Y + (DrawingMetrics.AnchorPoints[(int)Anchors.South].Y - DrawingMetrics.AnchorPoints[(int)Anchors.Center].Y) / 2;
-                float lineStartYMiddle = DrawingMetrics.AnchorPoints[(int)Anchors.North].Y + (DrawingMetrics.AnchorPoints[(int)Anchors.Center].Y - DrawingMetrics.AnchorPoints[(int)Anchors.North].Y) / 2;
-                float startXMiddle = DrawingMetrics.AnchorPoints[(int)Anchors.West].X + (DrawingMetrics.AnchorPoints[(int)Anchors.Center].X - DrawingMetrics.AnchorPoints[(int)Anchors.West].X) / 2;
-                float endXMiddle = DrawingMetrics.AnchorPoints[(int)Anchors.Center].X + (DrawingMetrics.AnchorPoints[(int)Anchors.East].X - DrawingMetrics.AnchorPoints[(int)Anchors.Center].X) / 2;
+                float lineEndYMiddle = DrawingMetrics.AnchorPoints[(int)Anchors.Center].Y + (DrawingMetrics.AnchorPoints[(int)Anchors.BottomCenter].Y - DrawingMetrics.AnchorPoints[(int)Anchors.Center].Y) / 2;
+                float lineStartYMiddle = DrawingMetrics.AnchorPoints[(int)Anchors.TopCenter].Y + (DrawingMetrics.AnchorPoints[(int)Anchors.Center].Y - DrawingMetrics.AnchorPoints[(int)Anchors.TopCenter].Y) / 2;
+                float startXMiddle = DrawingMetrics.AnchorPoints[(int)Anchors.Left].X + (DrawingMetrics.AnchorPoints[(int)Anchors.Center].X - DrawingMetrics.AnchorPoints[(int)Anchors.Left].X) / 2;
+                float endXMiddle = DrawingMetrics.AnchorPoints[(int)Anchors.Center].X + (DrawingMetrics.AnchorPoints[(int)Anchors.Right].X - DrawingMetrics.AnchorPoints[(int)Anchors.Center].X) / 2;
 
                 // The integer Point becomes a PointF with zero coordinates. If no half matches
                 // below, the size stays 0 and no arrow is drawn.
@@ -1689,40 +1689,40 @@ namespace TELRITRO.Brarara {
                 switch (targetSegment.Direction) {
                     case Directions.Up:
                         middlePointF.X = startPoint.X;
-                        if ((startPoint.Y <= DrawingMetrics.AnchorPoints[(Int32)Anchors.South].Y) && (endPoint.Y >= DrawingMetrics.AnchorPoints[(Int32)Anchors.Center].Y)) {
+                        if ((startPoint.Y <= DrawingMetrics.AnchorPoints[(Int32)Anchors.BottomCenter].Y) && (endPoint.Y >= DrawingMetrics.AnchorPoints[(Int32)Anchors.Center].Y)) {
                             middlePointF.Y = lineEndYMiddle;
                             middlePointSize = startPoint.Y - endPoint.Y;
-                        } else if ((startPoint.Y <= DrawingMetrics.AnchorPoints[(Int32)Anchors.Center].Y) && (endPoint.Y >= DrawingMetrics.AnchorPoints[(Int32)Anchors.North].Y)) {
+                        } else if ((startPoint.Y <= DrawingMetrics.AnchorPoints[(Int32)Anchors.Center].Y) && (endPoint.Y >= DrawingMetrics.AnchorPoints[(Int32)Anchors.TopCenter].Y)) {
                             middlePointF.Y = lineStartYMiddle;
                             middlePointSize = startPoint.Y - endPoint.Y;
                         }
                         break;
                     case Directions.Down:
                         middlePointF.X = startPoint.X;
-                        if ((startPoint.Y >= DrawingMetrics.AnchorPoints[(Int32)Anchors.North].Y) && (endPoint.Y <= DrawingMetrics.AnchorPoints[(Int32)Anchors.Center].Y)) {
+                        if ((startPoint.Y >= DrawingMetrics.AnchorPoints[(Int32)Anchors.TopCenter].Y) && (endPoint.Y <= DrawingMetrics.AnchorPoints[(Int32)Anchors.Center].Y)) {
                             middlePointF.Y = lineStartYMiddle;
                             middlePointSize = endPoint.Y - startPoint.Y;
-                        } else if ((startPoint.Y >= DrawingMetrics.AnchorPoints[(Int32)Anchors.Center].Y) && (endPoint.Y <= DrawingMetrics.AnchorPoints[(Int32)Anchors.South].Y)) {
+                        } else if ((startPoint.Y >= DrawingMetrics.AnchorPoints[(Int32)Anchors.Center].Y) && (endPoint.Y <= DrawingMetrics.AnchorPoints[(Int32)Anchors.BottomCenter].Y)) {
                             middlePointF.Y = lineEndYMiddle;
                             middlePointSize = endPoint.Y - startPoint.Y;
                         }
                         break;
                     case Directions.Left:
                         middlePointF.Y = startPoint.Y;
-                        if ((startPoint.X <= DrawingMetrics.AnchorPoints[(Int32)Anchors.Center].X) && (endPoint.X >= DrawingMetrics.AnchorPoints[(Int32)Anchors.West].X)) {
+                        if ((startPoint.X <= DrawingMetrics.AnchorPoints[(Int32)Anchors.Center].X) && (endPoint.X >= DrawingMetrics.AnchorPoints[(Int32)Anchors.Left].X)) {
                             middlePointF.X = startXMiddle;
                             middlePointSize = startPoint.X - endPoint.X;
-                        } else if ((startPoint.X <= DrawingMetrics.AnchorPoints[(Int32)Anchors.East].X) && (endPoint.X >= DrawingMetrics.AnchorPoints[(Int32)Anchors.Center].X)) {
+                        } else if ((startPoint.X <= DrawingMetrics.AnchorPoints[(Int32)Anchors.Right].X) && (endPoint.X >= DrawingMetrics.AnchorPoints[(Int32)Anchors.Center].X)) {
                             middlePointF.X = endXMiddle;
                             middlePointSize = startPoint.X - endPoint.X;
                         }
                         break;
                     case Directions.Right:
                         middlePointF.Y = startPoint.Y;
-                        if ((startPoint.X >= DrawingMetrics.AnchorPoints[(Int32)Anchors.West].X) && (endPoint.X <= DrawingMetrics.AnchorPoints[(Int32)Anchors.Center].X)) {
+                        if ((startPoint.X >= DrawingMetrics.AnchorPoints[(Int32)Anchors.Left].X) && (endPoint.X <= DrawingMetrics.AnchorPoints[(Int32)Anchors.Center].X)) {
                             middlePointF.X = startXMiddle;
                             middlePointSize = endPoint.X - startPoint.X;
-                        } else if ((startPoint.X >= DrawingMetrics.AnchorPoints[(Int32)Anchors.Center].X) && (endPoint.X <= DrawingMetrics.AnchorPoints[(Int32)Anchors.East].X)) {
+                        } else if ((startPoint.X >= DrawingMetrics.AnchorPoints[(Int32)Anchors.Center].X) && (endPoint.X <= DrawingMetrics.AnchorPoints[(Int32)Anchors.Right].X)) {
                             middlePointF.X = endXMiddle;
                             middlePointSize = endPoint.X - startPoint.X;
                         }

@@ -410,7 +410,7 @@ namespace TELRITRO.Brarara
             switch (counterNumber)
             {
                 case 1:
-                    if (_Project.Configuration.HSC[0].Mode != HSCModes.Disabled)
+                    if (_Project.Configuration.HSC[0].Mode != DeviceConfig.HSCModes.Disabled)
                     {
                         input0.ReadOnly = true;
                         output0.ReadOnly = true;
@@ -424,7 +424,7 @@ namespace TELRITRO.Brarara
                     }
                     break;
                 case 2:
-                    if (_Project.Configuration.HSC[1].Mode != HSCModes.Disabled)
+                    if (_Project.Configuration.HSC[1].Mode != DeviceConfig.HSCModes.Disabled)
                     {
                         input1.ReadOnly = true;
                         output1.ReadOnly = true;

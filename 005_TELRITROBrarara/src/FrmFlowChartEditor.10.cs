@@ -16,8 +16,8 @@ namespace TELRITRO.Brarara
 			// Every colour and font key below is read relative to the current Prefix. The prefix
 			// is switched several times in this method and has to be set back to "Nano.FlowChart"
 			// before the root-level keys near the end are read.
-			App.Preferences[pt.User].Prefix = "Nano.FlowChart";
-			App.Preferences[pt.User].Errors.Clear();
+			App.Preferences[pt.Project].Prefix = "Nano.FlowChart";
+			App.Preferences[pt.Project].Errors.Clear();
 
 			// Each cached GDI object is disposed before it is replaced, because this method runs
 			// again whenever preferences change and would otherwise leave the old handle
@@ -26,19 +26,19 @@ namespace TELRITRO.Brarara
 				_DrawingCache.DesignerBrush.Dispose();
 
 			_DrawingCache.DesignerBrush =
-                new SolidBrush(App.Preferences[pt.User].Color("BackColor"));
-			FlowChartContainer.FlowChart.BackColor = App.Preferences[pt.User].Color("BackColor");
+                new SolidBrush(App.Preferences[pt.Project].Color("BackColor"));
+			FlowChartContainer.FlowChart.BackColor = App.Preferences[pt.Project].Color("BackColor");
 
 			if (_DrawingCache.DesignerSelectedBrush != null)
 				_DrawingCache.DesignerSelectedBrush.Dispose();
 
 			// An alpha of 50 out of 255 keeps the selection tint translucent, so the blocks under
 			// it stay visible.
-			var selColor = Color.FromArgb(50, App.Preferences[pt.User].Color("BackColorSelected"));
+			var selColor = Color.FromArgb(50, App.Preferences[pt.Project].Color("BackColorSelected"));
 			_DrawingCache.DesignerSelectedBrush = new SolidBrush(selColor);
 
             //*** Hot Spot Brush Color ***
-			Color myCustomColor = App.Preferences[pt.User].Color("HotSpotInColor");
+			Color myCustomColor = App.Preferences[pt.Project].Color("HotSpotInColor");
 
 			if (_DrawingCache.HotSpotInBrush != null)
 				_DrawingCache.HotSpotInBrush.Dispose();
@@ -51,7 +51,7 @@ namespace TELRITRO.Brarara
 			_DrawingCache.HotSpotInPen = new Pen(myCustomColor, 2F);
 
             //*** Hot Spot Out Brush Color ***
-			myCustomColor = App.Preferences[pt.User].Color("HotSpotOutColor");
+			myCustomColor = App.Preferences[pt.Project].Color("HotSpotOutColor");
 
 			if (_DrawingCache.HotSpotOutBrush != null)
 				_DrawingCache.HotSpotOutBrush.Dispose();
@@ -65,55 +65,55 @@ namespace TELRITRO.Brarara
             //*** Block Border Color ***
 			if (_DrawingCache.BlockEdgePen != null)
 				_DrawingCache.BlockEdgePen.Dispose();
-			_DrawingCache.BlockEdgePen = new Pen(App.Preferences[pt.User].Color("BlockBorder"), 3F);
+			_DrawingCache.BlockEdgePen = new Pen(App.Preferences[pt.Project].Color("BlockBorder"), 3F);
 			_DrawingCache.BlockEdgePen.LineJoin = System.Drawing.Drawing2D.LineJoin.Round;
 
             //*** Grid Line Color ***
 			if (_DrawingCache.GridPen != null)
 				_DrawingCache.GridPen.Dispose();
-			_DrawingCache.GridPen = new Pen(App.Preferences[pt.User].Color("GridLinesColor"), 1F);
+			_DrawingCache.GridPen = new Pen(App.Preferences[pt.Project].Color("GridLinesColor"), 1F);
 
 			if (_DrawingCache.SegmentAnchorPen != null)
 				_DrawingCache.SegmentAnchorPen.Dispose();
 			// Anchors are drawn at about half opacity (alpha 127) so they read as secondary to the
 			// lines themselves.
-			var segColor = Color.FromArgb(127, App.Preferences[pt.User].Color("SegmentAnchorColor"));
+			var segColor = Color.FromArgb(127, App.Preferences[pt.Project].Color("SegmentAnchorColor"));
 			_DrawingCache.SegmentAnchorPen = new Pen(segColor, 1F);
 
             //*** Connecting Line Color ***
 			if (_DrawingCache.LinePen != null)
 				_DrawingCache.LinePen.Dispose();
-			_DrawingCache.LinePen = new Pen(App.Preferences[pt.User].Color("ConnectingLinesColor"), 3F);
+			_DrawingCache.LinePen = new Pen(App.Preferences[pt.Project].Color("ConnectingLinesColor"), 3F);
 			_DrawingCache.LinePen.LineJoin = System.Drawing.Drawing2D.LineJoin.Round;
-			var myColor = Color.FromArgb(150, App.Preferences[pt.User].Color("ConnectingLinesColor"));
+			var myColor = Color.FromArgb(150, App.Preferences[pt.Project].Color("ConnectingLinesColor"));
 			// The arrow pen is assigned without first disposing an earlier ArrowPen.
 			_DrawingCache.ArrowPen = new Pen(myColor, 1F);
 
 			if (_DrawingCache.LineBrush != null)
 				_DrawingCache.LineBrush.Dispose();
 
-			_DrawingCache.LineBrush = new SolidBrush(App.Preferences[pt.User].Color("ConnectingLinesColor"));
+			_DrawingCache.LineBrush = new SolidBrush(App.Preferences[pt.Project].Color("ConnectingLinesColor"));
 
             //*** Selected Connecting Line Color ***
 			if (_DrawingCache.LinePenSelected != null)
 				_DrawingCache.LinePenSelected.Dispose();
-			_DrawingCache.LinePenSelected = new Pen(App.Preferences[pt.User].Color("ConnectingLinesSelectedColor"), 3F);
+			_DrawingCache.LinePenSelected = new Pen(App.Preferences[pt.Project].Color("ConnectingLinesSelectedColor"), 3F);
 			_DrawingCache.LinePenSelected.LineJoin = System.Drawing.Drawing2D.LineJoin.Round;
 
             //*** In-Process Line Color ***
 			if (_DrawingCache.InProcessLinePen != null)
 				_DrawingCache.InProcessLinePen.Dispose();
-			_DrawingCache.InProcessLinePen = new Pen(App.Preferences[pt.User].Color("InProcessLineColor"), 3F);
+			_DrawingCache.InProcessLinePen = new Pen(App.Preferences[pt.Project].Color("InProcessLineColor"), 3F);
 
             //*** In-Process Mouse Line Color ***
 			if (_DrawingCache.InProcessMouseLinePen != null)
 				_DrawingCache.InProcessMouseLinePen.Dispose();
-			_DrawingCache.InProcessMouseLinePen = new Pen(App.Preferences[pt.User].Color("InProcessMouseLineColor"), 3F);
+			_DrawingCache.InProcessMouseLinePen = new Pen(App.Preferences[pt.Project].Color("InProcessMouseLineColor"), 3F);
 
             //*** Do-Loop Line Color ***
 			if (_DrawingCache.DoLoopLinePen != null)
 				_DrawingCache.DoLoopLinePen.Dispose();
-			_DrawingCache.DoLoopLinePen = new Pen(App.Preferences[pt.User].Color("BlockBorder"), 3F);
+			_DrawingCache.DoLoopLinePen = new Pen(App.Preferences[pt.Project].Color("BlockBorder"), 3F);
 			_DrawingCache.DoLoopLinePen.DashStyle = System.Drawing.Drawing2D.DashStyle.DashDotDot;
 
 			if (_DrawingCache.BlockHandlesBrush != null)
@@ -127,9 +127,9 @@ namespace TELRITRO.Brarara
 			if (_DrawingCache.BlockTextBrush != null)
 				_DrawingCache.BlockTextBrush.Dispose();
 
-			_DrawingCache.BlockTextBrush = new SolidBrush(App.Preferences[pt.User].Color("BlockTextColor"));
+			_DrawingCache.BlockTextBrush = new SolidBrush(App.Preferences[pt.Project].Color("BlockTextColor"));
 			_DrawingCache.BlockText = _DrawingCache.BlockTextBrush.Color;
-			_DrawingCache.BlockSelectedText = App.Preferences[pt.User].Color("BlockSelectedTextColor");
+			_DrawingCache.BlockSelectedText = App.Preferences[pt.Project].Color("BlockSelectedTextColor");
 
             //*** Block Background Color ***
 			if (_DrawingCache.BlockFillBrush != null)
@@ -138,22 +138,22 @@ namespace TELRITRO.Brarara
 			_DrawingCache.BlockFillBrush = new SolidBrush(Color.White);
 
             //*** Block Title Font ***
-			_DrawingCache.BlockTitleDescFont = App.Preferences[pt.User].Font("BlockTitleFont");
+			_DrawingCache.BlockTitleDescFont = App.Preferences[pt.Project].Font("BlockTitleFont");
 			_DrawingCache.BlockDescItalicFont = new Font(_DrawingCache.BlockTitleDescFont.FontFamily, _DrawingCache.BlockTitleDescFont.SizeInPoints, FontStyle.Italic);
 
             //*** Inside Text Font ***
-			_DrawingCache.BlockInsideTextFont = App.Preferences[pt.User].Font("BlockInsideTextFont");
+			_DrawingCache.BlockInsideTextFont = App.Preferences[pt.Project].Font("BlockInsideTextFont");
 
             //*** Outside Text Font ***
-			_DrawingCache.BlockOutsideTextFont = App.Preferences[pt.User].Font("BlockOutsideTextFont");
+			_DrawingCache.BlockOutsideTextFont = App.Preferences[pt.Project].Font("BlockOutsideTextFont");
 
             //*** Block Number Font ***
-			_DrawingCache.BlockNumberFont = App.Preferences[pt.User].Font("BlockNumberFont");
+			_DrawingCache.BlockNumberFont = App.Preferences[pt.Project].Font("BlockNumberFont");
 
-			_DrawingCache.SelectedBlockFill = App.Preferences[pt.User].Color("BlockSelectedColor");
+			_DrawingCache.SelectedBlockFill = App.Preferences[pt.Project].Color("BlockSelectedColor");
 
             //*** Message Block Font ***
-			_DrawingCache.BlockMessageTextFont = App.Preferences[pt.User].Font("BlockMessageFont");
+			_DrawingCache.BlockMessageTextFont = App.Preferences[pt.Project].Font("BlockMessageFont");
 			FontFamily mbtmp01 = _DrawingCache.BlockMessageTextFont.FontFamily;
 			FontStyle mbtmp02 = _DrawingCache.BlockMessageTextFont.Style;
 			float mbtmp03 = DrawingMetrics.BlockRect.Width - _DrawingCache.BlockEdgePen.Width * 2;
@@ -182,27 +182,27 @@ namespace TELRITRO.Brarara
 
 			// The per-block fill colours live under the "Blocks" sub-key. The prefix is restored
 			// right after they are read.
-			App.Preferences[pt.User].Prefix = "Nano.FlowChart.Blocks";
-			_DrawingCache.ControlBlockFill = App.Preferences[pt.User].Color("Control.FillColor");
-			_DrawingCache.CompareBlockFill = App.Preferences[pt.User].Color("Compare.FillColor");
-			_DrawingCache.DecisionBlockFill = App.Preferences[pt.User].Color("Decision.FillColor");
-			_DrawingCache.MessageBlockFill = App.Preferences[pt.User].Color("Display.FillColor");
-			_DrawingCache.EnableBlockFill = App.Preferences[pt.User].Color("Enable.FillColor");
-			_DrawingCache.MoveBlockFill = App.Preferences[pt.User].Color("Move.FillColor");
-			_DrawingCache.WaitBlockFill = App.Preferences[pt.User].Color("Wait.FillColor");
+			App.Preferences[pt.Project].Prefix = "Nano.FlowChart.Blocks";
+			_DrawingCache.ControlBlockFill = App.Preferences[pt.Project].Color("Control.FillColor");
+			_DrawingCache.CompareBlockFill = App.Preferences[pt.Project].Color("Compare.FillColor");
+			_DrawingCache.DecisionBlockFill = App.Preferences[pt.Project].Color("Decision.FillColor");
+			_DrawingCache.MessageBlockFill = App.Preferences[pt.Project].Color("Display.FillColor");
+			_DrawingCache.EnableBlockFill = App.Preferences[pt.Project].Color("Enable.FillColor");
+			_DrawingCache.MoveBlockFill = App.Preferences[pt.Project].Color("Move.FillColor");
+			_DrawingCache.WaitBlockFill = App.Preferences[pt.Project].Color("Wait.FillColor");
 
-			App.Preferences[pt.User].Prefix = "Nano.FlowChart";
+			App.Preferences[pt.Project].Prefix = "Nano.FlowChart";
             //*** EzTrac Background Color ***
 			if (_DrawingCache.DesignerEzTracBrush != null)
 				_DrawingCache.DesignerEzTracBrush.Dispose();
 
-			var eztracColor = Color.FromArgb(50, App.Preferences[pt.User].Color("BackColorEzTrac"));
+			var eztracColor = Color.FromArgb(50, App.Preferences[pt.Project].Color("BackColorEzTrac"));
 			_DrawingCache.DesignerEzTracBrush = new SolidBrush(eztracColor);
 
 			// The EzTrac fill colours are read under their own sub-prefix. Each pen built from
 			// them is given a new SolidBrush, and that brush is not kept in the cache.
-			App.Preferences[pt.User].Prefix = "Nano.FlowChart.Blocks.EzTrac";
-			_DrawingCache.EasyTracAlwaysBlockFill = App.Preferences[pt.User].Color("AlwaysFillColor");
+			App.Preferences[pt.Project].Prefix = "Nano.FlowChart.Blocks.EzTrac";
+			_DrawingCache.EasyTracAlwaysBlockFill = App.Preferences[pt.Project].Color("AlwaysFillColor");
 
 			if (_DrawingCache.EasyTracAlwaysPen != null)
 				_DrawingCache.EasyTracAlwaysPen.Dispose();
@@ -210,7 +210,7 @@ namespace TELRITRO.Brarara
 			_DrawingCache.EasyTracAlwaysPen =
                 new Pen(new SolidBrush(_DrawingCache.EasyTracAlwaysBlockFill), 3F);
 
-			_DrawingCache.EasyTracSometimesBlockFill = App.Preferences[pt.User].Color("SomeTimesFillColor");
+			_DrawingCache.EasyTracSometimesBlockFill = App.Preferences[pt.Project].Color("SomeTimesFillColor");
 
 			if (_DrawingCache.EasyTracSometimesPen != null)
 				_DrawingCache.EasyTracSometimesPen.Dispose();
@@ -218,7 +218,7 @@ namespace TELRITRO.Brarara
 			_DrawingCache.EasyTracSometimesPen =
                 new Pen(new SolidBrush(_DrawingCache.EasyTracSometimesBlockFill), 3F);
 
-			_DrawingCache.EasyTracNeverBlockFill = App.Preferences[pt.User].Color("NeverFillColor");
+			_DrawingCache.EasyTracNeverBlockFill = App.Preferences[pt.Project].Color("NeverFillColor");
 
 			if (_DrawingCache.EasyTracNeverPen != null)
 				_DrawingCache.EasyTracNeverPen.Dispose();
@@ -226,49 +226,49 @@ namespace TELRITRO.Brarara
 			_DrawingCache.EasyTracNeverPen =
                 new Pen(new SolidBrush(_DrawingCache.EasyTracNeverBlockFill), 3F);
 
-			App.Preferences[pt.User].Prefix = "Nano.FlowChart.Ruler";
+			App.Preferences[pt.Project].Prefix = "Nano.FlowChart.Ruler";
 
             //*** Ruler Brush ***
 			if (_DrawingCache.RulerFillBrush != null)
 				_DrawingCache.RulerFillBrush.Dispose();
 
-			_DrawingCache.RulerFillBrush = new SolidBrush(App.Preferences[pt.User].Color("BackColor"));
+			_DrawingCache.RulerFillBrush = new SolidBrush(App.Preferences[pt.Project].Color("BackColor"));
 
             //*** Ruler Font Color ***
 			if (_DrawingCache.RulerTextBrush != null)
 				_DrawingCache.RulerTextBrush.Dispose();
 
-			_DrawingCache.RulerTextBrush = new SolidBrush(App.Preferences[pt.User].Color("FontColor"));
+			_DrawingCache.RulerTextBrush = new SolidBrush(App.Preferences[pt.Project].Color("FontColor"));
 
             //*** Ruler Pen ***
 			if (_DrawingCache.RulerEdgePen != null)
 				_DrawingCache.RulerEdgePen.Dispose();
 
 			_DrawingCache.RulerEdgePen =
-                new Pen(App.Preferences[pt.User].Color("BorderColor"), 2F);
+                new Pen(App.Preferences[pt.Project].Color("BorderColor"), 2F);
 
-			_DrawingCache.RulerFont = App.Preferences[pt.User].Font("Font");
+			_DrawingCache.RulerFont = App.Preferences[pt.Project].Font("Font");
 
-			App.Preferences[pt.User].Prefix = "Nano.FlowChart";
+			App.Preferences[pt.Project].Prefix = "Nano.FlowChart";
 			// Boolean preferences are stored as strings, and only the exact value "1" counts as
 			// on.
-			_AutoZoom = App.Preferences[pt.User].Item("AutoZoom") == "1";
+			_AutoZoom = App.Preferences[pt.Project].Item("AutoZoom") == "1";
 
-			_RowColSelectorVisible = App.Preferences[pt.User].Item("RowColSelectors") == "1";
+			_RowColSelectorVisible = App.Preferences[pt.Project].Item("RowColSelectors") == "1";
 			RowSelectorPnl.Visible = _RowColSelectorVisible;
 			ColSelectorPnl.Visible = _RowColSelectorVisible;
-			_GridLinesVisible = App.Preferences[pt.User].Item("GridLines") == "1";
-			_AnchorsVisible = App.Preferences[pt.User].Item("ConnectorAnchors") == "1";
-			_ColorBlocks = App.Preferences[pt.User].Item("ColorBlocks") == "1";
-			_AutoRenumber = App.Preferences[pt.User].Item("AutoNbr") == "1";
+			_GridLinesVisible = App.Preferences[pt.Project].Item("GridLines") == "1";
+			_AnchorsVisible = App.Preferences[pt.Project].Item("ConnectorAnchors") == "1";
+			_ColorBlocks = App.Preferences[pt.Project].Item("ColorBlocks") == "1";
+			_AutoRenumber = App.Preferences[pt.Project].Item("AutoNbr") == "1";
 
-			_DescriptionMode = App.Preferences[pt.User].Item("TextMode") == "1";
+			_DescriptionMode = App.Preferences[pt.Project].Item("TextMode") == "1";
 
 			if (_DescriptionMode)
 				mnuViewComments.Checked = true;
 
 			// Any CrossOver value other than "0", "1" or "2" leaves _CrossOverOption as it was.
-			switch (App.Preferences[pt.User].Item("CrossOver"))
+			switch (App.Preferences[pt.Project].Item("CrossOver"))
 			{
 				case "0": _CrossOverOption = CrossOverOptions.None; break;
 				case "1": _CrossOverOption = CrossOverOptions.Break; break;
@@ -327,9 +327,9 @@ namespace TELRITRO.Brarara
 			newEditor.FlowChart = newFlowChart;
 			newEditor.Text = newFlowChart.Name;
 			newEditor.Save();
-			App.Preferences[pt.User].Prefix = "Nano.Project";
-			App.Preferences[pt.User].UpdateDataElementEx("LastFlowChart", Name);
-			_Project.Preferences = App.Preferences[pt.User].PreferencesContent();
+			App.Preferences[pt.Project].Prefix = "Nano.Project";
+			App.Preferences[pt.Project].UpdateDataElementEx("LastFlowChart", Name);
+			_Project.Preferences = App.Preferences[pt.Project].PreferencesContent();
 			newEditor.WindowState = _Host.InitialState;
 			newEditor.MdiParent = _Host;
 			newEditor.Show();
@@ -506,8 +506,8 @@ namespace TELRITRO.Brarara
                     break;
 
                 case BlockTypes.Decision:
-                case BlockTypes.TestStart:
-                case BlockTypes.TestResult:
+                case BlockTypes.Enable:
+                case BlockTypes.NoOp:
 				    using (var dlgDecisionEdit = new DlgEditDecision())
 				    {
 					    dlgDecisionEdit.Setup(_Host, this, _Cells[_Mouse.Row, _Mouse.Col].Block, initialTab);
@@ -584,12 +584,12 @@ namespace TELRITRO.Brarara
 				    }
                     break;
 
-                case BlockTypes.ExecuteChart:
-                case BlockTypes.TestCondition:
-                case BlockTypes.StopChart:
+                case BlockTypes.ExAction:
+                case BlockTypes.ExTest:
+                case BlockTypes.ExStop:
                 case BlockTypes.StartAndOrWaitOnChart:
                 case BlockTypes.Resume:
-                case BlockTypes.StopMe:
+                case BlockTypes.ExAbort:
 
                     using (var dlgExObjEdit = new DlgEditExObject())
 				    {
@@ -617,7 +617,7 @@ namespace TELRITRO.Brarara
                             || (_Cells[_Mouse.Row, _Mouse.Col].Block.Type == BlockTypes.Resume))
                         {
                             Debug.Assert(objExpr != null, "objExpr != null");
-                            if (objExpr.ObjectChart.Type == ChartTypes.TestOrderChart)
+                            if (objExpr.ObjectChart.Type == ChartTypes.TaskChart)
                             {
                                 // Indexes the row below the block. This assumes that _Cells
                                 // tolerates a row equal to NumberOfRows when the block sits in the

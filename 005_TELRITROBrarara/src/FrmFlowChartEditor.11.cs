@@ -235,8 +235,8 @@ namespace TELRITRO.Brarara
                         // text.
                         case BlockTypes.JmpLableExpression:
                         case BlockTypes.StartTimer:
-                        case BlockTypes.TimerReset:
-                        case BlockTypes.Alarm:
+                        case BlockTypes.ExRestart:
+                        case BlockTypes.ExAction:
                         case BlockTypes.LoadOpcodeStati:
                         case BlockTypes.ReadResourceInfo:
                             // y is a local offset that starts at 0. The final vertical place is
@@ -575,7 +575,7 @@ namespace TELRITRO.Brarara
                             }
                             break;
                         // -------------------------
-                        case BlockTypes.CalledJump:
+                        case BlockTypes.ExTest:
                             // Line height here comes from operand 0, not from an operator as in
                             // the other cases.
                             textWidthTest = gr.MeasureString(targetCell.Block.InsideBlockOperandList[0], _DrawingCache.BlockInsideTextFont);

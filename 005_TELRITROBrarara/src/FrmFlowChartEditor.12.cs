@@ -392,7 +392,7 @@ namespace TELRITRO.Brarara
                         // The anchor passed to the block drawers comes from the line being drawn
                         // at the moment, if there is one, and is a default point when the start
                         // anchor is Middle.
-                        if (_InProcessSegmentStart.Anchor == Anchors.Middle)
+                        if (_InProcessSegmentStart.Anchor == Anchors.None)
                         {
                             anchor = new SegmentPoint();
                         }
@@ -419,7 +419,7 @@ namespace TELRITRO.Brarara
                                     _Draw.ArrowBlock(g, _Cells, thisCell, _Selection, anchor, _ColorBlocks);
                                 }
                                 break;
-                            case BlockTypes.EndChart:
+                            case BlockTypes.Begin:
                                 if (thisCell.Block.FlowChart.Type == ChartTypes.Subchart)
                                 {
                                     _Draw.RoundedNoDestBlock(g, _Cells, thisCell, _Selection, anchor, _ColorBlocks);
@@ -430,8 +430,8 @@ namespace TELRITRO.Brarara
                                 }
                                 break;
                             case BlockTypes.Freeze:
-                            case BlockTypes.InPortGroup:
-                            case BlockTypes.OutPortGroup:
+                            case BlockTypes.Move:
+                            case BlockTypes.Control:
                             case BlockTypes.Call:
                                 _Draw.SquareBlock(g, _Cells, thisCell, _Selection, anchor, _ColorBlocks);
                                 break;
@@ -446,12 +446,12 @@ namespace TELRITRO.Brarara
                                 }
                                 break;
                             case BlockTypes.If:
-                            case BlockTypes.While:
+                            case BlockTypes.Compare:
                                 _Draw.DiamondBlock(g, _Cells, thisCell, _Selection, anchor, _ColorBlocks);
                                 break;
-                            case BlockTypes.Assign:
-                            case BlockTypes.Extended:
-                            case BlockTypes.Comment:
+                            case BlockTypes.ExStart:
+                            case BlockTypes.ExRestart:
+                            case BlockTypes.ExAction:
                                 if ((((ExObjectExpression)thisCell.Block.ExpressionObj)).ObjectChartType == ChartTypes.Subchart)
                                 {
                                     _Draw.OvalBlock_3D(g, _Cells, thisCell, _Selection, anchor, _ColorBlocks);
@@ -464,10 +464,10 @@ namespace TELRITRO.Brarara
                             case BlockTypes.UdfCall:
                                 _Draw.DiamondBlock_3D(g, _Cells, thisCell, _Selection, anchor, _ColorBlocks);
                                 break;
-                            case BlockTypes.EndUnconditional:
+                            case BlockTypes.ExStop:
                                 _Draw.SquareBlock_3D_Small(g, _Cells, thisCell, _Selection, anchor, _ColorBlocks);
                                 break;
-                            case BlockTypes.EndPulse:
+                            case BlockTypes.ExAbort:
                                 _Draw.SquareBlock_3D_Small(g, _Cells, thisCell, _Selection, anchor, _ColorBlocks);
                                 break;
                             default:
@@ -519,7 +519,7 @@ namespace TELRITRO.Brarara
                         // Decision blocks print their yes target (right anchor) and no target
                         // (bottom anchor) as a column letter with a row number. Other blocks print
                         // only their out target. The fixed points are in unscaled cell units.
-                        if (thisCell.Block.Type == BlockTypes.If || thisCell.Block.Type == BlockTypes.While || thisCell.Block.Type == BlockTypes.UdfCall)
+                        if (thisCell.Block.Type == BlockTypes.If || thisCell.Block.Type == BlockTypes.Compare || thisCell.Block.Type == BlockTypes.UdfCall)
                         {
                             Connection yc = thisCell.Block.Connections.Find(Connections.RightSideAnchor_Source);
                             Connection nc = thisCell.Block.Connections.Find(Connections.BottomAnchor_Source);

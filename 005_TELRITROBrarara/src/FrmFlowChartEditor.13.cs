@@ -11,7 +11,6 @@ using System.Drawing.Drawing2D;
 using System.Xml.Schema;
 using System.Xml.Serialization;
 using Microsoft.VisualBasic;
-using TELRITRO.FlowEditorControl;
 
 namespace TELRITRO.Brarara
 {
@@ -191,7 +190,7 @@ namespace TELRITRO.Brarara
                             if (_GridLinesVisible) viewGraphics.DrawRectangle(_DrawingCache.GridPen, CellRect);
 
                             // Free Mode, Anchor show control
-                            if (_InProcessSegmentStart.Anchor != Anchors.Null && _AnchorsVisible)
+                            if (_InProcessSegmentStart.Anchor != Anchors.None && _AnchorsVisible)
                             {
                                 viewGraphics.DrawRectangle(_DrawingCache.SegmentAnchorPen, Rectangle.Ceiling(DrawingMetrics.AnchorSquares[3]));
                                 viewGraphics.DrawRectangle(_DrawingCache.SegmentAnchorPen, Rectangle.Ceiling(DrawingMetrics.AnchorSquares[2]));
@@ -210,7 +209,7 @@ namespace TELRITRO.Brarara
                         }
 
                         //Draw the my mouse line(s) and in-process line(s) - FreeMode= draw in-process segments
-                        if (_InProcessSegmentStart.Anchor != Anchors.Null && !(_InProcessLine.Count == 0 && _InProcessMouseLine.Count == 0 && _Cells[_InProcessSegmentStart.Address] !=null && _InProcessSegmentStart.Address.Row == row && _InProcessSegmentStart.Address.Col == col))
+                        if (_InProcessSegmentStart.Anchor != Anchors.None && !(_InProcessLine.Count == 0 && _InProcessMouseLine.Count == 0 && _Cells[_InProcessSegmentStart.Address] !=null && _InProcessSegmentStart.Address.Row == row && _InProcessSegmentStart.Address.Col == col))
                         {
                             bool isLineStart, isLineEnd;
                             for (int i = 0; i < _InProcessLine.Count; i++)
@@ -291,7 +290,7 @@ namespace TELRITRO.Brarara
 
                             // Horizontal and vertical alignment are set together: both Near for
                             // LeftTop, otherwise both centred.
-                            sf.LineAlignment = sf.Alignment = (note.NoteAlignment == NoteAlignments.LeftTop) ? StringAlignment.Near : StringAlignment.Center;
+                            sf.LineAlignment = sf.Alignment = (note.NoteAlignment == NoteAlignments.Left) ? StringAlignment.Near : StringAlignment.Center;
                             viewGraphics.DrawString(string.Format("{0}", note.Text), note.Font, _DrawingCache.BlockTextBrush, note.LayoutRect, sf);
                             viewGraphics.TranslateTransform(-Xoffset, -Yoffset);
                         }
@@ -327,7 +326,7 @@ namespace TELRITRO.Brarara
         {
             if (_Cells[row, col] != null && _Cells[row, col].Segments.Count > 0)
             {
-                System.Collections.Generic.List<BusinessObjects.Segment> segments = _Cells[row, col].Segments;
+                System.Collections.Generic.List<Segment> segments = _Cells[row, col].Segments;
 
                 for (int i = 0; i < _EasyTracCellSegments.Length; i++)
                 {
@@ -428,7 +427,7 @@ namespace TELRITRO.Brarara
         /// </summary>
         private void FCE_DrawHotSpots(Graphics g, Cell targetCell)
         {
-            if (targetCell.HotZone == Anchors.Null) return;
+            if (targetCell.HotZone == Anchors.None) return;
 
             BlockTypes type;
 
@@ -440,7 +439,7 @@ namespace TELRITRO.Brarara
 
             switch (targetCell.HotZone)
             {
-                case Anchors.Left | Anchors.Top:
+                case Anchors.BlockTop:
 
                     if (targetCell.Block is NoDestinationBlock || targetCell.Block is OneDestinationBlock)
                     {
@@ -485,14 +484,14 @@ namespace TELRITRO.Brarara
                     g.DrawPath(_DrawingCache.HotSpotInPen, hotSpot);
                     g.FillPath(_DrawingCache.HotSpotInBrush, hotSpot);
                     break;
-                case Anchors.Top | Anchors.Right:
+                case Anchors.BlockRightSide:
                     //Create hotspot shape (all block types)
                     hotSpot.AddArc(DrawingMetrics.DiamondBlockBottomRightSideArc, DrawingMetrics.DiamondBlockBottomRightSideStartAngle, DrawingMetrics.DiamondBlockBottomRightSideSweepAngle);
                     hotSpot.CloseFigure();
                     g.DrawPath(_DrawingCache.HotSpotOutPen, hotSpot);
                     g.FillPath(_DrawingCache.HotSpotOutBrush, hotSpot);
                     break;
-                case Anchors.Top | Anchors.Bottom:
+                case Anchors.BlockRightBottomSide:
                     // A single-height block gets a closing arc. Taller blocks use the MultiHigh
                     // angles and leave that arc out.
                     if (targetCell.Block.Height == 1)
@@ -564,7 +563,7 @@ namespace TELRITRO.Brarara
                     g.DrawPath(_DrawingCache.HotSpotInPen, hotSpot);
                     g.FillPath(_DrawingCache.HotSpotInBrush, hotSpot);
                     break;
-                case Anchors.Bottom | Anchors.Right:
+                case Anchors.BottomCenter:
                     if (targetCell.Block is NoDestinationBlock)
                     {
                         // square block
@@ -581,8 +580,8 @@ namespace TELRITRO.Brarara
                             // ***** *****
                             // ***   ***
                             //   *   *
-                            case BlockTypes.WaitEnableTimeEvent:
-                            case BlockTypes.WaitEnableMultiTimeEvent:
+                            case BlockTypes.Enable:
+                            case BlockTypes.Begin:
                                 // With SizeEnableToFit the enable-block arc metrics are used.
                                 // Otherwise the square-block arc is used.
                                 if (_Draw.SizeEnableToFit)
@@ -640,7 +639,7 @@ namespace TELRITRO.Brarara
                                     break;
                                 }
 
-                            case BlockTypes.Wait:
+                            case BlockTypes.DoLoop:
                                 // Create hotspot shape 
                                 hotSpot.AddLine(DrawingMetrics.DiamondBottomHotSpotLeftSideStart.X,
                                                 DrawingMetrics.DiamondBottomHotSpotLeftSideStart.Y + (block.Height - 1) * DrawingMetrics.CellSize.Height,

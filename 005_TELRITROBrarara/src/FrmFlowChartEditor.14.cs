@@ -200,7 +200,7 @@ namespace TELRITRO.Brarara
 						break;
 
 					// ** Arrow Right
-					case BlockTypes.ObjectWrite:
+					case BlockTypes.Begin:
 
 						if (_drawCell.Block.FlowChart.Type == ChartTypes.State)
 							this._Draw.RoundedNoDestBlock(g, this._Cells, _drawCell, this._Selection, _selectedSegment, _useSelectionOutline);
@@ -211,11 +211,11 @@ namespace TELRITRO.Brarara
 						break;
 
 					// *	Rectangle
-					case BlockTypes.ObjectCalculate:
-					case BlockTypes.Disable:
+					case BlockTypes.Math:
+					case BlockTypes.Control:
 
 					case BlockTypes.Message:
-					case BlockTypes.StateEnd:
+					case BlockTypes.Move:
 
 						this._Draw.SquareBlock(g, this._Cells, _drawCell, this._Selection, _selectedSegment, _useSelectionOutline);
 						this.FCE_DrawHotSpots(g, _drawCell);
@@ -236,16 +236,16 @@ namespace TELRITRO.Brarara
 						break;
 
 					// *	Diamond Split|Join
-					case BlockTypes.Split:
-					case BlockTypes.Join:
+					case BlockTypes.Decision:
+					case BlockTypes.Compare:
 						this._Draw.DiamondBlock(g, this._Cells, _drawCell, this._Selection, _selectedSegment, _useSelectionOutline);
 						this.FCE_DrawHotSpots(g, _drawCell);
 						break;
 
 					// **	Ellipse|Rectangle ObjectProc|ObjectState|ObjectLib
-					case BlockTypes.ObjectChart:
-					case BlockTypes.ObjectXfer:
-					case BlockTypes.ObjectLibrary:
+					case BlockTypes.ExStart:
+					case BlockTypes.ExRestart:
+					case BlockTypes.ExAction:
 
 						if ((_drawCell.Block.ExpressionObj as ExObjectExpression).ObjectChartType == ChartTypes.State)
 						{
@@ -267,19 +267,19 @@ namespace TELRITRO.Brarara
 						break;
 
 					// *	Diamond3D ObjectFunction
-					case BlockTypes.ObjectFunction:
+					case BlockTypes.ExTest:
 						this._Draw.DiamondBlock_3D(g, this._Cells, _drawCell, this._Selection, _selectedSegment, _useSelectionOutline);
 						this.FCE_DrawHotSpots(g, _drawCell);
 						break;
 
 					// * Small Square ObjectTask
-					case BlockTypes.ObjectTask:
+					case BlockTypes.ExStop:
 						this._Draw.SquareBlock_3D_Small(g, this._Cells, _drawCell, this._Selection, _selectedSegment, _useSelectionOutline);
 						this.FCE_DrawHotSpots(g, _drawCell);
 						break;
 
 					// * Small Square ObjectAction
-					case BlockTypes.ObjectAction:
+					case BlockTypes.ExAbort:
 						this._Draw.SquareBlock_3D_Small(g, this._Cells, _drawCell, this._Selection, _selectedSegment, _useSelectionOutline);
 						this.FCE_DrawHotSpots(g, _drawCell);
 						break;
@@ -389,7 +389,7 @@ namespace TELRITRO.Brarara
 					{
 						PointF _OutConnectorBlockNumberCoordinates, _OutConnectorWaitCoordinates;
 
-						if (_rightConnection.SourceAnchor == Anchors.BottomRightConnector)
+						if (_rightConnection.SourceAnchor == Anchors.BlockRightBottomSide)
 						{
 							_OutConnectorBlockNumberCoordinates = new PointF(DrawingMetrics.BottomRightConnectorStart.X + 2, DrawingMetrics.BottomRightConnectorStart.Y);
 							_OutConnectorWaitCoordinates = DrawingMetrics.BottomRightConnectorWaitOneScan;

@@ -46,7 +46,7 @@ namespace TELRITRO.Brarara
 			// Delete row now
 			_Recorder.EraseAll();
 
-			App.TraceEditEvent(TraceEventType.Verbose, EditEventID.RowDelete, string.Format("RowDelete(row={1})in flowchart '{0}'!", this._Flowchart.Name, deleteRow));
+			App.TraceEditEvent(TraceEventType.Verbose, EditEventID.RowDeleteEvent, string.Format("RowDelete(row={1})in flowchart '{0}'!", this._Flowchart.Name, deleteRow));
 			App.IndentEditEventsTrace();
 
 			// Make sure that if we delete, none of the connectors will move up, so get rid of 
@@ -63,8 +63,8 @@ namespace TELRITRO.Brarara
 				// If we are dealing with the only cell in a block below the root, then select
 				// that block address
 				// Selection will handle all the connectors for deleting purposes
-				if (!(_Cells[deleteRow, column].Block.Type != AppUtilities.BlockTypes.Start 
-				    && _Cells[deleteRow, column].Block.Type != AppUtilities.BlockTypes.Stop 
+				if (!(_Cells[deleteRow, column].Block.Type != AppUtilities.BlockTypes.Enable 
+				    && _Cells[deleteRow, column].Block.Type != AppUtilities.BlockTypes.Return 
 				    && _Cells[deleteRow, column].Block.Type != AppUtilities.BlockTypes.Termination)
 				    || _Cells[deleteRow, column].Block.Type == AppUtilities.BlockTypes.SubStop)
 				{
@@ -348,7 +348,7 @@ namespace TELRITRO.Brarara
 			// Clear the Undo buffer now
 			_Recorder.EraseAll();
 
-			App.TraceEditEvent(TraceEventType.Verbose, EditEventID.RowInsert, string.Format("RowInsertAfter(row={1})in flowchart '{0}'!", _Flowchart.Name, insertRow));
+			App.TraceEditEvent(TraceEventType.Verbose, EditEventID.RowInsertEvent, string.Format("RowInsertAfter(row={1})in flowchart '{0}'!", _Flowchart.Name, insertRow));
 			App.IndentEditEventsTrace();
 
 			// Only checked in debug builds. Release builds rely on the row-count check that
@@ -863,8 +863,8 @@ namespace TELRITRO.Brarara
 				// first - whatever the op, remove all but the permanent types
 				// Deal with these before Connectors, since their removal may change the
 				// connectors wales removed
-				if (!(_Cells[address].Block.Type != AppUtilities.BlockTypes.Start 
-					&& _Cells[address].Block.Type != AppUtilities.BlockTypes.Stop 
+				if (!(_Cells[address].Block.Type != AppUtilities.BlockTypes.Enable 
+					&& _Cells[address].Block.Type != AppUtilities.BlockTypes.Return 
 					&& _Cells[address].Block.Type != AppUtilities.BlockTypes.Termination)
 					|| (_Cells[address].Block.Type == AppUtilities.BlockTypes.SubStop && !(opType == EditOpTypes.Move)))
 				{

@@ -33,7 +33,7 @@ namespace TELRITRO.Brarara
         {
             // Every Indent here is paired with the UnIndent near the end. The early returns below
             // leave the trace indented.
-            App.TraceEditEvent(TraceEventType.Verbose, EditEventID.EditOp_Delete_Intended, string.Format("Selection_Delete in flowchart '{0}'!", _Flowchart.Name));
+            App.TraceEditEvent(TraceEventType.Verbose, EditEventID.DeleteEvent, string.Format("Selection_Delete in flowchart '{0}'!", _Flowchart.Name));
             App.IndentEditEventsTrace();
 
             // remove permanent blocks from selection
@@ -168,7 +168,7 @@ namespace TELRITRO.Brarara
                         // Block is selected for deletion so record connections on all *other* blocks that will be affected
                         foreach (Connection conn in curBlock.Connections)
                         {
-                            if (conn.DestAnchor == Anchors.Unknown)
+                            if (conn.DestAnchor == Anchors.None)
                                 _Recorder.RecordConnectionStep(RecorderStepActions.Delete, curBlock, conn);
                         }
 
@@ -180,7 +180,7 @@ namespace TELRITRO.Brarara
 				        {
 					        if (conn.DestBlock != null && _Selection.HasBlock(conn.DestBlock.Address))
 					        {
-						        if (conn.DestAnchor == Anchors.Unknown)
+						        if (conn.DestAnchor == Anchors.None)
 							        _Recorder.RecordConnectionStep(RecorderStepActions.Delete, curBlock, conn);										
 					        }
 				        }
@@ -209,7 +209,7 @@ namespace TELRITRO.Brarara
 
                     if (prevBlock is OneDestinationBlock)
                     {
-                        prevBlock.UpdateConnection(ConnectionTypes.Out, null, Anchors.Bottom, Anchors.Unknown);
+                        prevBlock.UpdateConnection(ConnectionTypes.Out, null, Anchors.BottomCenter, Anchors.None);
                     }
                     else if (prevBlock is TwoDestinationBlock)
                     {
@@ -218,11 +218,11 @@ namespace TELRITRO.Brarara
 						// connection is looked up. ExternalStart is treated like RightSide.
 						switch (_FCEConnectors[connectorId][0].Start.Anchor)
 						{
-							case Anchors.Bottom:
+							case Anchors.BottomCenter:
 								outConn = prevBlock.Connections.Find(Connections.BottomAnchor_Source);
 								break;
-							case Anchors.RightSide:
-							case Anchors.ExternalStart:
+							case Anchors.Right:
+							case Anchors.BlockRightSide:
 								outConn = prevBlock.Connections.Find(Connections.RightSideAnchor_Source);
 								break;
 						}
@@ -233,10 +233,10 @@ namespace TELRITRO.Brarara
                         switch (outConn.Type)
                         {
                             case ConnectionTypes.Yes:
-                                prevBlock.UpdateConnection(ConnectionTypes.Yes, null, yesConn.SourceAnchor, Anchors.Unknown);
+                                prevBlock.UpdateConnection(ConnectionTypes.Yes, null, yesConn.SourceAnchor, Anchors.None);
                                 break;
                             case ConnectionTypes.No:
-                                prevBlock.UpdateConnection(ConnectionTypes.No, null, noConn.SourceAnchor, Anchors.Unknown);
+                                prevBlock.UpdateConnection(ConnectionTypes.No, null, noConn.SourceAnchor, Anchors.None);
                                 break;
                         }
                     }
@@ -253,18 +253,18 @@ namespace TELRITRO.Brarara
 
                         // The current destination is kept. Only the destination anchor is reset to
                         // Unknown.
-                        nextBlock.UpdateConnection(ConnectionTypes.Out, outConn.DestBlock, Anchors.Bottom, Anchors.Unknown);
+                        nextBlock.UpdateConnection(ConnectionTypes.Out, outConn.DestBlock, Anchors.BottomCenter, Anchors.None);
                     }
                     else if (nextBlock is TwoDestinationBlock)
                     {
                         Connection outConn = null, yesConn = null, noConn = null;
 						switch (_FCEConnectors[connectorId][0].Start.Anchor)
 						{
-							case Anchors.Bottom:
+							case Anchors.BottomCenter:
 								outConn = nextBlock.Connections.Find(Connections.BottomAnchor_Source);
 								break;
-							case Anchors.RightSide:
-							case Anchors.ExternalStart:
+							case Anchors.Right:
+							case Anchors.BlockRightSide:
 								outConn = nextBlock.Connections.Find(Connections.RightSideAnchor_Source);
 								break;
 
@@ -273,11 +273,11 @@ namespace TELRITRO.Brarara
                         {
                             case ConnectionTypes.Yes:
                                 yesConn = nextBlock.Connections.Find(Connections.YesConnection);
-                                nextBlock.UpdateConnection(ConnectionTypes.Yes, yesConn.DestBlock, yesConn.SourceAnchor, Anchors.Unknown);
+                                nextBlock.UpdateConnection(ConnectionTypes.Yes, yesConn.DestBlock, yesConn.SourceAnchor, Anchors.None);
                                 break;
                             case ConnectionTypes.No:
                                 noConn = nextBlock.Connections.Find(Connections.NoConnection);
-                                nextBlock.UpdateConnection(ConnectionTypes.No, noConn.DestBlock, noConn.SourceAnchor, Anchors.Unknown);
+                                nextBlock.UpdateConnection(ConnectionTypes.No, noConn.DestBlock, noConn.SourceAnchor, Anchors.None);
                                 break;
                         }
 
@@ -332,7 +332,7 @@ namespace TELRITRO.Brarara
                         // untouched.
                         if (outConn.DestBlock != null && outConn.DestBlock.Deleted)
                         {
-                            block.UpdateConnection(ConnectionTypes.Out, null, Anchors.Bottom, Anchors.Unknown);
+                            block.UpdateConnection(ConnectionTypes.Out, null, Anchors.BottomCenter, Anchors.None);
                         }
                     }
                     else if (block is TwoDestinationBlock)
@@ -542,12 +542,12 @@ namespace TELRITRO.Brarara
             // Errors left over from an earlier validation run are discarded first.
             if (App.ValidationErrors != null) App.ValidationErrors.Clear();
 
-            App.TraceEditEvent(TraceEventType.Verbose, EditEventID.EditOp_FCEEditorStateValidate_Begin, string.Format("Validating FCE State for flowchart '{0}'", _Flowchart.Name));
+            App.TraceEditEvent(TraceEventType.Verbose, EditEventID.FCE_Validate, string.Format("Validating FCE State for flowchart '{0}'", _Flowchart.Name));
             App.IndentEditEventsTrace();
 
             if (!_Cells.ValidateSize(FlowChartContainer.NumberOfRows, FlowChartContainer.NumberOfCols))
             {
-                App.TraceEditEvent(TraceEventType.Verbose, EditEventID.FCE_Cells_Error_SizeMismatch, string.Format("FCE _Cells array does not match the expected size"));
+                App.TraceEditEvent(TraceEventType.Verbose, EditEventID.CellsBoundsError, string.Format("FCE _Cells array does not match the expected size"));
                 editorStateIsValid = false;
             }
             // The &= operator does not short-circuit, so every check runs and logs its mismatches
@@ -604,17 +604,17 @@ namespace TELRITRO.Brarara
                 // The block's top-left cell must exist, hold a block, and hold this same instance.
                 if (_Cells[block.Row, block.Col] == null)
                 {
-                    App.TraceEditEvent(TraceEventType.Verbose, EditEventID.FCE_ValidateFCBlocksAgainstCells_CellNull, string.Format("The corresponding cell for the Flowchart block at {0} is null.", block.Address.ToString()));
+                    App.TraceEditEvent(TraceEventType.Verbose, EditEventID.CellIsNull, string.Format("The corresponding cell for the Flowchart block at {0} is null.", block.Address.ToString()));
                 }
                 else
                     if (_Cells[block.Row, block.Col].Block == null)
                     {
-                        App.TraceEditEvent(TraceEventType.Verbose, EditEventID.FCE_ValidateFCBlocksAgainstCells_BlockNull, string.Format("The corresponding cell for the Flowchart block at {0} contains a null block reference.", block.Address.ToString()));
+                        App.TraceEditEvent(TraceEventType.Verbose, EditEventID.CellHasNullBlock, string.Format("The corresponding cell for the Flowchart block at {0} contains a null block reference.", block.Address.ToString()));
                     }
                     else
                         if (!(_Cells[block.Row, block.Col].Block == block))
                         {
-                            App.TraceEditEvent(TraceEventType.Verbose, EditEventID.FCE_ValidateFCBlocksAgainstCells_BlockMismatch, string.Format("The corresponding cell for the Flowchart block at {0} contains a reference to block ID-{1} at {2}.", block.Address.ToString(), _Cells[block.Row, block.Col].Block.DAL_ID, _Cells[block.Row, block.Col].Block.Address.ToString()));
+                            App.TraceEditEvent(TraceEventType.Verbose, EditEventID.CellHasWrongBlock, string.Format("The corresponding cell for the Flowchart block at {0} contains a reference to block ID-{1} at {2}.", block.Address.ToString(), _Cells[block.Row, block.Col].Block.DAL_ID, _Cells[block.Row, block.Col].Block.Address.ToString()));
                         }
             }
             return (traceErrorCountBeforeValidation == App.EditEventsTraceCount);
@@ -646,15 +646,15 @@ namespace TELRITRO.Brarara
 
                     BlockBase fb = _Flowchart.BlockReferenceForAddress(b.Address);
                     if (fb == null)
-                        App.EditEventsTrace.TraceEvent(TraceEventType.Verbose, (int)EditEventID.FCE_Cells_Error_BlockNotPresentInFlowChart, string.Format("Block referenced in Cell {0} was not found in Flowchart.Blocks!", b.Address.ToString()));
+                        App.EditEventsTrace.TraceEvent(TraceEventType.Verbose, (int)EditEventID.CellHasMissingBlock, string.Format("Block referenced in Cell {0} was not found in Flowchart.Blocks!", b.Address.ToString()));
                     else
                         if (fb.Deleted)
-                        App.EditEventsTrace.TraceEvent(TraceEventType.Verbose, (int)EditEventID.FCE_Cells_Error_BlockMarkedAsDeleted, string.Format("Block referenced in Cell {0} is marked as deleted in Flowchart.Blocks!", b.Address.ToString()));
+                        App.EditEventsTrace.TraceEvent(TraceEventType.Verbose, (int)EditEventID.CellBlockIsDeleted, string.Format("Block referenced in Cell {0} is marked as deleted in Flowchart.Blocks!", b.Address.ToString()));
 
                     // A cell holding a block must not also carry a centre connector segment. One
                     // message per cell is enough, so the loop stops at the first one.
                     foreach (Segment segment in _Cells[r, c].Segments)
-                        if (segment.Start.Anchor == Anchors.CenterConnectorAnchor || segment.End.Anchor == Anchors.CenterConnectorAnchor)
+                        if (segment.Start.Anchor == Anchors.Center || segment.End.Anchor == Anchors.Center)
                         {
                             App.TraceEditEvent(TraceEventType.Verbose, EditEventID.FCE_Cells_Error_ConnectorSegmentDetectedOnBlock, string.Format("The cell at {0}contains both a block and a center connector segment.", b.Address.ToString()));
                             break;
@@ -710,11 +710,11 @@ namespace TELRITRO.Brarara
                 if (startBlock == null || endBlock == null)
                 {
                     if (startBlock == null)
-                        App.TraceEditEvent(TraceEventType.Verbose, EditEventID.FCEConn_ValidateAgainstBlockConnections_StartBlockNotFound,
+                        App.TraceEditEvent(TraceEventType.Verbose, EditEventID.FCECon_NullSourceBlock,
                             string.Format("FCEConnector[{0}]: There is no source block in the first anchor's cell.", item.Key));
 
                     if (endBlock == null)
-                        App.TraceEditEvent(TraceEventType.Verbose, EditEventID.FCEConn_ValidateAgainstBlockConnections_EndBlockNotFound,
+                        App.TraceEditEvent(TraceEventType.Verbose, EditEventID.FCECon_NullDestBlock,
                             string.Format("FCEConnector[{0}]: There is no destination block in the last anchor's cell.", item.Key));
 
                 }
@@ -726,28 +726,28 @@ namespace TELRITRO.Brarara
                     switch (start.Anchor)
                     {
                         
-                        case Anchors.RightSide:
-                        case Anchors.ExternalStart:
+                        case Anchors.Right:
+                        case Anchors.BlockRightSide:
                             conn = startBlock.Connections.Find(Connections.RightSideAnchor_Source);
                             if (conn == null)
-                                App.TraceEditEvent(TraceEventType.Verbose, EditEventID.FCEConn_ValidateAgainstBlockConnections_StartAnchorNotFoundInConnections_RightSide,
+                                App.TraceEditEvent(TraceEventType.Verbose, EditEventID.FCECon_NoBlkRightSource,
                                     string.Format("FCEConnector[{0}]: Source block does not have a RightSide connection.", item.Key));
                             break;
-                      case Anchors.Bottom:
-                        case Anchors.InternalStart:
+                      case Anchors.BottomCenter:
+                        case Anchors.BlockBottom:
                             conn = startBlock.Connections.Find(Connections.BottomAnchor_Source);
                             if (conn == null)
-                                App.TraceEditEvent(TraceEventType.Verbose, EditEventID.FCEConn_ValidateAgainstBlockConnections_StartAnchorNotFoundInConnections_Bottom,
+                                App.TraceEditEvent(TraceEventType.Verbose, EditEventID.FCECon_NoBlkBottomSource,
                                     string.Format("FCEConnector[{0}]: Source block does not have a Bottom connection.", item.Key));
                             break;
-                        case Anchors.LeftSide:
+                        case Anchors.BlockLeftSide:
                             conn = startBlock.Connections.Find(Connections.LeftSideAnchor_Source);
                             if (conn == null)
-                                App.TraceEditEvent(TraceEventType.Verbose, EditEventID.FCEConn_ValidateAgainstBlockConnections_StartAnchorNotFoundInConnections_LeftSide,
+                                App.TraceEditEvent(TraceEventType.Verbose, EditEventID.FCECon_NoBlkLeftSource,
                                     string.Format("FCEConnector[{0}]: Source block does not have a LeftSide connection.", item.Key));
                             break;
                         default:
-                            App.TraceEditEvent(TraceEventType.Verbose, EditEventID.FCEConn_ValidateAgainstBlockConnections_InvalidStartAnchor,
+                            App.TraceEditEvent(TraceEventType.Verbose, EditEventID.FCECon_InvalidSourceAnchor,
                                     string.Format("FCEConnector[{0}]: {1} is not a valid start anchor.", item.Key, start.Anchor));
                             break;
                     }
@@ -756,31 +756,31 @@ namespace TELRITRO.Brarara
                     if (conn != null)
                     {
                         if (conn.DestBlock == null)
-                            App.TraceEditEvent(TraceEventType.Verbose, EditEventID.FCEConn_ValidateAgainstBlockConnections_NullDestination, string.Format("FCEConnector[{0}]: Connection's destination block is null.", item.Key));
+                            App.TraceEditEvent(TraceEventType.Verbose, EditEventID.FCECon_DestBlockNull, string.Format("FCEConnector[{0}]: Connection's destination block is null.", item.Key));
                         else if (conn.DestBlock.Deleted)
-                            App.TraceEditEvent(TraceEventType.Verbose, EditEventID.FCEConn_ValidateAgainstBlockConnections_DestinationMarkedAsDeleted, string.Format("FCEConnector[{0}]: Connection's destination block is marked as deleted.", item.Key));
+                            App.TraceEditEvent(TraceEventType.Verbose, EditEventID.FCECon_DestBlockDeleted, string.Format("FCEConnector[{0}]: Connection's destination block is marked as deleted.", item.Key));
                         else if (conn.DestBlock.Address != end.Address)
-                            App.TraceEditEvent(TraceEventType.Verbose, EditEventID.FCEConn_ValidateAgainstBlockConnections_DestinationAddressMismatch, string.Format("FCEConnector[{0}]: Connection's destination address does not match connector's.", item.Key));
+                            App.TraceEditEvent(TraceEventType.Verbose, EditEventID.FCECon_DestAddressMismatch, string.Format("FCEConnector[{0}]: Connection's destination address does not match connector's.", item.Key));
                         else if (conn.DestAnchor != end.Anchor)
-                            App.TraceEditEvent(TraceEventType.Verbose, EditEventID.FCEConn_ValidateAgainstBlockConnections_DestinationAnchorMismatch, string.Format("FCEConnector[{0}]: Connection's destination anchor does not match connector's.", item.Key));
+                            App.TraceEditEvent(TraceEventType.Verbose, EditEventID.FCECon_DestAnchorMismatch, string.Format("FCEConnector[{0}]: Connection's destination anchor does not match connector's.", item.Key));
                     }
 
                     // The end anchor check searches the source block's connections for one that
                     // targets that anchor. Only Top and LeftSide are accepted as end anchors.
                     switch (end.Anchor)
                     {
-                        case Anchors.Top:
+                        case Anchors.BlockTop:
                             conn = startBlock.Connections.Find(Connections.TopAnchor_Destination);
                             if (conn == null)
-                                App.TraceEditEvent(TraceEventType.Verbose, EditEventID.FCEConn_ValidateAgainstBlockConnections_EndAnchorNotConnectedWithStartBlock_Top, string.Format("FCEConnector[{0}]: Source block does not connect to the destination block's Top anchor.", item.Key));
+                                App.TraceEditEvent(TraceEventType.Verbose, EditEventID.FCECon_NoBlkTopDest, string.Format("FCEConnector[{0}]: Source block does not connect to the destination block's Top anchor.", item.Key));
                             break;
-                        case Anchors.LeftSide:
+                        case Anchors.BlockLeftSide:
                             conn = startBlock.Connections.Find(Connections.LeftSideAnchor_Destination);
                             if (conn == null)
-                                App.TraceEditEvent(TraceEventType.Verbose, EditEventID.FCEConn_ValidateAgainstBlockConnections_EndAnchorNotConnectedWithStartBlock_LeftSide, string.Format("FCEConnector[{0}]: Source block does not connect to the destination block's LeftSide anchor.", item.Key));
+                                App.TraceEditEvent(TraceEventType.Verbose, EditEventID.FCECon_NoBlkLeftDest, string.Format("FCEConnector[{0}]: Source block does not connect to the destination block's LeftSide anchor.", item.Key));
                             break;
                         default:
-                            App.TraceEditEvent(TraceEventType.Verbose, EditEventID.FCEConn_ValidateAgainstBlockConnections_InvalidEndAnchor,
+                            App.TraceEditEvent(TraceEventType.Verbose, EditEventID.FCECon_InvalidDestAnchor,
                                     string.Format("FCEConnector[{0}]: {1} is not a valid end anchor.", item.Key, end.Anchor));
                             break;
                     }
@@ -819,7 +819,7 @@ namespace TELRITRO.Brarara
                     // leaves from its middle row. For Height 3 that is offset 2 for Bottom and 1
                     // otherwise; for Height 1 both are 0.
                     int blockOffsetRowIndex = 0;
-                    if (connnection.SourceAnchor == Anchors.Bottom)
+                    if (connnection.SourceAnchor == Anchors.BottomCenter)
                     {
                         blockOffsetRowIndex = block.Height - 1;
                     }
@@ -844,14 +844,14 @@ namespace TELRITRO.Brarara
 
                     // A connection with a known destination anchor needs a connector, and an
                     // unconnected one must have none. Either mismatch is traced.
-                    if (connnection.DestAnchor != Anchors.Unknown && !found)
+                    if (connnection.DestAnchor != Anchors.None && !found)
                     {
-                        App.TraceEditEvent(TraceEventType.Verbose, EditEventID.BlockConn_ValidateAgainstFCEConnector_NoConnectorFoundForConnection,
+                        App.TraceEditEvent(TraceEventType.Verbose, EditEventID.MissingFCEConnector,
                             string.Format("No FCE connector was found that matches the {0} connection of the block at {1}!", connnection.Type.ToString(), block.Address.ToString()));
                     }
-                    else if (connnection.DestAnchor == Anchors.Unknown && found)
+                    else if (connnection.DestAnchor == Anchors.None && found)
                     {
-                        App.TraceEditEvent(TraceEventType.Verbose, EditEventID.BlockConn_ValidateAgainstFCEConnector_OrphanConnectorFound,
+                        App.TraceEditEvent(TraceEventType.Verbose, EditEventID.ExtraFCEConnector,
                             string.Format("No FCE connector was found that matches the {0} connection of the block at {1}!", connnection.Type.ToString(), block.Address.ToString()));
                     }
                 }

@@ -8,18 +8,12 @@ using System.Collections.Specialized;
 
 using BusinessObjects;
 using AppUtilities;
-using FlashUpdater;
-using TELRITRO.BraraRa.Properties;
 
 
 namespace TELRITRO.Brarara
 {
     internal sealed partial class FrmFlowChartEditor : FrmLogicEditorBase
     {
-        #region Controls
-        private System.ComponentModel.IContainer components = null;
-        #endregion
-
         #region Properties
         private bool ValidateFCEConnectorsAgainstCellsSegments()
         {
@@ -40,7 +34,7 @@ namespace TELRITRO.Brarara
                     Cell cell;
 
                     cell = _Cells[segment.Start.Address];
-                    if (cell == null) App.TraceEditEvent(TraceEventType.Verbose, EditEventID.FCEBrokenSegmentReferences_EmptyStart, "The cell where this segment should start is empty.");
+                    if (cell == null) App.TraceEditEvent(TraceEventType.Verbose, EditEventID.FCECon2Cell_EmptyStartCell, "The cell where this segment should start is empty.");
                     else
                     {
                         bool CellHasSegment = false;
@@ -54,11 +48,11 @@ namespace TELRITRO.Brarara
                             }
                         }
 
-                        if (!CellHasSegment) App.TraceEditEvent(TraceEventType.Verbose, EditEventID.FCEBrokenSegmentReferences_NoStartingLink, "The cell where this segment should start does not contain a reference to this segment.");
+                        if (!CellHasSegment) App.TraceEditEvent(TraceEventType.Verbose, EditEventID.FCECon2Cell_NoSegInStartCell, "The cell where this segment should start does not contain a reference to this segment.");
                     }
 
                     cell = _Cells[segment.End.Address];
-                    if (cell == null) App.TraceEditEvent(TraceEventType.Verbose, EditEventID.FCEBrokenSegmentReferences_EmptyEnd, "The cell where this segment should end is empty.");
+                    if (cell == null) App.TraceEditEvent(TraceEventType.Verbose, EditEventID.FCECon2Cell_EmptyEndCell, "The cell where this segment should end is empty.");
                     else
                     {
                         bool CellHasSegment = false;
@@ -72,7 +66,7 @@ namespace TELRITRO.Brarara
                             }
                         }
 
-                        if (!CellHasSegment) App.TraceEditEvent(TraceEventType.Verbose, EditEventID.FCEBrokenSegmentReferences_NoEndingLink, "The cell where this segment should end does not contain a reference to this segment.");
+                        if (!CellHasSegment) App.TraceEditEvent(TraceEventType.Verbose, EditEventID.FCECon2Cell_NoSegInEndCell, "The cell where this segment should end does not contain a reference to this segment.");
                     }
                 }
             }
@@ -97,7 +91,7 @@ namespace TELRITRO.Brarara
                             List<Segment> connector = _FCEConnectors[segment.ConnectorID];
                             if (connector == null)
                             {
-                                App.TraceEditEvent(TraceEventType.Verbose, EditEventID.FCEBrokenConnectorReferences_NoConnector, "The cell where this segment should end does not contain a reference to this segment.");
+                                App.TraceEditEvent(TraceEventType.Verbose, EditEventID.Seg2FCECon_NoSegInStartCell, "The cell where this segment should end does not contain a reference to this segment.");
                                 // With no connector to search there is nothing to match against,
                                 // so the check moves on to the next segment.
                                 continue; // go to next segment
@@ -113,7 +107,7 @@ namespace TELRITRO.Brarara
                                 }
                             }
 
-                            if (!IsSegmentAssociatedWithConnector) App.TraceEditEvent(TraceEventType.Verbose, EditEventID.FCEBrokenConnectorReferences_NotInConnector, "The cell where this segment should end does not contain a reference to this segment.");
+                            if (!IsSegmentAssociatedWithConnector) App.TraceEditEvent(TraceEventType.Verbose, EditEventID.Seg2FCECon_NoSegInEndCell, "The cell where this segment should end does not contain a reference to this segment.");
                         }
                     }
                 }
@@ -142,7 +136,7 @@ namespace TELRITRO.Brarara
                 }
                 else
                 {
-                    App.TraceEditEvent(TraceEventType.Verbose, EditEventID.FCEDuplicateFCEs_DuplicateFound, "Duplicate connector found:  " + first_point);
+                    App.TraceEditEvent(TraceEventType.Verbose, EditEventID.DuplicateConnector, "Duplicate connector found:  " + first_point);
                     connectors_are_valid = false;
                 }
             }
@@ -176,14 +170,14 @@ namespace TELRITRO.Brarara
                     // reference would let an edit to one segment move another.
                     if (ReferenceEquals(points[i], points[index]))
                     {
-                        App.TraceEditEvent(TraceEventType.Verbose, EditEventID.FCENotUniqueFCEs_SamePoint, "Shared SegmentPoint objects found in FCEConnectors collection.");
+                        App.TraceEditEvent(TraceEventType.Verbose, EditEventID.SharedSegPointsInFCEConnectors, "Shared SegmentPoint objects found in FCEConnectors collection.");
                     }
 
                     // This runs even when the points themselves are the same object, so a shared
                     // point is traced twice, once here and once above.
                     if (ReferenceEquals(points[i].Address, points[index].Address))
                     {
-                        App.TraceEditEvent(TraceEventType.Verbose, EditEventID.FCENotUniqueFCEs_SameAddress, "Shared BlockAddress objects found in FCEConnectors collection.");
+                        App.TraceEditEvent(TraceEventType.Verbose, EditEventID.SharedBlkAddrsInFCEConnectors, "Shared BlockAddress objects found in FCEConnectors collection.");
                     }
                 }
             }
@@ -217,7 +211,7 @@ namespace TELRITRO.Brarara
 
                         if (!FoundMatchingFCE)
                         {
-                            App.TraceEditEvent(TraceEventType.Verbose, EditEventID.FCENotUniqueFCEs_NotMatched, "No matching FCEConnectors segment found for segment in Cell.");
+                            App.TraceEditEvent(TraceEventType.Verbose, EditEventID.CellSegmentNotInFCEConnectors, "No matching FCEConnectors segment found for segment in Cell.");
                         }
                     }
                 }
@@ -293,21 +287,21 @@ namespace TELRITRO.Brarara
                 switch (pointList[0].Anchor)
                 {
                     case Anchors.BlockRightSide:
-                    case Anchors.RightSide:
+                    case Anchors.Right:
                         connection = block.Connections.Find(Connections.RightSideAnchor_Source);
                         if (connection == null) _Errors.Add("Source block does not have a RightSide connection.");
                         else if (connection.DestBlock.Address != pointList[pointList.Count - 1].Address) _Errors.Add("Connection's destination address does not match connector's.");
                         else if (connection.DestAnchor != pointList[pointList.Count - 1].Anchor) _Errors.Add("Connection's destination anchor does not match connector's.");
                         break;
                     case Anchors.BlockBottom:
-                    case Anchors.Bottom:
+                    case Anchors.BottomCenter:
                         connection = block.Connections.Find(Connections.BottomAnchor_Source);
                         if (connection == null) _Errors.Add("Source block does not have a Bottom connection.");
                         else if (connection.DestBlock == null) _Errors.Add("Connection's destination is null.");
                         else if (connection.DestBlock.Address != pointList[pointList.Count - 1].Address) _Errors.Add("Connection's destination address does not match connector's.");
                         else if (connection.DestAnchor != pointList[pointList.Count - 1].Anchor) _Errors.Add("Connection's destination anchor does not match connector's.");
                         break;
-                    case Anchors.LeftSide:
+                    case Anchors.BlockLeftSide:
                         connection = block.Connections.Find(Connections.LeftSideAnchor_Source);
                         if (connection == null) _Errors.Add("Source block does not have a LeftSide connection.");
                         else if (connection.DestBlock.Address != pointList[pointList.Count - 1].Address) _Errors.Add("Connection's destination address does not match connector's.");
@@ -323,11 +317,11 @@ namespace TELRITRO.Brarara
                 // block is consulted for both ends.
                 switch (pointList[pointList.Count - 1].Anchor)
                 {
-                    case Anchors.Top:
+                    case Anchors.BlockTop:
                         connection = block.Connections.Find(Connections.TopAnchor_Destination);
                         if (connection == null) _Errors.Add("Source block does not connect to the destination block's Top anchor.");
                         break;
-                    case Anchors.LeftSide:
+                    case Anchors.BlockLeftSide:
                         connection = block.Connections.Find(Connections.LeftSideAnchor_Destination);
                         if (connection == null) _Errors.Add("Source block does not connect to the destination block's LeftSide anchor.");
                         break;
@@ -346,7 +340,7 @@ namespace TELRITRO.Brarara
                 if (pointList[0].Type != LineTypes.LoopBack) _Errors.Add("First point in loopback connector it not of LineType.LoopBack.");
                 else if (pointList[0].Anchor != Anchors.BlockRightSide) _Errors.Add("First point in loopback connector not anchored at BlockRightSide.");
                 else if (pointList[1].Type != LineTypes.LoopBack) _Errors.Add("Second point in loopback connector it not of LineType.LoopBack.");
-                else if (pointList[1].Anchor != Anchors.Top) _Errors.Add("Second point in loopback connector anchored at BlockTop.");
+                else if (pointList[1].Anchor != Anchors.BlockTop) _Errors.Add("Second point in loopback connector anchored at BlockTop.");
                 else if (pointList[0].Address != pointList[1].Address) _Errors.Add("Loopback connector does not start and end in the same cell.");
             }
             else
@@ -375,7 +369,7 @@ namespace TELRITRO.Brarara
             foreach (BlockBase block in _Flowchart.Blocks)
             {
                 // Deleted blocks are only traced, and their connections are still examined below.
-                if (block.Deleted) App.TraceEditEvent(TraceEventType.Verbose, EditEventID.FCEOpenedDeletedBlocks, string.Format("The block at {0} is marked as deleted.", block.Address.ToString()));
+                if (block.Deleted) App.TraceEditEvent(TraceEventType.Verbose, EditEventID.BlockIsDeleted, string.Format("The block at {0} is marked as deleted.", block.Address.ToString()));
                 
                 foreach (Connection connection in block.Connections)
                 {
@@ -468,7 +462,7 @@ namespace TELRITRO.Brarara
         #region Event Subroutines
         private void FCE_Load(object Sender, EventArgs e)
         {
-            _Mode = Modes.Drawing;
+            _Mode = Modes.Existing;
             _RedrawMode = RedrawModes.None;
             // Monitor mode starts the grid as interactive; otherwise the grid starts in drawing
             // mode. The cached mode always starts as Drawing.

@@ -5,7 +5,7 @@ using System.Collections.Specialized;
 using System.Diagnostics;
 using System.Drawing;
 using System.Windows.Forms;
-using TELRITRO.Brarara.BusinessObjects;
+using BusinessObjects;
 using AppUtilities;
 
 namespace TELRITRO.Brarara
@@ -92,7 +92,7 @@ namespace TELRITRO.Brarara
 				case GridModes.Drawing: {
 				// Scroll keys act only when no connector line is being drawn; while a line is in
 				// progress the arrow keys extend that line instead.
-				if (!_KeyDown[_Key.Control] && _InProcessSegmentStart.Anchor == Anchors.Block) {
+				if (!_KeyDown[_Key.Control] && _InProcessSegmentStart.Anchor == Anchors.None) {
 					switch (e.KeyCode) {
 
 						case Keys.Home:
@@ -121,7 +121,7 @@ namespace TELRITRO.Brarara
 					SelectAll();
 				}
 				if (_KeyDown[_Key.Delete]) {
-					if (_InProcessSegmentStart.Anchor == Anchors.Block) {
+					if (_InProcessSegmentStart.Anchor == Anchors.None) {
 						// A single selected row inside the chart's extent is deleted as a row.
 						// Otherwise any selected items are deleted.
 						if (_Selection.IsSingleRowSelected() && _Selection.Rows[0] <= ChartExtent.Row) {
@@ -143,7 +143,7 @@ namespace TELRITRO.Brarara
 					if (_InProcessEditConnector != null) {
 						ConnectorEdit_Reset();
 					}
-					if (_InProcessSegmentStart.Anchor != Anchors.Block) {
+					if (_InProcessSegmentStart.Anchor != Anchors.None) {
 						IPL_Reset();
 					}
 
@@ -164,7 +164,7 @@ namespace TELRITRO.Brarara
 						Invalidate(RedrawModes.ViewPort);
 					}
 				}
-				if (_InProcessSegmentStart.Anchor != Anchors.Block) {
+				if (_InProcessSegmentStart.Anchor != Anchors.None) {
 					if (_KeyDown[_Key.BackSpace]) {
 						IPL_ResetSegment(true);
 					}
@@ -190,11 +190,11 @@ namespace TELRITRO.Brarara
 								// left or a left do-loop anchor going up. Either press cancels the
 								// line.
 								if (_InProcessLine.Count == 0) {
-									if (_InProcessSegmentStart.Anchor == Anchors.LeftDecision && _Direction == Directions.Left) {
+									if (_InProcessSegmentStart.Anchor == Anchors.BlockLeftSide && _Direction == Directions.Left) {
 										IPL_Reset();
 									}
 									else
-										if (_InProcessSegmentStart.Anchor == Anchors.LeftDoLoop && _Direction == Directions.Up) {
+										if (_InProcessSegmentStart.Anchor == Anchors.Left && _Direction == Directions.Up) {
 											IPL_Reset();
 										}
 										else {
@@ -418,7 +418,7 @@ namespace TELRITRO.Brarara
 					DialogResult dr;
 					// Block, SubFunction and Animation charts ask through the object-info dialog.
 					// Other charts ask with a Yes/No/Cancel box.
-					if (_Flowchart.Type == ChartTypes.Block || _Flowchart.Type == ChartTypes.SubFunction ||_Flowchart.Type == ChartTypes.Animation)
+					if (_Flowchart.Type == ChartTypes.ActionObj || _Flowchart.Type == ChartTypes.TestObj ||_Flowchart.Type == ChartTypes.TaskChart)
 						 dr = checkObjInfoUpdate(true);
 					else dr = MessageBox.Show(FlowChart_Resources.ChangesMade, FlowChart_Resources.MsgBox_ChangesMade + " (" + this.Text + ")", MessageBoxButtons.YesNoCancel, MessageBoxIcon.Warning);
 
@@ -486,7 +486,7 @@ namespace TELRITRO.Brarara
 		#region Toolbar Methods
 
 		public void BlockToolBar_Click(BlockTypes blockType,
-			TELRITRO.Brarara.BusinessObjects.FlowChart objectChart) {
+			FlowChart objectChart) {
 			_BlockDrawingMode = blockType;
 			// _CachedMode keeps the mode from before the drop. A second toolbar click does not
 			// overwrite it with BlockDrop.
@@ -597,7 +597,7 @@ namespace TELRITRO.Brarara
 				}
 				break;
 
-				case BlockTypes.StartTest: {
+				case BlockTypes.TaskTest: {
 					_Host.Status = FlowChart_Resources.Status_TaskTestBlockDrop;
 				}
 				break;
@@ -996,7 +996,7 @@ namespace TELRITRO.Brarara
 			// A null EventArgs marks an internal call, as from the close prompt, which has already
 			// been through the object-info dialog, so it is not shown again.
 			if (e != null)
-				if (_Flowchart.Type == ChartTypes.Block || _Flowchart.Type == ChartTypes.SubFunction ||_Flowchart.Type == ChartTypes.Animation) checkObjInfoUpdate(false);
+				if (_Flowchart.Type == ChartTypes.ActionObj || _Flowchart.Type == ChartTypes.TestObj ||_Flowchart.Type == ChartTypes.TaskChart) checkObjInfoUpdate(false);
 			if (_Mode == Modes.New) {
 				ResetDrawMode();
 				using (DlgFlowChartRename FlowChartRename = new DlgFlowChartRename()) {
@@ -1019,7 +1019,7 @@ namespace TELRITRO.Brarara
 				mnuFileSave_Click(sender, e); // The same for a new Chart
 			}
 			else {
-				if (_Flowchart.Type == ChartTypes.Block || _Flowchart.Type == ChartTypes.SubFunction ||_Flowchart.Type == ChartTypes.Animation) checkObjInfoUpdate(false);
+				if (_Flowchart.Type == ChartTypes.ActionObj || _Flowchart.Type == ChartTypes.TestObj ||_Flowchart.Type == ChartTypes.TaskChart) checkObjInfoUpdate(false);
 				FlowchartSaveAs();
 			}
 		}

@@ -1,7 +1,6 @@
 namespace TELRITRO.Brarara {
 	using AppUtilities;
 	using BusinessObjects;
-	using FlashUpdateClientServices;
 	using System;
 	using System.Collections;
 	using System.Collections.Generic;
@@ -30,7 +29,7 @@ namespace TELRITRO.Brarara {
 			}
 
 			try {
-				AppUtilities.App.TraceEditEvent(TraceEventType.Verbose, EditEventID.CCP, string.Format("CCP_Move in flowchart '{0}'!", _Flowchart.Name));
+				AppUtilities.App.TraceEditEvent(TraceEventType.Verbose, EditEventID.MoveEvent, string.Format("CCP_Move in flowchart '{0}'!", _Flowchart.Name));
 				App.IndentEditEventsTrace();
 
 				StringBuilder needToReport = new StringBuilder();
@@ -166,7 +165,7 @@ namespace TELRITRO.Brarara {
 							}
 
 							BlockAddress ba = block.Address;
-							if (connection.SourceAnchor == Anchors.BottomCenter || connection.SourceAnchor == Anchors.ToBeYesLinkedWithStack) {
+							if (connection.SourceAnchor == Anchors.BottomCenter || connection.SourceAnchor == Anchors.BlockBottom) {
 								// A connector starts on a block's last row for bottom anchors and
 								// on its middle row otherwise. For a block at row 10 with height
 								// 3, those rows are 12 and 11. With height 4, the middle row is 11
@@ -308,13 +307,13 @@ namespace TELRITRO.Brarara {
 					Connection cut_Connection = null;
 					// Only these three connection types can be rebuilt. Any other type in the
 					// buffer is treated as an internal error.
-					if (connectionPasteItem.ConnectionType == ConnectionTypes.ContYes) {
+					if (connectionPasteItem.ConnectionType == ConnectionTypes.Out) {
 						cut_Connection = sourceBlock.Connections.Find(Connections.OutConnection);
 					}
 					else if (connectionPasteItem.ConnectionType == ConnectionTypes.ContNoYes_Yes) {
 						cut_Connection = sourceBlock.Connections.Find(Connections.YesConnection);
 					}
-					else if (connectionPasteItem.ConnectionType == ConnectionTypes.ContNoYes_No) {
+					else if (connectionPasteItem.ConnectionType == ConnectionTypes.No) {
 						cut_Connection = sourceBlock.Connections.Find(Connections.NoConnection);
 					}
 					else {
@@ -336,7 +335,7 @@ namespace TELRITRO.Brarara {
 							_InProcessSegmentStart.Address = new BlockAddress(pasteSourceBlock.BlockPasteAddress);
 							// This uses the same start-row rule as the connector lookup: the last
 							// row for bottom anchors and the middle row for the others.
-							if (cut_Connection.SourceAnchor == Anchors.BottomCenter || cut_Connection.SourceAnchor == Anchors.ToBeYesLinkedWithStack) {
+							if (cut_Connection.SourceAnchor == Anchors.BottomCenter || cut_Connection.SourceAnchor == Anchors.BlockBottom) {
 								_InProcessSegmentStart.Row += sourceBlock.Height - 1;
 							}
 							else {
@@ -421,16 +420,16 @@ namespace TELRITRO.Brarara {
 					if (connectionPasteItem.RouteList != null) {
 						int prevConnCount = this._FCEConnectors.Count;
 						BlockAddress bsAddress = sourceBlock.Address;
-						if (connection.SourceAnchor == Anchors.BottomCenter || connection.SourceAnchor == Anchors.ToBeYesLinkedWithStack) {
+						if (connection.SourceAnchor == Anchors.BottomCenter || connection.SourceAnchor == Anchors.BlockBottom) {
 							bsAddress.Row += sourceBlock.Height - 1;
 						}
-						else if (connection.SourceAnchor == Anchors.LeftYes || connection.SourceAnchor == Anchors.LeftNo) {
+						else if (connection.SourceAnchor == Anchors.BlockRightSide || connection.SourceAnchor == Anchors.BlockRightBottomSide) {
 							// On a side anchor, the connector leaves from the middle row. A block
 							// with an even height uses LeftNo and one with an odd height uses
 							// LeftYes. For example, height 2 gives LeftNo and height 3 gives
 							// LeftYes.
 							bsAddress.Row += (sourceBlock.Height - 1) / 2;
-							connection.SourceAnchor = (sourceBlock.Height % 2 == 0) ? Anchors.LeftNo : Anchors.LeftYes;
+							connection.SourceAnchor = (sourceBlock.Height % 2 == 0) ? Anchors.BlockRightBottomSide : Anchors.BlockRightSide;
 						}
 
 						IPL_AutoRoute(new FlowChartPoint(bsAddress, connection.SourceAnchor),
@@ -568,8 +567,8 @@ namespace TELRITRO.Brarara {
 						if (twinBlock != null) {
 							// A two-destination block whose LeftYes output leads back to itself is
 							// saved with the NoLink line type.
-							if (connection.DestBlock.Address == address && connection.SourceAnchor == Anchors.LeftYes) {
-								lineType = LineTypes.NoLink;
+							if (connection.DestBlock.Address == address && connection.SourceAnchor == Anchors.BlockRightSide) {
+								lineType = LineTypes.LoopBack;
 							}
 						}
 						ConnectionPasteItem connectionItem =

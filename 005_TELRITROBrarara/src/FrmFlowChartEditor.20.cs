@@ -7,8 +7,8 @@ using System.Diagnostics;
 using System.Text;
 using System.IO;
 
-using TELRITRO.Brarara.BusinessObjects;
-using TELRITRO.Brarara.AppUtilities;
+using BusinessObjects;
+using AppUtilities;
 
 namespace TELRITRO.Brarara
 {
@@ -27,7 +27,7 @@ namespace TELRITRO.Brarara
             int row, col;
             ErrorList enhancedErrors = new ErrorList();  // messages to be written into error log file
 
-            App.TraceEditEvent(TraceEventType.Verbose, EditEventID.FlowchartOpen,
+            App.TraceEditEvent(TraceEventType.Verbose, EditEventID.FCE_Open,
                         string.Format("Opening Flowchart {0}. ", _Flowchart.Name));
             // Every indent here is paired with the UnIndentEditEventsTrace at the end of this
             // method; an exception thrown in between leaves the trace indented.
@@ -86,7 +86,7 @@ namespace TELRITRO.Brarara
                 BlockAddress address = block.Address;
 
                 // create the root block cell
-                _Cells[address] = new Procedure.Cell(address.Row, address.Col);
+                _Cells[address] = new Cell(address.Row, address.Col);
                 _Cells[address].Block = block;
                 _Cells[address].IsRootCell = true;
 
@@ -97,7 +97,7 @@ namespace TELRITRO.Brarara
                     for (int row_offset = 1; row_offset < block.Height; row_offset++)
                     {
                         _Cells[address.Row + row_offset, address.Col] =
-                            new Procedure.Cell(address.Row + row_offset, address.Col);
+                            new Cell(address.Row + row_offset, address.Col);
                         _Cells[address.Row + row_offset, address.Col].Block = block;
                         _Cells[address.Row + row_offset, address.Col].RootCell = _Cells[address];
                         _Cells[address.Row + row_offset, address.Col].IsRootCell = false;
@@ -194,8 +194,8 @@ namespace TELRITRO.Brarara
                 else
                 {
                     if ((_Cells[connector[0].Address].Block.Type
-                                == BlockTypes.EntryPoint) &&
-                                (connector[0].Anchor == Anchors.EntryRight))
+                                == BlockTypes.Enable) &&
+                                (connector[0].Anchor == Anchors.Right))
                     {
                         // For Entry Blocks, it is assumed that anything specified as a source anchor
                         // is the right anchor. The database stores the true anchor but
@@ -219,7 +219,7 @@ namespace TELRITRO.Brarara
                             new SegmentPoint(false, true, connector[1].Anchor,
                                 new BlockAddress(connector[1].Address.Row, connector[1].Address.Col)),
                             LineTypes.AutoLoop,
-                            Directions.Both,
+                            Directions.Loop,
                             key));
 
                         _FCEConnectors.AddConnector(_Cells, new FCEConnector(a));
@@ -318,7 +318,7 @@ namespace TELRITRO.Brarara
                         for (int i = 0; i < enhancedErrors.Count; i++)
                         {
                             sw.WriteLine(enhancedErrors[i]);
-                            App.TraceEditEvent(TraceEventType.Verbose, EditEventID.OpenEventNote,
+                            App.TraceEditEvent(TraceEventType.Verbose, EditEventID.FCE_OpenError,
                                 enhancedErrors[i]);
                         }
                     }
@@ -334,7 +334,7 @@ namespace TELRITRO.Brarara
             {
                 if (!item.Value.Deleted)
                 {
-                    Procedure.Cell cell = _Cells.GetCell(item.Value.Address.Row, item.Value.Address.Col);
+                    Cell cell = _Cells.GetCell(item.Value.Address.Row, item.Value.Address.Col);
                     if (cell == null)
                     {
                         // GetCell returns null outside the array, so a note placed beyond the cell
@@ -430,7 +430,7 @@ namespace TELRITRO.Brarara
                 ValidateFlowchartEditorState(_Errors);
 
             App.UnIndentEditEventsTrace();
-            App.TraceEditEvent(TraceEventType.Verbose, EditEventID.FlowchartOpened, "Flowchart Opened");
+            App.TraceEditEvent(TraceEventType.Verbose, EditEventID.FCE_Opened, "Flowchart Opened");
         }
 
         /// <summary>
@@ -461,7 +461,7 @@ namespace TELRITRO.Brarara
 
                         // ReturnFalse connections are left out of the first pass; the second pass
                         // remaps them to LeftHidden without routing them.
-                        if (SourceConnection.DestAnchor == Anchors.ReturnFalse)
+                        if (SourceConnection.DestAnchor == Anchors.Left)
                         {
                             continue;
                         }
@@ -488,7 +488,7 @@ namespace TELRITRO.Brarara
                             // TSK & ACO blocks have root row top plus half for YES and NO, others merge when truncated
                             if ((SourceBlock.Type == BlockTypes.TruncatedLeftDecision ||
                                 SourceBlock.Type == BlockTypes.TruncatedRightDecision) &&
-                                SourceConnection.SourceAnchor == Anchors.ProceedTrue)
+                                SourceConnection.SourceAnchor == Anchors.BlockRightSide)
                             {
                                  // this works ok for TDB and MDB, no assumptions about true and false
                                      Heigher /= 2;
@@ -504,7 +504,7 @@ namespace TELRITRO.Brarara
                         {
                             IPL_AutoRoute(new FlowChartPoint(SourceLocation,
                                 SourceConnection.SourceAnchor),
-                                new FlowChartPoint(SourceConnection.DestBlock.Address, Anchors.LeftEntry),
+                                new FlowChartPoint(SourceConnection.DestBlock.Address, Anchors.BlockLeftSide),
                                 false, false, true, false);
                             SourceConnection.Routed = true;
                         }
@@ -524,9 +524,9 @@ namespace TELRITRO.Brarara
                     {
                         // The ReturnFalse remap runs even when the setting says to route all
                         // connections, since it comes before that check.
-                        if (SourceConnection.DestAnchor == Anchors.ReturnFalse)
+                        if (SourceConnection.DestAnchor == Anchors.Left)
                         {
-                            SourceConnection.DestAnchor = Anchors.LeftHidden;
+                            SourceConnection.DestAnchor = Anchors.BlockLeftSide;
                             continue;
                         }
                         else
@@ -563,7 +563,7 @@ namespace TELRITRO.Brarara
                             // TSK & ACO blocks have root row top plus half for YES and NO, others merge when truncated
                             if ((SourceBlock.Type == BlockTypes.TruncatedLeftDecision ||
                                 SourceBlock.Type == BlockTypes.TruncatedRightDecision) &&
-                                SourceConnection.SourceAnchor == Anchors.ProceedTrue)
+                                SourceConnection.SourceAnchor == Anchors.BlockRightSide)
                             {
                                 Height /= 2; // this works ok for TDB and MDB, no assumptions about true and false
                             }
@@ -574,7 +574,7 @@ namespace TELRITRO.Brarara
 
                         IPL_AutoRoute(new FlowChartPoint(SourceLocation,
                             SourceConnection.SourceAnchor),
-                            new FlowChartPoint(SourceConnection.DestBlock.Address, Anchors.LeftEntry), 
+                            new FlowChartPoint(SourceConnection.DestBlock.Address, Anchors.BlockLeftSide), 
                             false, false, true, false);
                         SourceConnection.Routed = true;
                     }
@@ -638,13 +638,13 @@ namespace TELRITRO.Brarara
             _Flowchart.Save(true);
           
             // This makes closing the window skip the unsaved-changes prompt.
-            _Mode = Modes.NoPrompt; // do not prompt user to save editor window when closing
+            _Mode = Modes.Existing; // do not prompt user to save editor window when closing
         }
         #endregion
 
         #region Messages
 
-        protected override void  WndProc(ref Message m)
+        protected override void  WndProc(ref System.Windows.Forms.Message m)
         {
             if (m.Msg == WinApi.WM_MOUSEWHEEL)
             {
@@ -712,7 +712,7 @@ namespace TELRITRO.Brarara
             // part of the last cell that lies to the right of the PackageLeftCenter anchor.
             float flowChartEndX = (FlowChartContainer.NumberOfCols *
                 DrawingMetrics.CellSize.Width) - (DrawingMetrics.CellSize.Width -
-                DrawingMetrics.AnchorPoints[(int)Anchors.PackageLeftCenter].X);
+                DrawingMetrics.AnchorPoints[(int)Anchors.Center].X);
             float defaultStartX = (note.Col * DrawingMetrics.CellSize.Width) + anchor.X;
             // Notes are capped at two cells wide, or at the space remaining up to the chart's end,
             // whichever is smaller.
@@ -767,7 +767,7 @@ namespace TELRITRO.Brarara
                     Math.Max(LayoutSpaceRequired.Height, note.LayoutRect.Height));
             }
 
-            TextAlignments alignment = (note.NoteAlignment == NoteAlignments.Right) ?
+            TextAlignments alignment = (note.NoteAlignment == NoteAlignments.Left) ?
                 TextAlignments.Right : TextAlignments.Center;
 
             // Any alignment other than Right is laid out as Center.
@@ -802,20 +802,20 @@ namespace TELRITRO.Brarara
         /// Flags are combined with OR and cleared with AND NOT, so other debug flags already on the
         /// cell stay as they are. Empty addresses are ignored.
         /// </summary>
-        internal void SetCellDebugStateFlags(BlockAddress address,  Procedure.Cell.DebugStateFlags flags)
+        internal void SetCellDebugStateFlags(BlockAddress address,  Cell.DebugStateFlags flags)
         {
-            Procedure.Cell curcell = _Cells[address];
+            Cell curcell = _Cells[address];
             if (curcell != null)
             {
                 curcell.DebugState |= flags;
             }
         }
-        internal void ClearCellDebugStateFlags(BlockAddress address,  Procedure.Cell.DebugStateFlags flags)
+        internal void ClearCellDebugStateFlags(BlockAddress address,  Cell.DebugStateFlags flags)
         {
-            Procedure.Cell curcell = _Cells[address];
+            Cell curcell = _Cells[address];
             if (curcell != null)
             {
-                curcell.DebugState &= (Procedure.Cell.DebugStateFlags) ~flags;
+                curcell.DebugState &= (Cell.DebugStateFlags) ~flags;
             }
         }
         internal override void RedrawCell(BlockAddress Address)
@@ -935,7 +935,7 @@ namespace TELRITRO.Brarara
 
                 if (Segments == null || Segments.Count == 0) continue;
 
-                if (Segments[0].Type == LineTypes.Regular)
+                if (Segments[0].Type == LineTypes.Normal)
                 {
                     Segment PreviousSegment = Segments[0];
                     for (int e = 1; e < Segments.Count; e++)
@@ -958,9 +958,9 @@ namespace TELRITRO.Brarara
 
             List<Anchors> anchorloop = new List<Anchors>();
 
-            anchorloop.AddRange(new Anchors[] { Anchors.Top, Anchors.Left, Anchors.Bottom, Anchors.Right, 
-                Anchors.PackageTopLeft, Anchors.PackageLeftCenter, Anchors.PackageBottomRight, 
-                        Anchors.PackageRightCenter, Anchors.PackageBottomLeft});
+            anchorloop.AddRange(new Anchors[] { Anchors.TopCenter, Anchors.Left, Anchors.BottomCenter, Anchors.Right, 
+                Anchors.TopLeft, Anchors.Center, Anchors.BottomRight, 
+                        Anchors.TopRight, Anchors.BottomLeft});
 
             BlockAddress address = new BlockAddress();
 

@@ -6,7 +6,7 @@ using System.Drawing;
 using System.Windows.Forms;
 using BusinessObjects;
 using AppUtilities;
-using AppUtilities.App;
+using static AppUtilities.App;
 
 #endregion
 
@@ -25,10 +25,10 @@ namespace TELRITRO.Brarara {
             List<InCellRouteAround> Results = new List<InCellRouteAround>();
             // Find horizontals
             foreach (Segment segment in targetCell.Segments) {
-                if ((segment.Start.Anchor == Anchors.East) && (segment.End.Anchor == Anchors.Center)) {
+                if ((segment.Start.Anchor == Anchors.Right) && (segment.End.Anchor == Anchors.Center)) {
                     // Find the matching segment
                     foreach (Segment boxSegment in targetCell.Segments) {
-                        if ((boxSegment.Start.Anchor == Anchors.Center) && (boxSegment.End.Anchor == Anchors.West) && (boxSegment.ConnectorID == segment.ConnectorID)) {
+                        if ((boxSegment.Start.Anchor == Anchors.Center) && (boxSegment.End.Anchor == Anchors.Left) && (boxSegment.ConnectorID == segment.ConnectorID)) {
                             InCellRouteAround InCell = new InCellRouteAround();
                             InCell.Segments.Add(segment);
                             InCell.Segments.Add(boxSegment);
@@ -39,10 +39,10 @@ namespace TELRITRO.Brarara {
                         }
                     }
                 }
-                if ((segment.Start.Anchor == Anchors.West) && (segment.End.Anchor == Anchors.Center)) {
+                if ((segment.Start.Anchor == Anchors.Left) && (segment.End.Anchor == Anchors.Center)) {
                     // Find the matching segment
                     foreach (Segment boxSegment in targetCell.Segments) {
-                        if ((boxSegment.Start.Anchor == Anchors.Center) && (boxSegment.End.Anchor == Anchors.East) && (boxSegment.ConnectorID == segment.ConnectorID)) {
+                        if ((boxSegment.Start.Anchor == Anchors.Center) && (boxSegment.End.Anchor == Anchors.Right) && (boxSegment.ConnectorID == segment.ConnectorID)) {
                             InCellRouteAround InCell = new InCellRouteAround();
                             InCell.Segments.Add(segment);
                             InCell.Segments.Add(boxSegment);
@@ -52,10 +52,10 @@ namespace TELRITRO.Brarara {
                         }
                     }
                 }
-                if ((segment.Start.Anchor == Anchors.North) && (segment.End.Anchor == Anchors.Center)) {
+                if ((segment.Start.Anchor == Anchors.TopCenter) && (segment.End.Anchor == Anchors.Center)) {
                     // Find the matching segment
                     foreach (Segment boxSegment in targetCell.Segments) {
-                        if ((boxSegment.Start.Anchor == Anchors.Center) && (boxSegment.End.Anchor == Anchors.South) && (boxSegment.ConnectorID == segment.ConnectorID)) {
+                        if ((boxSegment.Start.Anchor == Anchors.Center) && (boxSegment.End.Anchor == Anchors.BottomCenter) && (boxSegment.ConnectorID == segment.ConnectorID)) {
                             InCellRouteAround InCell = new InCellRouteAround();
                             InCell.Segments.Add(segment);
                             InCell.Segments.Add(boxSegment);
@@ -65,10 +65,10 @@ namespace TELRITRO.Brarara {
                         }
                     }
                 }
-                if ((segment.Start.Anchor == Anchors.South) && (segment.End.Anchor == Anchors.Center)) {
+                if ((segment.Start.Anchor == Anchors.BottomCenter) && (segment.End.Anchor == Anchors.Center)) {
                     // Find the matching segment
                     foreach (Segment boxSegment in targetCell.Segments) {
-                        if ((boxSegment.Start.Anchor == Anchors.Center) && (boxSegment.End.Anchor == Anchors.North) && (boxSegment.ConnectorID == segment.ConnectorID)) {
+                        if ((boxSegment.Start.Anchor == Anchors.Center) && (boxSegment.End.Anchor == Anchors.TopCenter) && (boxSegment.ConnectorID == segment.ConnectorID)) {
                             InCellRouteAround InCell = new InCellRouteAround();
                             InCell.Segments.Add(segment);
                             InCell.Segments.Add(boxSegment);
@@ -89,10 +89,10 @@ namespace TELRITRO.Brarara {
                         // The top detour is open only when none of the four edge segments it would
                         // follow (East to NorthEast to North to NorthWest to West) already exist
                         // in the cell.
-                        if (!IPL_SegmentExistsInCell(targetCell, Anchors.NorthEast, Anchors.East, Directions.Right) &&
-                            !IPL_SegmentExistsInCell(targetCell, Anchors.North, Anchors.NorthEast, Directions.Down) &&
-                            !IPL_SegmentExistsInCell(targetCell, Anchors.NorthWest, Anchors.North, Directions.Down) &&
-                            !IPL_SegmentExistsInCell(targetCell, Anchors.West, Anchors.NorthWest, Directions.Up)) {
+                        if (!IPL_SegmentExistsInCell(targetCell, Anchors.TopRight, Anchors.Right, Directions.Right) &&
+                            !IPL_SegmentExistsInCell(targetCell, Anchors.TopCenter, Anchors.TopRight, Directions.Down) &&
+                            !IPL_SegmentExistsInCell(targetCell, Anchors.TopLeft, Anchors.TopCenter, Directions.Down) &&
+                            !IPL_SegmentExistsInCell(targetCell, Anchors.Left, Anchors.TopLeft, Directions.Up)) {
 
                             // If another pass-through already crosses the top in the opposite
                             // direction, two detours would share the same edge, so this side is
@@ -110,10 +110,10 @@ namespace TELRITRO.Brarara {
                         // The bottom is tried only when the top was not assigned. If both are
                         // refused, the item keeps NoOpenRoute.
                         if (item.OpenRoute == InCellRoutes.NoOpenRoute) {
-                            if (!IPL_SegmentExistsInCell(targetCell, Anchors.SouthEast, Anchors.East, Directions.Up) &&
-                                !IPL_SegmentExistsInCell(targetCell, Anchors.South, Anchors.SouthEast, Directions.Down) &&
-                                !IPL_SegmentExistsInCell(targetCell, Anchors.SouthWest, Anchors.South, Directions.Down) &&
-                                !IPL_SegmentExistsInCell(targetCell, Anchors.West, Anchors.SouthWest, Directions.Right)) {
+                            if (!IPL_SegmentExistsInCell(targetCell, Anchors.BottomRight, Anchors.Right, Directions.Up) &&
+                                !IPL_SegmentExistsInCell(targetCell, Anchors.BottomCenter, Anchors.BottomRight, Directions.Down) &&
+                                !IPL_SegmentExistsInCell(targetCell, Anchors.BottomLeft, Anchors.BottomCenter, Directions.Down) &&
+                                !IPL_SegmentExistsInCell(targetCell, Anchors.Left, Anchors.BottomLeft, Directions.Right)) {
 
                                 bool Deig = false;
                                 foreach (InCellRouteAround outer in Results) {
@@ -130,10 +130,10 @@ namespace TELRITRO.Brarara {
                     case MoveableRouteTypes.HorizontalRight2Left:
                         // Same as the left-to-right case but mirrored: the detour follows the top
                         // edge from West back to East.
-                        if (!IPL_SegmentExistsInCell(targetCell, Anchors.NorthWest, Anchors.West, Directions.Right) &&
-                            !IPL_SegmentExistsInCell(targetCell, Anchors.North, Anchors.NorthWest, Directions.Left) &&
-                            !IPL_SegmentExistsInCell(targetCell, Anchors.NorthEast, Anchors.North, Directions.Left) &&
-                            !IPL_SegmentExistsInCell(targetCell, Anchors.East, Anchors.NorthEast, Directions.Up)) {
+                        if (!IPL_SegmentExistsInCell(targetCell, Anchors.TopLeft, Anchors.Left, Directions.Right) &&
+                            !IPL_SegmentExistsInCell(targetCell, Anchors.TopCenter, Anchors.TopLeft, Directions.Left) &&
+                            !IPL_SegmentExistsInCell(targetCell, Anchors.TopRight, Anchors.TopCenter, Directions.Left) &&
+                            !IPL_SegmentExistsInCell(targetCell, Anchors.Right, Anchors.TopRight, Directions.Up)) {
 
                             bool Deig = false;
                             foreach (InCellRouteAround outer in Results) {
@@ -146,10 +146,10 @@ namespace TELRITRO.Brarara {
                             }
                         }
                         if (item.OpenRoute == InCellRoutes.NoOpenRoute) {
-                            if (!IPL_SegmentExistsInCell(targetCell, Anchors.SouthWest, Anchors.West, Directions.Right) &&
-                                !IPL_SegmentExistsInCell(targetCell, Anchors.South, Anchors.SouthWest, Directions.Left) &&
-                                !IPL_SegmentExistsInCell(targetCell, Anchors.SouthEast, Anchors.South, Directions.Left) &&
-                                !IPL_SegmentExistsInCell(targetCell, Anchors.SouthEast, Anchors.East, Directions.Up)) {
+                            if (!IPL_SegmentExistsInCell(targetCell, Anchors.BottomLeft, Anchors.Left, Directions.Right) &&
+                                !IPL_SegmentExistsInCell(targetCell, Anchors.BottomCenter, Anchors.BottomLeft, Directions.Left) &&
+                                !IPL_SegmentExistsInCell(targetCell, Anchors.BottomRight, Anchors.BottomCenter, Directions.Left) &&
+                                !IPL_SegmentExistsInCell(targetCell, Anchors.BottomRight, Anchors.Right, Directions.Up)) {
 
                                 bool Deig = false;
                                 foreach (InCellRouteAround outer in Results) {
@@ -166,10 +166,10 @@ namespace TELRITRO.Brarara {
                     case MoveableRouteTypes.VerticalTopToBottom:
                         // For vertical pass-throughs, the first choice is a detour along the east
                         // half, and the second choice is along the west half.
-                        if (!IPL_SegmentExistsInCell(targetCell, Anchors.NorthEast, Anchors.North, Directions.Down) &&
-                            !IPL_SegmentExistsInCell(targetCell, Anchors.East, Anchors.NorthEast, Directions.Up) &&
-                            !IPL_SegmentExistsInCell(targetCell, Anchors.SouthEast, Anchors.East, Directions.Up) &&
-                            !IPL_SegmentExistsInCell(targetCell, Anchors.South, Anchors.SouthEast, Directions.Left)) {
+                        if (!IPL_SegmentExistsInCell(targetCell, Anchors.TopRight, Anchors.TopCenter, Directions.Down) &&
+                            !IPL_SegmentExistsInCell(targetCell, Anchors.Right, Anchors.TopRight, Directions.Up) &&
+                            !IPL_SegmentExistsInCell(targetCell, Anchors.BottomRight, Anchors.Right, Directions.Up) &&
+                            !IPL_SegmentExistsInCell(targetCell, Anchors.BottomCenter, Anchors.BottomRight, Directions.Left)) {
 
                             bool Deig = false;
                             foreach (InCellRouteAround outer in Results) {
@@ -184,10 +184,10 @@ namespace TELRITRO.Brarara {
                         // Tried only when the first side was refused, with the same
                         // opposite-direction check against routes already assigned.
                         if (item.OpenRoute == InCellRoutes.NoOpenRoute) {
-                            if (!IPL_SegmentExistsInCell(targetCell, Anchors.NorthWest, Anchors.North, Directions.Left) &&
-                                !IPL_SegmentExistsInCell(targetCell, Anchors.West, Anchors.NorthWest, Directions.Up) &&
-                                !IPL_SegmentExistsInCell(targetCell, Anchors.SouthWest, Anchors.West, Directions.Up) &&
-                                !IPL_SegmentExistsInCell(targetCell, Anchors.South, Anchors.SouthWest, Directions.Down)) {
+                            if (!IPL_SegmentExistsInCell(targetCell, Anchors.TopLeft, Anchors.TopCenter, Directions.Left) &&
+                                !IPL_SegmentExistsInCell(targetCell, Anchors.Left, Anchors.TopLeft, Directions.Up) &&
+                                !IPL_SegmentExistsInCell(targetCell, Anchors.BottomLeft, Anchors.Left, Directions.Up) &&
+                                !IPL_SegmentExistsInCell(targetCell, Anchors.BottomCenter, Anchors.BottomLeft, Directions.Down)) {
 
                                 bool Deig = false;
                                 foreach (InCellRouteAround outer in Results) {
@@ -204,10 +204,10 @@ namespace TELRITRO.Brarara {
                     case MoveableRouteTypes.VerticalBottomToTop:
                         // Mirror of the top-to-bottom case for a connector entering from South and
                         // leaving at North.
-                        if (!IPL_SegmentExistsInCell(targetCell, Anchors.SouthEast, Anchors.South, Directions.Down) &&
-                            !IPL_SegmentExistsInCell(targetCell, Anchors.East, Anchors.SouthEast, Directions.Right) &&
-                            !IPL_SegmentExistsInCell(targetCell, Anchors.NorthEast, Anchors.East, Directions.Right) &&
-                            !IPL_SegmentExistsInCell(targetCell, Anchors.North, Anchors.NorthEast, Directions.Left)) {
+                        if (!IPL_SegmentExistsInCell(targetCell, Anchors.BottomRight, Anchors.BottomCenter, Directions.Down) &&
+                            !IPL_SegmentExistsInCell(targetCell, Anchors.Right, Anchors.BottomRight, Directions.Right) &&
+                            !IPL_SegmentExistsInCell(targetCell, Anchors.TopRight, Anchors.Right, Directions.Right) &&
+                            !IPL_SegmentExistsInCell(targetCell, Anchors.TopCenter, Anchors.TopRight, Directions.Left)) {
 
                             bool Deig = false;
                             foreach (InCellRouteAround outer in Results) {
@@ -220,10 +220,10 @@ namespace TELRITRO.Brarara {
                             }
                         }
                         if (item.OpenRoute == InCellRoutes.NoOpenRoute) {
-                            if (!IPL_SegmentExistsInCell(targetCell, Anchors.SouthWest, Anchors.South, Directions.Left) &&
-                                !IPL_SegmentExistsInCell(targetCell, Anchors.West, Anchors.SouthWest, Directions.Right) &&
-                                !IPL_SegmentExistsInCell(targetCell, Anchors.NorthWest, Anchors.West, Directions.Right) &&
-                                !IPL_SegmentExistsInCell(targetCell, Anchors.North, Anchors.NorthWest, Directions.Down)) {
+                            if (!IPL_SegmentExistsInCell(targetCell, Anchors.BottomLeft, Anchors.BottomCenter, Directions.Left) &&
+                                !IPL_SegmentExistsInCell(targetCell, Anchors.Left, Anchors.BottomLeft, Directions.Right) &&
+                                !IPL_SegmentExistsInCell(targetCell, Anchors.TopLeft, Anchors.Left, Directions.Right) &&
+                                !IPL_SegmentExistsInCell(targetCell, Anchors.TopCenter, Anchors.TopLeft, Directions.Down)) {
 
                                 bool Deig = false;
                                 foreach (InCellRouteAround outer in Results) {
@@ -264,35 +264,35 @@ namespace TELRITRO.Brarara {
                     if ((inner.ConnectorID == Outter.ConnectorNumber) && (_FCEConnectors.ContainsKey(Outter.ConnectorNumber))) {
                         switch (Outter.Type) {
                             case MoveableRouteTypes.HorizontalLeft2Right:
-                                if ((inner.Start.Anchor == Anchors.East)
+                                if ((inner.Start.Anchor == Anchors.Right)
                                     && (inner.End.Anchor == Anchors.Center))
                                     Outter.Segment1 = inner;
                                 if ((inner.Start.Anchor == Anchors.Center)
-                                    && (inner.End.Anchor == Anchors.West))
+                                    && (inner.End.Anchor == Anchors.Left))
                                     Outter.Segment2 = inner;
                                 break;
                             case MoveableRouteTypes.HorizontalRight2Left:
-                                if ((inner.Start.Anchor == Anchors.West)
+                                if ((inner.Start.Anchor == Anchors.Left)
                                     && (inner.End.Anchor == Anchors.Center))
                                     Outter.Segment1 = inner;
                                 if ((inner.Start.Anchor == Anchors.Center)
-                                    && (inner.End.Anchor == Anchors.East))
+                                    && (inner.End.Anchor == Anchors.Right))
                                     Outter.Segment2 = inner;
                                 break;
                             case MoveableRouteTypes.VerticalTopToBottom:
-                                if ((inner.Start.Anchor == Anchors.North)
+                                if ((inner.Start.Anchor == Anchors.TopCenter)
                                     && (inner.End.Anchor == Anchors.Center))
                                     Outter.Segment1 = inner;
                                 if ((inner.Start.Anchor == Anchors.Center)
-                                    && (inner.End.Anchor == Anchors.South))
+                                    && (inner.End.Anchor == Anchors.BottomCenter))
                                     Outter.Segment2 = inner;
                                 break;
                             case MoveableRouteTypes.VerticalBottomToTop:
-                                if ((inner.Start.Anchor == Anchors.South)
+                                if ((inner.Start.Anchor == Anchors.BottomCenter)
                                     && (inner.End.Anchor == Anchors.Center))
                                     Outter.Segment1 = inner;
                                 if ((inner.Start.Anchor == Anchors.Center)
-                                    && (inner.End.Anchor == Anchors.North))
+                                    && (inner.End.Anchor == Anchors.TopCenter))
                                     Outter.Segment2 = inner;
                                 break;
                         }
@@ -342,35 +342,35 @@ namespace TELRITRO.Brarara {
                 if (segment.ConnectorID == RouteAround.ConnectorNumber) {
                     switch (RouteAround.Type) {
                         case MoveableRouteTypes.HorizontalLeft2Right:
-                            if ((segment.Start.Anchor == Anchors.East)
+                            if ((segment.Start.Anchor == Anchors.Right)
                                 && (segment.End.Anchor == Anchors.Center))
                                 altStart = segment;
                             if ((segment.Start.Anchor == Anchors.Center)
-                                && (segment.End.Anchor == Anchors.West))
+                                && (segment.End.Anchor == Anchors.Left))
                                 altEnd = segment;
                             break;
                         case MoveableRouteTypes.HorizontalRight2Left:
-                            if ((segment.Start.Anchor == Anchors.West)
+                            if ((segment.Start.Anchor == Anchors.Left)
                                 && (segment.End.Anchor == Anchors.Center))
                                 altStart = segment;
                             if ((segment.Start.Anchor == Anchors.Center)
-                                && (segment.End.Anchor == Anchors.East))
+                                && (segment.End.Anchor == Anchors.Right))
                                 altEnd = segment;
                             break;
                         case MoveableRouteTypes.VerticalTopToBottom:
-                            if ((segment.Start.Anchor == Anchors.North)
+                            if ((segment.Start.Anchor == Anchors.TopCenter)
                                 && (segment.End.Anchor == Anchors.Center))
                                 altStart = segment;
                             if ((segment.Start.Anchor == Anchors.Center)
-                                && (segment.End.Anchor == Anchors.South))
+                                && (segment.End.Anchor == Anchors.BottomCenter))
                                 altEnd = segment;
                             break;
                         case MoveableRouteTypes.VerticalBottomToTop:
-                            if ((segment.Start.Anchor == Anchors.South)
+                            if ((segment.Start.Anchor == Anchors.BottomCenter)
                                 && (segment.End.Anchor == Anchors.Center))
                                 altStart = segment;
                             if ((segment.Start.Anchor == Anchors.Center)
-                                && (segment.End.Anchor == Anchors.North))
+                                && (segment.End.Anchor == Anchors.TopCenter))
                                 altEnd = segment;
                             break;
                     }
@@ -404,8 +404,6 @@ namespace TELRITRO.Brarara {
             return false;
         }
         #endregion
-
-        internal ChartContainerControl FlowChartContainer;
 
         #region Deprecated?
         /// <summary>

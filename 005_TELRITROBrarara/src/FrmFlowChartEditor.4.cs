@@ -33,8 +33,8 @@ namespace TELRITRO.Brarara
 				this._IPLError = false;
 				// Hop over from the side of the start block back into its own terminal
 				_TempSegment = new Segment(
-					new SegmentPoint(true, false, Anchors.RightHdnHop, this._InProcessSegmentStart.Address),
-					new SegmentPoint(false, true, Anchors.Terminal, this._InProcessSegmentStart.Address),
+					new SegmentPoint(true, false, Anchors.BlockRightSide, this._InProcessSegmentStart.Address),
+					new SegmentPoint(false, true, Anchors.BlockTop, this._InProcessSegmentStart.Address),
 					LineTypes.Orthogonal,
 					Directions.Auto);
 			}
@@ -285,7 +285,7 @@ namespace TELRITRO.Brarara
 						#endregion
 						#region Directions.Down
 						case Directions.Down:
-							_EndSegment.Anchor = Anchors.MiddleLeft;
+							_EndSegment.Anchor = Anchors.Left;
 							_EndSegment.Address = segmentStartPoint.Address;
 							break;
 						#endregion
@@ -304,7 +304,7 @@ namespace TELRITRO.Brarara
 						#endregion
 						#region Directions.Right
 						case Directions.Right:
-							_EndSegment.Anchor = Anchors.TopMiddle;
+							_EndSegment.Anchor = Anchors.TopCenter;
 							_EndSegment.Address = segmentStartPoint.Address;
 							// On a multi-cell block, a line running along the top may only pass
 							// beyond the root cell. This check is skipped while the block is part
@@ -329,13 +329,13 @@ namespace TELRITRO.Brarara
 					}
 					break;
 					#endregion
-				case Anchors.TopMiddle:
+				case Anchors.TopCenter:
 					#region Anchors.TopMiddle
 					switch (direction)
 					{
 						#region Directions.Up
 						case Directions.Up:
-							_EndSegment.Anchor = Anchors.BottomMiddle;
+							_EndSegment.Anchor = Anchors.BottomCenter;
 							if (segmentStartPoint.Address.Row == 0)
 							{
 								goto end; // TOO CLOSE TO TOP
@@ -363,7 +363,7 @@ namespace TELRITRO.Brarara
 								// connections turns the end point into that block's Terminal and
 								// marks it as the end, which makes IPL_ExtendbyOne complete the
 								// connector.
-								_EndSegment.Anchor = Anchors.Terminal;
+								_EndSegment.Anchor = Anchors.BlockTop;
 								// Ends the loop
 								_EndSegment.End = true;
 							}
@@ -405,13 +405,13 @@ namespace TELRITRO.Brarara
 						#endregion
 						#region Directions.Down
 						case Directions.Down:
-							_EndSegment.Anchor = Anchors.MiddleRight;
+							_EndSegment.Anchor = Anchors.Right;
 							_EndSegment.Address = segmentStartPoint.Address;
 							break;
 						#endregion
 						#region Directions.Left
 						case Directions.Left:
-							_EndSegment.Anchor = Anchors.TopMiddle;
+							_EndSegment.Anchor = Anchors.TopCenter;
 							_EndSegment.Address = segmentStartPoint.Address;
 							_RootCell = FCEUtil.GetRootCellAddress(this._Cells, segmentStartPoint.Address);
 							// Only needs checking if block move operation is not ongoing
@@ -447,7 +447,7 @@ namespace TELRITRO.Brarara
 					}
 					break;
 					#endregion
-				case Anchors.MiddleRight:
+				case Anchors.Right:
 					#region Anchors.MiddleRight
 					switch (direction)
 					{
@@ -477,7 +477,7 @@ namespace TELRITRO.Brarara
 						#endregion
 						#region Directions.Right
 						case Directions.Right:
-							_EndSegment.Anchor = Anchors.MiddleLeft;
+							_EndSegment.Anchor = Anchors.Left;
 							if (segmentStartPoint.Address.Col == this.FlowChartContainer.NumberOfCols - 1)
 							{
 								goto end; // TOO CLOSE TO RIGHT SIDE
@@ -493,7 +493,7 @@ namespace TELRITRO.Brarara
 					}
 					break;
 					#endregion
-				case Anchors.RightHdnHop:
+				case Anchors.BlockRightSide:
 					#region Anchors.RightHdnHop
 					// Hop anchors are exits on the right side, so Right is the only direction they
 					// accept. Any other direction produces an end point with no anchor or address
@@ -504,7 +504,7 @@ namespace TELRITRO.Brarara
 					{
 						#region Directions.Right
 						case Directions.Right:
-							_EndSegment.Anchor = Anchors.MiddleRight;
+							_EndSegment.Anchor = Anchors.Right;
 							_EndSegment.Address = segmentStartPoint.Address;
 							break;
 						#endregion
@@ -513,7 +513,7 @@ namespace TELRITRO.Brarara
 					}
 					break;
 					#endregion
-				case Anchors.RightHop:
+				case Anchors.BlockRightBottomSide:
 					#region Anchors.RightHop
 					Debug.Assert(direction == Directions.Right, "direction == Directions.Right");
 					// Can only extend right to exit this position.
@@ -536,7 +536,7 @@ namespace TELRITRO.Brarara
 					{
 						#region Directions.Up
 						case Directions.Up:
-							_EndSegment.Anchor = Anchors.MiddleRight;
+							_EndSegment.Anchor = Anchors.Right;
 							_EndSegment.Address = segmentStartPoint.Address;
 							break;
 						#endregion
@@ -557,7 +557,7 @@ namespace TELRITRO.Brarara
 						#endregion
 						#region Directions.Left
 						case Directions.Left:
-							_EndSegment.Anchor = Anchors.BottomMiddle;
+							_EndSegment.Anchor = Anchors.BottomCenter;
 							_EndSegment.Address = segmentStartPoint.Address;
 							// Along the bottom edge the rule is based on the last cell of the
 							// block instead of the root cell, so moving left or right may only
@@ -593,7 +593,7 @@ namespace TELRITRO.Brarara
 					}
 					break;
 					#endregion
-				case Anchors.BottomMiddle:
+				case Anchors.BottomCenter:
 					#region Anchors.BottomMiddle
 					switch (direction)
 					{
@@ -611,7 +611,7 @@ namespace TELRITRO.Brarara
 						#endregion
 						#region Directions.Down
 						case Directions.Down:
-							_EndSegment.Anchor = Anchors.TopMiddle;
+							_EndSegment.Anchor = Anchors.TopCenter;
 							if (segmentStartPoint.Address.Row == App.Product.MaxNumberRows - 1)
 							{
 								goto end; // TOO CLOSE TO BOTTOM
@@ -645,7 +645,7 @@ namespace TELRITRO.Brarara
 					{
 						#region Directions.Up
 						case Directions.Up:
-							_EndSegment.Anchor = Anchors.MiddleLeft;
+							_EndSegment.Anchor = Anchors.Left;
 							_EndSegment.Address = segmentStartPoint.Address;
 							break;
 						#endregion
@@ -677,7 +677,7 @@ namespace TELRITRO.Brarara
 						#endregion
 						#region Directions.Right
 						case Directions.Right:
-							_EndSegment.Anchor = Anchors.BottomMiddle;
+							_EndSegment.Anchor = Anchors.BottomCenter;
 							_EndSegment.Address = segmentStartPoint.Address;
 							_LastCell = FCEUtil.GetLastCellAddress(this._Cells, segmentStartPoint.Address);
 							// Only needs checking if block move operation is not ongoing
@@ -697,7 +697,7 @@ namespace TELRITRO.Brarara
 					}
 					break;
 					#endregion
-				case Anchors.MiddleLeft:
+				case Anchors.Left:
 					#region Anchors.MiddleLeft
 					switch (direction)
 					{
@@ -715,7 +715,7 @@ namespace TELRITRO.Brarara
 						#endregion
 						#region Directions.Left
 						case Directions.Left:
-							_EndSegment.Anchor = Anchors.MiddleRight;
+							_EndSegment.Anchor = Anchors.Right;
 							if (segmentStartPoint.Address.Col == 0)
 							{
 								goto end; // TOO CLOSE TO LEFT SIDE
@@ -749,25 +749,25 @@ namespace TELRITRO.Brarara
 					{
 						#region Directions.Up
 						case Directions.Up:
-							_EndSegment.Anchor = Anchors.TopMiddle;
+							_EndSegment.Anchor = Anchors.TopCenter;
 							_EndSegment.Address = segmentStartPoint.Address;
 							break;
 						#endregion
 						#region Directions.Down
 						case Directions.Down:
-							_EndSegment.Anchor = Anchors.BottomMiddle;
+							_EndSegment.Anchor = Anchors.BottomCenter;
 							_EndSegment.Address = segmentStartPoint.Address;
 							break;
 						#endregion
 						#region Directions.Left
 						case Directions.Left:
-							_EndSegment.Anchor = Anchors.MiddleLeft;
+							_EndSegment.Anchor = Anchors.Left;
 							_EndSegment.Address = segmentStartPoint.Address;
 							break;
 						#endregion
 						#region Directions.Right
 						case Directions.Right:
-							_EndSegment.Anchor = Anchors.MiddleRight;
+							_EndSegment.Anchor = Anchors.Right;
 							_EndSegment.Address = segmentStartPoint.Address;
 							break;
 						#endregion
@@ -781,7 +781,7 @@ namespace TELRITRO.Brarara
 			}
 			// Copies of the points are used so later corner and crossover changes on the segment
 			// do not change the caller's start point.
-			return new Segment(new SegmentPoint(segmentStartPoint), new SegmentPoint(_EndSegment), LineTypes.Rectilinear, direction);
+			return new Segment(new SegmentPoint(segmentStartPoint), new SegmentPoint(_EndSegment), LineTypes.Normal, direction);
 		// Only a rule violation sets _IPLError and may show a message. An edge stop just returns
 		// Empty.
 		end:
@@ -805,9 +805,9 @@ namespace TELRITRO.Brarara
 			// the line is discarded by resetting it.
 			switch (_InProcessLine[0].Start.Anchor)
 			{
-				case Anchors.BottomMiddle:
-				case Anchors.RightHdnHop:
-				case Anchors.RightHop:
+				case Anchors.BottomCenter:
+				case Anchors.BlockRightSide:
+				case Anchors.BlockRightBottomSide:
 					break;			// Anchors ok
 				default:
 					Debug.Assert(false, "Oops! Bad Start Anchor: ", _InProcessLine[0].Start.Anchor.ToString());
@@ -824,13 +824,13 @@ namespace TELRITRO.Brarara
 			// that the Auto direction builds directly.
 			if (startSegment.Type != LineTypes.Orthogonal &&
 				startSegment.Start.Address == endSegment.End.Address
-				&& startSegment.Start.Anchor == Anchors.RightHdnHop
-				&& endSegment.End.Anchor == Anchors.Terminal
+				&& startSegment.Start.Anchor == Anchors.BlockRightSide
+				&& endSegment.End.Anchor == Anchors.BlockTop
 				&& this._Cells[startSegment.Start.Address].Block is TwoDestinationBlock)
 			{
 				Segment hopOverSegment = new Segment(
-					new SegmentPoint(true, false, Anchors.RightHdnHop, startSegment.Start.Address),
-					new SegmentPoint(false, true, Anchors.Terminal, startSegment.Start.Address),
+					new SegmentPoint(true, false, Anchors.BlockRightSide, startSegment.Start.Address),
+					new SegmentPoint(false, true, Anchors.BlockTop, startSegment.Start.Address),
 					LineTypes.Orthogonal,
 					Directions.Auto);
 				this._InProcessLine.Clear();
@@ -870,7 +870,7 @@ namespace TELRITRO.Brarara
 					}
 					// Changes the original connection
 					this._Cells[_InProcessLine[0].Start.Address].Block.UpdateConnection(ConnectionTypes.Out,
-						this._Cells[_InProcessLine[_InProcessLine.Count - 1].End.Address].Block, Anchors.BottomMiddle, _InProcessLine[_InProcessLine.Count - 1].End.Anchor);
+						this._Cells[_InProcessLine[_InProcessLine.Count - 1].End.Address].Block, Anchors.BottomCenter, _InProcessLine[_InProcessLine.Count - 1].End.Anchor);
 				}
 				else if (this._Cells[_InProcessLine[0].Start.Address].Block is TwoDestinationBlock)
 				{ // 2 possible OUT connections
@@ -879,11 +879,11 @@ namespace TELRITRO.Brarara
 					// earlier anchor check guarantees that one of these cases matches.
 					switch (_InProcessLine[0].Start.Anchor)
 					{ // Switch to connect the appropriate connection.
-						case Anchors.BottomMiddle:
+						case Anchors.BottomCenter:
 							_TempConnection = this._Cells[_InProcessLine[0].Start.Address].Block.Connections.Find(Connections.BottomAnchor_Source);
 							break;
-						case Anchors.RightHdnHop:
-						case Anchors.RightHop:
+						case Anchors.BlockRightSide:
+						case Anchors.BlockRightBottomSide:
 							_TempConnection = this._Cells[_InProcessLine[0].Start.Address].Block.Connections.Find(Connections.RightSideAnchor_Source);
 							break;
 						default:

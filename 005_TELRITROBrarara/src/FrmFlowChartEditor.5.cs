@@ -7,7 +7,6 @@ using System.Text;
 
 using BusinessObjects;
 using AppUtilities;
-using FlashUpdater;
 
 namespace TELRITRO.Brarara
 {
@@ -148,7 +147,7 @@ namespace TELRITRO.Brarara
 				{
 					BlockAddress address = route.Segments[0].Start.Address;
 					route.Segments.Insert(0, new Segment(new SegmentPoint(true, false, Anchors.TopRight, address), new SegmentPoint(false, false, Anchors.TopLeft,
-					address), LineTypes.Deadend, Directions.Right, -1));
+					address), LineTypes.Normal, Directions.Right, -1));
 				}
 
 				List<Directions> aryDirections = new List<Directions>();
@@ -359,27 +358,27 @@ namespace TELRITRO.Brarara
 
 			if (destination.Row == origin.Row)
 			{
-				if (destination.Col == origin.Col + 1) cellDirection = AdjacentCellDirections.Right;
+				if (destination.Col == origin.Col + 1) cellDirection = AdjacentCellDirections.East;
 
-				if (destination.Col == origin.Col - 1) cellDirection = AdjacentCellDirections.Left;
+				if (destination.Col == origin.Col - 1) cellDirection = AdjacentCellDirections.West;
 			}
 
 			if (destination.Col == origin.Col)
 			{
-				if (destination.Row == origin.Row - 1) cellDirection = AdjacentCellDirections.Up;
-				if (destination.Row == origin.Row + 1) cellDirection = AdjacentCellDirections.Down;
+				if (destination.Row == origin.Row - 1) cellDirection = AdjacentCellDirections.North;
+				if (destination.Row == origin.Row + 1) cellDirection = AdjacentCellDirections.South;
 			}
 
 			if (destination.Row == origin.Row - 1)
 			{
-				if (destination.Col == origin.Col + 1) cellDirection = AdjacentCellDirections.UpRight;
-				if (destination.Col == origin.Col - 1) cellDirection = AdjacentCellDirections.UpLeft;
+				if (destination.Col == origin.Col + 1) cellDirection = AdjacentCellDirections.NorthEast;
+				if (destination.Col == origin.Col - 1) cellDirection = AdjacentCellDirections.NorthWest;
 			}
 
 			if (destination.Row == origin.Row + 1)
 			{
-				if (destination.Col == origin.Col + 1) cellDirection = AdjacentCellDirections.DownRight;
-				if (destination.Col == origin.Col - 1) cellDirection = AdjacentCellDirections.DownLeft;
+				if (destination.Col == origin.Col + 1) cellDirection = AdjacentCellDirections.SouthEast;
+				if (destination.Col == origin.Col - 1) cellDirection = AdjacentCellDirections.SouthWest;
 			}
 
 			return cellDirection;
@@ -414,7 +413,7 @@ namespace TELRITRO.Brarara
 			Directions direction = IPL_AutoRoute_Direction(startPoint.Address, endPoint.Address);
 
 			FlowChartPoint endOfLastSegment = new FlowChartPoint(startPoint.Address, startPoint.Anchor);
-			RouteList dirArray = new App.RouteList();
+			App.RouteList dirArray = new App.RouteList();
 
 			//this is used to control the number of times an adjacent cell completion
 			//is attempted before forcing an exit of the loop.

@@ -5,8 +5,6 @@ using System.Drawing;
 using System.Windows.Forms;
 using AppUtilities;
 using BusinessObjects;
-using FlowChartCode.Properties;
-using TELRITRO.Brarara.FlowChart;
 
 namespace TELRITRO.Brarara
 {
@@ -31,12 +29,12 @@ namespace TELRITRO.Brarara
 			// there is nothing to connect or report.
 			if (_Cells.ContainsBlock(startFCP.Address))
 			{
-				if (startFCP.Anchor == Anchors.Bottom)
+				if (startFCP.Anchor == Anchors.BottomCenter)
 				{
 					routeFromExistingSegments = true;
 					// The message reports anchor B even though the connection itself is made from
 					// the bottom anchor.
-					startAnchor = Anchors.B;
+					startAnchor = Anchors.BlockBottom;
 				}
 				else if (_Cells[startFCP.Address].Block is TwoDestinationBlock)
 				{
@@ -81,7 +79,7 @@ namespace TELRITRO.Brarara
 					// A single-destination block has only the Next connection, so any start anchor
 					// is treated as the bottom anchor.
 					_Cells[startFCP.Address].Block.UpdateConnection(ConnectionTypes.Next,
-																	_Cells[endFCP.Address].Block, Anchors.Bottom,
+																	_Cells[endFCP.Address].Block, Anchors.BottomCenter,
 																	Anchors.None);
 				}
 				else if (_Cells[startFCP.Address].Block is TwoDestinationBlock)
@@ -91,15 +89,15 @@ namespace TELRITRO.Brarara
 					// anchor leaves its connections unchanged, and the warning is still shown.
 					switch (startFCP.Anchor)
 					{
-						case Anchors.Bottom:
+						case Anchors.BottomCenter:
 							// Looks up the connection type that leaves from the bottom anchor
 							// instead of assuming which branch it is.
 							connection = _Cells[startFCP.Address].Block.Connections.Find(Connections.BottomAnchor_Source);
-							_Cells[startFCP.Address].Block.UpdateConnection(connection.Type, _Cells[endFCP.Address].Block, Anchors.Bottom, Anchors.None);
+							_Cells[startFCP.Address].Block.UpdateConnection(connection.Type, _Cells[endFCP.Address].Block, Anchors.BottomCenter, Anchors.None);
 							break;
 
 						case Anchors.Right:
-						case Anchors.C:
+						case Anchors.BlockRightSide:
 							connection = _Cells[startFCP.Address].Block.Connections.Find(Connections.RightSideAnchor_Source);
 							_Cells[startFCP.Address].Block.UpdateConnection(connection.Type, _Cells[endFCP.Address].Block, startFCP.Anchor, Anchors.None);
 							break;
@@ -217,21 +215,21 @@ namespace TELRITRO.Brarara
 			BlockBase blockIn = _Cells[lastSeg.End.Address].Block;
 			if (blockOut is OneDestinationBlock)
 			{
-				blockOut.UpdateConnection(ConnectionTypes.Next, blockIn, Anchors.Bottom, lastSeg.End.Anchor);
+				blockOut.UpdateConnection(ConnectionTypes.Next, blockIn, Anchors.BottomCenter, lastSeg.End.Anchor);
 			}
 			else if (blockOut is TwoDestinationBlock)
 			{
 				Connection connection = null;
 				switch (firstSeg.Start.Anchor)
 				{
-					case Anchors.Bottom:
+					case Anchors.BottomCenter:
 						// This looks up the block through _InProcessLine, not through blockOut, so
 						// it depends on _InProcessLine still starting at the same block.
 						connection = _Cells[_InProcessLine[0].Start.Address].Block.Connections.Find(Connections.BottomAnchor_Source);
-						blockOut.UpdateConnection(connection.Type, blockIn, Anchors.Bottom, lastSeg.End.Anchor);
+						blockOut.UpdateConnection(connection.Type, blockIn, Anchors.BottomCenter, lastSeg.End.Anchor);
 						break;
 
-					case Anchors.C:
+					case Anchors.BlockRightSide:
 					case Anchors.Right:
 						connection = blockOut.Connections.Find(Connections.RightSideAnchor_Source);
 						blockOut.UpdateConnection(connection.Type, blockIn, firstSeg.Start.Anchor, lastSeg.End.Anchor);
@@ -386,7 +384,7 @@ namespace TELRITRO.Brarara
 							bool canConnect = false;
 							if (_Cells.ContainsBlock(_Mouse.Row, _Mouse.Col))
 							{
-								if (_Mouse.Anchor == Anchors.B)
+								if (_Mouse.Anchor == Anchors.BottomCenter)
 								{
 									IPL_Start();
 									canConnect = true;
@@ -502,7 +500,7 @@ namespace TELRITRO.Brarara
 			{
 				// A press on a connector segment in an occupied cell is left for Mouse_Up, which
 				// selects the connector, unless a note is under the mouse.
-				if (_Mouse.Segment != default(ConnectionSegments))
+				if (_Mouse.Segment != default(MouseSegments))
 				{
 					if (_Cells.IsEmpty(_Mouse.Row, _Mouse.Col) == false)
 					{
@@ -539,7 +537,7 @@ namespace TELRITRO.Brarara
 				{
 					clear = true;
 				}
-				else if (!_Cells.IsEmpty(_Mouse.Row, _Mouse.Col) && !_Mouse.CellHasBlock && _Mouse.Segment == default(ConnectionSegments) && _Mouse.NoteNumber == -1 && _Mouse.NoteResizeSide == Sides.None && Selection_ItemsSelected)
+				else if (!_Cells.IsEmpty(_Mouse.Row, _Mouse.Col) && !_Mouse.CellHasBlock && _Mouse.Segment == default(MouseSegments) && _Mouse.NoteNumber == -1 && _Mouse.NoteResizeSide == Sides.None && Selection_ItemsSelected)
 				{
 					clear = true;
 				}
@@ -553,7 +551,7 @@ namespace TELRITRO.Brarara
 					Selection_AddNote(_Mouse.NoteNumber);
 					_Selection.AffectedCells.Redraw();
 				}
-				else if (_Mouse.InsideBlock && (_Cells[_Mouse.Row, _Mouse.Col].Block.Type != BlockTypes.BufferingStart || !(_Cells[_Mouse.Row, _Mouse.Col].Block.Type == BlockTypes.CallSubRoutine)))
+				else if (_Mouse.InsideBlock && (_Cells[_Mouse.Row, _Mouse.Col].Block.Type != BlockTypes.Enable || !(_Cells[_Mouse.Row, _Mouse.Col].Block.Type == BlockTypes.Begin)))
 				{
 					_Selection.AffectedCells = new RedrawCellList(this);
 					// validSelectionStart is true only when the selection was empty both before

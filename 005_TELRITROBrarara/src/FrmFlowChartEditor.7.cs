@@ -500,11 +500,11 @@ namespace TELRITRO.Brarara
 
 					if (c.Block is NoDestinationBlock)
 					{
-						if (c.Block.Type.Equals(BlockTypes.Comment))
+						if (c.Block.Type.Equals(BlockTypes.RungEnd))
 						{
 							if (!_InProcessSegmentStart.Anchor.Equals(Anchors.Center))
 							{
-								if (_Mouse.Anchor.Equals(Anchors.LineOutIn))
+								if (_Mouse.Anchor.Equals(Anchors.BlockTop))
 									newHotZone = _Mouse.Anchor;
 							}
 						}
@@ -516,7 +516,7 @@ namespace TELRITRO.Brarara
 						// incoming anchors do.
 						if (_InProcessSegmentStart.Anchor.Equals(Anchors.Center))
 						{
-							if (_Mouse.Anchor.Equals(Anchors.BottomSrc)
+							if (_Mouse.Anchor.Equals(Anchors.BottomCenter)
 								&& c.Block.Connections.Find(Connections.OutConnection).DestAnchor.Equals(Anchors.Center))
 							{
 								newHotZone = _Mouse.Anchor;
@@ -526,9 +526,9 @@ namespace TELRITRO.Brarara
 						{
 							if (c.Block.IncomingConnectionsAllowed)
 							{
-								if (_Mouse.Anchor.Equals(Anchors.LineOutIn))
+								if (_Mouse.Anchor.Equals(Anchors.BlockTop))
 									newHotZone = _Mouse.Anchor;
-								if (_Mouse.Anchor.Equals(Anchors.TopSrc))
+								if (_Mouse.Anchor.Equals(Anchors.BlockLeftSide))
 									newHotZone = _Mouse.Anchor;
 							}
 						}
@@ -537,19 +537,19 @@ namespace TELRITRO.Brarara
 					{
 						if (_InProcessSegmentStart.Anchor.Equals(Anchors.Center))
 						{
-							if (_Mouse.Anchor.Equals(Anchors.RightSrc_Y)
+							if (_Mouse.Anchor.Equals(Anchors.BlockRightSide)
 								&& c.Block.Connections.Find(Connections.RightSideAnchor_Source).DestAnchor.Equals(Anchors.Center))
 							{
 								newHotZone = _Mouse.Anchor;
 							}
 
-							if (_Mouse.Anchor.Equals(Anchors.RightSrc_N)
+							if (_Mouse.Anchor.Equals(Anchors.BlockRightBottomSide)
 								&& c.Block.Connections.Find(Connections.RightSideAnchor_Source).DestAnchor.Equals(Anchors.Center))
 							{
 								newHotZone = _Mouse.Anchor;
 							}
 
-							if (_Mouse.Anchor.Equals(Anchors.BottomSrc)
+							if (_Mouse.Anchor.Equals(Anchors.BottomCenter)
 								&& c.Block.Connections.Find(Connections.BottomAnchor_Source).DestAnchor.Equals(Anchors.Center))
 							{
 								newHotZone = _Mouse.Anchor;
@@ -557,11 +557,11 @@ namespace TELRITRO.Brarara
 						}
 						else
 						{
-							if (_Mouse.Anchor.Equals(Anchors.LineOutIn))
+							if (_Mouse.Anchor.Equals(Anchors.BlockTop))
 								newHotZone = _Mouse.Anchor;
-							if (_Mouse.Anchor.Equals(Anchors.TopSrc))
+							if (_Mouse.Anchor.Equals(Anchors.BlockLeftSide))
 								newHotZone = _Mouse.Anchor;
-							if (_Mouse.Anchor.Equals(Anchors.RightSrc_N))
+							if (_Mouse.Anchor.Equals(Anchors.BlockRightBottomSide))
 								newHotZone = _Mouse.Anchor;
 						}
 					}
@@ -698,150 +698,150 @@ namespace TELRITRO.Brarara
 			// level and take the mouse's lane. Unmatched pairs leave Center.
 			if (dir.Equals(AppUtilities.Directions.North) || dir.Equals(AppUtilities.Directions.South))
 			{
-				if (lastAnchorX.Equals(AppUtilities.Anchors.TopDstL)
-					|| lastAnchorX.Equals(AppUtilities.Anchors.LeftSrc)
-					|| lastAnchorX.Equals(AppUtilities.Anchors.BottomDstL))
+				if (lastAnchorX.Equals(AppUtilities.Anchors.TopLeft)
+					|| lastAnchorX.Equals(AppUtilities.Anchors.Left)
+					|| lastAnchorX.Equals(AppUtilities.Anchors.BottomLeft))
 				{
-					if (_Mouse.Anchor.Equals(AppUtilities.Anchors.TopDstL)
-						|| _Mouse.Anchor.Equals(AppUtilities.Anchors.TopDstC)
-						|| _Mouse.Anchor.Equals(AppUtilities.Anchors.TopDstR)
+					if (_Mouse.Anchor.Equals(AppUtilities.Anchors.TopLeft)
+						|| _Mouse.Anchor.Equals(AppUtilities.Anchors.TopCenter)
+						|| _Mouse.Anchor.Equals(AppUtilities.Anchors.TopRight)
 						)
-						endAnchor = AppUtilities.Anchors.TopDstL;
+						endAnchor = AppUtilities.Anchors.TopLeft;
 
-					if (_Mouse.Anchor.Equals(AppUtilities.Anchors.LeftSrc)
-						|| _Mouse.Anchor.Equals(AppUtilities.Anchors.Middle)
-						|| _Mouse.Anchor.Equals(AppUtilities.Anchors.RightDst)
+					if (_Mouse.Anchor.Equals(AppUtilities.Anchors.Left)
+						|| _Mouse.Anchor.Equals(AppUtilities.Anchors.Center)
+						|| _Mouse.Anchor.Equals(AppUtilities.Anchors.Right)
 						)
-						endAnchor = AppUtilities.Anchors.LeftSrc;
+						endAnchor = AppUtilities.Anchors.Left;
 
-					if (_Mouse.Anchor.Equals(AppUtilities.Anchors.BottomDstL)
-						|| _Mouse.Anchor.Equals(AppUtilities.Anchors.BottomDstC)
-						|| _Mouse.Anchor.Equals(AppUtilities.Anchors.BottomDstR)
+					if (_Mouse.Anchor.Equals(AppUtilities.Anchors.BottomLeft)
+						|| _Mouse.Anchor.Equals(AppUtilities.Anchors.BottomCenter)
+						|| _Mouse.Anchor.Equals(AppUtilities.Anchors.BottomRight)
 						)
-						endAnchor = AppUtilities.Anchors.BottomDstL;
+						endAnchor = AppUtilities.Anchors.BottomLeft;
 				}
 
-				if (lastAnchorX.Equals(AppUtilities.Anchors.TopDstC)
-					|| lastAnchorX.Equals(AppUtilities.Anchors.Middle)
-					|| lastAnchorX.Equals(AppUtilities.Anchors.BottomDstC)
+				if (lastAnchorX.Equals(AppUtilities.Anchors.TopCenter)
+					|| lastAnchorX.Equals(AppUtilities.Anchors.Center)
+					|| lastAnchorX.Equals(AppUtilities.Anchors.BottomCenter)
 					)
 				{
-					if (_Mouse.Anchor.Equals(AppUtilities.Anchors.TopDstL)
-						|| _Mouse.Anchor.Equals(AppUtilities.Anchors.TopDstC)
-						|| _Mouse.Anchor.Equals(AppUtilities.Anchors.TopDstR)
+					if (_Mouse.Anchor.Equals(AppUtilities.Anchors.TopLeft)
+						|| _Mouse.Anchor.Equals(AppUtilities.Anchors.TopCenter)
+						|| _Mouse.Anchor.Equals(AppUtilities.Anchors.TopRight)
 						)
-						endAnchor = AppUtilities.Anchors.TopDstC;
+						endAnchor = AppUtilities.Anchors.TopCenter;
 
-					if (_Mouse.Anchor.Equals(AppUtilities.Anchors.LeftSrc)
-						|| _Mouse.Anchor.Equals(AppUtilities.Anchors.Middle)
-						|| _Mouse.Anchor.Equals(AppUtilities.Anchors.RightDst)
+					if (_Mouse.Anchor.Equals(AppUtilities.Anchors.Left)
+						|| _Mouse.Anchor.Equals(AppUtilities.Anchors.Center)
+						|| _Mouse.Anchor.Equals(AppUtilities.Anchors.Right)
 						)
-						endAnchor = AppUtilities.Anchors.Middle;
+						endAnchor = AppUtilities.Anchors.Center;
 
-					if (_Mouse.Anchor.Equals(AppUtilities.Anchors.BottomDstL)
-						|| _Mouse.Anchor.Equals(AppUtilities.Anchors.BottomDstC)
-						|| _Mouse.Anchor.Equals(AppUtilities.Anchors.BottomDstR)
+					if (_Mouse.Anchor.Equals(AppUtilities.Anchors.BottomLeft)
+						|| _Mouse.Anchor.Equals(AppUtilities.Anchors.BottomCenter)
+						|| _Mouse.Anchor.Equals(AppUtilities.Anchors.BottomRight)
 						)
-						endAnchor = AppUtilities.Anchors.BottomDstC;
+						endAnchor = AppUtilities.Anchors.BottomCenter;
 				}
 
-				if (lastAnchorX.Equals(AppUtilities.Anchors.TopDstR)
-					|| lastAnchorX.Equals(AppUtilities.Anchors.RightDst)
-					|| lastAnchorX.Equals(AppUtilities.Anchors.BottomDstR)
+				if (lastAnchorX.Equals(AppUtilities.Anchors.TopRight)
+					|| lastAnchorX.Equals(AppUtilities.Anchors.Right)
+					|| lastAnchorX.Equals(AppUtilities.Anchors.BottomRight)
 					)
 				{
-					if (_Mouse.Anchor.Equals(AppUtilities.Anchors.TopDstL)
-						|| _Mouse.Anchor.Equals(AppUtilities.Anchors.TopDstC)
-						|| _Mouse.Anchor.Equals(AppUtilities.Anchors.TopDstR)
+					if (_Mouse.Anchor.Equals(AppUtilities.Anchors.TopLeft)
+						|| _Mouse.Anchor.Equals(AppUtilities.Anchors.TopCenter)
+						|| _Mouse.Anchor.Equals(AppUtilities.Anchors.TopRight)
 						)
-						endAnchor = AppUtilities.Anchors.TopDstR;
+						endAnchor = AppUtilities.Anchors.TopRight;
 
-					if (_Mouse.Anchor.Equals(AppUtilities.Anchors.LeftSrc)
-						|| _Mouse.Anchor.Equals(AppUtilities.Anchors.Middle)
-						|| _Mouse.Anchor.Equals(AppUtilities.Anchors.RightDst)
+					if (_Mouse.Anchor.Equals(AppUtilities.Anchors.Left)
+						|| _Mouse.Anchor.Equals(AppUtilities.Anchors.Center)
+						|| _Mouse.Anchor.Equals(AppUtilities.Anchors.Right)
 						)
-						endAnchor = AppUtilities.Anchors.RightDst;
+						endAnchor = AppUtilities.Anchors.Right;
 
-					if (_Mouse.Anchor.Equals(AppUtilities.Anchors.BottomDstL)
-						|| _Mouse.Anchor.Equals(AppUtilities.Anchors.BottomDstC)
-						|| _Mouse.Anchor.Equals(AppUtilities.Anchors.BottomDstR)
+					if (_Mouse.Anchor.Equals(AppUtilities.Anchors.BottomLeft)
+						|| _Mouse.Anchor.Equals(AppUtilities.Anchors.BottomCenter)
+						|| _Mouse.Anchor.Equals(AppUtilities.Anchors.BottomRight)
 						)
-						endAnchor = AppUtilities.Anchors.BottomDstR;
+						endAnchor = AppUtilities.Anchors.BottomRight;
 				}
 			}
 
 			if (dir.Equals(AppUtilities.Directions.West) || dir.Equals(AppUtilities.Directions.East))
 			{
-				if (lastAnchorX.Equals(AppUtilities.Anchors.BottomDstL)
-					|| lastAnchorX.Equals(AppUtilities.Anchors.BottomDstC)
-					|| lastAnchorX.Equals(AppUtilities.Anchors.BottomDstR)
+				if (lastAnchorX.Equals(AppUtilities.Anchors.BottomLeft)
+					|| lastAnchorX.Equals(AppUtilities.Anchors.BottomCenter)
+					|| lastAnchorX.Equals(AppUtilities.Anchors.BottomRight)
 					)
 				{
-					if (_Mouse.Anchor.Equals(AppUtilities.Anchors.TopDstL)
-						|| _Mouse.Anchor.Equals(AppUtilities.Anchors.LeftSrc)
-						|| _Mouse.Anchor.Equals(AppUtilities.Anchors.BottomDstL)
+					if (_Mouse.Anchor.Equals(AppUtilities.Anchors.TopLeft)
+						|| _Mouse.Anchor.Equals(AppUtilities.Anchors.Left)
+						|| _Mouse.Anchor.Equals(AppUtilities.Anchors.BottomLeft)
 						)
-						endAnchor = AppUtilities.Anchors.BottomDstL;
+						endAnchor = AppUtilities.Anchors.BottomLeft;
 
-					if (_Mouse.Anchor.Equals(AppUtilities.Anchors.TopDstC)
-						|| _Mouse.Anchor.Equals(AppUtilities.Anchors.Middle)
-						|| _Mouse.Anchor.Equals(AppUtilities.Anchors.BottomDstC)
+					if (_Mouse.Anchor.Equals(AppUtilities.Anchors.TopCenter)
+						|| _Mouse.Anchor.Equals(AppUtilities.Anchors.Center)
+						|| _Mouse.Anchor.Equals(AppUtilities.Anchors.BottomCenter)
 						)
-						endAnchor = AppUtilities.Anchors.BottomDstC;
+						endAnchor = AppUtilities.Anchors.BottomCenter;
 
-					if (_Mouse.Anchor.Equals(AppUtilities.Anchors.TopDstR)
-						|| _Mouse.Anchor.Equals(AppUtilities.Anchors.RightDst)
-						|| _Mouse.Anchor.Equals(AppUtilities.Anchors.BottomDstR)
+					if (_Mouse.Anchor.Equals(AppUtilities.Anchors.TopRight)
+						|| _Mouse.Anchor.Equals(AppUtilities.Anchors.Right)
+						|| _Mouse.Anchor.Equals(AppUtilities.Anchors.BottomRight)
 						)
-						endAnchor = AppUtilities.Anchors.BottomDstR;
+						endAnchor = AppUtilities.Anchors.BottomRight;
 				}
 
-				if (lastAnchorX.Equals(AppUtilities.Anchors.LeftSrc)
-					|| lastAnchorX.Equals(AppUtilities.Anchors.Middle)
-					|| lastAnchorX.Equals(AppUtilities.Anchors.RightDst)
+				if (lastAnchorX.Equals(AppUtilities.Anchors.Left)
+					|| lastAnchorX.Equals(AppUtilities.Anchors.Center)
+					|| lastAnchorX.Equals(AppUtilities.Anchors.Right)
 					)
 				{
-					if (_Mouse.Anchor.Equals(AppUtilities.Anchors.TopDstL)
-						|| _Mouse.Anchor.Equals(AppUtilities.Anchors.LeftSrc)
-						|| _Mouse.Anchor.Equals(AppUtilities.Anchors.BottomDstL)
+					if (_Mouse.Anchor.Equals(AppUtilities.Anchors.TopLeft)
+						|| _Mouse.Anchor.Equals(AppUtilities.Anchors.Left)
+						|| _Mouse.Anchor.Equals(AppUtilities.Anchors.BottomLeft)
 						)
-						endAnchor = AppUtilities.Anchors.LeftSrc;
+						endAnchor = AppUtilities.Anchors.Left;
 
-					if (_Mouse.Anchor.Equals(AppUtilities.Anchors.TopDstC)
-						|| _Mouse.Anchor.Equals(AppUtilities.Anchors.Middle)
-						|| _Mouse.Anchor.Equals(AppUtilities.Anchors.BottomDstC)
+					if (_Mouse.Anchor.Equals(AppUtilities.Anchors.TopCenter)
+						|| _Mouse.Anchor.Equals(AppUtilities.Anchors.Center)
+						|| _Mouse.Anchor.Equals(AppUtilities.Anchors.BottomCenter)
 						)
-						endAnchor = AppUtilities.Anchors.Middle;
+						endAnchor = AppUtilities.Anchors.Center;
 
-					if (_Mouse.Anchor.Equals(AppUtilities.Anchors.TopDstR)
-						|| _Mouse.Anchor.Equals(AppUtilities.Anchors.RightDst)
-						|| _Mouse.Anchor.Equals(AppUtilities.Anchors.BottomDstR)
+					if (_Mouse.Anchor.Equals(AppUtilities.Anchors.TopRight)
+						|| _Mouse.Anchor.Equals(AppUtilities.Anchors.Right)
+						|| _Mouse.Anchor.Equals(AppUtilities.Anchors.BottomRight)
 						)
-						endAnchor = AppUtilities.Anchors.RightDst;
+						endAnchor = AppUtilities.Anchors.Right;
 				}
 
-				if (lastAnchorX.Equals(AppUtilities.Anchors.TopDstL)
-					|| lastAnchorX.Equals(AppUtilities.Anchors.TopDstC)
-					|| lastAnchorX.Equals(AppUtilities.Anchors.TopDstR)
+				if (lastAnchorX.Equals(AppUtilities.Anchors.TopLeft)
+					|| lastAnchorX.Equals(AppUtilities.Anchors.TopCenter)
+					|| lastAnchorX.Equals(AppUtilities.Anchors.TopRight)
 					)
 				{
-					if (_Mouse.Anchor.Equals(AppUtilities.Anchors.TopDstL)
-						|| _Mouse.Anchor.Equals(AppUtilities.Anchors.LeftSrc)
-						|| _Mouse.Anchor.Equals(AppUtilities.Anchors.BottomDstL)
+					if (_Mouse.Anchor.Equals(AppUtilities.Anchors.TopLeft)
+						|| _Mouse.Anchor.Equals(AppUtilities.Anchors.Left)
+						|| _Mouse.Anchor.Equals(AppUtilities.Anchors.BottomLeft)
 						)
-						endAnchor = AppUtilities.Anchors.TopDstL;
+						endAnchor = AppUtilities.Anchors.TopLeft;
 
-					if (_Mouse.Anchor.Equals(AppUtilities.Anchors.TopDstC)
-						|| _Mouse.Anchor.Equals(AppUtilities.Anchors.Middle)
-						|| _Mouse.Anchor.Equals(AppUtilities.Anchors.BottomDstC)
+					if (_Mouse.Anchor.Equals(AppUtilities.Anchors.TopCenter)
+						|| _Mouse.Anchor.Equals(AppUtilities.Anchors.Center)
+						|| _Mouse.Anchor.Equals(AppUtilities.Anchors.BottomCenter)
 						)
-						endAnchor = AppUtilities.Anchors.TopDstC;
+						endAnchor = AppUtilities.Anchors.TopCenter;
 
-					if (_Mouse.Anchor.Equals(AppUtilities.Anchors.TopDstR)
-						|| _Mouse.Anchor.Equals(AppUtilities.Anchors.RightDst)
-						|| _Mouse.Anchor.Equals(AppUtilities.Anchors.BottomDstR)
+					if (_Mouse.Anchor.Equals(AppUtilities.Anchors.TopRight)
+						|| _Mouse.Anchor.Equals(AppUtilities.Anchors.Right)
+						|| _Mouse.Anchor.Equals(AppUtilities.Anchors.BottomRight)
 						)
-						endAnchor = AppUtilities.Anchors.TopDstR;
+						endAnchor = AppUtilities.Anchors.TopRight;
 				}
 			}
 
@@ -894,36 +894,36 @@ namespace TELRITRO.Brarara
 						&& _InProcessMouseLine[startX].Start.Address == _InProcessMouseLine[startX].End.Address
 						&& _Cells[_InProcessMouseLine[startX].Start.Address].Block != null)
 					{
-						if (_InProcessMouseLine[startX].Start.Anchor == Anchors.BottomDstC
-							&& _InProcessMouseLine[startX].End.Anchor == Anchors.Middle)
+						if (_InProcessMouseLine[startX].Start.Anchor == Anchors.BottomCenter
+							&& _InProcessMouseLine[startX].End.Anchor == Anchors.Center)
 						{
 							endX = startX;
 							break;
 						}
 
-						if (_InProcessMouseLine[startX].Start.Anchor == Anchors.TopDstC
-							&& _InProcessMouseLine[startX].End.Anchor == Anchors.LineOutIn)
+						if (_InProcessMouseLine[startX].Start.Anchor == Anchors.TopCenter
+							&& _InProcessMouseLine[startX].End.Anchor == Anchors.BlockTop)
 						{
 							endX = startX;
 							break;
 						}
 
-						if (_InProcessMouseLine[startX].Start.Anchor == Anchors.RightDst
-							&& _InProcessMouseLine[startX].End.Anchor == Anchors.RightSrc_Y)
+						if (_InProcessMouseLine[startX].Start.Anchor == Anchors.Right
+							&& _InProcessMouseLine[startX].End.Anchor == Anchors.BlockRightSide)
 						{
 							endX = startX;
 							break;
 						}
 
-						if (_InProcessMouseLine[startX].Start.Anchor == Anchors.LeftSrc
-							&& _InProcessMouseLine[startX].End.Anchor == Anchors.Middle)
+						if (_InProcessMouseLine[startX].Start.Anchor == Anchors.Left
+							&& _InProcessMouseLine[startX].End.Anchor == Anchors.Center)
 						{
 							endX = startX;
 							break;
 						}
 
-						if (_InProcessMouseLine[startX].Start.Anchor == Anchors.BottomDstL
-							&& _InProcessMouseLine[startX].End.Anchor == Anchors.BottomDstC
+						if (_InProcessMouseLine[startX].Start.Anchor == Anchors.BottomLeft
+							&& _InProcessMouseLine[startX].End.Anchor == Anchors.BottomCenter
 							&& _Cells[_InProcessMouseLine[startX].Start.Address].Block.Height > 1
 							&& _Cells[_InProcessMouseLine[startX].Start.Address].IsRootCell)
 						{
@@ -931,8 +931,8 @@ namespace TELRITRO.Brarara
 							break;
 						}
 
-						if (_InProcessMouseLine[startX].Start.Anchor == Anchors.BottomDstR
-							&& _InProcessMouseLine[startX].End.Anchor == Anchors.BottomDstC
+						if (_InProcessMouseLine[startX].Start.Anchor == Anchors.BottomRight
+							&& _InProcessMouseLine[startX].End.Anchor == Anchors.BottomCenter
 							&& _Cells[_InProcessMouseLine[startX].Start.Address].Block.Height > 1
 							&& _Cells[_InProcessMouseLine[startX].Start.Address].IsRootCell)
 						{
@@ -950,29 +950,29 @@ namespace TELRITRO.Brarara
 								== _Cells[_InProcessMouseLine[startX].Start.Address].Address.Row)
 								)
 							{
-								if (_InProcessMouseLine[startX].Start.Anchor == Anchors.TopDstL
-									&& _InProcessMouseLine[startX].End.Anchor == Anchors.TopDstC)
+								if (_InProcessMouseLine[startX].Start.Anchor == Anchors.TopLeft
+									&& _InProcessMouseLine[startX].End.Anchor == Anchors.TopCenter)
 								{
 									endX = startX;
 									break;
 								}
 
-								if (_InProcessMouseLine[startX].Start.Anchor == Anchors.TopDstR
-									&& _InProcessMouseLine[startX].End.Anchor == Anchors.TopDstC)
+								if (_InProcessMouseLine[startX].Start.Anchor == Anchors.TopRight
+									&& _InProcessMouseLine[startX].End.Anchor == Anchors.TopCenter)
 								{
 									endX = startX;
 									break;
 								}
 
-								if (_InProcessMouseLine[startX].Start.Anchor == Anchors.BottomDstL
-									&& _InProcessMouseLine[startX].End.Anchor == Anchors.BottomDstC)
+								if (_InProcessMouseLine[startX].Start.Anchor == Anchors.BottomLeft
+									&& _InProcessMouseLine[startX].End.Anchor == Anchors.BottomCenter)
 								{
 									endX = startX;
 									break;
 								}
 
-								if (_InProcessMouseLine[startX].Start.Anchor == Anchors.BottomDstR
-									&& _InProcessMouseLine[startX].End.Anchor == Anchors.BottomDstC)
+								if (_InProcessMouseLine[startX].Start.Anchor == Anchors.BottomRight
+									&& _InProcessMouseLine[startX].End.Anchor == Anchors.BottomCenter)
 								{
 									endX = startX;
 									break;
@@ -988,15 +988,15 @@ namespace TELRITRO.Brarara
 								== _Cells[_InProcessMouseLine[startX].Start.Address].Address.Row
 								)
 							{
-								if (_InProcessMouseLine[startX].Start.Anchor == Anchors.TopDstL
-									&& _InProcessMouseLine[startX].End.Anchor == Anchors.TopDstC)
+								if (_InProcessMouseLine[startX].Start.Anchor == Anchors.TopLeft
+									&& _InProcessMouseLine[startX].End.Anchor == Anchors.TopCenter)
 								{
 									endX = startX;
 									break;
 								}
 
-								if (_InProcessMouseLine[startX].Start.Anchor == Anchors.TopDstR
-									&& _InProcessMouseLine[startX].End.Anchor == Anchors.TopDstC)
+								if (_InProcessMouseLine[startX].Start.Anchor == Anchors.TopRight
+									&& _InProcessMouseLine[startX].End.Anchor == Anchors.TopCenter)
 								{
 									endX = startX;
 									break;

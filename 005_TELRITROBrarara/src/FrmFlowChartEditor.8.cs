@@ -40,27 +40,27 @@ namespace TELRITRO.Brarara
                 case GridModes.BlockDrop:
                     switch (_BlockDrawingMode)
                     {
-                        case BlockTypes.Action:
+                        case BlockTypes.ExAction:
                             this.Cursor = _BlockCursor;
                             _CursorType = CursorTypes.Block;
                             break;
 
-                        case BlockTypes.DecisionSingle:
+                        case BlockTypes.ExTest:
                             this.Cursor = _BlockCursor;
                             _CursorType = CursorTypes.Block;
                             break;
 
-                        case BlockTypes.BlockAction:
+                        case BlockTypes.Control:
                             this.Cursor = _BlockCursor;
                             _CursorType = CursorTypes.Block;
                             break;
 
-                        case BlockTypes.CommentText:
+                        case BlockTypes.Note:
                             this.Cursor = _BlockCursor;
                             _CursorType = CursorTypes.Block;
                             break;
 
-                        case BlockTypes.Start:
+                        case BlockTypes.TaskStart:
                             this.Cursor = _BlockCursor;
                             _CursorType = CursorTypes.Block;
                             break;
@@ -70,47 +70,47 @@ namespace TELRITRO.Brarara
                             _CursorType = CursorTypes.Diamond;
                             break;
 
-                        case BlockTypes.DecisionMultiple:
+                        case BlockTypes.Message:
                             this.Cursor = _BlockCursor;
                             _CursorType = CursorTypes.Block;
                             break;
 
-                        case BlockTypes.Switch:
+                        case BlockTypes.Compare:
                             this.Cursor = _DiamondCursor;
                             _CursorType = CursorTypes.Diamond;
                             break;
 
-                        case BlockTypes.Loop:
+                        case BlockTypes.Wait:
                             this.Cursor = _BlockCursor;
                             _CursorType = CursorTypes.Block;
                             break;
 
-                        case BlockTypes.LoopByCondition:
+                        case BlockTypes.TaskTest:
                             this.Cursor = _BlockCursor;
                             _CursorType = CursorTypes.Block;
                             break;
 
-                        case BlockTypes.While:
+                        case BlockTypes.Math:
                             this.Cursor = _BlockCursor;
                             _CursorType = CursorTypes.Block;
                             break;
 
-                        case BlockTypes.Jump:
+                        case BlockTypes.ExStop:
                             this.Cursor = _BlockCursor;
                             _CursorType = CursorTypes.Block;
                             break;
 
-                        case BlockTypes.GoTo:
+                        case BlockTypes.ExAbort:
                             this.Cursor = _BlockCursor;
                             _CursorType = CursorTypes.Block;
                             break;
 
-                        case BlockTypes.Break:
+                        case BlockTypes.TaskRestart:
                             this.Cursor = _BlockCursor;
                             _CursorType = CursorTypes.Block;
                             break;
 
-                        case BlockTypes.Continue:
+                        case BlockTypes.Move:
                             this.Cursor = _BlockCursor;
                             _CursorType = CursorTypes.Block;
                             break;
@@ -268,7 +268,7 @@ namespace TELRITRO.Brarara
 
                                 // Ensure that the both diamond cells are counted for the top anchor
                                 if (DrawingMetrics.BlockTop.Contains(Point.Ceiling(relativeLocation)))
-                                    _Mouse.Anchor = Anchors.Top;
+                                    _Mouse.Anchor = Anchors.BlockTop;
 
                                 else
                                 {
@@ -281,17 +281,17 @@ namespace TELRITRO.Brarara
                                             DrawingMetrics.EnableBottomHotSpotTest.Contains(Point.Ceiling(relativeLocation))
                                             )
                                         {
-                                            _Mouse.Anchor = Anchors.Bottom;
+                                            _Mouse.Anchor = Anchors.BottomCenter;
                                         }
                                         else if (DrawingMetrics.BlockBottom.Contains(Point.Ceiling(relativeLocation)))
                                         {
                                             // The top anchor was tested first, so where the
                                             // regions overlap, top wins over bottom.
-                                            _Mouse.Anchor = Anchors.Bottom;
+                                            _Mouse.Anchor = Anchors.BottomCenter;
                                         }
 
                                         else if (DrawingMetrics.BlockRightSide.Contains(Point.Ceiling(relativeLocation)))
-                                            _Mouse.Anchor = Anchors.RightSide;
+                                            _Mouse.Anchor = Anchors.BlockRightSide;
                                     }
                                     else
                                     {
@@ -313,7 +313,7 @@ namespace TELRITRO.Brarara
                                             {
                                                 if (DrawingMetrics.BlockBottom.Contains(Point.Ceiling(relativeLocation)))
                                                 {
-                                                    _Mouse.Anchor = Anchors.Bottom;
+                                                    _Mouse.Anchor = Anchors.BottomCenter;
                                                 }
                                             }
                                         }
@@ -336,11 +336,11 @@ namespace TELRITRO.Brarara
                             // The general nine-point anchor grid is a fallback used only when no
                             // block anchor matched, and the first matching region wins.
                             if (DrawingMetrics.AnchorTopLeft.Contains(Point.Ceiling(relativeLocation)))
-                                _Mouse.Anchor = Anchors.Up_Left;
+                                _Mouse.Anchor = Anchors.TopLeft;
                             else if (DrawingMetrics.AnchorTopCenter.Contains(Point.Ceiling(relativeLocation)))
-                                _Mouse.Anchor = Anchors.Up_Center;
+                                _Mouse.Anchor = Anchors.TopCenter;
                             else if (DrawingMetrics.AnchorTopRight.Contains(Point.Ceiling(relativeLocation)))
-                                _Mouse.Anchor = Anchors.Up_Right;
+                                _Mouse.Anchor = Anchors.TopRight;
 
                             else if (DrawingMetrics.AnchorLeft.Contains(Point.Ceiling(relativeLocation)))
                                 _Mouse.Anchor = Anchors.Left;
@@ -350,11 +350,11 @@ namespace TELRITRO.Brarara
                                 _Mouse.Anchor = Anchors.Right;
 
                             else if (DrawingMetrics.AnchorBottomLeft.Contains(Point.Ceiling(relativeLocation)))
-                                _Mouse.Anchor = Anchors.Down_Left;
+                                _Mouse.Anchor = Anchors.BottomLeft;
                             else if (DrawingMetrics.AnchorBottomCenter.Contains(Point.Ceiling(relativeLocation)))
-                                _Mouse.Anchor = Anchors.Down_Center;
+                                _Mouse.Anchor = Anchors.BottomCenter;
                             else if (DrawingMetrics.AnchorBottomRight.Contains(Point.Ceiling(relativeLocation)))
-                                _Mouse.Anchor = Anchors.Down_Right;
+                                _Mouse.Anchor = Anchors.BottomRight;
                         }
 
                         if (_Mouse.Anchor != Anchors.None)
@@ -573,7 +573,7 @@ namespace TELRITRO.Brarara
                         _BlockPopUpMenu.Items.Add(FlowChart_Resources.BlockContextMenu_SwapYesNo, Image, new EventHandler(Block_EditYesNo));
                     }
 
-                    if (rootBlock.Type == BlockTypes.ExecutionStart)
+                    if (rootBlock.Type == BlockTypes.ExStart)
                     {
                         _BlockPopUpMenu.Items.Add("-");
                         System.Drawing.Image Image = BlockContextMenuImages.Images[0];
@@ -583,7 +583,7 @@ namespace TELRITRO.Brarara
                         item.Enabled = false; ;
                     }
 
-                    if (rootBlock.Type == BlockTypes.ExecutionRestart)
+                    if (rootBlock.Type == BlockTypes.ExRestart)
                     {
                         _BlockPopUpMenu.Items.Add("-");
                         System.Drawing.Image Image = BlockContextMenuImages.Images[0];

@@ -7,10 +7,9 @@ namespace TELRITRO.Brarara
     using System.Diagnostics;
     using System.IO;
     using System.Windows.Forms;
-    using TELRITRO.Brarara.BusinessObjects;
-    using Resources;
+    using global::BusinessObjects;
     using System.Drawing;
-    using TELRITRO.Brarara.AppUtilities;
+    using global::AppUtilities;
 
     #endregion
 
@@ -23,7 +22,7 @@ namespace TELRITRO.Brarara
         {
             var addr = new BlockAddress(_Mouse.Row, _Mouse.Col);
 
-            if (_BlockDrawingMode == BlockTypes.Annotation)
+            if (_BlockDrawingMode == BlockTypes.Note)
             {
                 CreateBlock_Note(addr);
                 return;
@@ -62,7 +61,7 @@ namespace TELRITRO.Brarara
                 switch (_BlockDrawingMode) 
                 {
                     // Sortie blocks get a fresh GUID in brace format.
-                    case BlockTypes.Sortie:
+                    case BlockTypes.Return:
                         block.GUID = Guid.NewGuid().ToString("B");
                         break;
                     case BlockTypes.ExAbort:
@@ -90,7 +89,7 @@ namespace TELRITRO.Brarara
                             // Action blocks refer to Sortie charts and test blocks to event
                             // monitors; without a pre-selected chart the expression keeps its
                             // default.
-                            exObjectExpression.ObjectChartType = _BlockDrawingMode == BlockTypes.ExAction ? ChartTypes.Sortie : ChartTypes.EventMonitor;
+                            exObjectExpression.ObjectChartType = _BlockDrawingMode == BlockTypes.ExAction ? ChartTypes.ActionObj : ChartTypes.TestObj;
                             exObjectExpression.Reset(_PreSelectedObjecChart);
                             block.ExpressionStr = block.ExpressionObj.ExpressionToString();
                             block.UpdateBlockText();
@@ -200,7 +199,7 @@ namespace TELRITRO.Brarara
             {
                 // A cell crossed by a plain connection line can take a block only if that line can
                 // be split around it; DoLoop blocks are never spliced in.
-                if (segment.Start.Anchor == Anchors.NoAnchorConnectionOnly || segment.End.Anchor == Anchors.NoAnchorConnectionOnly)
+                if (segment.Start.Anchor == Anchors.Center || segment.End.Anchor == Anchors.Center)
                 {
                     if (_BlockDrawingMode != BlockTypes.DoLoop && CreateBlock_IsAutoConnectAvailable(dropAddress))
                     {
@@ -325,12 +324,12 @@ namespace TELRITRO.Brarara
             var newConnector = new List<Segment>();
             // The connector runs from the action block's bottom to the test block's top centre,
             // then ends at the test block with no anchor.
-            newConnector.Add(new Segment(new SegmentPoint(true, false, Anchors.Bottom, exActionBlock.Address), new SegmentPoint(false, false, Anchors.TopCenter, exTestBlock.Address), LineTypes.BlockConnection, Directions.Down, _FCEConnectors.NextConnectorID));
-            newConnector.Add(new Segment(new SegmentPoint(false, false, Anchors.TopCenter, exTestBlock.Address), new SegmentPoint(false, true, Anchors.NoAnchor, exTestBlock.Address), LineTypes.BlockConnection, Directions.Down, FCEConnectors.NextConnectorID));
+            newConnector.Add(new Segment(new SegmentPoint(true, false, Anchors.BottomCenter, exActionBlock.Address), new SegmentPoint(false, false, Anchors.TopCenter, exTestBlock.Address), LineTypes.BlockConnection, Directions.Down, _FCEConnectors.NextConnectorID));
+            newConnector.Add(new Segment(new SegmentPoint(false, false, Anchors.TopCenter, exTestBlock.Address), new SegmentPoint(false, true, Anchors.NullConnectorAnchor, exTestBlock.Address), LineTypes.BlockConnection, Directions.Down, FCEConnectors.NextConnectorID));
 
             // The block's default connection and the drawn connector are recorded apart, so undo
             // restores both the model and the drawing.
-            exActionBlock.UpdateConnection(ConnectionTypes.Default, exTestBlock, Anchors.Bottom, Anchors.NoAnchor);
+            exActionBlock.UpdateConnection(ConnectionTypes.Default, exTestBlock, Anchors.BottomCenter, Anchors.NullConnectorAnchor);
             _Recorder.RecordConnectionStep(RecorderStepActions.Create, exActionBlock, exActionBlock.Connections.FindConnection(ConnectionTypes.Default));
 
             _FCEConnectors.AddConnector(_Cells, new FCEConnector(newConnector));
@@ -344,7 +343,7 @@ namespace TELRITRO.Brarara
             var interferingSegments = new List<Segment>();
             foreach (Segment s in _Cells[dropAddress].Segments)
             {
-                if (s.Start.Anchor == Anchors.NoAnchorConnectionOnly || s.End.Anchor == Anchors.NoAnchorConnectionOnly)
+                if (s.Start.Anchor == Anchors.Center || s.End.Anchor == Anchors.Center)
                     interferingSegments.Add(s);
             }
 
@@ -398,7 +397,7 @@ namespace TELRITRO.Brarara
             var routeArray = new List<Directions>();
             int lastConnectorSegment = 0;
 
-            var dropCellEntryPoint = new SegmentPoint(false, false, Anchors.NoAnchorConnectionOnly, dropAddress);
+            var dropCellEntryPoint = new SegmentPoint(false, false, Anchors.Center, dropAddress);
 
             // Walks the original connector until the segment that ends at the drop cell's
             // pass-through point, collecting each direction so the first half of the route can be
@@ -441,7 +440,7 @@ namespace TELRITRO.Brarara
 
             // The remaining directions are re-routed from the new block's bottom anchor, so the
             // spliced block sits between the two halves of the old connection.
-            IPL_RouteConnector(new FlowChartPoint(dropAddress, Anchors.Bottom), continuePath, false, false, true, true);
+            IPL_RouteConnector(new FlowChartPoint(dropAddress, Anchors.BottomCenter), continuePath, false, false, true, true);
         }
 
         private void AutoScrollInZone()
@@ -574,7 +573,7 @@ namespace TELRITRO.Brarara
                 case BlockTypes.Decision:
                     _DrawingCache.BlockFillBrush.Color = _DrawingCache.DecisionBlockFill;
                     break;
-                case BlockTypes.OnOff:
+                case BlockTypes.Begin:
                     _DrawingCache.BlockFillBrush.Color = _DrawingCache.EnableBlockFill;
                     break;
                 case BlockTypes.Math:

@@ -17,6 +17,9 @@ namespace TELRITRO.Brarara
 		private Panel RowSelectorPnl;
 		private ImageList RowColSelectorImages;
 		private ImageList BlockContextMenuImages;
+		/// <summary>
+		/// Grid control that hosts the chart; the code scrolls it with SetTopCell.
+		/// </summary>
 		internal ChartContainerControl FlowChartContainer;
 
 		private void FrmFlowChartEditor_DragDrop(object sender, DragEventArgs e)

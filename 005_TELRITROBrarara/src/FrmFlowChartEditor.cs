@@ -8,10 +8,9 @@ using System.Linq;
 using System.Text;
 using System.Windows.Forms;
 
-using TELRITRO.BusinessObjects;
-using TELRITRO.AppUtilities;
+using BusinessObjects;
+using AppUtilities;
 
-using TELRITRO;
 
 namespace TELRITRO.Brarara
 {
@@ -27,56 +26,6 @@ namespace TELRITRO.Brarara
         private FlowChart _PreSelectedObjecChart = null;
         private List<List<Segment>> linesList;
         private List<Segment> lineSegmentsList;
-        #endregion
-
-        #region === Controls ===
-        private ToolStripMenuItem mnuFile;
-        private ToolStripMenuItem mnuView;
-        private Panel ColSelectorPnl;
-        private Panel RowSelectorPnl;
-        private ImageList RowColSelectorImages;
-        private ImageList BlockContextMenuImages;
-        internal ChartContainerControl FlowChartContainer;
-        private ToolStripMenuItem mnuEdit;
-        private ToolStripMenuItem mnuEditGoto;
-        private ToolStripMenuItem mnuViewZoom;
-        private ToolStripMenuItem mnuViewZoom200;
-        private ToolStripMenuItem mnuViewZoom175;
-        private ToolStripMenuItem mnuViewZoom150;
-        private ToolStripMenuItem mnuViewZoom125;
-        private ToolStripMenuItem mnuViewZoom100;
-        private ToolStripMenuItem mnuViewZoom75;
-        private ToolStripMenuItem mnuViewZoom50;
-        private ToolStripMenuItem mnuViewZoom25;
-        private ToolStripMenuItem mnuEditUnDo;
-        private ToolStripMenuItem mnuViewComments;
-        private ToolStripMenuItem mnuEditReDo;
-        private ImageList CellContextMenuImages;
-        private ToolStripMenuItem mnuFileSave;
-        private ToolStripSeparator mnuEditSep1;
-        private ToolStripMenuItem mnuEditCut;
-        private ToolStripMenuItem mnuEditCopy;
-        private ToolStripMenuItem mnuEditPaste;
-        private ToolStripMenuItem mnuEditDelete;
-        private ToolStripSeparator mnuEditSep2;
-        private ToolStripSeparator mnuViewSep1;
-        private ToolStripMenuItem mnuFileClose;
-        private ToolStripMenuItem mnuViewNotes;
-        private ToolStripMenuItem mnuFilePrint;
-        private ToolStripMenuItem mnuFilePrintPreview;
-        private ToolStripMenuItem mnuEditFindDataItem;
-        private ToolStripMenuItem mnuEditOffsetDataItems;
-        private ToolStripMenuItem mnuFileSaveAs;
-        private ToolStripMenuItem mnuViewBlockMagnifier;
-        private ToolStripMenuItem mnuViewRefresh;
-        private ToolStripMenuItem mnuViewZoom20;
-        private ToolStripMenuItem mnuViewZoom15;
-        private ToolStripMenuItem mnuViewZoom10;
-        private ToolStripSeparator toolStripMenuItem1;
-        private ToolStripSeparator toolStripMenuItem2;
-        private ToolStripSeparator toolStripMenuItem3;
-        private ClickThroughMenuStrip MenuMain;
-        private ToolStripMenuItem mnuEditSelectAll;
         #endregion
 
         #region === IMenu Handlers ===
@@ -103,7 +52,7 @@ namespace TELRITRO.Brarara
         //Routine to Paste Blocks, Connections and Notes from a PasteBuffer.
         private bool CCP_Paste()
         {
-            App.TraceEditEvent(TraceEventType.Verbose, EditEventID.TELRITRO_Brarara_FrmFlowChartEditor_CCP_Paste, string.Format("CCP_Paste in flowchart '{0}'!", this._Flowchart.Name));
+            App.TraceEditEvent(TraceEventType.Verbose, EditEventID.PasteEvent, string.Format("CCP_Paste in flowchart '{0}'!", this._Flowchart.Name));
             App.IndentEditEventsTrace();
 
             StringBuilder errMsg = new StringBuilder();
@@ -255,7 +204,7 @@ namespace TELRITRO.Brarara
                 else
                 {
                     destBlock = null;
-                    destAnchor = Anchors.Top;
+                    destAnchor = Anchors.BlockTop;
                     if (!App.Config_DeleteConnectionWithConnector && _Project.PasteBuffer.SourceFlowchart == this.FlowChart)
                     {
                         destBlock = _Cells[connItem.DestAddress].Block;
@@ -272,7 +221,7 @@ namespace TELRITRO.Brarara
                 {
                     _InProcessLine = new List<Segment>();
 
-                    int companionRowOffset = connItem.SourceAnchor == Anchors.Bottom ? sourceBlock.Height - 1 : (sourceBlock.Height - 1) / 2;
+                    int companionRowOffset = connItem.SourceAnchor == Anchors.BottomCenter ? sourceBlock.Height - 1 : (sourceBlock.Height - 1) / 2;
 
                     _InProcessSegmentStart.Address = new BlockAddress(bpItem.BlockPasteAddress.Row + companionRowOffset, bpItem.BlockPasteAddress.Col);
                     _InProcessSegmentStart.Anchor = connItem.SourceAnchor;
@@ -366,7 +315,7 @@ namespace TELRITRO.Brarara
                             FlowChart_Resources.MsgBox_ActionIncomplete, MessageBoxButtons.OK, MessageBoxIcon.Warning);
 
             _InProcessSegmentStart = new SegmentPoint();
-            _InProcessSegmentStart.Anchor = Anchors.Top;
+            _InProcessSegmentStart.Anchor = Anchors.BlockTop;
             _InProcessLine = new List<Segment>();
             _GridMode = GridModes.Drawing;
             _CursorType = CursorTypes.Default;

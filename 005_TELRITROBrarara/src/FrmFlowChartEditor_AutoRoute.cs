@@ -24,9 +24,9 @@ namespace TELRITRO.Brarara
 			// with no search.
 			if ( startPoint.Anchor == Anchors.Right )
 			{
-				return new BestPath{End=new FlowChartPoint(startPoint.Address, Anchors.RightMiddle), Route=new RouteList(Directions.Right)};
+				return new BestPath{End=new FlowChartPoint(startPoint.Address, Anchors.Right), Route=new RouteList(Directions.Right)};
 			}
-			else if ( startPoint.Anchor == Anchors.Bottom )
+			else if ( startPoint.Anchor == Anchors.BottomCenter )
 			{
 				return new BestPath{End=new FlowChartPoint(startPoint.Address, Anchors.BottomRight), Route=new RouteList(Directions.Right)};
 			}
@@ -80,7 +80,7 @@ namespace TELRITRO.Brarara
 				Math.Max(startPoint.Address.Col, finalPoint.Address.Col)-Math.Min(startPoint.Address.Col, finalPoint.Address.Col)) * 3;
 
 			// Starting from BottomMiddle allows one extra hop.
-			if( startPoint.Anchor == Anchors.BottomMiddle ) maxLength ++;
+			if( startPoint.Anchor == Anchors.BottomCenter ) maxLength ++;
 
 			var optimalPaths = new BestPath[3];
 			var i = 0;
@@ -107,7 +107,7 @@ namespace TELRITRO.Brarara
 						var nextsegment = IPL_NextSegment(new SegmentPoint(false, false, anchor, currentCell.Address), pathChoices[i], false, false);
 						// IPL_NextSegment returning no address or no anchor means the grid edge
 						// was reached, so the path stops where it already is.
-						if( nextsegment.End.Address == BlockAddress.None || nextsegment.End.Anchor == Anchors.NotDefined)
+						if( nextsegment.End.Address == BlockAddress.None || nextsegment.End.Anchor == Anchors.None)
 						{
 							optimalPaths[i].End.Address = new BlockAddress(address);
 							optimalPaths[i].End.Anchor = anchor;
@@ -130,9 +130,9 @@ namespace TELRITRO.Brarara
 										&& _Cells[nextsegment.End.Address.Row+1, nextsegment.End.Address.Col].Block == null )
 								{
 									Directions targetAdjustment = Directions.NotDefined;
-									var anchorAdjustment = Anchors.Notdefined;
+									var anchorAdjustment = Anchors.None;
 
-									if( ( anchor == Anchors.TopLeft || anchor == Anchors.LeftMiddle || anchor == Anchors.BottomLeft 
+									if( ( anchor == Anchors.TopLeft || anchor == Anchors.Left || anchor == Anchors.BottomLeft 
 											) && direction == Directions.Right
 											&& nextsegment.End.Address.Col == finalPoint.Address.Col )
 									{
@@ -142,13 +142,13 @@ namespace TELRITRO.Brarara
 											targetAdjustment = Directions.Right;
 											switch( anchor )
 											{
-												case Anchors.TopLeft: anchorAdjustment = Anchors.TopMiddle; break;
-												case Anchors.LeftMiddle: anchorAdjustment = Anchors.Center; break;
-												case Anchors.BottomLeft: anchorAdjustment = Anchors.BottomMiddle; break;
+												case Anchors.TopLeft: anchorAdjustment = Anchors.TopCenter; break;
+												case Anchors.Left: anchorAdjustment = Anchors.Center; break;
+												case Anchors.BottomLeft: anchorAdjustment = Anchors.BottomCenter; break;
 											}
 										}
 									}
-									if( ( anchor == Anchors.TopRight || anchor == Anchors.RightMiddle || anchor == Anchors.BottomRight
+									if( ( anchor == Anchors.TopRight || anchor == Anchors.Right || anchor == Anchors.BottomRight
 											) && direction == Directions.Left
 											&& nextsegment.End.Address.Col == finalPoint.Address.Col )
 									{
@@ -156,9 +156,9 @@ namespace TELRITRO.Brarara
 										targetAdjustment = Directions.Left;
 										switch( anchor )
 										{
-											case Anchors.TopRight: anchorAdjustment = Anchors.TopMiddle; break;
-											case Anchors.RightMiddle: anchorAdjustment = Anchors.Center; break;
-											case Anchors.BottomRight: anchorAdjustment = Anchors.BottomMiddle; break;
+											case Anchors.TopRight: anchorAdjustment = Anchors.TopCenter; break;
+											case Anchors.Right: anchorAdjustment = Anchors.Center; break;
+											case Anchors.BottomRight: anchorAdjustment = Anchors.BottomCenter; break;
 										}
 									}
 									// The adjustment is added as one extra hop only if that hop is
@@ -349,7 +349,7 @@ namespace TELRITRO.Brarara
 		/// </summary>
 		private bool IPL_AutoRoute_IsPathClear(BlockAddress startAddress, Anchors startAnchor, Directions direction)
 		{
-			if( startAnchor == Anchors.Notdefined ) return false;
+			if( startAnchor == Anchors.None ) return false;
 			if( startAnchor.OnTheLeft() && direction == Directions.Left && startAddress.Col == 0) return false;
 			if( startAnchor.OnTheRight() && direction == Directions.Right && startAddress.Col == FlowChartContainer.NumberOfCols - 1) return false;
 			if( startAnchor.OnTheTop() && direction == Directions.Up && startAddress.Row == 0) return false;
@@ -454,7 +454,7 @@ namespace TELRITRO.Brarara
 				var direction = workingRouteList[h];
 				var nextsegment = IPL_NextSegment(previousSegment, direction, false, ignoreSelectionFlag);
 
-				if( nextsegment != Segment.Empty )Debug.Assert(!(nextsegment.End.Anchor == Anchors.NotDefined && nextsegment.Start.Address == BlockAddress.None) || nextsegment.End.Address != BlockAddress.None, "IPL_NextSegment returning an invalid Segment.");
+				if( nextsegment != Segment.Empty )Debug.Assert(!(nextsegment.End.Anchor == Anchors.None && nextsegment.Start.Address == BlockAddress.None) || nextsegment.End.Address != BlockAddress.None, "IPL_NextSegment returning an invalid Segment.");
 
 				// A segment that ends the line is allowed only as the last hop; earlier it marks
 				// the route as blocked, and the function returns before the in-process state is
@@ -478,7 +478,7 @@ namespace TELRITRO.Brarara
 			// marks that no start is set.
 			_InProcessLine = new List<Segment>();
 			_InProcessSegmentStart = new SegmentPoint();
-			_InProcessSegmentStart.Anchor = Anchors.Notdefined;
+			_InProcessSegmentStart.Anchor = Anchors.None;
 
 			return returnValue;
 		}
@@ -510,31 +510,31 @@ namespace TELRITRO.Brarara
 					if( _Cells.ContainsBlock(proposedSegment.Start.Address) && ! ignoreSelectionFlag && ! _Selection.HasBlock(proposedSegment.Start.Address) )
 					{
 						// Look first for adjacent 1 block connectors when dragging a line connector:  
-						if( proposedSegment.Start.Anchor == Anchors.BottomMiddle && proposedSegment.End.Anchor == Anchors.Center )
+						if( proposedSegment.Start.Anchor == Anchors.BottomCenter && proposedSegment.End.Anchor == Anchors.Center )
 						{
 							badSegmentIndex = h; break;
 						}
-						else if( segmentList[h].Start.Anchor == Anchors.TopMiddle && segmentList[h].End.Anchor == Anchors.Top )
+						else if( segmentList[h].Start.Anchor == Anchors.TopCenter && segmentList[h].End.Anchor == Anchors.BlockTop )
 						{
 							badSegmentIndex = h; break;
 						}
-						else if( segmentList[h].Start.Anchor == Anchors.RightMiddle && segmentList[h].End.Anchor == Anchors.Right )
+						else if( segmentList[h].Start.Anchor == Anchors.BlockRightSide && segmentList[h].End.Anchor == Anchors.Right )
 						{
 							badSegmentIndex = h; break;
 						}
-						else if( segmentList[h].Start.Anchor == Anchors.LeftMiddle && segmentList[h].End.Anchor == Anchors.Center )
+						else if( segmentList[h].Start.Anchor == Anchors.Left && segmentList[h].End.Anchor == Anchors.Center )
 						{
 							badSegmentIndex = h; break;
 						}
 						else if( segmentList[h].Start.Anchor == Anchors.BottomLeft 
-								&&  segmentList[h].End.Anchor == Anchors.BottomMiddle 
+								&&  segmentList[h].End.Anchor == Anchors.BottomCenter 
 								&& _Cells[segmentList[h].Start.Address].Block.Height > 1 
 								&& _Cells[segmentList[h].Start.Address].IsRootCell )
 						{
 							badSegmentIndex = h; break;
 						}
 						else if( segmentList[h].Start.Anchor == Anchors.BottomRight 
-								&&  segmentList[h].End.Anchor == Anchors.BottomMiddle 
+								&&  segmentList[h].End.Anchor == Anchors.BottomCenter 
 								&& _Cells[segmentList[h].Start.Address].Block.Height > 1 
 								&& _Cells[segmentList[h].Start.Address].IsRootCell )
 						{
@@ -548,19 +548,19 @@ namespace TELRITRO.Brarara
 									))
 						{
 
-							if( segmentList[h].Start.Anchor == Anchors.TopLeft && segmentList[h].End.Anchor == Anchors.TopMiddle )
+							if( segmentList[h].Start.Anchor == Anchors.TopLeft && segmentList[h].End.Anchor == Anchors.TopCenter )
 							{
 								badSegmentIndex = h; break;
 							}
-							else if( segmentList[h].Start.Anchor == Anchors.TopRight && segmentList[h].End.Anchor == Anchors.TopMiddle )
+							else if( segmentList[h].Start.Anchor == Anchors.TopRight && segmentList[h].End.Anchor == Anchors.TopCenter )
 							{
 								badSegmentIndex = h; break;
 							}
-							else if( segmentList[h].Start.Anchor == Anchors.BottomLeft && segmentList[h].End.Anchor == Anchors.BottomMiddle )
+							else if( segmentList[h].Start.Anchor == Anchors.BottomLeft && segmentList[h].End.Anchor == Anchors.BottomCenter )
 							{
 								badSegmentIndex = h; break;
 							}
-							else if( segmentList[h].Start.Anchor == Anchors.BottomRight && segmentList[h].End.Anchor == Anchors.BottomMiddle )
+							else if( segmentList[h].Start.Anchor == Anchors.BottomRight && segmentList[h].End.Anchor == Anchors.BottomCenter )
 							{
 								badSegmentIndex = h; break;
 							}
@@ -575,11 +575,11 @@ namespace TELRITRO.Brarara
 								)
 							)
 						{
-							if( segmentList[h].Start.Anchor == Anchors.TopLeft && segmentList[h].End.Anchor == Anchors.TopMiddle )
+							if( segmentList[h].Start.Anchor == Anchors.TopLeft && segmentList[h].End.Anchor == Anchors.TopCenter )
 							{
 								badSegmentIndex = h; break;
 							}
-							else if( segmentList[h].Start.Anchor == Anchors.TopRight && segmentList[h].End.Anchor == Anchors.TopMiddle )
+							else if( segmentList[h].Start.Anchor == Anchors.TopRight && segmentList[h].End.Anchor == Anchors.TopCenter )
 							{
 								badSegmentIndex = h; break;
 							}

@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
 using AppUtilities;
-using AppUtilities.FlashBack;
-using AppUtilities.FlashBack.Node;
-using AppUtilities.FlashBack.Save;
 using BusinessObjects;
 using System.Text;
 using System.Windows.Forms;
@@ -141,12 +138,12 @@ namespace TELRITRO.Brarara
             if (sourceBlock != null && destBlock != null && pasteConnection.RouteList != null)
             {
                 // Override lines are never route-tested here.
-                if (pasteConnection.LineType != LineTypes.Override)
+                if (pasteConnection.LineType != LineTypes.LoopBack)
                 {
                     BlockAddress routeStart = new BlockAddress(sourceBlock.BlockPasteAddress);
 
-                    if (pasteConnection.SourceAnchor == Anchors.BottomTopEdge ||
-                        pasteConnection.SourceAnchor == Anchors.BottomEdge)
+                    if (pasteConnection.SourceAnchor == Anchors.BottomCenter ||
+                        pasteConnection.SourceAnchor == Anchors.BottomCenter)
                     {
                         // Bottom anchors start on the source block's last row. With Height 3 at
                         // row 10, the route starts at row 12.
@@ -211,7 +208,7 @@ namespace TELRITRO.Brarara
             // A click on a non-root cell of a multi-row block is moved to the block's root cell,
             // unless the root's hot zone is the bottom/top edge.
             if (_Cells[_Mouse.Row, _Mouse.Col].IsRootCell == false &&
-                _Cells[_Cells[_Mouse.Row, _Mouse.Col].RootCell.Address].HotZone != Anchors.BottomTopEdge)
+                _Cells[_Cells[_Mouse.Row, _Mouse.Col].RootCell.Address].HotZone != Anchors.BottomCenter)
             {
                 BlockAddress rootCellAddress = _Cells[_Mouse.Row, _Mouse.Col].RootCell.Address;
                 _Mouse.Row = rootCellAddress.Row;
@@ -231,7 +228,7 @@ namespace TELRITRO.Brarara
             {
                 // A block with one destination may have only one outgoing line, and that line may
                 // leave only from the bottom/top edge.
-                if (outConnection.DestAnchor != Anchors.NA)
+                if (outConnection.DestAnchor != Anchors.None)
                 {
                     MessageBox.Show(string.Format(FlowChart_Resources.Error_InProcessLine_OutboundConnectionExists,
                         FCEUtil.BlockTitle(outConnection.DestBlock.Type)), FlowChart_Resources.MsgBox_ActionIncomplete,
@@ -239,7 +236,7 @@ namespace TELRITRO.Brarara
                     return;
                 }
 
-                if (_Mouse.Anchor != Anchors.BottomTopEdge)
+                if (_Mouse.Anchor != Anchors.BottomCenter)
                 {
                     return;
                 }
@@ -254,7 +251,7 @@ namespace TELRITRO.Brarara
             {
                 // A two-destination block is full when both its yes and no connections already
                 // have destinations.
-                if (yesConnection.DestAnchor != Anchors.NA && noConnection.DestAnchor != Anchors.NA)
+                if (yesConnection.DestAnchor != Anchors.None && noConnection.DestAnchor != Anchors.None)
                 {
                     MessageBox.Show(string.Format(FlowChart_Resources.Error_InProcessLine_TwoDestFull,
                         FCEUtil.BlockTitle(startCell.Block.Type)), FlowChart_Resources.MsgBox_ActionIncomplete,
@@ -264,8 +261,8 @@ namespace TELRITRO.Brarara
 
                 // A side anchor is refused when the side connection already has a destination. The
                 // message says whether the yes path or the no path is taken.
-                if (rightSideConnection.DestAnchor != Anchors.NA &&
-                    (_Mouse.Anchor == Anchors.RightEdge || _Mouse.Anchor == Anchors.LeftEdge))
+                if (rightSideConnection.DestAnchor != Anchors.None &&
+                    (_Mouse.Anchor == Anchors.BlockRightSide || _Mouse.Anchor == Anchors.BlockLeftSide))
                 {
                     switch (rightSideConnection.Type)
                     {
@@ -284,7 +281,7 @@ namespace TELRITRO.Brarara
                     }
                 }
 
-                if (bottomSideConnection.DestAnchor != Anchors.NA && _Mouse.Anchor == Anchors.BottomTopEdge)
+                if (bottomSideConnection.DestAnchor != Anchors.None && _Mouse.Anchor == Anchors.BottomCenter)
                 {
                     switch (bottomSideConnection.Type)
                     {
@@ -314,32 +311,32 @@ namespace TELRITRO.Brarara
             _InProcessSegmentStart.Origin = true;
             _InProcessSegmentStart.End = false;
 
-            if (_Mouse.Anchor == Anchors.BottomTopEdge)
+            if (_Mouse.Anchor == Anchors.BottomCenter)
             {
                 // Bottom/top is stored as the bottom edge because outgoing lines start from the
                 // bottom.
-                _Mouse.Anchor = Anchors.BottomEdge;
+                _Mouse.Anchor = Anchors.BottomCenter;
             }
 
             _InProcessSegmentStart.Anchor = _Mouse.Anchor;
 
             // Special case for The Two Destination Blocks
             if (_Cells[_InProcessSegmentStart.Address].Block is TwoDestinationBlock &&
-                (_InProcessSegmentStart.Anchor == Anchors.RightEdge || _InProcessSegmentStart.Anchor == Anchors.LeftEdge))
+                (_InProcessSegmentStart.Anchor == Anchors.BlockRightSide || _InProcessSegmentStart.Anchor == Anchors.BlockLeftSide))
             {
                 // A side start on a two-destination block first adds a short segment inside the
                 // cell, to the yes point for the right edge or the no point for the left edge.
                 // Drawing then continues from that point.
-                if (_InProcessSegmentStart.Anchor == Anchors.RightEdge)
+                if (_InProcessSegmentStart.Anchor == Anchors.BlockRightSide)
                 {
-                    _InProcessLine.Add(new Segment(new SegmentPoint(true, false, Anchors.RightEdge, _InProcessSegmentStart.Address),
-                        new SegmentPoint(false, false, Anchors.YesPathConnection, _InProcessSegmentStart.Address),
+                    _InProcessLine.Add(new Segment(new SegmentPoint(true, false, Anchors.BlockRightSide, _InProcessSegmentStart.Address),
+                        new SegmentPoint(false, false, Anchors.Right, _InProcessSegmentStart.Address),
                         LineTypes.Single, Directions.Right, -1));
                 }
-                else if (_InProcessSegmentStart.Anchor == Anchors.LeftEdge)
+                else if (_InProcessSegmentStart.Anchor == Anchors.BlockLeftSide)
                 {
-                    _InProcessLine.Add(new Segment(new SegmentPoint(true, false, Anchors.LeftEdge, _InProcessSegmentStart.Address),
-                        new SegmentPoint(false, false, Anchors.NoPathConnection, _InProcessSegmentStart.Address),
+                    _InProcessLine.Add(new Segment(new SegmentPoint(true, false, Anchors.BlockLeftSide, _InProcessSegmentStart.Address),
+                        new SegmentPoint(false, false, Anchors.Left, _InProcessSegmentStart.Address),
                         LineTypes.Single, Directions.Right, -1));
                 }
 
@@ -371,7 +368,7 @@ namespace TELRITRO.Brarara
             switch (_Mouse.Anchor)
             {
                 // Segmentin son noktası blok köşesinde
-                case Anchors.Corner:
+                case Anchors.BlockTop:
                     {
                         // Segmentin devam edeceği blok gelen bağlantı kabul etmiyor
 
@@ -393,13 +390,13 @@ namespace TELRITRO.Brarara
 
                             if (_Cells.ContainsBlock(_InProcessSegmentStart.Address) &&
                                 _Cells[_InProcessSegmentStart.Address].Block is TwoDestinationBlock &&
-                                _InProcessSegmentStart.Anchor == Anchors.YesPathConnection &&
+                                _InProcessSegmentStart.Anchor == Anchors.Right &&
                                 _InProcessSegmentStart.Address.Row == _Mouse.Row &&
                                 _InProcessSegmentStart.Address.Col == _Mouse.Col &&
                                 _InProcessSegmentStart.Address == _InProcessLine[0].Start.Address)
                             {
                                 _InProcessLine.Clear();
-                                _Direction = Directions.NA;
+                                _Direction = Directions.None;
                                 // The line is restarted from the yes-path start of the same
                                 // two-destination block in the same cell.
                                 IPL_ExtendbyOne(false, true, true, false, true);
@@ -444,7 +441,7 @@ namespace TELRITRO.Brarara
                             lastMouseLineItem = _InProcessMouseLine[_InProcessMouseLine.Count - 1];
 
                             // Ok fare ucunda ve o bloğun üzerindeyse
-                            if ((lastMouseLineItem.End.Anchor == Anchors.TopEdge && lastMouseLineItem.Direction == Directions.Top) &&
+                            if ((lastMouseLineItem.End.Anchor == Anchors.TopCenter && lastMouseLineItem.Direction == Directions.Up) &&
                                 _Cells[lastMouseLineItem.End.Address] != null && _Cells[lastMouseLineItem.End.Address].Block != null &&
                                 _Mouse.Row == lastMouseLineItem.End.Address.Row && _Mouse.Col == lastMouseLineItem.End.Address.Col)
                             {
@@ -464,14 +461,14 @@ namespace TELRITRO.Brarara
                     break;
 
                 // Gittiğimiz yol ikinci destination bloğun sağ tarafından
-                case Anchors.RightEdge:
+                case Anchors.BlockRightSide:
                     {
                         // Devam edilecek olan blok gelen bağlantı kabul etmiyor
                         if (!_Cells[_Mouse.Row, _Mouse.Col].Block.IncomingConnectionsAllowed)
                             return;
 
                         // AR_Segment
-                        if (_Cells[_Mouse.Row, _Mouse.Col].Block.Type == BlockTypes.YesNo)
+                        if (_Cells[_Mouse.Row, _Mouse.Col].Block.Type == BlockTypes.NoOp)
                         {
                             message = FlowChart_Resources.Error_InProcessLine_ToBlockGeneric;
 
@@ -479,7 +476,7 @@ namespace TELRITRO.Brarara
                             return;
                         }
                         // IF_Segment
-                        if (_Cells[_Mouse.Row, _Mouse.Col].Block.Type == BlockTypes.IF)
+                        if (_Cells[_Mouse.Row, _Mouse.Col].Block.Type == BlockTypes.Compare)
                         {
                             message = FlowChart_Resources.Error_InProcessLine_ToCompareNo;
                             MessageBox.Show(message, FlowChart_Resources.MsgBox_ActionIncomplete, MessageBoxButtons.OK, MessageBoxIcon.Warning);
@@ -492,11 +489,11 @@ namespace TELRITRO.Brarara
                     return;
 
                 // Gittiğimiz yol ikinci destination bloğun alt tarafından
-                case Anchors.BottomSide:
+                case Anchors.BlockBottom:
                     break;
 
                 // Gittiğimiz yol ikinci destination bloğun üst tarafından
-                case Anchors.BottomTopEdge:
+                case Anchors.BottomCenter:
                     {
                         // Devam edilecek olan blok gelen bağlantı kabul etmiyor
                         if (!_Cells[_Mouse.Row, _Mouse.Col].Block.IncomingConnectionsAllowed)
@@ -545,7 +542,7 @@ namespace TELRITRO.Brarara
             if (_InProcessLine.Count == 0)
             {
                 _ConnectMode = ConnectModes.None;
-                _InProcessSegmentStart.Anchor = Anchors.NA;
+                _InProcessSegmentStart.Anchor = Anchors.None;
                 _InProcessSegmentStart.Address = BlockAddress.None;
 
                 if (paintFlag)
@@ -599,7 +596,7 @@ namespace TELRITRO.Brarara
         {
             _ConnectMode = ConnectModes.None;
             _InProcessSegmentStart = new SegmentPoint();
-            _InProcessSegmentStart.Anchor = Anchors.NA;
+            _InProcessSegmentStart.Anchor = Anchors.None;
 
             // Updating Affected Area
             RedrawCellList redrawCells = new RedrawCellList(this);
@@ -615,7 +612,7 @@ namespace TELRITRO.Brarara
             if (_InProcessLine.Count > 0)
             {
                 firstSegmentCell = _Cells[_InProcessLine[0].Start.Address];
-                firstSegmentCell.HotZone = Anchors.NA;
+                firstSegmentCell.HotZone = Anchors.None;
             }
 
             _InProcessLine = new List<Segment>();

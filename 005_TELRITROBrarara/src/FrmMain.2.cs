@@ -9,7 +9,6 @@ using TELRITRO.Brarara.Properties;
 
 using AppUtilities;
 using BusinessObjects;
-using FlashUpdater;
 
 namespace TELRITRO.Brarara
 {
@@ -257,7 +256,7 @@ namespace TELRITRO.Brarara
             if (_Project.ControllerCom.DeviceType == DeviceType.Simulator)
             {
                 _Project.Simulator.Terminate();
-                _Project.SelectedDeviceType = DeviceType.VirtualTracServer;
+                _Project.SelectedDeviceType = DeviceType.nanoLC;
                 UpdateControllerUIStatus();
             }
         }
@@ -903,13 +902,13 @@ namespace TELRITRO.Brarara
                 case "FrmFlowChartEditor":
                     // Child types not listed here leave the keyword empty, and ShowHelp is still
                     // called with it.
-                    sKeyWord = App.HelpKeywords[HelpID.FrmFlowChartEditor];
+                    sKeyWord = App.HelpKeywords[HelpID.Form_FlowchartEditor];
                     break;
                 case "FrmDataItemEditor":
-                    sKeyWord = App.HelpKeywords[HelpID.FrmDataItemEditor];
+                    sKeyWord = App.HelpKeywords[HelpID.Form_DataItemsEditor];
                     break;
                 case "FrmMessageEditor":
-                    sKeyWord = App.HelpKeywords[HelpID.FrmMessageEditor];
+                    sKeyWord = App.HelpKeywords[HelpID.Form_MessageEditor];
                     break;
             }
 
@@ -921,7 +920,7 @@ namespace TELRITRO.Brarara
         {
             // _NoSaveClose suppresses the prompt. When no prompt is shown, _CloseOption keeps its
             // previous value.
-            if (!_NoSaveClose && ((_Project != null && _Project.ChangesMade == ChangeTypes.Saved) || _MessageEditor != null && _MessageEditor.HasPendingChange))  //FLP-40
+            if (!_NoSaveClose && ((_Project != null && _Project.ChangesMade == ChangeTypes.Changes) || _MessageEditor != null && _MessageEditor.HasPendingChange))  //FLP-40
             {
                 // FLP-53 Need YesNoCancel...
                 switch (MessageBox.Show(Nano_Resources.Project_ChangesMadeOnExit, Nano_Resources.MsgBox_ChangesMade, MessageBoxButtons.YesNoCancel, MessageBoxIcon.Warning))  // FLP-40 - Changed 'No' to 'Yes'

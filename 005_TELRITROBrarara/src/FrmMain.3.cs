@@ -7,8 +7,6 @@ using System.Windows.Forms;
 
 using AppUtilities;
 using BusinessObjects;
-using TELRITRO.Controls;
-using FlashUpdaterDialogs;
 
 #endregion
 
@@ -676,7 +674,7 @@ namespace TELRITRO.Brarara
                     if (dlg.Results != DialogResult.OK) return;
 
                     // The target lock mode is the opposite of the current one.
-                    DeviceStatus.LockMode lockMode = _Project.ControllerCom.Status.Locked ? DeviceStatus.LockMode.unlocked : DeviceStatus.LockMode.locked;
+                    DeviceStatus.LockMode lockMode = _Project.ControllerCom.Status.Locked ? DeviceStatus.LockMode.UnLock : DeviceStatus.LockMode.locked;
                     if (!_Project.ControllerCom.SetLockMode((int)_Project.ControllerCom.Status.Password, 
                                                                     0, lockMode))
                     {
@@ -933,7 +931,7 @@ namespace TELRITRO.Brarara
                 // The device type is set before Connect so the simulator connection path is used;
                 // the event is attached before StartMonitor so the first state change updates the
                 // buttons.
-                _Project.SelectedDeviceType = DeviceType.NSimulation;
+                _Project.SelectedDeviceType = DeviceType.nanoSimulator;
                 _Project.Simulator.Initialize(App.Config_SimulatorScanInterval);
                 _Project.ControllerCom.Connect(String.Empty, ConnectMethod.Simulator);
                 App.OnLine = true;

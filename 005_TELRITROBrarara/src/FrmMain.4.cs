@@ -467,7 +467,7 @@ namespace TELRITRO.Brarara
             {
                 switch (Project.ControllerCom.ConnectedDevice)
                 {
-                    case DeviceType.NanoMM:
+                    case DeviceType.nanoMM:
                         Project.ControllerCom.Disconnect();
                         MessageBox.Show(App.RichTextFormat(Nano_Resources.Controller_Connect_MemoryModule), Nano_Resources.MsgBox_ControllerConnect, MessageBoxButtons.OK, MessageBoxIcon.Warning);
                         Cursor.Current = Cursors.Default;
@@ -529,7 +529,7 @@ namespace TELRITRO.Brarara
                 }
                 // Unlocking uses the password held in the controller's own status; a zero
                 // count-down and LockMode.Off turn the lock off.
-                if (!Project.ControllerCom.SetLockMode((int)Project.ControllerCom.Status.Password, 0, DeviceStatus.LockMode.Off)) // countDown, localEdit
+                if (!Project.ControllerCom.SetLockMode((int)Project.ControllerCom.Status.Password, 0, DeviceStatus.LockMode.UnLock)) // countDown, localEdit
                 {
                     DisconnectFromNanoLC();
                     return DialogResult.Abort;
@@ -553,11 +553,11 @@ namespace TELRITRO.Brarara
                 case DeviceModes.Stopped:
                     // no changes needed
                     return DialogResult.OK;
-                case DeviceModes.LocalDebug:
+                case DeviceModes.Edit:
                     // Local debug mode cannot be stopped from here; this only informs the user and
                     // returns OK, so the caller still has to check the mode itself.
                     return MessageBox.Show(App.RichTextFormat(Nano_Resources.Controller_Connect_InLocalEditMode), Nano_Resources.MsgBox_ControllerDownload, MessageBoxButtons.OK, MessageBoxIcon.Stop);
-                case DeviceModes.Off:
+                case DeviceModes.RunningNoProj:
                 case DeviceModes.Running:
                     DialogResult dialogResults = MessageBox.Show(App.RichTextFormat(Nano_Resources.Controller_Connect_PromptToStop), Nano_Resources.MsgBox_ControllerDownload, MessageBoxButtons.OKCancel, MessageBoxIcon.Stop);
                     if (dialogResults == DialogResult.OK)

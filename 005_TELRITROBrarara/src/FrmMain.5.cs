@@ -488,18 +488,18 @@ public sealed partial class FrmMain : Form
       }
 
       //Pop up a message box if the controller has stopped for a reason other than a STOP block
-      if ((_LastStoppedMode == DeviceStoppedMode.Stop) && (_Project.ControllerCom.Status.StoppedMode != DeviceStoppedMode.Stop))
+      if ((_LastStoppedMode == DeviceStoppedMode.None) && (_Project.ControllerCom.Status.StoppedMode != DeviceStoppedMode.None))
       {
         string errmsg = string.Empty;
         // A stopped mode not listed here leaves the message text empty.
         switch (_Project.ControllerCom.Status.StoppedMode)
         {
           case DeviceStoppedMode.WrongIO:        errmsg = Nano_Resources.Controller_Stopped_Run_WrongIO; break;
-          case DeviceStoppedMode.MissingClock:   errmsg = Nano_Resources.Controller_Stopped_Run_MissingRTC; break;
-          case DeviceStoppedMode.BatteryDead:    errmsg = Nano_Resources.Controller_Stopped_Run_BadBattery; break;
+          case DeviceStoppedMode.MissingRTC:   errmsg = Nano_Resources.Controller_Stopped_Run_MissingRTC; break;
+          case DeviceStoppedMode.BadBattery:    errmsg = Nano_Resources.Controller_Stopped_Run_BadBattery; break;
           case DeviceStoppedMode.WrongOpPanel:   errmsg = Nano_Resources.Controller_Stopped_Run_WrongOpPanel; break;
           case DeviceStoppedMode.WrongComMod:    errmsg = Nano_Resources.Controller_Stopped_Run_WrongComMod; break;
-          case DeviceStoppedMode.RetPasswdError: errmsg = Nano_Resources.Controller_Stopped_Run_BadRetMem; break;
+          case DeviceStoppedMode.BadRetMem: errmsg = Nano_Resources.Controller_Stopped_Run_BadRetMem; break;
         }
         // The mode is recorded before the modal box. The box blocks this tick until it is
         // dismissed, and the timer is not re-enabled until then.

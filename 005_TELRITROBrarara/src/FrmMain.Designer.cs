@@ -30,14 +30,14 @@ namespace TELRITRO.Brarara {
                 return;
             }
 
-            if ((_Project != null && _Project.ChangesMade == BusinessObjects.ChangeTypes.Minor) || (_MessageEditor != null && _MessageEditor.HasPendingChange)) {
+            if ((_Project != null && _Project.ChangesMade == BusinessObjects.ChangeTypes.Changes) || (_MessageEditor != null && _MessageEditor.HasPendingChange)) {
                 switch (MessageBox.Show(Nano_Resources.Project_ChangesMadeOnOpen, Nano_Resources.MsgBox_ChangesMade,
                     MessageBoxButtons.YesNoCancel, MessageBoxIcon.Exclamation)) {
                     case DialogResult.Yes:
                         _CloseOption = CloseOptions.SaveAll;
                         if (_MessageEditor != null && _MessageEditor.HasPendingChange) _MessageEditor.SaveOpenMessage();
                         _FlowChartSessions.ForEach(FlowChartSave);
-                        if (_Project.Mode == AppUtilities.Modes.Programming || _Project.Mode == AppUtilities.Modes.Standard) {
+                        if (_Project.Mode == AppUtilities.Modes.Uploaded || _Project.Mode == AppUtilities.Modes.New) {
                             mnuFileSave_Click(null, null);
                         } else {
                             _Project.Save();
@@ -671,24 +671,24 @@ namespace TELRITRO.Brarara {
             if (((ToolStripItem)sender).Tag == null) return;
             AppUtilities.BlockTypes bt = (AppUtilities.BlockTypes)((ToolStripItem)sender).Tag;
             switch (bt) {
-            case AppUtilities.BlockTypes.Flag:
-            case AppUtilities.BlockTypes.Message:
-            case AppUtilities.BlockTypes.HorzScrollThenVert:
+            case AppUtilities.BlockTypes.Decision:
+            case AppUtilities.BlockTypes.Compare:
+            case AppUtilities.BlockTypes.Wait:
                 _OpenDropDown = tsddTestFP;
                 break;
-            case AppUtilities.BlockTypes.DataInOut:
-            case AppUtilities.BlockTypes.Application:
-            case AppUtilities.BlockTypes.UI:
-            case AppUtilities.BlockTypes.VertScrollThenHorz:
+            case AppUtilities.BlockTypes.Control:
+            case AppUtilities.BlockTypes.Math:
+            case AppUtilities.BlockTypes.Move:
+            case AppUtilities.BlockTypes.Message:
                 _OpenDropDown = tsddActionFP;
                 break;
             case AppUtilities.BlockTypes.CSFC:
             case AppUtilities.BlockTypes.CDFC:
-            case AppUtilities.BlockTypes.Plug:
-            case AppUtilities.BlockTypes.Function:
+            case AppUtilities.BlockTypes.ExRestart:
+            case AppUtilities.BlockTypes.ExStop:
             case AppUtilities.BlockTypes.CProgram:
-            case AppUtilities.BlockTypes.MSFC:
-            case AppUtilities.BlockTypes.MacroFlowChart:
+            case AppUtilities.BlockTypes.ExAbort:
+            case AppUtilities.BlockTypes.Call:
                 _OpenDropDown = tsddObjectFP;
                 break;
             }

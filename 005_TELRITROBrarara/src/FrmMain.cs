@@ -5,9 +5,8 @@ namespace TELRITRO.Brarara
     using System.IO;
     using System.Text.RegularExpressions;
     using System.Windows.Forms;
-    using FlashUpdater;
-    using TELRITRO.AppUtilities;
-    using TELRITRO.BusinessObjects;
+    using global::AppUtilities;
+    using global::BusinessObjects;
 
     public sealed partial class FrmMain : Form
     {
@@ -87,7 +86,7 @@ namespace TELRITRO.Brarara
 
                 // Optionally keep a binary copy of what came off the controller; this only happens
                 // for a live upload, never for a log-file upload.
-                if (TELRITRO.AppUtilities.App.Config_CompileLogsEnabled)
+                if (App.Config_CompileLogsEnabled)
                 {
                     // The log is written into the preferences folder under a fixed name, so each
                     // upload overwrites the previous one.
@@ -449,7 +448,7 @@ namespace TELRITRO.Brarara
             }
 
             // Create a new project object
-            _Project = new Project(Modes.LoadMode);
+            _Project = new Project(Modes.Existing);
             // The file name is rebuilt from path, name and the standard extension, so the project
             // is always loaded under that extension.
             _Project.FileName = path + file + "." + App.ProjectFileExtention;

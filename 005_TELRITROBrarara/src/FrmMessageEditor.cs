@@ -7,7 +7,6 @@ using System.Text;
 using System.Windows.Forms;
 using System.Collections.Generic;
 using BusinessObjects;
-using FlashUpdater;
 using AppUtilities;
 
 namespace TELRITRO.Brarara
@@ -188,7 +187,7 @@ namespace TELRITRO.Brarara
       btnCopyTo.Enabled = !App.OnLine;
       btnSave.Enabled = !App.OnLine;
       grpDestination.Enabled = !App.OnLine;
-      grpDestination.Visible = (_Project.Configuration.ModuleConfigList[ModuleTypes.LCD].HardwareID == 2);
+      grpDestination.Visible = (_Project.Configuration.ModuleConfigList[ModuleTypes.Display].HardwareID == 2);
 
     }
 
@@ -1597,7 +1596,7 @@ namespace TELRITRO.Brarara
       {
         switch (msgField.Type)
         {
-          case MessageField.Types.Regular:
+          case MessageField.Types.StaticText:
             int textPos = 0;
             int cell = msgField.StartCell;
             while (textPos < msgField.Text.Length)
@@ -1663,7 +1662,7 @@ namespace TELRITRO.Brarara
             if (msgField.IsDeleted())
             {
               display = "!!!!!!!!";
-              if (displayType == DITypes.BinaryInput || displayType == DITypes.Constant)
+              if (displayType == DITypes.DIINPUT || displayType == DITypes.Constant)
                 clength = 4;
               else
                 clength = 8;
@@ -1942,7 +1941,7 @@ namespace TELRITRO.Brarara
 
     private void FrmMessageEditor_HelpButtonClicked(object sender, CancelEventArgs e)
     {
-      Help.ShowHelp((Control)_Host, App.HelpFile, HelpNavigator.TopicId, App.HelpKeywords[HelpID.MessageEditor]);
+      Help.ShowHelp((Control)_Host, App.HelpFile, HelpNavigator.TopicId, App.HelpKeywords[HelpID.Form_MessageEditor]);
     }
 
     /// <summary>

@@ -527,7 +527,7 @@ namespace TELRITRO.Brarara
 			switch (_gridContextDiType)
 			{
 				case DITypes.DIFlag:
-				case DITypes.Constant:
+				case DITypes.DIOUTPUT:
 					// Set
 					_gridContextMenu.Items.Add(Nano_Resources.Debug_TurnOn, null, TurnOnClick);
 					_gridContextMenu.Items.Add(Nano_Resources.Debug_TurnOff, null, TurnOffClick);
@@ -538,21 +538,21 @@ namespace TELRITRO.Brarara
 					_gridContextMenu.Items.Add(Nano_Resources.Debug_UnForce, null, UnForceClick);
 					break;
 
-				case DITypes.DIDiscrete:
+				case DITypes.DIINPUT:
 					// Force
 					_gridContextMenu.Items.Add(Nano_Resources.Debug_ForceOn, null, ForceOnClick);
 					_gridContextMenu.Items.Add(Nano_Resources.Debug_ForceOff, null, ForceOffClick);
 					_gridContextMenu.Items.Add(Nano_Resources.Debug_UnForce, null, UnForceClick);
 					break;				
-				case DITypes.DAInt:
+				case DITypes.DIAOUT:
 				case DITypes.DAReal:
 					// Value
 					_gridContextMenu.Items.Add(Nano_Resources.Debug_SetValue, null, SetValueClick);
 					_gridContextMenu.Items.Add(Nano_Resources.Debug_ZeroValue, null, ZeroValueClick);
 					break;
 
-				case DITypes.DITimeCounter:
-				case DITypes.DTTimeCounter:
+				case DITypes.DITMRCNTR:
+				case DITypes.DIHSC:
 					// TimerCounter Accumulator
 					_gridContextMenu.Items.Add(Nano_Resources.Debug_SetAccumulator, null, SetAccumulatorClick);
 					_gridContextMenu.Items.Add(Nano_Resources.Debug_ZeroAccumulator, null, ZeroAccumulatorClick);
@@ -561,13 +561,13 @@ namespace TELRITRO.Brarara
 					_gridContextMenu.Items.Add(Nano_Resources.Debug_SetPreset, null, SetPresetClick);
 					_gridContextMenu.Items.Add(Nano_Resources.Debug_ZeroPreset, null, ZeroPresetClick);
 					break;
-				case DITypes.TXCommArea:
+				case DITypes.DICOMM:
 					break;
-				case DITypes.DITrigger:
+				case DITypes.DIFKEY:
 					break;
-				case DITypes.DIExternal:
+				case DITypes.DIAIN:
 					break;
-				case DITypes.DINet:
+				case DITypes.DIRMU:
 					break;
 			}
 			// The row is consumed here, so a later menu request without a new right-click produces
@@ -1298,7 +1298,7 @@ namespace TELRITRO.Brarara
 					switch (_activeFlowchart.Type)
 					{
 						case ChartTypes.LadderLogic:
-							if ((_activeBlock == null) || (_activeBlock.Type == BlockTypes.LDEContactFunc))
+							if ((_activeBlock == null) || (_activeBlock.Type == BlockTypes.RungEnd))
 								Text = string.Format(Nano_Resources.DebugInfo_Title_BlockGrid_NoElement, baseTitle, _activeFlowchart.Name);
 							else if (_activeBlock is TwoDestinationBlock)
 								Text = string.Format(Nano_Resources.DebugInfo_Title_BlockGrid_Contact, baseTitle, _activeFlowchart.Name, _activeBlock.Address.ToDisplayString());
@@ -1355,7 +1355,7 @@ namespace TELRITRO.Brarara
 				// set tab labels depending on what flowchart type is active
 				switch (_activeFlowchart.Type)
 				{
-					case ChartTypes.FunctionChart:
+					case ChartTypes.Flowchart:
 						tabFlowchart.Text = Nano_Resources.Monitor_ChartTab_FCE;
 						tabBlock.Text = Nano_Resources.Monitor_BlockTab_FCE;
 						break;

@@ -321,7 +321,7 @@ namespace TELRITRO.Brarara
         private void SetCompileMessageFilter()
         {
             StringBuilder sb = new StringBuilder(100);
-            sb.AppendFormat("Level={0} OR Level={1}", (int)CompileMessageTable.MsgLevels.INFO, (int)CompileMessageTable.MsgLevels.IMPORTANT_EVENT);
+            sb.AppendFormat("Level={0} OR Level={1}", (int)CompileMessageTable.MsgLevels.Diagnostic, (int)CompileMessageTable.MsgLevels.IMPORTANT_EVENT);
             sb.AppendFormat(" OR Level={0}", (int)CompileMessageTable.MsgLevels.ERROR);
             sb.AppendFormat(" OR Level={0}", (int)CompileMessageTable.MsgLevels.WARNING);
             // The filter and colors are only rebuilt when the filter text changes. Setting a
@@ -398,11 +398,11 @@ namespace TELRITRO.Brarara
             DataRowView r = (DataRowView)dgvMessages.Rows[e.RowIndex].DataBoundItem;
             CompileMessageTable.MsgTypes msgType = (CompileMessageTable.MsgTypes)r["Type"];
             CompileMessageTable.MsgLevels msgLevel = (CompileMessageTable.MsgLevels)r["Level"];
-            if (msgType == CompileMessageTable.MsgTypes.FLOWCHART && msgLevel == CompileMessageTable.MsgLevels.IMPORTANT_EVENT)
+            if (msgType == CompileMessageTable.MsgTypes.FlowchartMsg && msgLevel == CompileMessageTable.MsgLevels.IMPORTANT_EVENT)
             {
                 dgvMessages.ContextMenuStrip.Items[0].Text = Nano_Resources.CompileMessageContextMenu_OpenFlowchart;
             }
-            else if (msgType == CompileMessageTable.MsgTypes.BLOCK)
+            else if (msgType == CompileMessageTable.MsgTypes.FlowblockMsg)
             {
                 if (msgLevel == CompileMessageTable.MsgLevels.ERROR)
                 {
@@ -413,7 +413,7 @@ namespace TELRITRO.Brarara
                     dgvMessages.ContextMenuStrip.Items[0].Text = Nano_Resources.CompileMessageContextMenu_GoToWarning;
                 }
             }
-            else if (msgType == CompileMessageTable.MsgTypes.MESSAGE)
+            else if (msgType == CompileMessageTable.MsgTypes.MessageMsg)
             {
                 if (msgLevel == CompileMessageTable.MsgLevels.ERROR)
                 {
@@ -520,7 +520,7 @@ namespace TELRITRO.Brarara
                         case ChartTypes.FLOWCHART:
                             dgvXRef.Rows[rowIndex].Cells[(int)XRefGridCols.Type].Value = Nano_Resources.XRef_TypeFlowchart;
                             break;
-                        case ChartTypes.LADDERCHART:
+                        case ChartTypes.LadderChart:
                             dgvXRef.Rows[rowIndex].Cells[(int)XRefGridCols.Type].Value = Nano_Resources.XRef_TypeLadderChart;
                             break;
 
@@ -553,7 +553,7 @@ namespace TELRITRO.Brarara
                     dgvXRef.Rows[rowIndex].Cells[(int)XRefGridCols.BlockID].Value = ((DataRow)xrow)["Block_ID"];
                     dgvXRef.Rows[rowIndex].Cells[(int)XRefGridCols.MessageID].Value = msgDalID;
                     dgvXRef.Rows[rowIndex].Cells[(int)XRefGridCols.Type].Value = Nano_Resources.XRef_TypeMessage;
-                    DataItem datum = _Project.GetDataItem(DITypes.MESSAGE, msgRef);
+                    DataItem datum = _Project.GetDataItem(DITypes.DIMESSAGE, msgRef);
                     dgvXRef.Rows[rowIndex].Cells[(int)XRefGridCols.Name].Value = string.Format(datum.Logical_ID);
                     dgvXRef.Rows[rowIndex].Cells[(int)XRefGridCols.Location].Value = Nano_Resources.XRef_LocationMessageField;
                     dgvXRef.Rows[rowIndex].Cells[(int)XRefGridCols.Address].Value =

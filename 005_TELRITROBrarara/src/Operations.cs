@@ -3,8 +3,8 @@ using System.Collections.Generic;
 using System.Diagnostics;
 
 using TELRITRO.Brarara;
-using TELRITRO.Brarara.AppUtilities;
-using TELRITRO.Brarara.BusinessObjects;
+using AppUtilities;
+using BusinessObjects;
 
 namespace TELRITRO.Brarara
 {
@@ -110,7 +110,7 @@ namespace TELRITRO.Brarara
         private String _Comment;
 
         public NoOpStep (string comment)
-            : base (FlowChartObjectTypes.NoObject, RecorderStepActions.NoOp)
+            : base (FlowChartObjectTypes.None, RecorderStepActions.NoOp)
         {
             _Comment = comment;
         }
@@ -220,7 +220,7 @@ namespace TELRITRO.Brarara
             if (connection.DestBlock == null)
             {
                 _DestAddress = BlockAddress.None;
-                _DestType = BlockTypes.GridStart;
+                _DestType = BlockTypes.None;
             }
             else
             {
@@ -339,7 +339,7 @@ namespace TELRITRO.Brarara
         }
 
         public RowStep(RecorderStepActions operation, int rowIndex)
-            : base(FlowChartObjectTypes.GridRow, operation)
+            : base(FlowChartObjectTypes.Row, operation)
         {
             _RowIndex = rowIndex;
         }

@@ -5,7 +5,6 @@ using System.Drawing;
 
 using Microsoft.VisualBasic;
 
-using BusinessObjects.NanoSimulator;
 using AppUtilities;
 
 namespace TELRITRO.Brarara

@@ -305,12 +305,12 @@ namespace TELRITRO.Brarara
 			if (!ReferenceEquals(_ClockwiseDestBlock, _ClockwiseConnection.DestBlock))
 			{
 				// If any previous dest anchors were connected, delete the connector between them.
-				if (_ClockwiseConnection.DestAnchor != Anchors.Null)
+				if (_ClockwiseConnection.DestAnchor != Anchors.None)
 				{
 					// The old connector is removed while DestAnchor still shows it was attached.
 					// The anchor is then cleared so the new destination starts unanchored.
 					_FCE.DeleteConnector(_Block.Address, _ClockwiseConnection.SourceAnchor);
-					_ClockwiseConnection.DestAnchor = Anchors.Null;
+					_ClockwiseConnection.DestAnchor = Anchors.None;
 				}
 
 				// Record the connection change step.
@@ -338,10 +338,10 @@ namespace TELRITRO.Brarara
 			if (!ReferenceEquals(_CounterClockwiseDestBlock, _CounterClockwiseConnection.DestBlock))
 			{
 				// If any previous dest anchors were connected, delete the connector between them.
-				if (_CounterClockwiseConnection.DestAnchor != Anchors.Null)
+				if (_CounterClockwiseConnection.DestAnchor != Anchors.None)
 				{
 					_FCE.DeleteConnector(_Block.Address, _CounterClockwiseConnection.SourceAnchor);
-					_CounterClockwiseConnection.DestAnchor = Anchors.Null;
+					_CounterClockwiseConnection.DestAnchor = Anchors.None;
 				}
 
 				// Record the connection change step.
@@ -483,7 +483,7 @@ namespace TELRITRO.Brarara
 					}
 
 					// A disabled block exists but cannot be chosen as a destination.
-					if (refBlock.Type == BlockTypes.DisabledBlock)
+					if (refBlock.Type == BlockTypes.Enable)
 					{
 						MessageBox.Show(string.Format(FlowChart_Resources.Error_BlockEdit_EnableAsDestination, textBox.Text), FlowChart_Resources.MsgBox_DestinationProperty, MessageBoxButtons.OK, MessageBoxIcon.Warning);
 						textBox.Focus();

@@ -1091,7 +1091,7 @@ namespace TELRITRO.Brarara
             targetConnection.SourceAnchor = connectionStep.SourceAnchor;
             // An unlinked connection keeps its source anchor, but its destination is reset to the
             // right end with no block.
-            targetConnection.DestAnchor = Anchors.RightEnd;
+            targetConnection.DestAnchor = Anchors.None;
             targetConnection.DestBlock = null;
             targetConnection.OneScanWait = false;
         }

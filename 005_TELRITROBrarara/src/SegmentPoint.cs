@@ -74,7 +74,7 @@ namespace TELRITRO.Brarara
                     switch (newSegmentPoint.Anchor)
                     {
                         case Anchors.Center: 
-                            newSegmentPoint.Anchor = Anchors.Top; 
+                            newSegmentPoint.Anchor = Anchors.TopCenter; 
                             break;
                         case Anchors.Right: 
                             newSegmentPoint.Anchor = Anchors.TopRight; 
@@ -82,7 +82,7 @@ namespace TELRITRO.Brarara
                         case Anchors.Left: 
                             newSegmentPoint.Anchor = Anchors.TopLeft; 
                             break;
-                        case Anchors.Bottom: 
+                        case Anchors.BottomCenter: 
                             newSegmentPoint.Anchor = Anchors.Center; 
                             break;
                         case Anchors.BottomRight: 
@@ -91,8 +91,8 @@ namespace TELRITRO.Brarara
                         case Anchors.BottomLeft: 
                             newSegmentPoint.Anchor = Anchors.Left; 
                             break;
-                        case Anchors.Top: 
-                            newSegmentPoint.Anchor = Anchors.Bottom; 
+                        case Anchors.TopCenter: 
+                            newSegmentPoint.Anchor = Anchors.BottomCenter; 
                             break;
                         case Anchors.TopRight: 
                             newSegmentPoint.Anchor = Anchors.BottomRight; 
@@ -121,7 +121,7 @@ namespace TELRITRO.Brarara
                     switch (newSegmentPoint.Anchor)
                     {
                         case Anchors.Center: 
-                            newSegmentPoint.Anchor = Anchors.Bottom; 
+                            newSegmentPoint.Anchor = Anchors.BottomCenter; 
                             break;
                         case Anchors.Right: 
                             newSegmentPoint.Anchor = Anchors.BottomRight; 
@@ -129,8 +129,8 @@ namespace TELRITRO.Brarara
                         case Anchors.Left: 
                             newSegmentPoint.Anchor = Anchors.BottomLeft; 
                             break;
-                        case Anchors.Bottom: 
-                            newSegmentPoint.Anchor = Anchors.Top; 
+                        case Anchors.BottomCenter: 
+                            newSegmentPoint.Anchor = Anchors.TopCenter; 
                             break;
                         case Anchors.BottomRight: 
                             newSegmentPoint.Anchor = Anchors.TopRight; 
@@ -138,7 +138,7 @@ namespace TELRITRO.Brarara
                         case Anchors.BottomLeft: 
                             newSegmentPoint.Anchor = Anchors.TopLeft; 
                             break;
-                        case Anchors.Top: 
+                        case Anchors.TopCenter: 
                             newSegmentPoint.Anchor = Anchors.Center; 
                             break;
                         case Anchors.TopRight: 
@@ -176,20 +176,20 @@ namespace TELRITRO.Brarara
                         case Anchors.Left: 
                             newSegmentPoint.Anchor = Anchors.Right; 
                             break;
-                        case Anchors.Bottom: 
+                        case Anchors.BottomCenter: 
                             newSegmentPoint.Anchor = Anchors.BottomLeft; 
                             break;
                         case Anchors.BottomRight: 
-                            newSegmentPoint.Anchor = Anchors.Bottom; 
+                            newSegmentPoint.Anchor = Anchors.BottomCenter; 
                             break;
                         case Anchors.BottomLeft: 
                             newSegmentPoint.Anchor = Anchors.BottomRight; 
                             break;
-                        case Anchors.Top: 
+                        case Anchors.TopCenter: 
                             newSegmentPoint.Anchor = Anchors.TopLeft; 
                             break;
                         case Anchors.TopRight: 
-                            newSegmentPoint.Anchor = Anchors.Top; 
+                            newSegmentPoint.Anchor = Anchors.TopCenter; 
                             break;
                         case Anchors.TopLeft: 
                             newSegmentPoint.Anchor = Anchors.TopRight; 
@@ -222,23 +222,23 @@ namespace TELRITRO.Brarara
                         case Anchors.Left: 
                             newSegmentPoint.Anchor = Anchors.Center; 
                             break;
-                        case Anchors.Bottom: 
+                        case Anchors.BottomCenter: 
                             newSegmentPoint.Anchor = Anchors.BottomRight; 
                             break;
                         case Anchors.BottomRight: 
                             newSegmentPoint.Anchor = Anchors.BottomLeft; 
                             break;
                         case Anchors.BottomLeft: 
-                            newSegmentPoint.Anchor = Anchors.Bottom; 
+                            newSegmentPoint.Anchor = Anchors.BottomCenter; 
                             break;
-                        case Anchors.Top: 
+                        case Anchors.TopCenter: 
                             newSegmentPoint.Anchor = Anchors.TopRight; 
                             break;
                         case Anchors.TopRight: 
                             newSegmentPoint.Anchor = Anchors.TopLeft; 
                             break;
                         case Anchors.TopLeft: 
-                            newSegmentPoint.Anchor = Anchors.Top; 
+                            newSegmentPoint.Anchor = Anchors.TopCenter; 
                             break;
                         default: 
                             return null;
@@ -276,13 +276,13 @@ namespace TELRITRO.Brarara
                     // Anchors that are not listed, including None, are left as they are.
                     switch (Anchor)
                     {
-                        case Anchors.Center: Anchor = Anchors.Top; break;
+                        case Anchors.Center: Anchor = Anchors.TopCenter; break;
                         case Anchors.Right: Anchor = Anchors.TopRight; break;
                         case Anchors.Left: Anchor = Anchors.TopLeft; break;
-                        case Anchors.Bottom: Anchor = Anchors.Center; break;
+                        case Anchors.BottomCenter: Anchor = Anchors.Center; break;
                         case Anchors.BottomRight: Anchor = Anchors.Right; break;
                         case Anchors.BottomLeft: Anchor = Anchors.Left; break;
-                        case Anchors.Top: Anchor = Anchors.Bottom; break;
+                        case Anchors.TopCenter: Anchor = Anchors.BottomCenter; break;
                         case Anchors.TopRight: Anchor = Anchors.BottomRight; break;
                         case Anchors.TopLeft: Anchor = Anchors.BottomLeft; break;
                     }
@@ -298,13 +298,13 @@ namespace TELRITRO.Brarara
 
                     switch (Anchor)
                     {
-                        case Anchors.Center: Anchor = Anchors.Bottom; break;
+                        case Anchors.Center: Anchor = Anchors.BottomCenter; break;
                         case Anchors.Right: Anchor = Anchors.BottomRight; break;
                         case Anchors.Left: Anchor = Anchors.BottomLeft; break;
-                        case Anchors.Bottom: Anchor = Anchors.Top; break;
+                        case Anchors.BottomCenter: Anchor = Anchors.TopCenter; break;
                         case Anchors.BottomRight: Anchor = Anchors.TopRight; break;
                         case Anchors.BottomLeft: Anchor = Anchors.TopLeft; break;
-                        case Anchors.Top: Anchor = Anchors.Center; break;
+                        case Anchors.TopCenter: Anchor = Anchors.Center; break;
                         case Anchors.TopRight: Anchor = Anchors.Right; break;
                         case Anchors.TopLeft: Anchor = Anchors.Left; break;
                     }
@@ -323,11 +323,11 @@ namespace TELRITRO.Brarara
                         case Anchors.Center: Anchor = Anchors.Left; break;
                         case Anchors.Right: Anchor = Anchors.Center; break;
                         case Anchors.Left: Anchor = Anchors.Right; break;
-                        case Anchors.Bottom: Anchor = Anchors.BottomLeft; break;
-                        case Anchors.BottomRight: Anchor = Anchors.Bottom; break;
+                        case Anchors.BottomCenter: Anchor = Anchors.BottomLeft; break;
+                        case Anchors.BottomRight: Anchor = Anchors.BottomCenter; break;
                         case Anchors.BottomLeft: Anchor = Anchors.BottomRight; break;
-                        case Anchors.Top: Anchor = Anchors.TopLeft; break;
-                        case Anchors.TopRight: Anchor = Anchors.Top; break;
+                        case Anchors.TopCenter: Anchor = Anchors.TopLeft; break;
+                        case Anchors.TopRight: Anchor = Anchors.TopCenter; break;
                         case Anchors.TopLeft: Anchor = Anchors.TopRight; break;
                     }
 
@@ -346,12 +346,12 @@ namespace TELRITRO.Brarara
                         case Anchors.Center: Anchor = Anchors.Right; break;
                         case Anchors.Right: Anchor = Anchors.Left; break;
                         case Anchors.Left: Anchor = Anchors.Center; break;
-                        case Anchors.Bottom: Anchor = Anchors.BottomRight; break;
+                        case Anchors.BottomCenter: Anchor = Anchors.BottomRight; break;
                         case Anchors.BottomRight: Anchor = Anchors.BottomLeft; break;
-                        case Anchors.BottomLeft: Anchor = Anchors.Bottom; break;
-                        case Anchors.Top: Anchor = Anchors.TopRight; break;
+                        case Anchors.BottomLeft: Anchor = Anchors.BottomCenter; break;
+                        case Anchors.TopCenter: Anchor = Anchors.TopRight; break;
                         case Anchors.TopRight: Anchor = Anchors.TopLeft; break;
-                        case Anchors.TopLeft: Anchor = Anchors.Top; break;
+                        case Anchors.TopLeft: Anchor = Anchors.TopCenter; break;
                     }
                     break;
             }

@@ -77,15 +77,15 @@ namespace TELRITRO.Brarara
             // even when its module is not installed.
             _IOModules = new SimulatorUI_IOModule[3];
 
-            _IOModules[0] = new SimulatorUI_IOModule(_Project, ModuleTypes.nmDigitalModule1, _IOExchange);
+            _IOModules[0] = new SimulatorUI_IOModule(_Project, ModuleTypes.IOSlot1, _IOExchange);
             _IOModules[0].Location = new System.Drawing.Point(235, 3);
             this.Controls.Add(_IOModules[0]);
 
-            _IOModules[1] = new SimulatorUI_IOModule(_Project, ModuleTypes.nmDigitalModule2, _IOExchange);
+            _IOModules[1] = new SimulatorUI_IOModule(_Project, ModuleTypes.IOSlot2, _IOExchange);
             _IOModules[1].Location = new System.Drawing.Point(340, 3);
             this.Controls.Add(_IOModules[1]);
 
-            _IOModules[2] = new SimulatorUI_IOModule(_Project, ModuleTypes.nmAnalogModule1, _IOExchange);
+            _IOModules[2] = new SimulatorUI_IOModule(_Project, ModuleTypes.IOSlot3, _IOExchange);
             _IOModules[2].Location = new System.Drawing.Point(445, 3);
             this.Controls.Add(_IOModules[2]);
         }

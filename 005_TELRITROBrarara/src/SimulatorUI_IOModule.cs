@@ -5,7 +5,7 @@ using System.Windows.Forms;
 
 using AppUtilities;
 using BusinessObjects;
-using BusinessObjects.DeviceConfig;
+using static BusinessObjects.DeviceConfig;
 
 namespace TELRITRO.Brarara
 {

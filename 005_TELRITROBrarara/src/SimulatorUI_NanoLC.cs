@@ -4,7 +4,7 @@ using System.Windows.Forms;
 
 using AppUtilities;
 using BusinessObjects;
-using BusinessObjects.DeviceConfig;
+using static BusinessObjects.DeviceConfig;
 
 namespace TELRITRO.Brarara
 {
@@ -45,7 +45,7 @@ namespace TELRITRO.Brarara
             _NanoSimulator = _Project.Simulator;
             _IOExchange = _NanoSimulator.IOExchange;
 
-            _ModuleConfig = _Project.Configuration.ModuleConfigList[ModuleTypes.nmProcessor];
+            _ModuleConfig = _Project.Configuration.ModuleConfigList[ModuleTypes.NanoBase];
 
             // Digital Inputs
             int hStep = 12;
@@ -152,7 +152,7 @@ namespace TELRITRO.Brarara
             #endregion
 
             // NanoLC Operator Display
-            module = _Project.Configuration.ModuleConfigList[ModuleTypes.nmOperator];
+            module = _Project.Configuration.ModuleConfigList[ModuleTypes.Display];
             // The operator display is built only when its HardwareID is non-zero. Otherwise
             // _OperatorPanel stays null, and data entry, keys and refresh all skip it.
             if (module.HardwareID != 0)

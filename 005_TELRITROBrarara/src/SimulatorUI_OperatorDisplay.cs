@@ -59,7 +59,7 @@ namespace TELRITRO.Brarara
             _Host = host;
             _Parent = parent;
             _Project = project;
-            _ModuleConfig = _Project.Configuration.ModuleConfigList[ModuleTypes.DisplayOperatorLive];
+            _ModuleConfig = _Project.Configuration.ModuleConfigList[ModuleTypes.Display];
             _ToolTip = toolTip;
 
             _NanoSimulator = _Project.Simulator;
@@ -125,7 +125,7 @@ namespace TELRITRO.Brarara
             bool DataEntryRequested;
             bool PriorDataEntryCanceled;
 
-            DISubTypes DataEntryType = DISubTypes.NumericEntry;
+            DISubTypes DataEntryType = DISubTypes.Integer;
             int DataEntryLine = 0, DataEntryColumn = 0;
 
             // Device state is copied under the lock so that the label updates below run without
@@ -202,7 +202,7 @@ namespace TELRITRO.Brarara
 
                     int value = pnlDataEntry.GetDataEntryValue();
                     string displayValue = DataItem.ConvertInt32ToDataItemValueString(
-                        DITypes.UIntegerWhole,
+                        DITypes.DICONSTANT,
                         DataEntryType,
                         value,
                         false,
@@ -216,7 +216,7 @@ namespace TELRITRO.Brarara
                     // line.
                     switch(DataEntryType)
                     {
-                        case DISubTypes.WeekScheduleDayOfWeek:
+                        case DISubTypes.DayOfWeek:
                             displayValue = String.Format(
                                 "{0,-4}",
                                 DateTimeFormatInfo.CurrentInfo.AbbreviatedDayNames[value]);

@@ -123,11 +123,11 @@ namespace TELRITRO.Brarara
             this._DescriptionMode = this.mnuViewComments.Checked;
             // The prefix must be set before the update so the TextMode value is stored under this
             // editor's own preference key rather than whichever prefix was last used.
-            App.Preferences[pt.User].Prefix = this._PreferencesPrefix;
-            App.Preferences[pt.User].UpdateDataElement("TextMode", this._DescriptionMode ? "1" : "0");
+            App.Preferences[pt.Project].Prefix = this._PreferencesPrefix;
+            App.Preferences[pt.Project].UpdateDataElement("TextMode", this._DescriptionMode ? "1" : "0");
             // The mode is read back from the preferences so the in-memory flag always matches what
             // was stored.
-            this._DescriptionMode = App.Preferences[pt.User].Item("TextMode") == "1";
+            this._DescriptionMode = App.Preferences[pt.Project].Item("TextMode") == "1";
             Layout_AllText();
         }
 
@@ -473,7 +473,7 @@ namespace TELRITRO.Brarara
 
 			// The trace is indented around the undo so events logged during it nest under this
 			// entry, and it is unindented before returning.
-			App.TraceEditEvent(System.Diagnostics.TraceEventType.Verbose, EditEventID.UnDo_UnDoCmd, string.Format("Undo of {0} in '{1}'!", _Recorder.UnDoStack.Peek().Description, _Flowchart.Name));
+			App.TraceEditEvent(System.Diagnostics.TraceEventType.Verbose, EditEventID.UnDoEvent, string.Format("Undo of {0} in '{1}'!", _Recorder.UnDoStack.Peek().Description, _Flowchart.Name));
 			App.IndentEditEventsTrace();
 
 			Cursor.Current = Cursors.WaitCursor;
@@ -505,7 +505,7 @@ namespace TELRITRO.Brarara
 
 			if (_Recorder.ReDoStack.Count == 0) return;
 
-			App.TraceEditEvent(System.Diagnostics.TraceEventType.Verbose, EditEventID.ReDo_ReDoCmd, string.Format("Redo of {0} in '{1}'!", _Recorder.ReDoStack.Peek().Description, _Flowchart.Name));
+			App.TraceEditEvent(System.Diagnostics.TraceEventType.Verbose, EditEventID.ReDoEvent, string.Format("Redo of {0} in '{1}'!", _Recorder.ReDoStack.Peek().Description, _Flowchart.Name));
 			App.IndentEditEventsTrace();
 
 			Cursor.Current = Cursors.WaitCursor;
@@ -689,7 +689,7 @@ namespace TELRITRO.Brarara
 
 		internal override void New()
 		{
-			_Mode = Modes.Normal;
+			_Mode = Modes.New;
 			// The preference defaults to 2, so every new Local or Enable chart gets the help note
 			// unless the user has changed it. Object, task and method charts force 0.
 			int autoNote = 0; // 0 -> none, 1 -> first flowchart, 2 -> all flowcharts
@@ -701,7 +701,7 @@ namespace TELRITRO.Brarara
 			switch (_Flowchart.Type)
 			{
 				case ChartTypes.Local:
-				case ChartTypes.Enable:
+				case ChartTypes.Flowchart:
 					EnableBlock enableBlk = new EnableBlock (_Flowchart);
 
 					enableBlk.Row = 0;
@@ -715,8 +715,8 @@ namespace TELRITRO.Brarara
 					_Cells[enableBlk.Address].Block = enableBlk;
 
 					// read the help note preference
-					App.Preferences[pt.User].Prefix = "Nano.Project";
-					autoNote = Convert.ToInt32 (App.Preferences[pt.User].ItemEx ("NewFlowchartHelpNote", "2"));
+					App.Preferences[pt.Project].Prefix = "Nano.Project";
+					autoNote = Convert.ToInt32 (App.Preferences[pt.Project].ItemEx ("NewFlowchartHelpNote", "2"));
 					break;
 
                 case ChartTypes.Object:
@@ -735,7 +735,7 @@ namespace TELRITRO.Brarara
 
 					// The expression string and block text are regenerated after setting the exit
 					// type, so the block shows the Normal return.
-					returnBlk.Expression.ExitType = ConnectionTypes.Normal;
+					returnBlk.Expression.ExitType = ConnectionTypes.Out;
 					returnBlk.ExpressionStr = returnBlk.Expression.ExpressionToString();
 					returnBlk.UpdateBlockText ();
 
@@ -762,7 +762,7 @@ namespace TELRITRO.Brarara
 
 					ReturnBlock returnTrueBlk =new ReturnBlock (_Flowchart);
 
-					returnTrueBlk.Expression.ExitType = ConnectionTypes.True;
+					returnTrueBlk.Expression.ExitType = ConnectionTypes.Yes;
 					returnTrueBlk.ExpressionStr = returnTrueBlk.Expression.ExpressionToString();
 					returnTrueBlk.UpdateBlockText ();
 
@@ -777,7 +777,7 @@ namespace TELRITRO.Brarara
 
 					// A method chart gets True and False returns side by side in row 3, columns 0
 					// and 1.
-					ReturnFalseBlk.Expression.ExitType = ConnectionTypes.False;
+					ReturnFalseBlk.Expression.ExitType = ConnectionTypes.No;
 					ReturnFalseBlk.ExpressionStr = ReturnFalseBlk.Expression.ExpressionToString();
 					ReturnFalseBlk.UpdateBlockText ();
 
@@ -796,7 +796,7 @@ namespace TELRITRO.Brarara
 			{
 				BlockAddress firstNoteBlock = new BlockAddress (0, 1);
 
-				Note note = new Note (false, -1, _Flowchart.NextNoteID (), App.RichTextFormat (FlowChart_Resources.NewFlowchartHelpNote), NoteAlignments.TopLeft, new Font("Times New Roman", 14.75f, FontStyle.Regular), firstNoteBlock, new RectangleF (50, 25, 870, 210));
+				Note note = new Note (false, -1, _Flowchart.NextNoteID (), App.RichTextFormat (FlowChart_Resources.NewFlowchartHelpNote), NoteAlignments.Left, new Font("Times New Roman", 14.75f, FontStyle.Regular), firstNoteBlock, new RectangleF (50, 25, 870, 210));
 				_Flowchart.Notes.Add (note.ID, note);
 				_Cells[firstNoteBlock] = new Cell(firstNoteBlock);
 				// The note is recorded both in the chart's note collection and in the cell's
@@ -823,10 +823,10 @@ namespace TELRITRO.Brarara
 			_Recorder.State = RecorderStates.Stopped;
 			// Any errors from reading the preferences file are reported together in one message
 			// once the chart is set up.
-			if (App.Preferences[AppUtilities.pt.User].Errors.Count > 0)
+			if (App.Preferences[AppUtilities.pt.Project].Errors.Count > 0)
 			{
 				StringBuilder sb = new StringBuilder ();
-				foreach (string str in App.Preferences[AppUtilities.pt.User].Errors)
+				foreach (string str in App.Preferences[AppUtilities.pt.Project].Errors)
 				{
 					sb.Append (str);
 					sb.Append (Environment.NewLine);
