@@ -96,13 +96,17 @@ namespace NanoDevice
         private int _DownloadCount;
         private uint _DownloadCrc;
         private bool _InBootloader;
+        // The stand-in flash library (stubs/FlashMagic) answers as this controller's bootloader
+        // while this flag file exists; it deletes it after a verified update.
+        private static readonly string IspFlag = (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("FLASHMAGIC_IMAGE"))
+            ? Path.Combine(Path.GetTempPath(), "flashmagicarm-flash.bin") : Environment.GetEnvironmentVariable("FLASHMAGIC_IMAGE")) + ".isp";
         private readonly SortedDictionary<int, Item> _Items = new SortedDictionary<int, Item>();   // key: type << 16 | index
         private readonly List<int> _Selection = new List<int>();
         private readonly List<int> _EasyTrac = new List<int>();
 
         public void Serve(Stream stream)
         {
-            _InBootloader = false;
+            _InBootloader = File.Exists(IspFlag);
             while (true)
             {
                 int first = stream.ReadByte();
@@ -132,7 +136,10 @@ namespace NanoDevice
                 stream.Write(frame.ToArray(), 0, frame.Count);
 
                 if (header[0] == 0x8F && status == Ok)
+                {
                     _InBootloader = true;
+                    File.WriteAllText(IspFlag, string.Empty);
+                }
             }
         }
 
