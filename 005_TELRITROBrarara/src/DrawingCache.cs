@@ -1,6 +1,5 @@
 using System.Drawing;
 using System.Resources;
-using AppUtilities;
 
 
 namespace TELRITRO.Brarara

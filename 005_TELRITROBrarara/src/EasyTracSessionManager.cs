@@ -9,7 +9,6 @@ using System.Text;
 using System.Windows.Forms;
 using Microsoft.VisualBasic;
 using BusinessObjects;
-using AppUtilities;
 using TELRITRO.Brarara;
 namespace TELRITRO.Brarara
 {

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using AppUtilities;
 using BusinessObjects;
 using GDI = System.Drawing;
 using Drawing2D = System.Drawing.Drawing2D;

@@ -1559,6 +1559,12 @@ namespace TELRITRO.Brarara {
             }
         }
         
+        internal static string InternalCompilerErrorBlockId {
+            get {
+                return ResourceManager.GetString("InternalCompilerErrorBlockId", resourceCulture);
+            }
+        }
+        
         internal static string Items {
             get {
                 return ResourceManager.GetString("Items", resourceCulture);

@@ -288,7 +288,7 @@ namespace TELRITRO.Brarara
 #if DEBUG
 						throw new Exception(String.Format("Don't know how to draw a {0}", _drawCell.Block.Type));
 #else
-						throw new Exception(Brarara_Resources.InternalCompilerErrorBlockId + String.Format("0x{0}", _drawCell.Block.Type));
+						throw new Exception(FlowChart_Resources.InternalCompilerErrorBlockId + String.Format("0x{0}", _drawCell.Block.Type));
 #endif
 				}
 

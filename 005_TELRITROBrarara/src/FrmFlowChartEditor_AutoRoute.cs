@@ -350,10 +350,10 @@ namespace TELRITRO.Brarara
 		private bool IPL_AutoRoute_IsPathClear(BlockAddress startAddress, Anchors startAnchor, Directions direction)
 		{
 			if( startAnchor == Anchors.None ) return false;
-			if( startAnchor.OnTheLeft() && direction == Directions.Left && startAddress.Col == 0) return false;
-			if( startAnchor.OnTheRight() && direction == Directions.Right && startAddress.Col == FlowChartContainer.NumberOfCols - 1) return false;
-			if( startAnchor.OnTheTop() && direction == Directions.Up && startAddress.Row == 0) return false;
-			if( startAnchor.OnTheBottom() && direction == Directions.Down && startAddress.Row == FlowChartContainer.NumberOfRows - 1) return false;
+			if( FCEUtil.OnTheLeft(startAnchor) && direction == Directions.Left && startAddress.Col == 0) return false;
+			if( FCEUtil.OnTheRight(startAnchor) && direction == Directions.Right && startAddress.Col == FlowChartContainer.NumberOfCols - 1) return false;
+			if( FCEUtil.OnTheTop(startAnchor) && direction == Directions.Up && startAddress.Row == 0) return false;
+			if( FCEUtil.OnTheBottom(startAnchor) && direction == Directions.Down && startAddress.Row == FlowChartContainer.NumberOfRows - 1) return false;
 
 			if( startAnchor == Anchors.Right && direction != Directions.Right ) return false;
 
