@@ -31,6 +31,15 @@ namespace BusinessObjects
 
         private static byte _schema = 0;
 
+        // Binary schemas: 1 to 3 have the short header, 10 to 13 the long one.
+        public const byte UMC800_v1GUID = 1;
+        public const byte UMC800_v2GUID = 2;
+        public const byte MRC1GUID = 3;
+        public const byte MRC2GUID = 10;
+        public const byte UMC800_v3GUID = 11;
+        public const byte UMK33GUID = 12;
+        public const byte UMK38GUID = 13;
+
         /// <summary>
         /// Project file schema property - this marks the version of file schema used to compile the project.
         /// </summary>
@@ -328,6 +337,8 @@ namespace BusinessObjects
         public const byte TokenMove = 0x78;        // Copy source to destination
         public const byte TokenMath = 0x79;        // Evaluate math expression - at end of expression
         public const byte TokenMessage = 0x7A;     // message commands
+        public const byte DataTypeMessage = 6;      // DiTypeToToken of the message number
+        public const byte DataTypeIntConstant = 8;  // DiTypeToToken of a constant
         public const byte TokenWaitMsec = 0x7c;        // wait # of milliseconds
         public const byte TokenWaitHMS = 0x7d;        // wait until hour/min/sec
         public const byte TokenWaitDI = 0x7e;        // wait until Decision Item true

@@ -367,8 +367,8 @@ namespace BusinessObjects
             // High Speed Counters are availabe as an operand if the counter is setup in the Basic Config.
             if (Block.FlowChart.Project.DataItemView(DITypes.HSCCount).Count > 0)
             {
-                if (Block.FlowChart.Project.Configuration.HSC[0].Mode != HSC_MODE.DISABLED
-                    || Block.FlowChart.Project.Configuration.HSC[1].Mode != HSC_MODE.DISABLED)
+                if (Block.FlowChart.Project.Configuration.HSC[0].Mode != DeviceConfig.HSCModes.Disabled
+                    || Block.FlowChart.Project.Configuration.HSC[1].Mode != DeviceConfig.HSCModes.Disabled)
                     drc.Add(new Object[] { i++, DITypes.HSCCount, App.DINameLocalized[DITypes.HSCCount] });
             }
             _OperandTypeDataTable.AcceptChanges();

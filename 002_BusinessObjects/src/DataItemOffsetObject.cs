@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using AppUtilities;
-using DeviceConfig;
+using static BusinessObjects.DeviceConfig;
 
 namespace BusinessObjects
 {

@@ -371,7 +371,7 @@ namespace BusinessObjects
 
             ChangesMade = false;
             if (markProjectChanged)
-                _Project.ChangesMade = true;
+                _Project.ChangesMade = ChangeTypes.Changes;
 
             // The cross references are keyed by block ID. Inside Project.Save (false) the project
             // rebuilds the data item references itself once the system data items are back, so

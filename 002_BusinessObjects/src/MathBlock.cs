@@ -360,7 +360,7 @@ namespace BusinessObjects
 			base.Compile(easyTracBlockInfo);
 
 			// Add compiler op code
-			FlowChart.CompiledOutput.Add(Cmplr.TOKEN_OP_CODE_MATH);
+			FlowChart.CompiledOutput.Add(Cmplr.TokenMath);
 
 			// Add first operand
 			Cmplr.EmitOperand(FlowChart.CompiledOutput, Expression.FirstOperand);
@@ -373,7 +373,7 @@ namespace BusinessObjects
 			FlowChart.CompiledOutput.Add(Cmplr.MathOpToToken[Expression.Operator.Type]);
 
 			// Add the byte to pop off of the stack
-			FlowChart.CompiledOutput.Add(Cmplr.TOKEN_MOP_POP);
+			FlowChart.CompiledOutput.Add(Cmplr.TokenMopPop);
 
 			// Add result
 			Cmplr.EmitOperand(FlowChart.CompiledOutput, Expression.ResultDataItem);
@@ -391,7 +391,7 @@ namespace BusinessObjects
 			// Extract Op Code
 			Expression = new MathExpression(this);
 			byte tempOpCode = uploadBuffer.GetByte();
-			Debug.Assert(tempOpCode == Cmplr.TOKEN_OP_CODE_MATH);
+			Debug.Assert(tempOpCode == Cmplr.TokenMath);
 
 			byte[] longBytes = new byte[4];
 
@@ -522,7 +522,7 @@ namespace BusinessObjects
 
 			// Pop
 			byte popOp = uploadBuffer.GetByte();
-			System.Diagnostics.Debug.Assert(popOp == Cmplr.TOKEN_MOP_POP, "popOp == Cmplr.TOKEN_MOP_POP");
+			System.Diagnostics.Debug.Assert(popOp == Cmplr.TokenMopPop, "popOp == Cmplr.TokenMopPop");
 
 			//- Get data item for result node */
 			Expression.ResultDataItem.DiType = (Cmplr.TokenToDiType[(int)(uploadBuffer.GetByte())]);

@@ -153,10 +153,10 @@ namespace BusinessObjects
             switch (uploadBuffer.GetByte())
             {
                 case Cmplr.DataTypeIntConstant:
-                    Expression.Operand.DiType = DITypes.MessageDataType;
+                    Expression.Operand.DiType = DITypes.IntConstant;
                     break;
                 case Cmplr.DataTypeMessage:
-                    Expression.Operand.DiType = DITypes.IntConstant;
+                    Expression.Operand.DiType = DITypes.MessageDataType;
                     break;
             }
             Expression.Operand.LogicalIndex = uploadBuffer.GetByte();

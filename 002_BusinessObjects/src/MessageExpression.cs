@@ -9,6 +9,7 @@
 
 using System;
 using System.Globalization;
+using AppUtilities;
 
 using BusinessObjects;
 

@@ -394,7 +394,7 @@ namespace BusinessObjects
 			rows.Add(new object[] { DITypes.TimerCounter, DataDisplayEscape, App.DIPrefixLocalized[DITypes.TimerCounter] + Project_Resources.MessageEditor_DD_TC, 8, App.DINameLocalized[DITypes.TimerCounter] });
 			// A null project lists every type. Otherwise HSC is listed only when at least one of
 			// the two counters is not Off, and analog types only when the project has such items.
-			if (project == null || (project.Configuration.HSC[0].Mode != HSCMode.Off || project.Configuration.HSC[1].Mode != HSCMode.Off))
+			if (project == null || (project.Configuration.HSC[0].Mode != DeviceConfig.HSCModes.Off || project.Configuration.HSC[1].Mode != DeviceConfig.HSCModes.Off))
 				rows.Add(new object[] { DITypes.HSC, DataDisplayEscape, App.DIPrefixLocalized[DITypes.HSC] + Project_Resources.MessageEditor_DD_HSC, 8, App.DINameLocalized[DITypes.HSC] });
 			if (project == null || project.DataItemView(DITypes.AnalogInput).Count > 0)
 				rows.Add(new object[] { DITypes.AnalogInput, DataDisplayEscape, App.DIPrefixLocalized[DITypes.AnalogInput] + Project_Resources.MessageEditor_DD_AIN, 8, App.DINameLocalized[DITypes.AnalogInput] });

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using AppUtilities;
 using BusinessObjects;
 using GDI = System.Drawing;
 using Drawing2D = System.Drawing.Drawing2D;
