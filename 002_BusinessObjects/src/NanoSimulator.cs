@@ -885,7 +885,7 @@ namespace BusinessObjects
 			// Set the retentive flags for the bits.
 
 			// Flags are all bits.
-			for (int i = 0; i < AppUtilities.App.Max_Flags; i++)
+			for (int i = 0; i < _Flags.Count; i++)
 			{
 				DataRowView ditem = _Project.DataItemView(DITypes.DIFLAG)[i];
 				DataItem dataItem = new DataItem(ditem);

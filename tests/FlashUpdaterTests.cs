@@ -1,13 +1,8 @@
-// PENDING: not compiled yet, because 002_BusinessObjects (and so 004) does not compile. To switch it on, move it to
-// tests/FlashUpdaterTests.cs and add to tests/Brarara.Tests.csproj:
-//     <ProjectReference Include="../002_BusinessObjects/BusinessObjects.csproj" />
-//     <ProjectReference Include="../004_RenbeToNanoMaintenance/RenbeTo.NanoMaintenance.csproj" />
-//     <ProjectReference Include="../stubs/NanoDevice/NanoDevice.csproj" />
-//     <ProjectReference Include="../stubs/FirmwarePackage/FirmwarePackage.csproj" />
-//     <None Include="../stubs/FlashMagic/bin/libflashmagicarm.so" CopyToOutputDirectory="PreserveNewest" />
-// (NanoDevice.exe, FirmwarePackage.exe and the flash stand-in then lie next to the tests; Mono loads
-// libflashmagicarm.so for flashmagicarm.dll from beside RenbeTo.NanoMaintenance.dll). The .so is built
-// with gcc before the tests, as the top of stubs/FlashMagic/flashmagicarm.c says.
+// tests/Brarara.Tests.csproj references stubs/NanoDevice and stubs/FirmwarePackage and copies
+// stubs/FlashMagic/bin/libflashmagicarm.so, so NanoDevice.exe, FirmwarePackage.exe and the flash stand-in
+// lie next to the tests; Mono loads libflashmagicarm.so for flashmagicarm.dll from beside
+// RenbeTo.NanoMaintenance.dll (so xunit.runner.json turns shadow copying off). README's test command
+// builds the .so with gcc first, as the top of stubs/FlashMagic/flashmagicarm.c says.
 //
 // FlashUpdater's own stages, as DlgNanoFlashManager starts them (Setup's values from the connection
 // wizard: COM number, 28800 baud, 11.0592 MHz), against the stand-ins: the Nano device over TCP for the

@@ -1,8 +1,5 @@
-// PENDING: not compiled yet, because 002_BusinessObjects does not compile. To switch it on, move it to
-// tests/ControllerLinkTests.cs and add to tests/Brarara.Tests.csproj:
-//     <ProjectReference Include="../002_BusinessObjects/BusinessObjects.csproj" />
-//     <ProjectReference Include="../stubs/NanoDevice/NanoDevice.csproj" />
-// (the second copies NanoDevice.exe, the stand-in controller, next to the tests).
+// tests/Brarara.Tests.csproj references stubs/NanoDevice/NanoDevice.csproj, which copies NanoDevice.exe,
+// the stand-in controller, next to the tests.
 //
 // Tests of the controller link as the program joins it: Project.ControllerCom connected like
 // FrmMain.4.cs (primary port + "," + Configuration.ConnectionString, Configuration.ConnectionMethod)
@@ -15,6 +12,7 @@ using System;
 using System.Data;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using AppUtilities;
 using BusinessObjects;
@@ -41,6 +39,9 @@ namespace Brarara.Tests
             ProcessStartInfo start = new ProcessStartInfo(mono ? "mono" : exe, mono ? "\"" + exe + "\" 0" : "0");
             start.UseShellExecute = false;
             start.RedirectStandardOutput = true;
+            // A bootloader flag of its own: FlashUpdaterTests' FLASHMAGIC_IMAGE, set in this process, would
+            // put this device into its bootloader too while an update runs in parallel.
+            start.EnvironmentVariables["FLASHMAGIC_IMAGE"] = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
             _Device = Process.Start(start);
             // "NanoDevice listening on 127.0.0.1:<port>"
             string line = _Device.StandardOutput.ReadLine();
@@ -83,6 +84,10 @@ namespace Brarara.Tests
         {
             Project project = new Project(Modes.NewMode);
             Assert.True(project.New());
+            // As DlgConfig: the first base unit of the hardware catalogue.
+            project.Configuration.BaseID = project.ConfigurationDS.BrararaModule
+                .First(row => row.TypeID == (int)ModuleTypes.Base).HardwareID;
+            project.LoadBaseUnitConfiguration(true);
 
             DataRowView flag = project.DataItemView(DITypes.DIFLAG)[0];
             flagID = (string)flag["Logical_ID"];
@@ -208,7 +213,7 @@ namespace Brarara.Tests
             // As FrmMain.3.cs (simulator on).
             App.Config_SimulatorScanInterval = 20;
             Assert.True(_Project.CompileAll(false));
-            _Project.SelectedDeviceType = DeviceType.NSimulation;
+            _Project.SelectedDeviceType = DeviceType.nanoSimulator;
             _Project.Simulator.Initialize(App.Config_SimulatorScanInterval);
             ControllerComBase com = _Project.ControllerCom;
             Assert.IsType<ControllerComSimulator>(com);
