@@ -1670,7 +1670,7 @@ namespace AppUtilities
         /// </summary>
         public class RouteList : List<Directions>
         {
-            public RouteList(Directions[] path)
+            public RouteList(params Directions[] path)
                 : base()
             {
                 for (int i = 0; i < path.Length; i++)

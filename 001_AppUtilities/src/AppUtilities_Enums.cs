@@ -299,7 +299,7 @@ namespace AppUtilities
 		LG = DIINPUT,						// Boolean Input
 		B = DIFLAG,							// Boolean Flag
 		Bit = DIFLAG,						// Boolean Flag
-		BOOLEAN = DIFLAG,					// Boolean Flag
+		BOOLEAN = DIINPUT,					// Boolean Input (Move dialog kind)
 		CRBit = DIFLAG,						// Boolean Flag
 		DI_Micro = DIFLAG,					// Boolean Flag
 		diBooleanDI = DIFLAG,				// Boolean Flag
@@ -325,18 +325,18 @@ namespace AppUtilities
 		Output = DIOUTPUT,					// Boolean Output
 		HscBit = DICOUNTER,					// Counter
 		N = DINUMBER,						// Real Time Number
-		Numeric = DINUMBER,					// Real Time Number
+		Numeric = DIFLAG,					// Boolean Flag (Move kind)
 		A = DIASCII,						// Ascii Constant
-		ASCII = DIASCII,					// Ascii Constant
+		ASCII = DICURRENTDOY,				// Current Day of the Year (Move kind)
 		diCharacterDI = DIASCII,			// Ascii Constant
-		Motion = DIAXIS,					// Axis
+		Motion = DICURRENTDATE,				// Current Date (Move kind)
 		Button = DIFKEY,					// Function key
 		DI_Accumulator = DIFKEY,			// Function key
 		FlashTimerBit = DIFKEY,				// Function key
 		KeyPad = DIFKEY,					// Function key
 		diFloatingPointDI = DIFLOAT,		// Real Time Float
 		DReal = DIFLOAT,					// Real Time Float
-		FLOAT = DIFLOAT,					// Real Time Float
+		FLOAT = DIOUTPUT,					// Boolean Output (Move dialog kind)
 		R = DIFLOAT,						// Real Time Float
 		Real = DIFLOAT,						// Real Time Float
 		RealRegister = DIFLOAT,				// Real Time Float
@@ -344,13 +344,13 @@ namespace AppUtilities
 		REALARRAY = DIARRAY,				// Array Reference
 		DString = DISTRING,					// String Reference
 		S = DISTRING,						// String Reference
-		String = DISTRING,					// String Reference
+		String = DIOUTPUT,					// Boolean Output (Move kind)
 		DIPARAMETER = DIPARAM,				// Parameter Variable
 		Local = DILOCAL,					// Local Variable
 		LocalBool = DILOCAL,				// Local Variable
 		LocalVar = DILOCAL,					// Local Variable
 		LocalVariable = DILOCAL,			// Local Variable
-		BYTE = DIBYTE,						// Bit - 8 Bit Number
+		BYTE = DIAIN,						// Analog Input (Move dialog kind)
 		IntConstant = DIFIXEDINTEGER,		// Fixed Integer Constant
 		Integer = DIFIXEDINTEGER,			// Fixed Integer Constant
 		CD = DICURRENTDATE,					// Current Date (updated in real time)
@@ -358,11 +358,11 @@ namespace AppUtilities
 		DI_TOD_Date = DICURRENTDATE,		// Current Date (updated in real time)
 		DICURDATE = DICURRENTDATE,			// Current Date (updated in real time)
 		DIDATE = DICURRENTDATE,				// Current Date (updated in real time)
-		diSpecialCurrentDate = DICURRENTDATE,	// Current Date (updated in real time)
+		diSpecialCurrentDate = DITCPRESET,		// TimerCounter Preset (compare kind; folds into diTimerDI, field DateField)
 		CT = DICURRENTTIME,					// Current Time (ever cycle)
 		DI_TOD_Time = DICURRENTTIME,		// Current Time (ever cycle)
 		DICURTIME = DICURRENTTIME,			// Current Time (ever cycle)
-		diSpecialCurrentTime = DICURRENTTIME,	// Current Time (ever cycle)
+		diSpecialCurrentTime = DITCACCUMLATOR,		// TimerCounter Accumulator (compare kind; folds into diTimerDI, field TimeField)
 		DITIME = DICURRENTTIME,				// Current Time (ever cycle)
 		Time = DICURRENTTIME,				// Current Time (ever cycle)
 		DI_TouchKey = DIKEYBUF,				// Keyboard Buffer
@@ -412,7 +412,7 @@ namespace AppUtilities
 		diIntegerDI = DIREGISTER,			// Register
 		GlobalRegister = DIREGISTER,		// Register
 		InputRegister = DIREGISTER,			// Register
-		INTEGER32 = DIREGISTER,				// Register
+		INTEGER32 = DIFLAG,					// Boolean Flag (Move dialog kind)
 		IntRegister = DIREGISTER,			// Register
 		IR = DIREGISTER,					// Register
 		LocalI = DIREGISTER,				// Register
@@ -488,8 +488,8 @@ namespace AppUtilities
 		DIPULSETC = DIHSCACCUMLATOR,		// HSC Accumulator (Counter)
 		DSSACCUM = DIHSCACCUMLATOR,			// HSC Accumulator (Counter)
 		TCT = DIHSCACCUMLATOR,				// HSC Accumulator (Counter)
-		DISTAGE = Stage,					// Stage
-		DISTEP = Step,						// Step
+		DISTAGE = DIAIN,					// Analog Input (ExpressionOperand)
+		DISTEP = DIAOUT,					// Analog Output (ExpressionOperand)
 
 		// Types callers use that no member above covers. Appended after DI_LAST_ITEM so that
 		// every existing value, DI_LAST_ITEM included, keeps its number.
@@ -505,31 +505,31 @@ namespace AppUtilities
 		DIALMCONDMODBUS = 0x82,				// Alarm condition: Modbus
 		DIHASCALARMS = 0x83,				// Has alarms
 		DIHASALMEVENTS = 0x84,				// Has alarm events
-		DISFCFLAG = 0x85,					// SFC (sequencer) flag
-		DISFCREGISTER = 0x86,				// SFC controlled register (has subtype)
-		Stage = 0x87,						// Stage (batch/SFC stage)
-		Step = 0x88,						// Step (SFC step, must carry a subtype)
-		DDWord = 0x89,						// DWORD data item (math operand)
-		DateRegister = 0x8A,				// Date register (math operand)
-		TODRegister = 0x8B,					// Time-of-day register (math operand)
-		TagCalculationDateConstant = 0x8C,	// Tag calculation: date constant
-		TagCalculationDateFloating = 0x8D,	// Tag calculation: floating date
-		TagCalculationTODConstant = 0x8E,	// Tag calculation: time-of-day constant
-		TagCalculationTODFloating = 0x8F,	// Tag calculation: floating time of day
-		TagCalculationDateUntilTimerValue = 0x90,	// Tag calculation: date until timer value
-		TagCalculationDateSinceReferenceTimeValue = 0x91,	// Tag calculation: date since reference time value
-		TagCalculationTODConstantValue = 0x92,	// Tag calculation: time-of-day constant value
-		TagCalculationTODFloatingValue = 0x93,	// Tag calculation: floating time-of-day value
+		DISFCFLAG = DIFKEY,					// Function key (ExpressionOperand)
+		DISFCREGISTER = DIREGISTER,			// Register (ExpressionOperand)
+		Stage = DIFKEY,						// Function key (Decision operand)
+		Step = DIMESSAGE,					// Message (Move dialog kind, must carry a subtype)
+		DDWord = DIAIN,		// Analog Input (math operand shown by tag name)
+		DateRegister = DIAIN,		// Analog Input (math operand, only if the project has some)
+		TODRegister = DICONSTANT,		// Constant (math operand, always offered last)
+		TagCalculationDateConstant = DITCPRESET,		// TimerCounter Preset (math kind; folds into DateConstantValue, field DateValue)
+		TagCalculationDateFloating = DIHSCPRESET,		// HSC Preset (math kind; folds into IntRegister, field DateValue)
+		TagCalculationTODConstant = DITCACCUMLATOR,		// TimerCounter Accumulator (math kind; folds into DateConstantValue, field TODValue)
+		TagCalculationTODFloating = DIHSCACCUMLATOR,		// HSC Accumulator (math kind; folds into IntRegister, field TODValue)
+		TagCalculationDateUntilTimerValue = DITCENABLE,		// TimerCounter Enable (not valid in math)
+		TagCalculationDateSinceReferenceTimeValue = DITCDONE,		// TimerCounter Done (not valid in math)
+		TagCalculationTODConstantValue = DIHSCENABLE,		// HSC Enable (not valid in math)
+		TagCalculationTODFloatingValue = DIHSCDONE,		// HSC Done (not valid in math)
 		UnspecifiedIntOutput = 0x94,		// Unspecified integer output (math placeholder operand)
 		Expression = 0x95,					// Expression (math operand)
 		Timestamp = 0x96,					// Timestamp (math operand)
-		WORD = 0x97,						// WORD (16-bit move operand)
-		DoubleINTEGER = 0x98,				// Double integer (move operand)
-		diTimerDateDI = 0x99,				// Timer date item (compare operand, must carry a subtype)
-		diDateTimeDI = 0x9A,				// Date/time item (compare operand)
-		diSpecialCurrentDateTime = 0x9B,	// Current date and time (compare operand)
-		diSpecialTimerDate = 0x9C,			// Timer date (compare special operand)
-		diSpecialTimerTime = 0x9D,			// Timer time (compare special operand)
+		WORD = DIAOUT,						// Analog Output (Move dialog kind)
+		DoubleINTEGER = DIREGISTER,			// Register (Move dialog kind)
+		diTimerDateDI = DIMESSAGE,		// Message (compare operand, must carry a subtype)
+		diDateTimeDI = DICURRENTDATE,		// Current Date (compare operand)
+		diSpecialCurrentDateTime = DICURRENTTIME,		// Current Time (compare operand)
+		diSpecialTimerDate = DIHSCPRESET,		// HSC Preset (compare kind; folds into diIntegerDI, field DateField)
+		diSpecialTimerTime = DIHSCACCUMLATOR,		// HSC Accumulator (compare kind; folds into diIntegerDI, field TimeField)
 		UInt = 0x9E,						// Unsigned integer
 		PublicConstBit = 0x9F,				// Public bit constant
 		PublicConstDate = 0xA0,				// Public date constant (root PublicConstUint)
@@ -540,40 +540,40 @@ namespace AppUtilities
 		PublicConstDurationHours = 0xA5,	// Public duration constant, hours (root Real)
 		PublicConstDurationMinutes = 0xA6,	// Public duration constant, minutes (root Real)
 		PublicConstDurationSeconds = 0xA7,	// Public duration constant, seconds (root Real)
-		SL = 0xA8,							// Compare operand type SL (stored L and LN fold into it)
-		LN = 0xA9,							// Compare operand type LN (shown for SL rules)
-		L = 0xAA,							// Compare operand type L (folds into SL, field V)
-		W = 0xAB,							// Compare operand type W (folds into M, field W)
-		F = 0xAC,							// Compare operand type F (folds into M, field V)
-		M = 0xAD,							// Compare operand type M
-		DC = 0xAE,							// Compare operand type DC
-		DT = 0xAF,							// Compare operand type DT
-		DE = 0xB0,							// Compare operand type DE
-		LP = 0xB1,							// Compare operand type LP
-		P = 0xB2,							// Compare operand type P
-		PP = 0xB3,							// Compare operand type PP
-		PB = 0xB4,							// Compare operand type PB
-		AF = 0xB5,							// Floating point number in character string
+		SL = DITMRCNTR,		// Timer / Counter (compare kind; stored L and LN fold into it)
+		LN = DITCPRESET,		// TimerCounter Preset (compare kind; folds into SL, field W)
+		L = DITCACCUMLATOR,		// TimerCounter Accumulator (compare kind; folds into SL, field V)
+		W = DIHSCPRESET,		// HSC Preset (compare kind; folds into M, field W)
+		F = DIHSCACCUMLATOR,		// HSC Accumulator (compare kind; folds into M, field V)
+		M = DIHSC,		// High Speed Counter (compare kind)
+		DC = DIAIN,		// Analog Input (compare kind)
+		DT = DIAOUT,		// Analog Output (compare kind)
+		DE = DICURRENTDATE,		// Current Date (compare kind, subtype DC = Date)
+		LP = DICURRENTTIME,		// Current Time (compare kind, subtype DT = Time)
+		P = DICURRENTDOW,		// Current Day of the Week (compare kind, subtype DE = DayOfWeek)
+		PP = DICURRENTDOM,		// Current Day of the Month (compare kind)
+		PB = DICURRENTDOY,		// Current Day of the Year (compare kind)
+		AF = DIMSGIN,		// Input to Message (display name of the compare kind D)
 		AL = 0xB6,							// Compare operand type AL
 		ALLDATA = 0xB7,						// All data (not valid in a compare)
 		ADAPTOR = 0xB8,						// Adaptor (not valid in a compare)
 		PF = 0xB9,							// Compare operand type PF (not valid in a compare)
 		I = 0xBA,							// Integer datatype (maps to either DC or DT)
-		D = 0xBB,							// Date/Time datatype as passed by the TimeCode subroutine
-		Expando = 0xBC,						// Expando (move operand)
-		LocalStr = 0xBD,					// Local string (folds into Tag, field WriteAccess)
-		LocalWstr = 0xBE,					// Local wide string (folds into Tag, field Description)
-		NumericArray = 0xBF,				// Numeric array
-		StringArray = 0xC0,					// String array
-		Device = 0xC1,						// Device (move operand)
-		Diagnostic = 0xC2,					// Diagnostic (move operand)
-		Link = 0xC3,						// Link (move operand)
-		Faults = 0xC4,						// Faults (move operand)
-		Alarms = 0xC5,						// Alarms (move operand)
-		Security = 0xC6,					// Security (move operand)
+		D = DIMESSAGE,		// Message (compare kind, shown with the AF = DIMSGIN name)
+		Expando = DIREGISTER,				// Register (Move kind)
+		LocalStr = DITCPRESET,				// TimerCounter Preset (Move kind; folds into DITMRCNTR, field WriteAccess)
+		LocalWstr = DITCACCUMLATOR,			// TimerCounter Accumulator (Move kind; folds into DITMRCNTR, field Description)
+		NumericArray = DIAIN,				// Analog Input (Move kind)
+		StringArray = DIAOUT,				// Analog Output (Move kind)
+		Device = DIHSC,						// High Speed Counter (Move kind)
+		Diagnostic = DIINPUT,				// Boolean Input (Move kind)
+		Link = DIMESSAGE,					// Message (Move kind; shown with the DIMSGIN name, Link + 1)
+		Faults = DICURRENTTIME,				// Current Time (Move kind)
+		Alarms = DICURRENTDOW,				// Current Day of the Week (Move kind)
+		Security = DICURRENTDOM,				// Current Day of the Month (Move kind)
 		TagBool = 0xC7,						// Tag boolean
-		TagStr = 0xC8,						// Tag string (folds into Device, field WriteAccess)
-		TagWstr = 0xC9,						// Tag wide string (folds into Device, field Description)
+		TagStr = DIHSCPRESET,				// HSC Preset (Move kind; folds into DIHSC, field WriteAccess)
+		TagWstr = DIHSCACCUMLATOR,			// HSC Accumulator (Move kind; folds into DIHSC, field Description)
 	};
 
 	// Data Item SubType Values copied from CsCpp and used to define Data Item Subtypes for the Data Item DataBase.
@@ -679,20 +679,20 @@ namespace AppUtilities
 		SetToCost = Counter_OLD,
 
 		// Subtypes callers use that no member above covers (appended after Deleted)
-		DE = 10000,		// Compare subtype DE
-		LP = 10001,		// Compare subtype LP
-		PF = 10002,		// Compare subtype PF
-		M = 10003,		// Compare subtype M
+		DE = DayOfWeek,		// Compare subtype DE (current DOW's subtype)
+		LP = MSec,		// Compare subtype LP (Integer register moves to P, DE, LP)
+		PF = HrsMinSec,		// Compare subtype PF (timer subtypes are P, PF, LP)
+		M = None,		// Compare subtype M (DC, DT and M items carry no value subtype)
 		EASCII = 10004,		// Extended ASCII message data entry (written as wire code 1)
-		Bool = 10005,		// Boolean (move subtype)
-		Long = 10006,		// Long (move subtype)
-		Float = 10007,		// Float (move subtype)
-		Double = 10008,		// Double (move subtype)
-		String = 10009,		// String (move subtype)
-		Unknown = 10010,		// Unknown (move subtype)
-		ChartTransitionParallel = 10011,		// Chart transition: parallel
-		ChartTransitionNormal = 10012,		// Chart transition: normal
-		ChartTransitionAll = 10013		// Chart transition: all
+		Bool = DayOfWeek,		// Move subtype (GetFromDISubTypeDataTable lists the six constant subtypes)
+		Long = Date,		// Move subtype
+		Float = Time,		// Move subtype
+		Double = HrsMinSec,		// Move subtype
+		String = MSec,		// Move subtype
+		Unknown = Deleted,		// Move: a source whose item was deleted
+		ChartTransitionParallel = Integer,		// Counter (Decision: Enabled texts)
+		ChartTransitionNormal = HrsMinSec,		// Timer (Decision: Running texts)
+		ChartTransitionAll = MSec		// Timer (Decision: Running texts)
 	}
 
 	public enum EasyTracStates

@@ -419,7 +419,7 @@ namespace BusinessObjects
 				{
 				switch (this._DiType)
 					{
-					case DITypes.DITIMER:
+					case DITypes.DITMRCNTR:
 						switch (this._TCField)
 							{
 							// Both TB and CV map to the CV type, so TB cannot be told apart from
@@ -496,8 +496,8 @@ namespace BusinessObjects
 					case DITypes.DISTAGE:
 					case DITypes.DISTEP:
 					case DITypes.DISFCREGISTER:
-					case DITypes.DITIMER:
-					case DITypes.DIREGISTER:
+					case DITypes.DITMRCNTR:
+					case DITypes.DIMESSAGE:
 						return string.Format("{0}-{1:D2}", App.DIPrefixLocalized[rootType], this._LogicalIndex);
 
 					case DITypes.DIFLAG:
@@ -561,9 +561,9 @@ namespace BusinessObjects
 			_DIAttributeList.Add(DITypes.DICURDOM, DIAttributes.IsCurDateTime | DIAttributes.IsValueDI);
 			_DIAttributeList.Add(DITypes.DICURDOY, DIAttributes.IsCurDateTime | DIAttributes.IsValueDI);
 			_DIAttributeList.Add(DITypes.DISFCREGISTER, DIAttributes.IsRealDI | DIAttributes.IsValueDI | DIAttributes.HasSubType);
-			_DIAttributeList.Add(DITypes.DITIMER, DIAttributes.IsRealDI | DIAttributes.IsValueDI | DIAttributes.HasSubType);
+			_DIAttributeList.Add(DITypes.DITMRCNTR, DIAttributes.IsRealDI | DIAttributes.IsValueDI | DIAttributes.HasSubType);
 			_DIAttributeList.Add(DITypes.DICONSTANT, DIAttributes.HasSubType);
-			_DIAttributeList.Add(DITypes.DIREGISTER, DIAttributes.IsRealDI | DIAttributes.IsValueDI | DIAttributes.HasSubType);
+			_DIAttributeList.Add(DITypes.DIMESSAGE, DIAttributes.IsRealDI | DIAttributes.IsValueDI | DIAttributes.HasSubType);
 			_DIAttributeList.Add(DITypes.DIPARAMETER, DIAttributes.None);
 			_DIAttributeList.Add(DITypes.DINODE, DIAttributes.IsBoolDI);
 			_DIAttributeList.Add(DITypes.DISTATUS, DIAttributes.IsValueDI);
@@ -635,7 +635,7 @@ namespace BusinessObjects
 			this._DiType = diType;
 			// New timer and HSC operands default to the DN field, and all other types to TB. The
 			// parameterless constructor always uses TB.
-			if (this._DiType == DITypes.DITIMER || this._DiType == DITypes.DIHSC)
+			if (this._DiType == DITypes.DITMRCNTR || this._DiType == DITypes.DIHSC)
 				this._TCField = TCFields.DN;
 			else
 				this._TCField = TCFields.TB;
@@ -668,7 +668,7 @@ namespace BusinessObjects
 					return "Current DOM";
 				case DITypes.DICURDOY:
 					return "Current DOY";
-				case DITypes.DITIMER:
+				case DITypes.DITMRCNTR:
 				case DITypes.DIHSC:
 					DataItem dataItem = this._Project.GetDataItem(this);
 					return string.Format("{0} ({1})", dataItem.ToString(), this.TCField.ToString());
@@ -756,8 +756,8 @@ namespace BusinessObjects
 				case DITypes.DISTEP:
 				case DITypes.DIHSC:
 				case DITypes.DISFCREGISTER:
-				case DITypes.DITIMER:
-				case DITypes.DIREGISTER:
+				case DITypes.DITMRCNTR:
+				case DITypes.DIMESSAGE:
 					if (this._LogicalIndex < 0)
 						return false;
 					break;
@@ -903,7 +903,7 @@ namespace BusinessObjects
 					// Before we update the offset, we need to make sure that there is no sub-type mismatch problem.
 					//  I.e. if we are moving an item onto an item of a different sub-type, we need to check whether other
 					//  operands refer to the target item - because they depend on the sub-type of the "old" item.
-					if ((diType == DITypes.DISFCREGISTER) || (diType == DITypes.DITIMER))
+					if ((diType == DITypes.DISFCREGISTER) || (diType == DITypes.DITMRCNTR))
 						{
 						DataItem originalDI = this._Project.GetDataItem(diType, this._LogicalIndex);
 						Debug.Assert(originalDI != null, "originalDI != null");
@@ -979,19 +979,19 @@ namespace BusinessObjects
 			switch (this._DiType)
 				{
 				case DITypes.DITIMERRC:
-					this._DiType = DITypes.DITIMER;
+					this._DiType = DITypes.DITMRCNTR;
 					this._TCField = TCFields.RC;
 					break;
 				case DITypes.DITIMERTT:
-					this._DiType = DITypes.DITIMER;
+					this._DiType = DITypes.DITMRCNTR;
 					this._TCField = TCFields.TT;
 					break;
 				case DITypes.DITIMERCV:
-					this._DiType = DITypes.DITIMER;
+					this._DiType = DITypes.DITMRCNTR;
 					this._TCField = TCFields.CV;
 					break;
 				case DITypes.DITIMERDN:
-					this._DiType = DITypes.DITIMER;
+					this._DiType = DITypes.DITMRCNTR;
 					this._TCField = TCFields.DN;
 					break;
 
@@ -1025,7 +1025,7 @@ namespace BusinessObjects
 			{
 			switch (this._DiType)
 				{
-				case DITypes.DITIMER:
+				case DITypes.DITMRCNTR:
 					switch (this._TCField)
 						{
 						case TCFields.RC: this._DiType = DITypes.DITIMERRC; break;
@@ -1390,8 +1390,8 @@ namespace BusinessObjects
 							this._DiSubType = dataItem.SubType;
 							break;
 
-						case DITypes.DITIMER:
-							this._DiType = DITypes.DITIMER;
+						case DITypes.DITMRCNTR:
+							this._DiType = DITypes.DITMRCNTR;
 							// For a timer the stored index packs the item number and the field
 							// together as index * TCFieldCount + field slot. Here the slot is
 							// shifted up by one before casting to TCFields. With a stored 13 this
@@ -1416,7 +1416,7 @@ namespace BusinessObjects
 							this._DiSubType = dataItem.SubType;
 							break;
 
-						case DITypes.DIREGISTER:
+						case DITypes.DIMESSAGE:
 							dataItem = this._Project.GetDataItem(this._DiType, this._LogicalIndex);
 							Debug.Assert(dataItem != null, "dataItem != null");
 							this._DiSubType = dataItem.SubType;
@@ -1456,7 +1456,7 @@ namespace BusinessObjects
 					this._DiSubType = DISubTypes.Deleted;
 
 					// TC items are different - they need to be unwrapped using the number of TC fields to get the correct index
-					if (this._DiType == DITypes.DITIMER)
+					if (this._DiType == DITypes.DITMRCNTR)
 						{
 						// The deleted offset has to come off before unpacking and go back on
 						// afterwards. Otherwise the modulo and the division would act on 0x8000 as
@@ -1578,7 +1578,7 @@ namespace BusinessObjects
 				case DITypes.DISTAGE:
 				case DITypes.DISTEP:
 				case DITypes.DISFCREGISTER:
-				case DITypes.DIREGISTER:
+				case DITypes.DIMESSAGE:
 					// "$3" followed by seven hex digits holds (type << 20) + index. For example
 					// DIREGISTER with index 10 and type value 0x32 gives "$332000A". ParseToken
 					// reads this back by masking with 0x0FF00000 and 0x000FFFFF.
@@ -1594,7 +1594,7 @@ namespace BusinessObjects
 				case DITypes.DIHSCCV:
 					return string.Format("$3{0:X7}", ((int)this._DiType << 20) + this._LogicalIndex);
 
-				case DITypes.DITIMER:
+				case DITypes.DITMRCNTR:
 					switch (this._TCField)
 						{
 						// Each timer field has its own fixed type code in bits 20-27 (0x70 to

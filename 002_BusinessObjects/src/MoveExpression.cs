@@ -315,17 +315,17 @@ namespace BusinessObjects
             switch (_OperandFromStart.DiType)
             {
                 case DITypes.Device:
-                case DITypes.Tag:
+                case DITypes.DITMRCNTR:
                     // A source Device or Tag always gets WriteAccess, while a destination Device
                     // or Tag below gets Description; the two switches differ only in that case.
                     _OperandFromStart.TCField = TCFields.WriteAccess;
                     break;
                 case DITypes.LocalStr:
-                    _OperandFromStart.DiType = DITypes.Tag;
+                    _OperandFromStart.DiType = DITypes.DITMRCNTR;
                     _OperandFromStart.TCField = TCFields.WriteAccess;
                     break;
                 case DITypes.LocalWstr:
-                    _OperandFromStart.DiType = DITypes.Tag;
+                    _OperandFromStart.DiType = DITypes.DITMRCNTR;
                     _OperandFromStart.TCField = TCFields.Description;
                     break;
                 case DITypes.TagStr:
@@ -346,15 +346,15 @@ namespace BusinessObjects
             switch (_OperandToStart.DiType)
             {
                 case DITypes.Device:
-                case DITypes.Tag:
+                case DITypes.DITMRCNTR:
                     _OperandToStart.TCField = TCFields.Description;
                     break;
                 case DITypes.LocalStr:
-                    _OperandToStart.DiType = DITypes.Tag;
+                    _OperandToStart.DiType = DITypes.DITMRCNTR;
                     _OperandToStart.TCField = TCFields.WriteAccess;
                     break;
                 case DITypes.LocalWstr:
-                    _OperandToStart.DiType = DITypes.Tag;
+                    _OperandToStart.DiType = DITypes.DITMRCNTR;
                     _OperandToStart.TCField = TCFields.Description;
                     break;
                 case DITypes.TagStr:
@@ -674,7 +674,7 @@ namespace BusinessObjects
                             throw new Exception("MoveExpression.GetToDITypeDataTable - invalid TndDISubType!");
                     }
                     break;
-                case DITypes.Tag:
+                case DITypes.DITMRCNTR:
                 case DITypes.LocalWstr:
                 case DITypes.LocalStr:
                     rows.Add(index++, DITypes.LocalStr, App.DINameLocalized[DITypes.LocalStr]);
@@ -743,7 +743,7 @@ namespace BusinessObjects
                             break;
                     }
                     break;
-                case DITypes.Tag:
+                case DITypes.DITMRCNTR:
                     switch (_OperandFromStart.DiSubType)
                     {
                         case DISubTypes.Short:

@@ -27,7 +27,7 @@ namespace BusinessObjects
         /// <returns></returns>
         protected override bool FinishCompile(int startIndex)
         {
-            // Only a missing destination sets this; the skipped FromBlock case counts as success.
+            // Only a missing destination sets this.
             bool errors = false;
             // ---------------------------------------
             // Hex, bin, PCODE items are recorded here
@@ -37,11 +37,7 @@ namespace BusinessObjects
             //       record the destination anchor, so there we override and call the base class (but don't record anything
             //       from the Block itself).
             //
-            if ((Type == BlockTypes.Enable) && (FlowChart.Type == ChartTypes.Flowchart) && (Col <= App.Product.MaxColIndex))
-            {
-                // Skipped!
-            }
-            else if (Connections[0].DestBlock != null)
+            if (Connections[0].DestBlock != null)
             {
                 // The destination is encoded as two bytes, row then column, each cast to byte, so
                 // a row or column above 255 loses its high bits.
@@ -61,8 +57,8 @@ namespace BusinessObjects
                 FlowChart.CompiledOutput.Add(0xAA);
                 errors = true;
             }
-            // The base class runs on every path, including the skipped and error paths, so its
-            // part of the output is always recorded after the destination bytes.
+            // The base class runs on every path, including the error path, so its part of the
+            // output is always recorded after the destination bytes.
             base.FinishCompile(startIndex);
             return !errors;
         }

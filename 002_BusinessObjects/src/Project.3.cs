@@ -428,6 +428,7 @@ namespace BusinessObjects
                     drv["SubType_ID"] = (int)DISubTypes.ds_INTEGER;
             }
 
+            LocalizeLogicalID(true);
             if (LIDCleanUpNeeded())
             {
                 System.Diagnostics.Debug.Assert(false, "Cleaning up Logical ID!");
@@ -440,7 +441,6 @@ namespace BusinessObjects
             _FirstSystemRegisterIndex = _DataItemViews[DITypes.DIREGISTER].Count;
             AddSystemFlags();
             AddSystemRegisters();
-            LocalizeLogicalID(true);
 
             ErrorList checkList = new ErrorList();
             // Validation runs after system items and localized IDs are in place, so it sees the
@@ -704,7 +704,7 @@ namespace BusinessObjects
                 replace = (string)dataItem["Logical_ID"];
                 // Each Logical_ID is expected to hold a '-' after its prefix; the text before the
                 // first '-' is the prefix that gets swapped.
-                old = replace.Substring(0, replace.IndexOf('-'));
+                old = replace.Substring(0, replace.LastIndexOf('-'));
                 // Need to look up invariant or localized prefix
                 DITypes diType;
                 int idx;

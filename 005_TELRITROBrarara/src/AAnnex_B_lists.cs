@@ -49,6 +49,13 @@ namespace TELRITRO.Brarara
             GrabHandle = false;
         }
 
+        /// <summary>A segment of the in-process line, which belongs to no connector yet (-1); it
+        /// gets its ConnectorID when the line becomes a connector.</summary>
+        public Segment(SegmentPoint newStart, SegmentPoint newEnd, LineTypes newType, Directions newDirection)
+            : this(newStart, newEnd, newType, newDirection, -1)
+        {
+        }
+
         public Segment DeepCopy()
         {
             // Only the two points are copied. Overlay and GrabHandle are not passed on, so the

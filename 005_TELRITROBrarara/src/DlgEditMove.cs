@@ -218,11 +218,11 @@ namespace TELRITRO.Brarara
 					break ;
 				}
 
-				case DITypes.ANALOG :
-				case DITypes.INPUT  :
-				case DITypes.OUTPUT :
-				case DITypes.System :
-				case DITypes.Local  :
+				case DITypes.DICURRENTDATE :
+				case DITypes.DICURRENTTIME :
+				case DITypes.DICURRENTDOW  :
+				case DITypes.DICURRENTDOM  :
+				case DITypes.DICURRENTDOY  :
 				{
 					diEntryFromStart.Enabled   = false ;
 					diEntryFromStart.Visible   = true  ;
@@ -678,11 +678,11 @@ namespace TELRITRO.Brarara
 				// These types take no range here, so the dialog goes straight to the destination
 				// and commits its first type. The null sender keeps that handler from moving
 				// focus, since focus is set on cboToType just after.
-				case DITypes.ANALOG :
-				case DITypes.INPUT  :
-				case DITypes.OUTPUT :
-				case DITypes.System :
-				case DITypes.Local  :
+				case DITypes.DICURRENTDATE :
+				case DITypes.DICURRENTTIME :
+				case DITypes.DICURRENTDOW  :
+				case DITypes.DICURRENTDOM  :
+				case DITypes.DICURRENTDOY  :
 				{
 					_Expression.ChangeSourceToOne ( ) ;
 					diEntryFromStart.LabelText = FlowChart_Resources.BlockText_DataItem ;
@@ -825,11 +825,11 @@ namespace TELRITRO.Brarara
 					}
 					break ;
 				}
-				case DITypes.ANALOG :
-				case DITypes.INPUT  :
-				case DITypes.OUTPUT :
-				case DITypes.System :
-				case DITypes.Local  :
+				case DITypes.DICURRENTDATE :
+				case DITypes.DICURRENTTIME :
+				case DITypes.DICURRENTDOW  :
+				case DITypes.DICURRENTDOM  :
+				case DITypes.DICURRENTDOY  :
 				case DITypes.Step  :
 				{
 					// A Step source must have a subtype; without one the entry is cleared and
@@ -1153,11 +1153,11 @@ namespace TELRITRO.Brarara
 			applicableSubType = _Expression.OperandFromStart.DiSubType ;
 			switch ( DataItem.RootType ( _Expression.OperandFromStart.DiType ) )
 			{
-				case DITypes.ANALOG :
-				case DITypes.INPUT  :
-				case DITypes.OUTPUT :
-				case DITypes.System :
-				case DITypes.Local  :
+				case DITypes.DICURRENTDATE :
+				case DITypes.DICURRENTTIME :
+				case DITypes.DICURRENTDOW  :
+				case DITypes.DICURRENTDOM  :
+				case DITypes.DICURRENTDOY  :
 				case DITypes.Timer  :
 				{
 					applicableSubType = _Expression.OperandFromStart.DiSubType ;

@@ -410,8 +410,8 @@ namespace TELRITRO.Brarara
             if (App.MonitorMode && _EasyTracConnectorStates != null && _EasyTracConnectorStates.Count != 0 && this._FCEConnectors.Count == this._EasyTracConnectorStates.Count)
             {
                 int ConnIndex = this._FCEConnectors.IndexOfKey(workingSegment.ConnectorID);
-                this._EasyTracCellSegments[workingSegment.CellSegmentID] = (EasyTracStates) Math.Max((int) _EasyTracCellSegments[workingSegment.CellSegmentID], (int)this._EasyTracConnectorStates[ConnIndex]);               
-                return _EasyTracCellSegments[workingSegment.CellSegmentID];
+                this._EasyTracCellSegments[(int)workingSegment.CellSegmentID] = (EasyTracStates) Math.Max((int) _EasyTracCellSegments[(int)workingSegment.CellSegmentID], (int)this._EasyTracConnectorStates[ConnIndex]);               
+                return _EasyTracCellSegments[(int)workingSegment.CellSegmentID];
             }
             else
             {

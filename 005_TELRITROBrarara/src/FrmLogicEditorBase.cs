@@ -187,7 +187,7 @@ namespace TELRITRO.Brarara
 
 		// Used in all three modes.
 		protected SegmentPoint _InProcessSegmentStart = null;
-		protected DoLoopInfo _InProcessDoLoop = null;
+		protected DoLoopInfo _InProcessDoLoop;
 		protected Directions _Direction;
 		protected List<Segment> _InProcessLine = null;
 		// Used in Editor and Viewer modes for rubbber banding straight lines.

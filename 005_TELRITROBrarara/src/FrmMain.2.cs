@@ -712,6 +712,8 @@ namespace TELRITRO.Brarara
                 }
 
                 _BlockToolStrip = tsBlocksFP;
+                // The monitor button takes its connect/disconnect images from the set of this style.
+                _MainToolBarImages = MainToolBarImageListFP;
                 // Image indexes 0 to 10 must follow the order of the images in both FP image
                 // lists.
                 tsddTestFP.Image = fpIconSet.Images[0];
@@ -734,6 +736,7 @@ namespace TELRITRO.Brarara
                 tsBlocksFP.Visible = false;
                 _BlockToolStrip = tsBlocksNano;
                 _NoteButton = tsbtnNote;
+                _MainToolBarImages = MainToolBarImageListNN;
                 // The resource manager restores each button's design-time text when labels are
                 // turned on.
                 var res = new System.ComponentModel.ComponentResourceManager(typeof(FrmMain));
