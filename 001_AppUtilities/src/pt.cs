@@ -31,6 +31,9 @@ namespace AppUtilities {
         Advanced = Project,
         UserPrefs = Project,
         WinPositions = Project,
-        ptUser = Project
+        ptUser = Project,
+        Sites = Project,
+        Colors = Project,
+        Settings = Project
     }
 }

@@ -323,7 +323,7 @@ namespace TELRITRO.Brarara
 
 				this._DrawingCache.BlockTextBrush.Color = this._DrawingCache.BlockText;
 
-				if ((destination == PaintDestination.Bitmap && App.Config_DisplayBlockNumbers)
+				if ((destination == PaintDestination.Screen && App.Config_DisplayBlockNumbers)
 					|| (destination == PaintDestination.Magnifier && App.Config_DisplayBlockNumbersInMagnifier))
 				{
 					switch (_drawCell.Block.GetType().Name)

@@ -9,6 +9,7 @@ using System.IO;
 
 using BusinessObjects;
 using AppUtilities;
+using PreferenceTypes = AppUtilities.pt;
 
 namespace TELRITRO.Brarara
 {

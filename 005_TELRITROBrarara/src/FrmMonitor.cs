@@ -8,6 +8,7 @@ using System.Windows.Forms;
 using System.Timers;
 
 using AppUtilities;
+using PreferencesTypes = AppUtilities.pt;
 using BusinessObjects;
 
 namespace TELRITRO.Brarara
