@@ -321,6 +321,8 @@ namespace BusinessObjects
                 byte[] blockDestinations = new byte[4];
                 if (!block.UnCompile(buffer, blockLength, blockDestinations))
                     return false;
+                // The block read its expression object; its text follows.
+                block.ExpressionToString();
                 // The destinations are the last 2 (or 4) bytes of the block, whatever the block
                 // itself read of its body.
                 int destinationCount = (block is TwoDestinationBlock) ? 4 : 2;

@@ -150,7 +150,7 @@ namespace BusinessObjects
                     compileBuffer[messageStartOffset + 1] = App.msb(msgLength);
                     // Appended only after the length is patched, so the CRC byte stays outside the
                     // length.
-                    compileBuffer.AddCRC(0);         // placeholder for CRC byte
+                    compileBuffer.AddCRC(messageStartOffset);
                     break;
                 default:
                     break;

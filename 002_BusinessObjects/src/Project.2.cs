@@ -450,13 +450,14 @@ namespace BusinessObjects
                     break;
             }
 
-            // For UMC800_v3, UMK33 and UMK38 no count is read here, so flowchartCount keeps
-            // whatever the header parse set, which is 0 for these schemas.
             compileBuffer.SeekSection(CompileBuffer.Sections.Flowcharts);
 
             switch (Cmplr.Schema)
             {
-                case Cmplr.MRC2GUID:
+                case Cmplr.MRC2GUID: // fall through
+                case Cmplr.UMC800_v3GUID: // fall through
+                case Cmplr.UMK33GUID: // fall through
+                case Cmplr.UMK38GUID:
                     // Two-byte little-endian flowchart count at the start of the section.
                     flowchartCount = compileBuffer.GetByte() + (compileBuffer.GetByte() << 8);
                     break;
@@ -762,6 +763,7 @@ namespace BusinessObjects
 
             // Setup the configuration object from dip switches of the current binary
             _Configuration.FromCompileBuffer(compileBuffer, Cmplr.Schema);
+            _Configuration.ModuleConfigList[ModuleTypes.BaseType].HardwareID = _Configuration.BaseID;
 
             // A new project has its I/O configuration rebuilt from the module hardware IDs found
             // in the image.
@@ -781,14 +783,14 @@ namespace BusinessObjects
                 _Configuration.AnalogIn = new DeviceConfig.AnalogConfig[App.Max_AnalogIns];
                 for (int i = 0; i < App.Max_AnalogIns; i++)
                 {
-                    // AnalogConfig is assigned through its array element, so it must be a value
-                    // type for this to work after the array is created.
+                    _Configuration.AnalogIn[i] = new DeviceConfig.AnalogConfig();
                     _Configuration.AnalogIn[i].Mode = DeviceConfig.AnalogModes.Current_4_20;
                 }
                 DeviceConfig.AnalogConfig[] analogOut = _Configuration.AnalogOut;
                 _Configuration.AnalogOut = new DeviceConfig.AnalogConfig[App.Max_AnalogOuts];
                 for (int i = 0; i < App.Max_AnalogOuts; i++)
                 {
+                    _Configuration.AnalogOut[i] = new DeviceConfig.AnalogConfig();
                     _Configuration.AnalogOut[i].Mode = DeviceConfig.AnalogModes.Current_4_20;
                 }
 

@@ -703,7 +703,7 @@ namespace BusinessObjects
                 }
                 replace = (string)dataItem["Logical_ID"];
                 // Each Logical_ID is expected to hold a '-' after its prefix; the text before the
-                // first '-' is the prefix that gets swapped.
+                // last '-' is the prefix that gets swapped (an invariant prefix may hold one, F-KEY).
                 old = replace.Substring(0, replace.LastIndexOf('-'));
                 // Need to look up invariant or localized prefix
                 DITypes diType;

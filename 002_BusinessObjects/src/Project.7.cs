@@ -441,12 +441,13 @@ namespace BusinessObjects
         }
 
         /// <summary>
-        /// Number of logic charts, kept by Load, AddFlowChart and RemoveFlowChart.
+        /// Number of logic charts (an upload adds them without AddFlowChart, and Load counts the
+        /// object charts' rows too, so the list is counted).
         /// </summary>
         [Browsable(false)]
         public int FlowChartCount
         {
-            get { return _FlowChartCount; }
+            get { return _FlowCharts.Count; }
         }
 
         /// <summary>
