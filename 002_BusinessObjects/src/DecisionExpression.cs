@@ -179,7 +179,6 @@ namespace BusinessObjects
 						_DecisionItems[x].Operand.TCField = TCFields.Enabled;
 						break;
 
-					case DITypes.DIHSC: // fall through
 					case DITypes.DIHSCACCUMLATOR: // fall through
 					case DITypes.DIHSCPRESET: // fall through
 					case DITypes.DIHSCDONE:

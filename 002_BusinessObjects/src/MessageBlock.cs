@@ -153,7 +153,7 @@ namespace BusinessObjects
             switch (uploadBuffer.GetByte())
             {
                 case Cmplr.DataTypeIntConstant:
-                    Expression.Operand.DiType = DITypes.IntConstant;
+                    Expression.Operand.DiType = DITypes.DI_Constant;
                     break;
                 case Cmplr.DataTypeMessage:
                     Expression.Operand.DiType = DITypes.MessageDataType;

@@ -782,7 +782,9 @@ namespace BusinessObjects
         /// </summary>
         public DataView DataItemView(DITypes type)
         {
-            return _DataItemViews[type];
+            DataView view;
+            return _DataItemViews.TryGetValue(type, out view) ? view
+                : new DataView(_ProjectDS.DataItem, "DataType_ID=" + (int)type, "Logical_ID", DataViewRowState.CurrentRows);
         }
 
         /// <summary>
