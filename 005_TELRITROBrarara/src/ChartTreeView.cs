@@ -60,6 +60,9 @@ namespace TELRITRO.Brarara
 				case WM_ERASEBKGND:
 					return;                    // don't progress this msg
 				case WM_PAINT:
+					// Mono draws the tree itself and has no user32 to paint through.
+					if (Environment.OSVersion.Platform == PlatformID.Unix)
+						break;
 					if (_Graphics == null)
 						OnResize(EventArgs.Empty);
 

@@ -477,7 +477,8 @@ namespace TELRITRO.Brarara
 
             _InProcessLine = new List<Segment>();
             _InProcessSegmentStart = new SegmentPoint();
-            _InProcessSegmentStart.Anchor = Anchors.BlockTop;
+            // No segment in progress, as every other reset of the in-process line sets it.
+            _InProcessSegmentStart.Anchor = Anchors.None;
             _InProcessMouseLine = new List<Segment>();
             _InProcessDoLoop = new DoLoopInfo(BlockAddress.None, BlockAddress.None);
 

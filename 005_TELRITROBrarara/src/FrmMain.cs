@@ -59,7 +59,8 @@ namespace TELRITRO.Brarara
             }
             else
             {
-                // Connect with the controller
+                // Connect with the controller, on the port the connection settings keep
+                App.Preferences[pt.User].Prefix = "User.Communications";
                 if (!_Project.ControllerCom.Connect(App.Preferences[pt.User].Item("Primary"),_Project.Configuration.ConnectionMethod))
                 {
                     // On any failure path the half-built project is disposed and the field nulled,
