@@ -18,7 +18,7 @@ namespace Brarara.Tests
             Assert.EndsWith(@"\LandaRel Solutions\Brarara\1.0", App.PreferencesPath);
             Assert.Equal("None", App.Preferences[pt.User].Item("User.LastProject"));
             Assert.Equal("ztart", App.ProjectFileExtention);
-            Assert.Equal("Label", App.ColumnNames[0]);
+            Assert.Equal("A", App.ColumnNames[0]);
 
             // The Move rules come sorted from the embedded resource, ready for BinarySearch.
             Assert.NotEmpty(App.BlockRules);

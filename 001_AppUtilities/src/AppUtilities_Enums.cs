@@ -304,7 +304,7 @@ namespace AppUtilities
 		DI_Micro = DIFLAG,					// Boolean Flag
 		diBooleanDI = DIAIN,				// Analog Input (compare kind DC)
 		DIFlag = DIFLAG,					// Boolean Flag
-		DIMEMBIT = DIFLAG,					// Boolean Flag
+		DIMEMBIT = DIREGISTER,				// Register (CompareBlock's register operand)
 		Flag = DIFLAG,						// Boolean Flag
 		LB = DIFLAG,						// Boolean Flag
 		Markers = DIFLAG,					// Boolean Flag
@@ -315,7 +315,7 @@ namespace AppUtilities
 		DIDISCRETEOUTPUT = DIOUTPUT,		// Boolean Output
 		DigitalHolding = DITCPRESET,			// TimerCounter Preset (DlgEditMath)
 		DigitalOut = DIOUTPUT,				// Boolean Output
-		DIGLOBALOUT = DIOUTPUT,				// Boolean Output
+		DIGLOBALOUT = DIMESSAGE,			// Message (CompareBlock's message operand)
 		diOutput = DIOUTPUT,				// Boolean Output
 		DO = DIOUTPUT,						// Boolean Output
 		Long = DIOUTPUT,					// Boolean Output
@@ -323,7 +323,7 @@ namespace AppUtilities
 		NVOutputs = DIOUTPUT,				// Boolean Output
 		OUTPUT = DIOUTPUT,					// Boolean Output
 		Output = DIOUTPUT,					// Boolean Output
-		HscBit = DICOUNTER,					// Counter
+		HscBit = DIREGISTER,				// Register (Control block: increment, decrement, reset)
 		N = DIREGISTER,						// Register (compare kind)
 		Numeric = DIFLAG,					// Boolean Flag (Move kind)
 		A = DICONSTANT,						// Constant (compare second operand kind)

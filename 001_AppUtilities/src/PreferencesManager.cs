@@ -250,7 +250,8 @@ namespace AppUtilities
 			}
 			get
 			{
-				return _Prefix.Replace( "/", "." );
+				// Without the leading "/" the setter puts in front, so the prefix read can be set again.
+				return _Prefix.TrimStart( '/' ).Replace( "/", "." );
 			}
 		}
 

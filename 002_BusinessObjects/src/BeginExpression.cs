@@ -97,7 +97,8 @@ namespace BusinessObjects
             foreach (ExpressionOperand parameter in _Parameters)
             {
                 string token = parameter.GetToken();
-                if (parameter.ParamType == ExpressionOperand.ParamTypes.None)
+                // A mapping type is asked for only where the Begin dialog offers one.
+                if (App.Config_ObjectMappingEnabled && parameter.ParamType == ExpressionOperand.ParamTypes.None)
                 {
                     _Errors.Add(string.Format("Parameter {0} has no mapping type.", parameter.Logical_ID));
                     valid = false;

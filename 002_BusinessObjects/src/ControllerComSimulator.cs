@@ -58,6 +58,8 @@ namespace BusinessObjects
             _ConnectedDevice = _DeviceType;
             _ConnectTickCount = Environment.TickCount;
             Refresh();
+            // The status starts as the simulator's (stopped), as a controller's is read on connect.
+            QueryStatus();
             return true;
         }
 

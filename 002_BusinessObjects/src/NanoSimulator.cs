@@ -20,7 +20,7 @@ namespace BusinessObjects
 		// Public items
         public enum ScanModes { Stopped, Running, Paused, SingleScan, SingleStep,
             // Other names callers use for the members above (same values).
-            Run = Running, smRunning = Running, smInactive = Stopped, smScanPause = Paused };
+            smRunning = Running, smInactive = Stopped, smScanPause = Paused };
 
 		// VB26 Direct Commed interface
 		// Constants
@@ -1620,7 +1620,7 @@ namespace BusinessObjects
 				case DITypes.DIINPUT:
 				case DITypes.DIOUTPUT:
 				case DITypes.DIFLAG:
-					diFormatVal = _DIList[di.Type].TestBit(di.LogicalIndex, BitFields.BitVal) ? "On  " : "Off ";
+					diFormatVal = _DIList[di.Type].TestBit(di.LogicalIndex, BitFields.ForceOrBitVal) ? "On  " : "Off ";
 					break;
 
 				case DITypes.DIANALOGIN:

@@ -632,14 +632,6 @@ namespace BusinessObjects
             // actions and conditions, xref tables are not saved.            
             _DAL[_XML].Save(_FilePath);
 
-            // On a failed write the method returns before system items, localized IDs and column
-            // events are restored, and before the changes flags are cleared.
-            if (_DAL[_XML].Errors)
-            {
-                _ErrorList.AddRange(_DAL[_XML].ErrorList);
-                return;
-            }
-
             foreach (DataRowView drv in _DataItemViews[DITypes.IR])
             {
                 if (Convert.ToInt64(drv["SubType_ID"]) == (int)DISubTypes.ds_STATUS)
@@ -654,6 +646,15 @@ namespace BusinessObjects
             // items are back.
             RegenerateXRef();
             DataItemColumnEventsEnable = true;
+
+            // On a failed write the system items, localized IDs and column events are back as
+            // before, but the changes flags stay set.
+            if (_DAL[_XML].Errors)
+            {
+                _ErrorList.AddRange(_DAL[_XML].ErrorList);
+                return;
+            }
+
             ProjectDS.AcceptChanges();
             _Mode = Modes.Normal;
 

@@ -315,6 +315,9 @@ namespace BusinessObjects
                     if (chart.ChangesMade) return ChangeTypes.Changes;
                 foreach (Message message in _Messages)
                     if (message.ChangesMade) return ChangeTypes.Changes;
+                // Data item edits (data item editor, offsets) live only in the data set until saved.
+                if (_ProjectDS.DataItem.GetChanges() != null)
+                    return ChangeTypes.Changes;
 
                 // Save and Load accept the data set's changes, so the original version of the
                 // Preferences column is what is in the file.
@@ -331,6 +334,7 @@ namespace BusinessObjects
                 {
                     _ConfigChangesMade = false;
                     _ProjectDS.Project.AcceptChanges();
+                    _ProjectDS.DataItem.AcceptChanges();
                 }
             }
         }

@@ -134,15 +134,15 @@ namespace BusinessObjects
         {
             //Create the 'Yes' connection
             this.Connections.Add(new Connection());
-            // The constructor fixes yes at index 0 on the left and no at index 1 on the right.
-            // Compile treats any other pairing as swapped.
+            // The constructor fixes yes at index 0 on the right side and no at index 1 at the
+            // bottom, the two exits the editor draws and connects.
             _Connections[0]._Type = ConnectionTypes.eYes;
-            _Connections[0]._SourceAnchor = Anchors.Left;
+            _Connections[0]._SourceAnchor = Anchors.BlockRightSide;
 
             //Create the 'No' connection
             this.Connections.Add(new Connection());
             _Connections[1]._Type = ConnectionTypes.eNo;
-            _Connections[1]._SourceAnchor = Anchors.Right;
+            _Connections[1]._SourceAnchor = Anchors.BottomCenter;
         }
         //Copy constructor
         public TwoDestinationBlock(BlockBase originalBlock) : base(originalBlock)

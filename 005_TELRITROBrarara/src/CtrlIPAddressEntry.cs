@@ -92,12 +92,12 @@ namespace TELRITRO.Brarara
         }
 
         /// <summary>
-        /// Only the Gateway type runs checks, and it treats this control's own value as the mask.
-        /// Every other type returns true.
+        /// Only the subnet mask type runs checks: this control's own value is the mask, and
+        /// testIPAddress the address it applies to. Every other type returns true.
         /// </summary>
         public bool ValidateAddress(uint testIPAddress)
         {
-            if (_AddressType == Type.Gateway)
+            if (_AddressType == Type.SubNetMask)
             {
                 uint SubNetMask = this.Address;
 
@@ -143,7 +143,7 @@ namespace TELRITRO.Brarara
                 // Cannot have 10.0
                 if ((testIPAddress & ~SubNetMask) == 0)
                 {
-                    MessageBox.Show(Nano_Resources.Configurator_ENetError_IPHostAllOnes);
+                    MessageBox.Show(Nano_Resources.Configurator_ENetError_IPHostAllZeros);
                     txtOctet0.Focus();
                     return false;
                 }
@@ -151,7 +151,7 @@ namespace TELRITRO.Brarara
                 // Cannot have 10.255
                 if ((testIPAddress & ~SubNetMask) == ~SubNetMask)
                 {
-                    MessageBox.Show(Nano_Resources.Configurator_ENetError_IPHostAllZeros);
+                    MessageBox.Show(Nano_Resources.Configurator_ENetError_IPHostAllOnes);
                     txtOctet0.Focus();
                     return false;
                 }

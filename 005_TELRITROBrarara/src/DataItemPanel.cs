@@ -245,7 +245,11 @@ namespace TELRITRO.Brarara
               dataGrid1.ReadOnly = true;
               }
 
+            // Mono's BindingSource clears the view's RowFilter when it takes the view (.NET keeps
+            // it), and the project shares that view, so the filter is given back through it.
+            string rowFilter = _Project.DataItemView(_Type).RowFilter;
             _BS = new BindingSource{DataSource = _Project.DataItemView(_Type)};
+            _BS.Filter = rowFilter;
             dataGrid1.DataSource = _BS;
             // Initial height is the bound row count plus two more rows, each at header height,
             // plus 2 px and a horizontal scrollbar. For example, 10 rows with a 23 px header and a
@@ -819,7 +823,8 @@ namespace TELRITRO.Brarara
             ColumnIndex++;
 
             //Final resize of the grid
-            dataGrid1.AutoSize = true;
+            // No AutoSize: the grid fills its parent (Dock), where .NET ignores AutoSize and Mono
+            // lays the grid out again on every paint.
             dataGrid1.Refresh();
             }
         }
@@ -1173,6 +1178,16 @@ namespace TELRITRO.Brarara
 
         private void DataItemGridCellFormatting(object sender, DataGridViewCellFormattingEventArgs e)
         {
+            // Mono's link cells do not take UseColumnTextForLinkValue from their column, so the
+            // cross reference column's text is given here, as .NET shows it.
+            DataGridViewLinkColumn linkCol = ((DataGridView) (Controls[0])).Columns[e.ColumnIndex] as DataGridViewLinkColumn;
+            if (linkCol != null)
+            {
+                e.Value = linkCol.Text;
+                e.FormattingApplied = true;
+                return;
+            }
+
             // Formatting is applied only to the points-to-log column. It shows the Attributes
             // bitfield as a single Boolean.
             if (((DataGridView) (Controls[0])).Columns[e.ColumnIndex].Name != @"Points_to_Log") return;

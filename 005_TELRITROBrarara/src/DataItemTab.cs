@@ -115,7 +115,11 @@ namespace TELRITRO.Brarara
 
             // The binding source is kept so that CheckGridValue can reach the current data row to
             // clear column errors.
+            // Mono's BindingSource clears the view's RowFilter when it takes the view (.NET keeps
+            // it), and the project shares that view, so the filter is given back through it.
+            string rowFilter = _project.DataItemView(_type).RowFilter;
             _bs = new BindingSource { DataSource = _project.DataItemView(_type) };
+            _bs.Filter = rowFilter;
             gridView.DataSource = _bs;
             // Width leaves room for the vertical scroll bar (GetSystemMetrics(2)) plus 2 pixels so
             // the grid does not overflow the host tab.
@@ -377,7 +381,8 @@ namespace TELRITRO.Brarara
             textBoxColumn.SortMode = DataGridViewColumnSortMode.NotSortable;
             i++;
 
-            gridView.AutoSize = true;
+            // No AutoSize: the grid fills its parent (Dock), where .NET ignores AutoSize and Mono
+            // lays the grid out again on every paint.
 
             gridView.Refresh();
         }
@@ -572,6 +577,16 @@ namespace TELRITRO.Brarara
 
         private void DataItemGridCellFormatting(object sender, DataGridViewCellFormattingEventArgs e)
         {
+            // Mono's link cells do not take UseColumnTextForLinkValue from their column, so the
+            // cross reference column's text is given here, as .NET shows it.
+            var linkColumn = ((DataGridView)Controls[0]).Columns[e.ColumnIndex] as DataGridViewLinkColumn;
+            if (linkColumn != null)
+            {
+                e.Value = linkColumn.Text;
+                e.FormattingApplied = true;
+                return;
+            }
+
             //ptl
             if (((DataGridView)Controls[0]).Columns[e.ColumnIndex].Name != "Points_to_Log") return;
             var dv = _project.DataItemView(_type);

@@ -119,12 +119,14 @@ namespace TELRITRO.Brarara
             }
 
 
+            // The block's parameters are brought up to date with the chart's data items first,
+            // so the grid shows the items the chart uses now.
+            ((BeginBlock)_Block).UpdateExpression();
+
             // Load parses the block's current text into the working copy. Invalid text stops
             // loading with an exception, because the grid cannot be filled.
             if (!_Expression.StringToExpression(_Block.ExpressionStr))
                 throw new System.Exception("DlgEditBegin.EditDialogLoad: Invalid Begin Expression String Encountered!");
-
-            ((BeginBlock)_Block).UpdateExpression();
 
             if (string.IsNullOrEmpty(_Block.ExpressionStr))
             {

@@ -82,10 +82,12 @@ namespace TELRITRO.Brarara
 
                 DataItemOffsetObject.OffsetItem offsetItem = _DataItemOffsets.OffsetItems[type];
 
-                // Only types that have at least one item get a row.
+                // Every type gets a row, so row i stays _TypeList[i] for the validation handlers;
+                // only types that have at least one item show theirs.
+                dgvOffsetGrid.Rows.Add();
+                dgvOffsetGrid.Rows[i].Visible = _Project.DataItemView(type).Count > 0;
                 if (_Project.DataItemView(type).Count > 0)
                 {
-                    dgvOffsetGrid.Rows.Add();
                     dgvOffsetGrid.Rows[i].HeaderCell.Value = App.DINameLocalized[type];
                     dgvOffsetGrid[(int)GridCols.Start, i].Value = DataItem.MakeLogicalID(type, offsetItem.FirstItemIndex);
                     dgvOffsetGrid[(int)GridCols.End, i].Value = DataItem.MakeLogicalID(type, offsetItem.LastItemIndex);

@@ -16,6 +16,9 @@ namespace TELRITRO.Brarara
         private FrmMain _Host;
         private Project _Project;
         private bool _TabMode;
+        // The panels in display order. Mono disposes an MDI child's controls before FormClosed,
+        // where their states are saved.
+        private readonly System.Collections.Generic.List<DataItemPanel> _Panels = new System.Collections.Generic.List<DataItemPanel>();
 
         public ImageList PanelStateImageList
         {
@@ -87,6 +90,7 @@ namespace TELRITRO.Brarara
                         // DataItemsPanel.Controls and the index passed for relayout.
                         DataItemsPanel.Controls.Add(new DataItemPanel(DataItemsPanel, _Host, _Project, found, itemType, this.DataItemsPanelLayout));
                         DataItemPanel dip = (DataItemPanel)DataItemsPanel.Controls[found];
+                        _Panels.Add(dip);
                         dip.Name = @"DataItemPanel" + found.ToString();
                         dip.Location = new System.Drawing.Point(0, top);
                         // Panels are stacked with a 2 pixel gap, e.g. heights 100 and 50 give tops
@@ -239,7 +243,7 @@ namespace TELRITRO.Brarara
                     // differs from the stored value.
                     for (int i = 0; i < _DataItemCount; i++)
                     {
-                        switch (((DataItemPanel)Controls[0].Controls[i]).State)
+                        switch (_Panels[i].State)
                         {
                             case DataItemPanel.DataItemPanelStates.Collapsed:
                                 newState.Append(@"Collapsed;");

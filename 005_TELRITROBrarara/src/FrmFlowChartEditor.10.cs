@@ -284,11 +284,10 @@ namespace TELRITRO.Brarara
 		{
 			ResetDrawMode();
 
-			// The project allows at most 20 flowcharts. Once that count is reached, nothing is
-			// created.
-			if (_Project.FlowChartCount >= 20)
+			// Once the product's flowchart limit is reached, nothing is created.
+			if (_Project.FlowChartCount >= App.Product.MaxNumberFlowcharts)
 			{
-				MessageBox.Show(Nano_Resources.Error_FlowChartCountExceeded,
+				MessageBox.Show(string.Format(Nano_Resources.Error_FlowChartCountExceeded, App.Product.MaxNumberFlowcharts),
 								  Nano_Resources.MsgBox_Brarara,
 								  MessageBoxButtons.OK,
 								  MessageBoxIcon.Error);

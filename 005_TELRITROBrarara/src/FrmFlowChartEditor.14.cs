@@ -222,7 +222,7 @@ namespace TELRITRO.Brarara
 						break;
 
 					// *	Rectangle
-					case BlockTypes.Freeze:
+					case BlockTypes.Wait:
 						if (this._Draw.DiamondShapeWaitBlock)
 						{
 							this._Draw.DiamondBlock_OneDestination(g, this._Cells, _drawCell, this._Selection, _selectedSegment, _useSelectionOutline);

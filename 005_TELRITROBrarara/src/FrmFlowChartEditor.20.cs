@@ -505,7 +505,7 @@ namespace TELRITRO.Brarara
                         {
                             IPL_AutoRoute(new FlowChartPoint(SourceLocation,
                                 SourceConnection.SourceAnchor),
-                                new FlowChartPoint(SourceConnection.DestBlock.Address, Anchors.BlockLeftSide),
+                                new FlowChartPoint(SourceConnection.DestBlock.Address, Anchors.BlockTop),
                                 false, false, true, false);
                             SourceConnection.Routed = true;
                         }
@@ -575,7 +575,7 @@ namespace TELRITRO.Brarara
 
                         IPL_AutoRoute(new FlowChartPoint(SourceLocation,
                             SourceConnection.SourceAnchor),
-                            new FlowChartPoint(SourceConnection.DestBlock.Address, Anchors.BlockLeftSide), 
+                            new FlowChartPoint(SourceConnection.DestBlock.Address, Anchors.BlockTop), 
                             false, false, true, false);
                         SourceConnection.Routed = true;
                     }

@@ -496,13 +496,13 @@ namespace TELRITRO.Brarara
 						c = c.RootCell;
 					}
 
-					Anchors newHotZone = Anchors.Center;
+					Anchors newHotZone = Anchors.None;
 
 					if (c.Block is NoDestinationBlock)
 					{
 						if (c.Block.Type.Equals(BlockTypes.RungEnd))
 						{
-							if (!_InProcessSegmentStart.Anchor.Equals(Anchors.Center))
+							if (!_InProcessSegmentStart.Anchor.Equals(Anchors.None))
 							{
 								if (_Mouse.Anchor.Equals(Anchors.BlockTop))
 									newHotZone = _Mouse.Anchor;
@@ -514,10 +514,10 @@ namespace TELRITRO.Brarara
 						// With no connector in progress only an unconnected source anchor lights
 						// up (its destination anchor is still Center); with one in progress only
 						// incoming anchors do.
-						if (_InProcessSegmentStart.Anchor.Equals(Anchors.Center))
+						if (_InProcessSegmentStart.Anchor.Equals(Anchors.None))
 						{
 							if (_Mouse.Anchor.Equals(Anchors.BottomCenter)
-								&& c.Block.Connections.Find(Connections.OutConnection).DestAnchor.Equals(Anchors.Center))
+								&& c.Block.Connections.Find(Connections.OutConnection).DestAnchor.Equals(Anchors.None))
 							{
 								newHotZone = _Mouse.Anchor;
 							}
@@ -535,22 +535,22 @@ namespace TELRITRO.Brarara
 					}
 					else if (c.Block is TwoDestinationBlock)
 					{
-						if (_InProcessSegmentStart.Anchor.Equals(Anchors.Center))
+						if (_InProcessSegmentStart.Anchor.Equals(Anchors.None))
 						{
 							if (_Mouse.Anchor.Equals(Anchors.BlockRightSide)
-								&& c.Block.Connections.Find(Connections.RightSideAnchor_Source).DestAnchor.Equals(Anchors.Center))
+								&& c.Block.Connections.Find(Connections.RightSideAnchor_Source).DestAnchor.Equals(Anchors.None))
 							{
 								newHotZone = _Mouse.Anchor;
 							}
 
 							if (_Mouse.Anchor.Equals(Anchors.BlockRightBottomSide)
-								&& c.Block.Connections.Find(Connections.RightSideAnchor_Source).DestAnchor.Equals(Anchors.Center))
+								&& c.Block.Connections.Find(Connections.RightSideAnchor_Source).DestAnchor.Equals(Anchors.None))
 							{
 								newHotZone = _Mouse.Anchor;
 							}
 
 							if (_Mouse.Anchor.Equals(Anchors.BottomCenter)
-								&& c.Block.Connections.Find(Connections.BottomAnchor_Source).DestAnchor.Equals(Anchors.Center))
+								&& c.Block.Connections.Find(Connections.BottomAnchor_Source).DestAnchor.Equals(Anchors.None))
 							{
 								newHotZone = _Mouse.Anchor;
 							}

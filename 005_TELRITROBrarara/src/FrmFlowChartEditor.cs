@@ -315,7 +315,8 @@ namespace TELRITRO.Brarara
                             FlowChart_Resources.MsgBox_ActionIncomplete, MessageBoxButtons.OK, MessageBoxIcon.Warning);
 
             _InProcessSegmentStart = new SegmentPoint();
-            _InProcessSegmentStart.Anchor = Anchors.BlockTop;
+            // No segment in progress, as every other reset of the in-process line sets it.
+            _InProcessSegmentStart.Anchor = Anchors.None;
             _InProcessLine = new List<Segment>();
             _GridMode = GridModes.Drawing;
             _CursorType = CursorTypes.Default;

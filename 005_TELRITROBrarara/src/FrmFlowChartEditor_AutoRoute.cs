@@ -20,9 +20,10 @@ namespace TELRITRO.Brarara
 									"BestPath: Requested {0} from {1}{2} @ {3} --> ".FormatString(direction, AppUtilities.App.ColumnNames[startPoint.Address.Col], (startPoint.Address.Row + AppUtilities.App.FirstRow), startPoint.Anchor) +
 									"{0}{1} @ {2}".FormatString(AppUtilities.App.ColumnNames[finalPoint.Address.Col], (finalPoint.Address.Row + AppUtilities.App.FirstRow),finalPoint.Anchor));
 
-			// Starting anchors Right and Bottom always get a fixed one-hop route to the right,
-			// with no search.
-			if ( startPoint.Anchor == Anchors.Right )
+			// A start on a block's right-side exit or its bottom exit always gets a fixed one-hop
+			// route to the right, with no search; the right-side exit's hop ends on the cell's
+			// right anchor, as IPL_Start draws it.
+			if ( startPoint.Anchor == Anchors.BlockRightSide )
 			{
 				return new BestPath{End=new FlowChartPoint(startPoint.Address, Anchors.Right), Route=new RouteList(Directions.Right)};
 			}

@@ -617,7 +617,7 @@ namespace TELRITRO.Brarara
                 // "D:\w\pump.prj" becomes "C:\TELRITRO_to_Verilog\pump.Download.Bin".
                 // LastIndexOf('.') returning -1 would throw.
                 string fileName = _Project.FileName.Substring(0, _Project.FileName.LastIndexOf('.'));
-                fileName = fileName.Substring(fileName.LastIndexOf("\\") + 1);
+                fileName = fileName.Substring(fileName.LastIndexOf(System.IO.Path.DirectorySeparatorChar) + 1);
                 fileName = @"C:\TELRITRO_to_Verilog\" + fileName;
 
                 _Project.CompileBuffer.WriteToLogFile(fileName + ".Download.Bin");
@@ -938,6 +938,7 @@ namespace TELRITRO.Brarara
                 _Project.Simulator.StateChangeEvent += OnSimulatorStateChange;
                 OnConnectionStateChange(new NanoConnectEventArgs(true));
                 StartMonitor();
+                UpdateControllerUIStatus();
             }
             else
             {
@@ -955,12 +956,12 @@ namespace TELRITRO.Brarara
         {
             System.Diagnostics.Debug.WriteLine("FrmMain.OnSimulatorStateChange to " + e.Message);
 
-            // Run is enabled while the scan mode is Run, and Stop in every other mode, so exactly
-            // one of the pair is enabled at any time.
-            mnuRun.Enabled = (_Project.Simulator.ScanMode == NanoSimulator.ScanModes.Run);
-            btnRun.Enabled = (_Project.Simulator.ScanMode == NanoSimulator.ScanModes.Run);
-            mnuStop.Enabled = (_Project.Simulator.ScanMode != NanoSimulator.ScanModes.Run);
-            btnStop.Enabled = (_Project.Simulator.ScanMode != NanoSimulator.ScanModes.Run);
+            // Run is enabled while the simulator is stopped, and Stop in every other mode, so
+            // exactly one of the pair is enabled at any time.
+            mnuRun.Enabled = (_Project.Simulator.ScanMode == NanoSimulator.ScanModes.Stopped);
+            btnRun.Enabled = (_Project.Simulator.ScanMode == NanoSimulator.ScanModes.Stopped);
+            mnuStop.Enabled = (_Project.Simulator.ScanMode != NanoSimulator.ScanModes.Stopped);
+            btnStop.Enabled = (_Project.Simulator.ScanMode != NanoSimulator.ScanModes.Stopped);
         }
         #endregion Simulator
 

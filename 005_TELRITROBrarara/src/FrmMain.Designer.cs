@@ -58,7 +58,7 @@ namespace TELRITRO.Brarara {
             }
 
             if (!OpenProject(tsMenuItem.Text)) {
-                _ProjectMRU.RemoveAt(0);
+                _ProjectMRU.RemoveAt(i);
                 FrmMain_Startup();
             }
         }

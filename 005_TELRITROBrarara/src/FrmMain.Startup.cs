@@ -24,6 +24,8 @@ namespace TELRITRO.Brarara
             // period, and the monitor's block trace polls with this period (its timer refuses zero).
             App.Config_EasyTracUpdateInterval = 500;
             App.Config_SimulatorScanInterval = 20;
+            // The connection wizard offers its Utilities (firmware update, clear project).
+            App.Config_BootLoadModeEnabled = true;
 
             // The block each tool bar button drops, read back by the tool bar handlers.
             tsbtnCompare.Tag = BlockTypes.Compare;
@@ -154,7 +156,26 @@ namespace TELRITRO.Brarara
                     break;
 
                 case StartupActions.ConnectToNano:
-                    if (!UploadProject())
+                    // The connection wizard finds the controller and offers what its state allows:
+                    // upload the project it holds, or start a new project (to download) when it
+                    // holds none.
+                    DlgNanoConnectionManager.Actions wizardAction = DlgNanoConnectionManager.Actions.Nothing;
+                    using (DlgNanoConnectionManager wizard = new DlgNanoConnectionManager())
+                    {
+                        wizard.Setup(this, null);
+                        wizard.ShowDialog(this);
+                        if (wizard.Results == DialogResult.OK)
+                            wizardAction = wizard.Action;
+                    }
+
+                    if (wizardAction == DlgNanoConnectionManager.Actions.UploadProject)
+                    {
+                        if (!UploadProject())
+                            FrmMain_Startup();
+                    }
+                    else if (wizardAction == DlgNanoConnectionManager.Actions.NewProject)
+                        mnuFileNew_Click(null, null);
+                    else
                         FrmMain_Startup();
                     break;
 

@@ -98,6 +98,7 @@ namespace TELRITRO.Brarara
 		public FrmMonitor()
 		{
 			InitializeComponent();
+			_gridContextMenu.Opening += GridContextMenuOpening;
 
 			_switchGrid = (int)GridSwitchs.None;
 			_closing = false;
@@ -135,8 +136,10 @@ namespace TELRITRO.Brarara
 			// tabControlMain.SelectedIndex.
 			_bs = new BindingSource[5];
 
+			// Each bound to its table from the start: Mono's grid maps its columns to the list's
+			// fields only when the columns are added (Load), not when a data source comes later.
 			for (int iii = 0; iii < 5; iii++)
-				_bs[iii] = new BindingSource();
+				_bs[iii] = new BindingSource(_project.DebugDS.Tables[iii].DefaultView, null);
 
 			if (_simulatorEnabled)
 			{
@@ -347,7 +350,8 @@ namespace TELRITRO.Brarara
 			dataGridTargetGrid.CellMouseDown += DebugGridCellMouseDown;
 			dataGridTargetGrid.DataError += DebugGridDataError;
 			dataGridTargetGrid.CellContentClick += DebugGridCellContentClick;
-			dataGridTargetGrid.CellContextMenuStripNeeded += DebugGridCellContextMenuStripNeeded;
+			// The grid's own menu, filled as it opens (Mono never asks a cell for its menu).
+			dataGridTargetGrid.ContextMenuStrip = _gridContextMenu;
 
 			// The grid's own scroll bars are child controls; hooking them is what drives
 			// IsScrolling.
@@ -424,7 +428,8 @@ namespace TELRITRO.Brarara
 			xrefColumn.UseColumnTextForLinkValue = true;
 			xrefColumn.DisplayIndex = 5;
 
-			dataGridTargetGrid.AutoSize = true;
+			// The grid fills its tab (docked), so it is not auto-sized: Mono's grid, auto-sized in
+			// a narrow tab (beside the simulator panel), lays out and repaints without end.
 
 		}
 
@@ -513,11 +518,11 @@ namespace TELRITRO.Brarara
 			}
 		}
 
-		private void DebugGridCellContextMenuStripNeeded(object sender, DataGridViewCellContextMenuStripNeededEventArgs e)
+		private void GridContextMenuOpening(object sender, System.ComponentModel.CancelEventArgs e)
 		{
 			LoadGridContextMenu();
-			// A null strip suppresses the menu when the type offers no commands.
-			e.ContextMenuStrip = _gridContextMenu.Items.Count > 0 ? _gridContextMenu : null;
+			// No menu when the type offers no commands.
+			e.Cancel = _gridContextMenu.Items.Count == 0;
 		}
 
 		private void LoadGridContextMenu()

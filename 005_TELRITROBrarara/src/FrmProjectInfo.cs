@@ -105,9 +105,9 @@ namespace TELRITRO.Brarara
             dgvXRef.Columns.Add(new DataGridViewTextBoxColumn());
             column = (DataGridViewTextBoxColumn)dgvXRef.Columns[xrefRow++];
             column.HeaderText = string.Empty;
-            // The hidden zero-width columns carry database IDs that the double-click handler uses
-            // for navigation.
-            column.Width = 0; column.Visible = false;
+            // The hidden columns carry database IDs that the double-click handler uses for
+            // navigation. Their width is the minimum, which .NET puts for 0 and Mono insists on.
+            column.Width = column.MinimumWidth; column.Visible = false;
             column.DisplayIndex = 0;
             column.ReadOnly = true;
             column.ValueType = typeof(Int64);
@@ -115,7 +115,7 @@ namespace TELRITRO.Brarara
             dgvXRef.Columns.Add(new DataGridViewTextBoxColumn());
             column = (DataGridViewTextBoxColumn)dgvXRef.Columns[xrefRow++];
             column.HeaderText = string.Empty;
-            column.Width = 0; column.Visible = false;
+            column.Width = column.MinimumWidth; column.Visible = false;
             column.DisplayIndex = 1;
             column.ReadOnly = true;
             column.ValueType = typeof(Int64);
@@ -123,7 +123,7 @@ namespace TELRITRO.Brarara
             dgvXRef.Columns.Add(new DataGridViewTextBoxColumn());
             column = (DataGridViewTextBoxColumn)dgvXRef.Columns[xrefRow++];
             column.HeaderText = string.Empty;
-            column.Width = 0; column.Visible = false;
+            column.Width = column.MinimumWidth; column.Visible = false;
             column.DisplayIndex = 2;
             column.ReadOnly = true;
             column.ValueType = typeof(Int64);
@@ -785,7 +785,9 @@ namespace TELRITRO.Brarara
             this.dgvMessages.RowTemplate.Height = 20;
             this.dgvMessages.SelectionMode = System.Windows.Forms.DataGridViewSelectionMode.FullRowSelect;
             this.dgvMessages.CellMouseDown += new System.Windows.Forms.DataGridViewCellMouseEventHandler(this.dgvOutputMessages_CellMouseDown);
-            this.dgvMessages.CellContentDoubleClick += new System.Windows.Forms.DataGridViewCellEventHandler(this.dgvOutputMessages_CellContentDoubleClick);
+            // CellDoubleClick, as Mono raises no CellContentDoubleClick; the handler reads only the
+            // current row.
+            this.dgvMessages.CellDoubleClick += new System.Windows.Forms.DataGridViewCellEventHandler(this.dgvOutputMessages_CellContentDoubleClick);
             this.dgvMessages.RowsAdded += new System.Windows.Forms.DataGridViewRowsAddedEventHandler(this.dgvOutputMessages_RowsAdded);
             // 
             // mnuMessageGoTo

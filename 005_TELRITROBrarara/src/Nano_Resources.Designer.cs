@@ -321,7 +321,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to The first octet of the IP number cannot be 127.
+        ///   Looks up a localized string similar to The first octet of the IP number cannot be {0}.
         /// </summary>
         internal static string Configurator_ENetError_InvalidFirstOctet {
             get {
@@ -330,7 +330,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Octets must have a value between 0 and 255.
+        ///   Looks up a localized string similar to Octets must have a value between 0 and 255: {0}.
         /// </summary>
         internal static string Configurator_ENetError_InvalidOctet {
             get {
@@ -2953,7 +2953,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Max Flowchart count is already exceeded..
+        ///   Looks up a localized string similar to Max Flowchart count ({0}) is already exceeded..
         /// </summary>
         internal static string Error_FlowChartCountExceeded {
             get {
@@ -2962,7 +2962,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Max Block count is already exceeded.
+        ///   Looks up a localized string similar to Max Block count ({0}) is already exceeded.
         ///Try enabling more controlblocks, die blocks, or wait..
         /// </summary>
         internal static string Error_ProjectBlockCountExceeded {
@@ -3314,7 +3314,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Brarara-LX.
+        ///   Looks up a localized string similar to Brarara-LX - {0}.
         /// </summary>
         internal static string Main_Title {
             get {
@@ -4416,7 +4416,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Preference reset error, Insane state..
+        ///   Looks up a localized string similar to Preference reset error, Insane state. Copying {0} to {1}: {2}.
         /// </summary>
         internal static string Preferences_ResetPreferencesCopyError {
             get {
@@ -4506,7 +4506,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to File %1 not found..
+        ///   Looks up a localized string similar to File {0} not found..
         /// </summary>
         internal static string Project_FileNotFoundError {
             get {
@@ -4911,7 +4911,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Brarara-LX has detected that adding flowcharts %1 has invalid DI or undefined subtypes. This may cause process control or operational problems. Please verify that your project has no conflicts and re-download.
+        ///   Looks up a localized string similar to Brarara-LX has detected that adding flowcharts ({0}) from {1} has invalid DI or undefined subtypes. This may cause process control or operational problems. Please verify that your project has no conflicts and re-download.
         ///.
         /// </summary>
         internal static string Utility_AddFlowcharts_DIConflict {

@@ -64,6 +64,8 @@ namespace TELRITRO.Brarara
             _Project = project;
             _NanoSimulator = _Project.Simulator;
             _IOExchange = _NanoSimulator.IOExchange;
+            // Detached again in SimulatorUI_Exit.
+            _NanoSimulator.StateChangeEvent += new NanoSimulator.StateChangeEventHandler(OnSimulatorStateChange);
 
             _NanoLCBase = new SimulatorUI_NanoLC(_Host, 
                                                  _Parent, 

@@ -19,10 +19,10 @@
 // switch mode.
 //
 // What it models:
-// - Starts stopped, unlocked, password 0, no project; revision: base firmware 2.5, no display,
-//   schemas 10 to 13.
-// - Run needs a project. Download and clear are refused while locked, and stop the device. A
-//   lock change needs the current password as its first code.
+// - Starts stopped, unlocked, password 0, no project; base unit 9800000 (nano10); revision: base
+//   firmware 2.5, no display, schemas 10 to 13.
+// - Run needs a project. Download and clear are refused while locked, and stop the device.
+//   Unlocking needs the current password as its first code; locking does not.
 // - Upload returns exactly the bytes downloaded. Download is checked against the announced size
 //   and CompileBuffer.CRC32 (which for schemas 11 and 12 leaves out the trailing 16-byte MD5).
 //   The hash is that trailing MD5 for schemas 11 and 12, otherwise MD5 of the image zero-padded
@@ -80,6 +80,9 @@ namespace NanoDevice
         private const byte BadCrc = 0x0C, BadCommand = 0x20, DataSize = 0x21, AccessDenied = 0x22, BadSchema = 0x23, UnableToSwitch = 0x24;
         private const byte SchemaMin = 10, SchemaMax = 13;
         private const byte Running = 0, Stopped = 2, LocalDebug = 3, Bootloader = 5;
+        // The base unit this stand-in is (the configuration's base ID): the hardware catalogue's
+        // first base (nano10). Its base board's hardware ID, in the module list, is 1.
+        private const int BaseId = 9800000;
 
         private class Item
         {
@@ -196,7 +199,8 @@ namespace NanoDevice
                         reply.Add(12);                      // schema 12, empty GUID and name
                         reply.AddRange(new byte[49]);
                         reply.AddRange(new byte[] { 106, 0 });
-                        reply.AddRange(new byte[106]);
+                        Add32(reply, BaseId);               // config record: this base, the rest 0
+                        reply.AddRange(new byte[102]);
                     }
                     reply.AddRange(new byte[] { 1, 0 });   // one module: the base, hardware ID 1
                     Add32(reply, 1);
@@ -210,8 +214,8 @@ namespace NanoDevice
                         return Fail(reply, AccessDenied);
                     _Password = U16(p, 0);
                     return Ok;
-                case 0x87: // SetLockMode: code1, code2, mode (0 lock, 1 unlock)
-                    if (U16(p, 0) != _Password)
+                case 0x87: // SetLockMode: code1, code2, mode (0 lock, 1 unlock); unlocking takes the password
+                    if (p[4] != 0 && U16(p, 0) != _Password)
                         return Fail(reply, AccessDenied);
                     _Locked = p[4] == 0;
                     return Ok;
