@@ -29,10 +29,8 @@ namespace BusinessObjects
         private const int MaxRecordData = 250;
         private const int DefaultTcpPort = 10001;
 
-        /// <summary>
-        /// A free EasyTrac slot holds this execution order (UI.EasyTracChart.Off).
-        /// </summary>
-        private const int NoChart = -1;
+        // A free EasyTrac slot holds this execution order, as ControllerComBase.ClearEasyTracStatus sets it.
+        private const int NoChart = (int)UI.EasyTracChart.Off;
 
         // NAK error bytes sent by the controller.
         private const byte NakRemoteCRC = 0x0C;

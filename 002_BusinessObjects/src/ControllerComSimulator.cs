@@ -16,10 +16,8 @@ namespace BusinessObjects
     /// </summary>
     public class ControllerComSimulator : ControllerComBase
     {
-        /// <summary>
-        /// A free EasyTrac slot holds this execution order (UI.EasyTracChart.Off).
-        /// </summary>
-        private const int NoChart = -1;
+        // A free EasyTrac slot holds this execution order, as ControllerComBase.ClearEasyTracStatus sets it.
+        private const int NoChart = (int)UI.EasyTracChart.Off;
 
         private readonly Project _Project;
 
