@@ -606,6 +606,7 @@ namespace AppUtilities
 		Undefined = Unconfigured,
 		UNSPECIFIED = Unconfigured,
 		User = Unconfigured,
+		Normal = Unconfigured,		// new registers and timers: no subtype chosen yet
 		BINARY = None,
 		BooleanUnused = None,
 		Default = None,
@@ -615,7 +616,6 @@ namespace AppUtilities
 		Input = None,
 		LogicalBoolean = None,
 		NONE = None,
-		Normal = None,
 		OnOff = None,
 		Unspecified = None,
 		CompileTimeConstantEntry = Integer,

@@ -450,7 +450,6 @@ namespace BusinessObjects
             switch (type)
             {
                 case DITypes.Bit:
-                case DITypes.Timer:
                 case DITypes.Register:
                     // Empty text counts as OFF. OFF and ON match the localized resource text
                     // without regard to case, and anything else throws.
@@ -546,8 +545,8 @@ namespace BusinessObjects
         {
             DateTime dayTime;
 
-            // change type if it is a preset
-            if (type == DITypes.Register & preset) type = DITypes.PublicConstUint;
+            // change type if it is a preset, or a register whose subtype gives it a value (as above)
+            if (type == DITypes.Register && (preset || subType != DISubTypes.None)) type = DITypes.PublicConstUint;
 
             switch (type)
             {
@@ -557,13 +556,13 @@ namespace BusinessObjects
                     return value.ToString();
 
                 case DITypes.Bit:
-                case DITypes.Timer:
                 case DITypes.Register:
                     return value == 0 ? Project_Resources.DataItem_BitText_OFF : Project_Resources.DataItem_BitText_ON;
 
                 case DITypes.PublicConstUint:
                 case DITypes.DIFIXEDINTEGER:
                 case DITypes.PublicConstBit:
+                case DITypes.Timer:
                     switch (subType)
                     {
                         case DISubTypes.Register:

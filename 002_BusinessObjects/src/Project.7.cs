@@ -811,6 +811,23 @@ namespace BusinessObjects
         /// <returns>DataItem, or null.</returns>
         public DataItem GetDataItem(DITypes diType, int logicalIndex)
         {
+            // A field of a timer/counter or HSC (an operand's token keeps the field's type) is
+            // found on its timer/counter or HSC.
+            switch (diType)
+            {
+                case DITypes.DITCENABLE:
+                case DITypes.DITCDONE:
+                case DITypes.DITCPRESET:
+                case DITypes.DITCACCUMLATOR:
+                    diType = DITypes.DITMRCNTR;
+                    break;
+                case DITypes.DIHSCENABLE:
+                case DITypes.DIHSCDONE:
+                case DITypes.DIHSCPRESET:
+                case DITypes.DIHSCACCUMLATOR:
+                    diType = DITypes.DIHSC;
+                    break;
+            }
             return GetDataItem(DataItem.MakeLogicalID(diType, logicalIndex));
         }
 

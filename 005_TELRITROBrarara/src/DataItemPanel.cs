@@ -227,7 +227,7 @@ namespace TELRITRO.Brarara
 
             //Attach event handler
             dataGrid1.CellEnter += DataItemGridCellEnter;
-            dataGrid1.CellValidated += DataItemGridCellValidated;
+            dataGrid1.CellEndEdit += DataItemGridCellValidated;
             dataGrid1.CellContentClick += DataItemGridCellContentClicked;
             dataGrid1.DataError += DataItemGridDataError;
             dataGrid1.RowsAdded += DataItemGridRowsAdded;
@@ -961,6 +961,10 @@ namespace TELRITRO.Brarara
         private void CheckGridValue(DataGridView grid)
         {
             string ErrorValue = grid.CurrentCell.ErrorText;
+            // Mono gives a bound cell none of its row's column error, so that is read from the row.
+            string column = grid.CurrentCell.OwningColumn.DataPropertyName;
+            if (ErrorValue.Length == 0 && column.Length > 0)
+                ErrorValue = ((DataRowView) grid.CurrentRow.DataBoundItem).Row.GetColumnError(column);
 
             if (_ErrorShowed)
             {
@@ -1062,6 +1066,15 @@ namespace TELRITRO.Brarara
             DataGridView grid = (DataGridView) sender;
 
             if (_Host.Project.SaveInProcess) return;
+
+            // Mono commits a combo cell's display text, which the bound column can't take; the
+            // value of the list row the user picked is written instead.
+            ComboBox comboBox = grid.EditingControl as ComboBox;
+            if (comboBox != null && e.Context == DataGridViewDataErrorContexts.Commit)
+            {
+                ((DataRowView) grid.Rows[e.RowIndex].DataBoundItem)[grid.Columns[e.ColumnIndex].DataPropertyName] = comboBox.SelectedValue;
+                return;
+            }
 
             // Known columns get a specific formatting message and return early. Every other case
             // falls through to the generic message below.
@@ -1185,6 +1198,20 @@ namespace TELRITRO.Brarara
             {
                 e.Value = linkCol.Text;
                 e.FormattingApplied = true;
+                return;
+            }
+
+            // Mono's combo cells show their raw value, so the text of the list row holding it is
+            // given here.
+            DataGridViewComboBoxColumn comboCol = ((DataGridView) (Controls[0])).Columns[e.ColumnIndex] as DataGridViewComboBoxColumn;
+            if (comboCol != null && e.RowIndex >= 0)
+            {
+                foreach (DataRowView item in ((DataGridViewComboBoxCell) ((DataGridView) (Controls[0]))[e.ColumnIndex, e.RowIndex]).Items)
+                {
+                    if (!item[comboCol.ValueMember].Equals(e.Value)) continue;
+                    e.Value = item[comboCol.DisplayMember];
+                    e.FormattingApplied = true;
+                }
                 return;
             }
 

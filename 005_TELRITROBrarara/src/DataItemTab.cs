@@ -97,7 +97,7 @@ namespace TELRITRO.Brarara
             gridView.ScrollBars = ScrollBars.Both;
             gridView.EnableHeadersVisualStyles = false;
             gridView.CellEnter += DataItemGridCellEnter;
-            gridView.CellValidated += DataItemGridCellValidated;
+            gridView.CellEndEdit += DataItemGridCellValidated;
             gridView.CellContentClick += DataItemGridCellContentClicked;
             gridView.DataError += DataItemGridDataError;
             gridView.RowsAdded += DataItemGridRowsAdded;
@@ -395,6 +395,10 @@ namespace TELRITRO.Brarara
         {
             //get error message
             var err = grid.CurrentCell.ErrorText;
+            // Mono gives a bound cell none of its row's column error, so that is read from the row.
+            string column = grid.CurrentCell.OwningColumn.DataPropertyName;
+            if (err.Length == 0 && column.Length > 0)
+                err = ((DataRowView)grid.CurrentRow.DataBoundItem).Row.GetColumnError(column);
             // The flag suppresses the next check after a message has been shown. BeginEdit below
             // re-enters validation, and without the flag the same error would pop up again in a
             // loop.
@@ -480,6 +484,14 @@ namespace TELRITRO.Brarara
             // Data errors raised while the project is being saved are swallowed silently so no
             // message boxes appear during the save.
             if (_host.Project.SaveInProcess) return;
+            // Mono commits a combo cell's display text, which the bound column can't take; the
+            // value of the list row the user picked is written instead.
+            var comboBox = grid.EditingControl as ComboBox;
+            if (comboBox != null && e.Context == DataGridViewDataErrorContexts.Commit)
+            {
+                ((DataRowView)grid.Rows[e.RowIndex].DataBoundItem)[grid.Columns[e.ColumnIndex].DataPropertyName] = comboBox.SelectedValue;
+                return;
+            }
             // Only this exact combination of contexts, a parse failure on commit while leaving the
             // cell, gets the column-specific overflow messages. Any other context falls through to
             // the generic message.
@@ -584,6 +596,20 @@ namespace TELRITRO.Brarara
             {
                 e.Value = linkColumn.Text;
                 e.FormattingApplied = true;
+                return;
+            }
+
+            // Mono's combo cells show their raw value, so the text of the list row holding it is
+            // given here.
+            var comboColumn = ((DataGridView)Controls[0]).Columns[e.ColumnIndex] as DataGridViewComboBoxColumn;
+            if (comboColumn != null && e.RowIndex >= 0)
+            {
+                foreach (DataRowView item in ((DataGridViewComboBoxCell)((DataGridView)Controls[0])[e.ColumnIndex, e.RowIndex]).Items)
+                {
+                    if (!item[comboColumn.ValueMember].Equals(e.Value)) continue;
+                    e.Value = item[comboColumn.DisplayMember];
+                    e.FormattingApplied = true;
+                }
                 return;
             }
 

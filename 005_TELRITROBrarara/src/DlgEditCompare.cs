@@ -660,6 +660,9 @@ namespace TELRITRO.Brarara
 				cboFirstOperandType.ValueMember = "FormattedValue";
 				cboFirstOperandType.DisplayMember = "Display";
 				cboFirstOperandType.DataSource = _Expression.FirstOperandTypeDataTable;
+				// Under Mono binding selects the first row without committing it; no row is shown
+				// until the user picks one, so the pick is always committed.
+				cboFirstOperandType.SelectedIndex = -1;
 			}
 		}
 
@@ -839,6 +842,7 @@ namespace TELRITRO.Brarara
 				cboOperator.DataSource = _Expression.OperatorDataTable;
 				cboOperator.ValueMember = "FormattedValue";
 				cboOperator.DisplayMember = "Display";
+				cboOperator.SelectedIndex = -1;
 			}
 		}
 
@@ -872,6 +876,7 @@ namespace TELRITRO.Brarara
 				cboSecondOperandType.DataSource = _Expression.SecondOperandTypeDataTable;
 				cboSecondOperandType.ValueMember = "FormattedValue";
 				cboSecondOperandType.DisplayMember = "Display";
+				cboSecondOperandType.SelectedIndex = -1;
 			}
 		}
 

@@ -414,6 +414,9 @@ namespace TELRITRO.Brarara
                 cboResultType.DataSource = _Expression.ResultTypeDataTable;
                 cboResultType.ValueMember = "FormattedValue";
                 cboResultType.DisplayMember = "Display";
+                // Under Mono binding selects the first row without committing it; no row is shown
+                // until the user picks one, so the pick is always committed.
+                cboResultType.SelectedIndex = -1;
             }
         } // cboResultType_DropDown ...
 
@@ -495,6 +498,7 @@ namespace TELRITRO.Brarara
                 cboFirstOperandType.ValueMember = "FormattedValue";
                 cboFirstOperandType.DisplayMember = "Display";
                 cboFirstOperandType.DataSource = _Expression.FirstOperandTypeDataTable;
+                cboFirstOperandType.SelectedIndex = -1;
             }
 
         } // cboFirstOperandType_DropDown ...
@@ -595,6 +599,7 @@ namespace TELRITRO.Brarara
                 cboOperator.DataSource = _Expression.OperatorDataTable;
                 cboOperator.ValueMember = "FormattedValue";
                 cboOperator.DisplayMember = "Display";
+                cboOperator.SelectedIndex = -1;
             }
 
         } // cboOperator_DropDown ...
@@ -644,6 +649,7 @@ namespace TELRITRO.Brarara
                 cboSecondOperandType.ValueMember = "FormattedValue";
                 cboSecondOperandType.DisplayMember = "Display";
                 cboSecondOperandType.DataSource = _Expression.SecondOperandTypeDataTable;
+                cboSecondOperandType.SelectedIndex = -1;
             }
         } // cboSecondOperandType_DropDown ...
 

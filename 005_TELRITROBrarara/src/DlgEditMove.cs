@@ -548,6 +548,9 @@ namespace TELRITRO.Brarara
 			cboFromType.ValueMember   = "FormattedValue" ;			
 			cboFromType.DisplayMember = "Display"      ;
 			cboFromType.DataSource    = _Expression.FromTypeDITable ;
+			// Under Mono binding selects the first row without committing it; no row is shown
+			// until the user picks one, so the pick is always committed.
+			cboFromType.SelectedIndex = -1 ;
 		}
 
 		/// <summary>
@@ -906,7 +909,7 @@ namespace TELRITRO.Brarara
 
 		/// <summary>
 		/// A bound destination that still fits the constant is kept; otherwise the list is rebuilt
-		/// for the constant and its first entry selected.
+		/// for the constant and its first entry selected and taken.
 		/// </summary>
 		private void PnlConstantDataEntryLeave()
 		{
@@ -919,6 +922,8 @@ namespace TELRITRO.Brarara
 			CboToTypeDropDown ( null, null ) ;
 			cboToType.Enabled      = !App.OnLine;
 			cboToType.SelectedIndex = 0 ;
+			// The destination takes the entry it shows (Mono commits no pick of the shown entry).
+			CboToTypeSelectionChangeCommitted ( null, null ) ;
 			grpOperandTo.Enabled   = !App.OnLine;
 		}
 		#endregion
@@ -936,6 +941,7 @@ namespace TELRITRO.Brarara
 				cboToType.DataSource    = _Expression.ToDITypeDataTable ;
 				cboToType.ValueMember   = "FormattedValue" ;			
 				cboToType.DisplayMember = "Display"      ;
+				cboToType.SelectedIndex = -1 ;
 			}
 		}
 

@@ -43,6 +43,9 @@ namespace TELRITRO.Brarara
 
 			if (options == SubTypeOptions.IntegerOnly)
 				_SubTypes = new List<DISubTypes> { DISubTypes.Integer };
+			else if (operand.DiType == DITypes.Timer)
+				// A timer/counter counts or times, as the data item editor offers it.
+				_SubTypes = new List<DISubTypes> { DISubTypes.CounterInt, DISubTypes.TimerSecondsRTC, DISubTypes.TimerHMSRTC };
 			else
 				_SubTypes = new List<DISubTypes> { DISubTypes.Integer, DISubTypes.Date, DISubTypes.Time,
 												   DISubTypes.DayOfWeek, DISubTypes.HrsMinSec, DISubTypes.MSec };
