@@ -249,6 +249,49 @@ namespace Brarara.Tests
         }
 
         [Fact]
+        public void ChartOrderSetInTheManagerIsSavedWhenAChartIsClosedUnsaved()
+        {
+            OnWindowThread(main =>
+            {
+                StartNewProject(main, row => true);
+                string file = Path.Combine(_Folder, "Order.ztart");
+                When("DialogForm", dialog => FileDialog(dialog, file));
+                Call(main, "mnuFileSave_Click", null, EventArgs.Empty);
+                Form editor = Assert.Single(main.MdiChildren);
+
+                // The manager: a new chart, a copy of the open one, and the copy moved Up twice.
+                string[] order = { "1. MainCopy", "2. Flowchart1", "3. Mixer" };
+                using (Form manager = Manager(main))
+                {
+                    TreeView logic = (TreeView)Field(manager, "treeLogicCharts");
+                    When("DlgFlowChartRename", rename => Rename(rename, "Mixer"));
+                    Call(manager, "btnNewLogicChart_Click", Field(manager, "btnNewFlowChart"), EventArgs.Empty);
+                    logic.SelectedNode = logic.Nodes[0];
+                    When("DlgFlowChartRename", rename => Rename(rename, "MainCopy"));
+                    Call(manager, "btnCopy_Click", null, EventArgs.Empty);
+                    Call(manager, "btnUp_Click", null, EventArgs.Empty);
+                    Call(manager, "btnUp_Click", null, EventArgs.Empty);
+                    Assert.Equal(order, logic.Nodes.Cast<TreeNode>().Select(n => n.Text));
+                }
+
+                // The open chart closed without saving, File > Save, File > Open: the manager
+                // shows the same order.
+                When("MessageBoxForm", box => box.DialogResult = DialogResult.No);
+                Call(editor, "mnuClose_Click", null, EventArgs.Empty);
+                Call(main, "mnuFileSave_Click", null, EventArgs.Empty);
+                string[] shown = null;
+                When("DialogForm", dialog => FileDialog(dialog, file));
+                When("DlgFlowChartManager", manager =>
+                {
+                    shown = ((TreeView)Field(manager, "treeLogicCharts")).Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray();
+                    OpenFirstChart(manager);
+                });
+                Call(main, "mnuFileOpen_Click", null, EventArgs.Empty);
+                Assert.Equal(order, shown);
+            });
+        }
+
+        [Fact]
         public void ChartsOfAnotherProjectAreImported()
         {
             OnWindowThread(main =>

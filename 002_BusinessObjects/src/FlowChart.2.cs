@@ -221,13 +221,16 @@ namespace BusinessObjects
 
         /// <summary>
         /// Throws away the content in memory and reads the chart again from its rows, with its
-        /// cross references rebuilt.
+        /// cross references rebuilt. The execution order is not read back: the flowchart manager
+        /// sets it for several charts at once, so the order in memory is written to the chart's
+        /// row instead.
         /// </summary>
         public void Reload()
         {
             _Project.XRef.RemoveChartXRefItems(this);
             _Project.XRef.RemoveObjectXRefItems(this);
             Load(_Project.ProjectDS);
+            _Project.ProjectDS.FlowChart.FindByID(_DalID).Execution_Order = _ExecutionOrder;
             UpdateBlockInfo();
             ChangesMade = false;
         }
