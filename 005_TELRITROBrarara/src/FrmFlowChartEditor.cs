@@ -204,7 +204,7 @@ namespace TELRITRO.Brarara
                 else
                 {
                     destBlock = null;
-                    destAnchor = Anchors.BlockTop;
+                    destAnchor = Anchors.None;
                     if (!App.Config_DeleteConnectionWithConnector && _Project.PasteBuffer.SourceFlowchart == this.FlowChart)
                     {
                         destBlock = _Cells[connItem.DestAddress].Block;
