@@ -469,6 +469,9 @@ namespace TELRITRO.Brarara
 			{
 				Activate();
 			}
+			// The chart's keys (FCE_KeyDown) are handled on the container, so a click gives it the
+			// keyboard.
+			FlowChartContainer.Focus();
 			App.MouseTrace.TraceEvent(TraceEventType.Verbose,
 									  30,
 									  string.Format("Down: [{0},{1}] Button {2}", e.X, e.Y, e.Button));
