@@ -119,6 +119,39 @@ namespace Brarara.Tests
         }
 
         [Fact]
+        public void ACommandLineFileThatIsNotThereIsToldOfThenTheStartUpDialogShows()
+        {
+            // The upload log named on the command line is missing: its message, then the
+            // start-up dialog (Exit closes the main window).
+            string missing = Path.Combine(_Folder, "Missing.Upload.Bin");
+            string message = null;
+            bool startup = false;
+            OnWindowThread(main =>
+            {
+                When("MessageBoxForm", box =>
+                {
+                    message = (string)Field(box, "msgbox_text");
+                    box.DialogResult = DialogResult.OK;
+                });
+                When("DlgStartup", dialog =>
+                {
+                    startup = message != null;
+                    Call(dialog, "btnExit_Click", null, EventArgs.Empty);
+                });
+
+                Stopwatch wait = Stopwatch.StartNew();
+                while (main.Visible && _Failure == null && wait.Elapsed < TimeSpan.FromSeconds(30))
+                {
+                    Application.DoEvents();
+                    Thread.Sleep(10);
+                }
+            }, missing);
+
+            Assert.Equal(Resource("Error_UnableToOpenCommandLineProject") + missing, message);
+            Assert.True(startup, "The start-up dialog shows after the message.");
+        }
+
+        [Fact]
         public void AFailedWriteLeavesTheProjectSaveable()
         {
             // Project.Save restored the localized data item names only after a good write, so
@@ -441,10 +474,11 @@ namespace Brarara.Tests
         #region Helpers
 
         /// <summary>
-        /// The main window on an STA thread, as FrmMainTests makes it; the action runs with it
-        /// shown. Failures in dialog answers and window messages are kept.
+        /// The main window on an STA thread, as FrmMainTests makes it (with the program's
+        /// command-line file, if any); the action runs with it shown. Failures in dialog answers
+        /// and window messages are kept.
         /// </summary>
-        private void OnWindowThread(Action<FrmMain> action)
+        private void OnWindowThread(Action<FrmMain> action, string cmdLineFile = null)
         {
             Thread ui = new Thread(() =>
             {
@@ -457,7 +491,7 @@ namespace Brarara.Tests
                 string source = user.SourceFile;
                 try
                 {
-                    using (FrmMain main = new FrmMain(null))
+                    using (FrmMain main = new FrmMain(cmdLineFile))
                     {
                         main.Show();
                         action(main);

@@ -103,7 +103,9 @@ namespace TELRITRO.Brarara
 
             if (!string.IsNullOrEmpty(_CmdLineFile))
             {
-                if (_CmdLineFile.EndsWith("." + App.ProjectFileExtention, StringComparison.OrdinalIgnoreCase))
+                if (!System.IO.File.Exists(_CmdLineFile))
+                    MessageBox.Show(Nano_Resources.Error_UnableToOpenCommandLineProject + _CmdLineFile, Nano_Resources.MsgBox_Brarara, MessageBoxButtons.OK, MessageBoxIcon.Error);
+                else if (_CmdLineFile.EndsWith("." + App.ProjectFileExtention, StringComparison.OrdinalIgnoreCase))
                 {
                     opened = OpenProject(_CmdLineFile);
                 }
