@@ -143,6 +143,12 @@ namespace TELRITRO.Brarara
 
 		private void btnOK_Click(object sender, EventArgs e)
 		{
+			// The subnet mask is checked against the address (CtrlIPAddressEntry.ValidateAddress),
+			// before the base unit's data items are built, which happens once only.
+			bool staticIP = chkEthernet.Checked && cboIPMode.SelectedIndex == (int)DeviceConfig.ENetModes.Static;
+			if (staticIP && !ctrlSubnetMask.ValidateAddress(ctrlIPAddress.Address))
+				return;
+
 			if (_ChooseBase)
 			{
 				if (cboBase.SelectedIndex < 0)
@@ -155,11 +161,6 @@ namespace TELRITRO.Brarara
 				_Project.Configuration.BaseID = _BaseRows[cboBase.SelectedIndex].HardwareID;
 				_Project.LoadBaseUnitConfiguration(true);
 			}
-
-			// The subnet mask is checked against the address (CtrlIPAddressEntry.ValidateAddress).
-			bool staticIP = chkEthernet.Checked && cboIPMode.SelectedIndex == (int)DeviceConfig.ENetModes.Static;
-			if (staticIP && !ctrlSubnetMask.ValidateAddress(ctrlIPAddress.Address))
-				return;
 
 			DeviceConfig.EthernetConfig ethernet = new DeviceConfig.EthernetConfig(_Project.Configuration.Ethernet);
 			ethernet.Available = chkEthernet.Checked;
