@@ -724,9 +724,9 @@ namespace TELRITRO.Brarara
         private void sfd_FileOk(object sender, System.ComponentModel.CancelEventArgs e)
         {
             string selectedFile = ((SaveFileDialog)sender).FileName;
-            // The pattern is a backslash, any one character, then the extension at the end, so a
-            // path like "C:\dir\.ext" with no real name is refused.
-            if (Regex.IsMatch(selectedFile, "\\\\." + App.ProjectFileExtention + "$", RegexOptions.IgnoreCase))
+            // The pattern is a backslash or slash, any one character, then the extension at the
+            // end, so a path like "C:\dir\.ext" or "/dir/.ext" with no real name is refused.
+            if (Regex.IsMatch(selectedFile, "[\\\\/]." + App.ProjectFileExtention + "$", RegexOptions.IgnoreCase))
             {
                 // Cancelling the FileOk event keeps the save dialog open for another name.
                 e.Cancel = true;
