@@ -115,8 +115,9 @@ namespace TELRITRO.Brarara
 		private void Document_EndPrint(object sender, PrintEventArgs e)
 		{
 			// EndPrint fires after building the preview as well as after real printing; only a
-			// real print closes the dialog.
-			switch(e.PrintAction)
+			// real print (tbPrint_Click's standard controller) closes the dialog. Mono reports
+			// PrintToFile for its preview too.
+			switch(((PrintDocument)sender).PrintController is StandardPrintController ? e.PrintAction : PrintAction.PrintToPreview)
 			{
 				case PrintAction.PrintToPreview:
 					PrintPreview.StartPage = 0;
@@ -177,6 +178,8 @@ namespace TELRITRO.Brarara
 					// Copied to the document so Print uses the chosen printer; the choice is
 					// stored before printing and is kept even if printing fails.
 					PrintPreview.Document.PrinterSettings.PrinterName = printDialog.PrinterSettings.PrinterName;
+					// Mono's preview leaves its own controller on the document; the print needs the printer's.
+					PrintPreview.Document.PrintController = new StandardPrintController();
 					App.LastPrinter = printDialog.PrinterSettings.PrinterName;
 					try
 					{
