@@ -824,9 +824,9 @@ namespace TELRITRO.Brarara
 
         /// <summary>
         /// Uploads the controller's project into a new offline project and saves it as
-        /// flashprojbackup.nano under App.PreferencesPath. This uses its own ControllerCom, not
-        /// _NanoDevice. It returns false and saves nothing unless a Nano answers on the saved
-        /// serial port and holds a project.
+        /// flashprojbackup.nano under App.PreferencesPath. This uploads through the wizard's open
+        /// link, _NanoDevice, and leaves it connected. It returns false and saves nothing unless
+        /// that link is to a Nano that holds a project.
         /// </summary>
         private bool BackupProject()
         {
@@ -857,18 +857,17 @@ namespace TELRITRO.Brarara
 
             CompileBuffer projDiffBuffer = new CompileBuffer(4000);
 
-            backupProject.ControllerCom.Errors.ResetErrors();
+            _NanoDevice.Errors.ResetErrors();
 
             bool success;
 
             // Evaluated left to right, so no upload is tried for a device other than a Nano or for
             // an empty project.
-            if (backupProject.ControllerCom.Connect(App.Preferences[pt.User].Item("Primary"), ConnectMethod.Serial)
-                && backupProject.ControllerCom.ConnectedDevice == DeviceType.Nano
-                && backupProject.ControllerCom.QueryConfig()
-                && !backupProject.ControllerCom.ProjectInfo.IsNullProject)
+            if (_NanoDevice.ConnectedDevice == DeviceType.Nano
+                && _NanoDevice.QueryConfig()
+                && !_NanoDevice.ProjectInfo.IsNullProject)
             {
-                success = backupProject.ControllerCom.UploadProject(projDiffBuffer);
+                success = _NanoDevice.UploadProject(projDiffBuffer);
             }
             else
             {
@@ -877,7 +876,6 @@ namespace TELRITRO.Brarara
 
             if (success)
             {
-                backupProject.ControllerCom.Disconnect();
                 backupProject.UnCompile(projDiffBuffer, true);
 
                 backupProject.FileName = App.PreferencesPath + "\\flashprojbackup.nano";
