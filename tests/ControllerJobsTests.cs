@@ -113,6 +113,41 @@ namespace Brarara.Tests
         }
 
         [Fact]
+        public void UpdateFirmwareFromTheWizardFirstBacksUpTheControllersProject()
+        {
+            string backup = App.PreferencesPath + "\\flashprojbackup.nano";
+            File.Delete(backup);
+            DownloadToDevice(NewProjectWithProgram("Main", "Pump"));
+            OnWindowThread(main =>
+            {
+                UsePrimaryPort(_Address);
+                // The wizard shows once its connection attempt is over.
+                App.DisableDoEvents = true;
+                // Connect; Utilities > Update firmware; the flash dialog (after the backup) is
+                // closed unstarted, the wizard cancelled and the start-up dialog left with Exit.
+                When("DlgStartup", startup => Call(startup, "btnConnect_Click", null, EventArgs.Empty));
+                When("DlgNanoConnectionManager", wizard =>
+                {
+                    When("DlgNanoUtilities", utilities => utilities.Controls.OfType<Button>().First().PerformClick());
+                    When("DlgNanoFlashManager", flash => flash.DialogResult = DialogResult.Cancel);
+                    Call(wizard, "btnNanoUtilities_Click", null, EventArgs.Empty);
+                    When("DlgStartup", startup => Call(startup, "btnExit_Click", null, EventArgs.Empty));
+                    Call(wizard, "btnCancel_Click", null, EventArgs.Empty);
+                });
+                WaitFor(() => main.IsDisposed ? main : null);
+            });
+
+            Assert.True(File.Exists(backup), "No backup was written before the flash dialog.");
+            using (Project project = new Project(Modes.Existing))
+            {
+                project.FileName = backup;
+                project.Load();
+                Assert.False(project.Errors, string.Join("\n", project.ErrorList));
+                Assert.Equal(new[] { "Main", "Pump" }, project.FlowCharts.Select(chart => chart.Name));
+            }
+        }
+
+        [Fact]
         public void DownloadAndGoThenTheMonitorShowsSetsAndForcesItems()
         {
             string file = SaveProjectWithProgram();
@@ -259,9 +294,10 @@ namespace Brarara.Tests
         #region Helpers
 
         /// <summary>
-        /// A new project with one flowchart "Main": Enable, then "turn on" the first flag, looping.
+        /// A new project with flowcharts of those names ("Main" when none are given), each: Enable,
+        /// then "turn on" the first flag, looping.
         /// </summary>
-        private static Project NewProjectWithProgram()
+        private static Project NewProjectWithProgram(params string[] charts)
         {
             Project project = new Project(Modes.NewMode);
             Assert.True(project.New());
@@ -273,21 +309,24 @@ namespace Brarara.Tests
             DataRowView flag = project.DataItemView(DITypes.DIFLAG)[0];
             string token = new ExpressionOperand(project, DITypes.DIFLAG, DataItem.GetLogicalIndex(flag),
                 ExpressionOperand.ParamTypes.None, new ErrorList()).GetToken();
-            FlowChart chart = project.AddFlowChart("Main", ChartTypes.Flowchart, false);
-            EnableBlock enable = new EnableBlock(chart);
-            enable.Row = 0;
-            enable.Col = 0;
-            enable.Number = 0;
-            chart.AddBlock(enable, true);
-            ControlBlock turnOn = new ControlBlock(chart);
-            turnOn.Row = 1;
-            turnOn.Col = 0;
-            turnOn.Number = 1;
-            turnOn.SetExpressionStr("ActionList(Action(TurnOn," + token + "))");
-            Assert.True(turnOn.StringToExpression());
-            chart.AddBlock(turnOn, true);
-            enable.UpdateConnection(ConnectionTypes.Out, turnOn);
-            turnOn.UpdateConnection(ConnectionTypes.Out, turnOn);
+            foreach (string name in charts.Length > 0 ? charts : new[] { "Main" })
+            {
+                FlowChart chart = project.AddFlowChart(name, ChartTypes.Flowchart, false);
+                EnableBlock enable = new EnableBlock(chart);
+                enable.Row = 0;
+                enable.Col = 0;
+                enable.Number = 0;
+                chart.AddBlock(enable, true);
+                ControlBlock turnOn = new ControlBlock(chart);
+                turnOn.Row = 1;
+                turnOn.Col = 0;
+                turnOn.Number = 1;
+                turnOn.SetExpressionStr("ActionList(Action(TurnOn," + token + "))");
+                Assert.True(turnOn.StringToExpression());
+                chart.AddBlock(turnOn, true);
+                enable.UpdateConnection(ConnectionTypes.Out, turnOn);
+                turnOn.UpdateConnection(ConnectionTypes.Out, turnOn);
+            }
             return project;
         }
 
