@@ -1091,7 +1091,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Connection Settings.
+        ///   Looks up a localized string similar to None.
         /// </summary>
         internal static string ConnectionSettings_Default {
             get {
@@ -1145,7 +1145,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Clear the application logic currently stored in the controller Are you sure?.
+        ///   Looks up a localized string similar to Clear the application logic stored in the controller. Are you sure?.
         /// </summary>
         internal static string Controller_ClearProject_Confirmation {
             get {
@@ -1237,7 +1237,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Hardware present does not satisfy hardware configuration specified..
+        ///   Looks up a localized string similar to The hardware present does not satisfy the hardware configuration specified:{0}.
         /// </summary>
         internal static string Controller_Connect_InsufficientHardware {
             get {
@@ -1295,7 +1295,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Brarara-LX has determined that the number of I/O modules connected to the controller does not match the number configured in this project..
+        ///   Looks up a localized string similar to Brarara-LX has determined that the number of I/O modules connected to the controller does not match the number configured in this project:{0}.
         /// </summary>
         internal static string Controller_Connect_MismatchIOCount {
             get {
@@ -1340,7 +1340,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Flowcharts mismatch, Controller has d and '%1' has e. Verify the flowcharts in the project that you have opened and re-download..
+        ///   Looks up a localized string similar to The flowcharts in the controller do not match the flowcharts of the project you have open. Verify the flowcharts in the project that you have opened and re-download..
         /// </summary>
         internal static string Controller_Connect_ProjectMismatch_Flowcharts {
             get {
@@ -1349,7 +1349,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Message text mismatched, Controller has u and '%1' has i. Verify the flowcharts in the project that you have opened and re-download..
+        ///   Looks up a localized string similar to The message texts in the controller do not match the messages of the project you have open. Verify the messages in the project that you have opened and re-download..
         /// </summary>
         internal static string Controller_Connect_ProjectMismatch_Messages {
             get {
@@ -1593,7 +1593,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to You must enter a password before you can lock the controller. Would you like to enter a password now?.
+        ///   Looks up a localized string similar to You must enter a password before you can lock the controller. Enter a password other than 0..
         /// </summary>
         internal static string Controller_PasswordRequiredForLocking {
             get {
@@ -1773,7 +1773,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Upload complete..
+        ///   Looks up a localized string similar to Upload complete. The uploaded project has not been saved yet; save it to keep it..
         /// </summary>
         internal static string Controller_UploadComplete {
             get {
@@ -1818,7 +1818,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Cannot verify project that has changes that have not been downloaded..
+        ///   Looks up a localized string similar to The project has changes that have not been saved. It will be saved now, then verified..
         /// </summary>
         internal static string Controller_Verify_ProjectHasChanges {
             get {
@@ -2072,7 +2072,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Error Summary.
+        ///   Looks up a localized string similar to Please correct these data item errors:{0}.
         /// </summary>
         internal static string DataItemEditor_ErrorSummary {
             get {
@@ -2090,7 +2090,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Bit data item values must be either :&quot;0&quot; or &quot;1&quot;.
+        ///   Looks up a localized string similar to Initial data item values must be whole numbers no greater than {0}..
         /// </summary>
         internal static string DataItemEditor_InitialValue_FormattingError1 {
             get {
@@ -2099,7 +2099,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Initial data item values must be between &quot;-32,768&quot; and &quot;32,767&quot;.
+        ///   Looks up a localized string similar to Initial data item values must be whole numbers between {0} and {1}..
         /// </summary>
         internal static string DataItemEditor_InitialValue_FormattingError2 {
             get {
@@ -2180,7 +2180,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Row Messages.
+        ///   Looks up a localized string similar to {0}, {1}: {2}.
         /// </summary>
         internal static string DataItemEditor_RowError {
             get {
@@ -2245,7 +2245,8 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to UnKnown DataItem type. Subtype is assigned Control type, contact isn&apos;t evaluated..
+        ///   Looks up a localized string similar to Row {0}, column {1} ({2}): the value '{3}' is not valid.
+        ///{4}.
         /// </summary>
         internal static string DataItemEditor_Unknown_FormattingError {
             get {
@@ -2461,7 +2462,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Block Grid.
+        ///   Looks up a localized string similar to {0} - {1}: {2} block {3}.
         /// </summary>
         internal static string DebugInfo_Title_BlockGrid {
             get {
@@ -2470,7 +2471,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Block Grid (Coil).
+        ///   Looks up a localized string similar to {0} - {1}: coil {2}.
         /// </summary>
         internal static string DebugInfo_Title_BlockGrid_Coil {
             get {
@@ -2479,7 +2480,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Block Grid (Contact).
+        ///   Looks up a localized string similar to {0} - {1}: contact {2}.
         /// </summary>
         internal static string DebugInfo_Title_BlockGrid_Contact {
             get {
@@ -2488,7 +2489,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Selected element is not in a block..
+        ///   Looks up a localized string similar to {0} - {1}: the selection is not in a block.
         /// </summary>
         internal static string DebugInfo_Title_BlockGrid_NoBlock {
             get {
@@ -2497,7 +2498,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to No element is selected..
+        ///   Looks up a localized string similar to {0} - {1}: no element is selected.
         /// </summary>
         internal static string DebugInfo_Title_BlockGrid_NoElement {
             get {
@@ -2506,7 +2507,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Flowchart Lines.
+        ///   Looks up a localized string similar to {0} - {1}.
         /// </summary>
         internal static string DebugInfo_Title_FlowchartGrid {
             get {
@@ -2515,7 +2516,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Forced Data Items.
+        ///   Looks up a localized string similar to {0} - Forced Data Items.
         /// </summary>
         internal static string DebugInfo_Title_ForcesGrid {
             get {
@@ -2524,7 +2525,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to FP Registers.
+        ///   Looks up a localized string similar to Monitor - scan time {0} ms, battery {1:0.00} V, password level {2}.
         /// </summary>
         internal static string DebugInfo_Title_FP {
             get {
@@ -2542,7 +2543,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to System Flags.
+        ///   Looks up a localized string similar to {0} - System Flags.
         /// </summary>
         internal static string DebugInfo_Title_SystemFlagGrid {
             get {
@@ -2551,7 +2552,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to System Registers.
+        ///   Looks up a localized string similar to {0} - System Registers.
         /// </summary>
         internal static string DebugInfo_Title_SystemRegisterGrid {
             get {
@@ -2796,7 +2797,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Enter %1.
+        ///   Looks up a localized string similar to Enter.
         /// </summary>
         internal static string DlgEnterValue_Enter {
             get {
@@ -2843,7 +2844,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to End must be greater than Start. You must provide both a valid subtype and index..
+        ///   Looks up a localized string similar to {0}: the end must not come before the start..
         /// </summary>
         internal static string DlgOffsetDI_Error_EndLessThanStart {
             get {
@@ -2870,7 +2871,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Index is too large. Provide both a valid subtype and index..
+        ///   Looks up a localized string similar to There is no {0} data item with this index..
         /// </summary>
         internal static string DlgOffsetDI_Error_IndexTooBig {
             get {
@@ -2879,7 +2880,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Data Type is not boolean. Provide both a valid subtype and index..
+        ///   Looks up a localized string similar to The logical ID is not one of this row's data item type..
         /// </summary>
         internal static string DlgOffsetDI_Error_InvalidDIType {
             get {
@@ -2897,7 +2898,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Offset &apos;%1&apos; is not valid. It must be a non-negative integer..
+        ///   Looks up a localized string similar to The offset is not valid. It must be a whole number..
         /// </summary>
         internal static string DlgOffsetDI_Error_InvalidOffset {
             get {
@@ -2906,7 +2907,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Index + Offset is too large. Provide both a valid subtype and index..
+        ///   Looks up a localized string similar to {0}: the end plus the offset is past the last data item..
         /// </summary>
         internal static string DlgOffsetDI_Error_OffsetTooLarge {
             get {
@@ -2915,7 +2916,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Start must be greater than zero. Provide both a valid subtype and index..
+        ///   Looks up a localized string similar to {0}: the start plus the offset is before the first data item..
         /// </summary>
         internal static string DlgOffsetDI_Error_OffsetTooSmall {
             get {
@@ -2924,7 +2925,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Auto-open last project utilized on startup.
+        ///   Looks up a localized string similar to Open Last Project
         ///.
         /// </summary>
         internal static string DlgStartup_LastProject {
@@ -2934,7 +2935,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to .
+        ///   Looks up a localized string similar to )
         ///.
         /// </summary>
         internal static string DlgStartup_LastProjectDelimiterClose {
@@ -2990,11 +2991,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Block Information: Block &apos;%1&apos; Subtype &apos;%2&apos; index &apos;%3&apos;
-        ///S/E Table &apos;%4&apos; row &apos;%5&apos;
-        ///Set Type &apos;%6&apos; and Reset Type &apos;%7&apos;
-        ///Set Action &apos;%8&apos; and Reset Action &apos;%9&apos;
-        ///S/E Debug Data: Block State &apos;%10&apos; First time &apos;%11&apos; Last State&apos;%12&apos;.
+        ///   Looks up a localized string similar to Block {0}{1} ({2}).
         /// </summary>
         internal static string FlowChart_Explorer_DebugBlockFormat {
             get {
@@ -3014,7 +3011,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to The running flowchart for block &apos;{0}&apos; is disabled. (Right-click to stop block).
+        ///   Looks up a localized string similar to The flowchart is disabled. (Right-click to stop block).
         /// </summary>
         internal static string FlowChart_Explorer_DisabledFlowchart {
             get {
@@ -3032,7 +3029,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Block &apos;%1&apos; either does not contain a valid S/E element or does not map to a SE row..
+        ///   Looks up a localized string similar to The controller reports a block that is not in this flowchart..
         /// </summary>
         internal static string FlowChart_Explorer_InvalidDebugBlock {
             get {
@@ -3233,7 +3230,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Enter the new password..
+        ///   Looks up a localized string similar to Enter the new password.
         /// </summary>
         internal static string GetPasswordTitle_ChangePassword {
             get {
@@ -3242,7 +3239,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Enter the password to lock the controller..
+        ///   Looks up a localized string similar to Enter the password to lock the controller.
         /// </summary>
         internal static string GetPasswordTitle_Lock {
             get {
@@ -3251,7 +3248,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Enter the password to unlock the controller..
+        ///   Looks up a localized string similar to Enter the password to unlock the controller.
         /// </summary>
         internal static string GetPasswordTitle_UnLock {
             get {
@@ -3323,7 +3320,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Changes made to message %1..
+        ///   Looks up a localized string similar to Message {0} has unsaved changes. Save them?.
         /// </summary>
         internal static string MesasgeEditor_ChangesMade {
             get {
@@ -3341,7 +3338,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Copy message to message number:.
+        ///   Looks up a localized string similar to Copy message {0} to message number:.
         /// </summary>
         internal static string MessageEditor_CopyToDialogLabel {
             get {
@@ -3449,7 +3446,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Message is full..
+        ///   Looks up a localized string similar to The field needs {0} characters, but only {1} are left on this line..
         /// </summary>
         internal static string MessageEditor_Error_InsertDataEntry_NoRoom {
             get {
@@ -3530,7 +3527,8 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Message %1 contains a set DE field. Please delete the Set DE from message %1 prior to adding another Set DE to this message..
+        ///   Looks up a localized string similar to Line {0} of this message already holds a data entry field, and a message can hold only one.
+        ///Delete that field and go on?.
         /// </summary>
         internal static string MessageEditor_Second_DataEntryField {
             get {
@@ -3548,7 +3546,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Saved %1 - %2..
+        ///   Looks up a localized string similar to Saved message {0}..
         /// </summary>
         internal static string MessageEditor_Status_Saved {
             get {
@@ -3557,7 +3555,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Clear Data Entry Field %1.
+        ///   Looks up a localized string similar to Clear the data entry field of message {0}.
         ///Is it OK to clear all references to this data entry field?.
         /// </summary>
         internal static string MessageEditor_Warning_Clear {
@@ -3567,7 +3565,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Overwrite message %1..
+        ///   Looks up a localized string similar to Message {0} is not empty. Overwrite it with message {1}?.
         /// </summary>
         internal static string MessageEditor_Warning_OverwriteMessage {
             get {
@@ -3648,7 +3646,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to The current action is not fully specified..
+        ///   Looks up a localized string similar to Action Incomplete.
         /// </summary>
         internal static string MsgBox_ActionIncomplete {
             get {
@@ -3657,7 +3655,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to There are unsaved changes. Save them now?.
+        ///   Looks up a localized string similar to Unsaved Changes.
         /// </summary>
         internal static string MsgBox_ChangesMade {
             get {
@@ -3666,7 +3664,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Your current modules have changed. Some changes will cause loss of IO mapping. Do you want to proceed?.
+        ///   Looks up a localized string similar to Configure Communication Module.
         /// </summary>
         internal static string MsgBox_ConfigureComModule {
             get {
@@ -3684,7 +3682,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Are you sure?.
+        ///   Looks up a localized string similar to Confirm.
         /// </summary>
         internal static string MsgBox_ConfirmAction {
             get {
@@ -3693,7 +3691,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Brarara-LX encountered an unexpected validation error..
+        ///   Looks up a localized string similar to Connection Settings.
         /// </summary>
         internal static string MsgBox_ConnectionSettings {
             get {
@@ -3702,7 +3700,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Communication error, try again?.
+        ///   Looks up a localized string similar to Controller Communication Error.
         /// </summary>
         internal static string MsgBox_ControllerCommError {
             get {
@@ -3711,7 +3709,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Controller connection in progress..
+        ///   Looks up a localized string similar to Controller.
         /// </summary>
         internal static string MsgBox_ControllerConnect {
             get {
@@ -3720,7 +3718,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to  Hardware Mismatch: Do you want to update controller date and time data (not normally necessary)..
+        ///   Looks up a localized string similar to Controller Date and Time.
         /// </summary>
         internal static string MsgBox_ControllerDateTime {
             get {
@@ -3729,7 +3727,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Controller download in progress..
+        ///   Looks up a localized string similar to Controller Download.
         /// </summary>
         internal static string MsgBox_ControllerDownload {
             get {
@@ -3738,7 +3736,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Controller lock operation in progress..
+        ///   Looks up a localized string similar to Controller Lock / Unlock.
         /// </summary>
         internal static string MsgBox_ControllerLock {
             get {
@@ -3774,7 +3772,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Decision blocks are running on the controller but are not being monitored..
+        ///   Looks up a localized string similar to Controller Monitor.
         /// </summary>
         internal static string MsgBox_ControllerMonitor2 {
             get {
@@ -3783,7 +3781,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Controller change password in progress..
+        ///   Looks up a localized string similar to Controller Password.
         /// </summary>
         internal static string MsgBox_ControllerPassword {
             get {
@@ -3792,7 +3790,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Controller run / stop in progess..
+        ///   Looks up a localized string similar to Controller Run / Stop.
         /// </summary>
         internal static string MsgBox_ControllerRunStop {
             get {
@@ -3801,7 +3799,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to The logical ID / tag name is not fully specified for %1..
+        ///   Looks up a localized string similar to Data Item Editor.
         /// </summary>
         internal static string MsgBox_DataItemEditor {
             get {
@@ -3819,7 +3817,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Invalid argument passed to flow chart explorer..
+        ///   Looks up a localized string similar to Flowchart Manager.
         /// </summary>
         internal static string MsgBox_FlowchartExplorer {
             get {
@@ -3828,7 +3826,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Brarara-LX operation completed successfully..
+        ///   Looks up a localized string similar to Brarara-LX.
         /// </summary>
         internal static string MsgBox_Brarara {
             get {
@@ -3837,7 +3835,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Message Editor Error: Unexpected result in window . &apos;.
+        ///   Looks up a localized string similar to Message Editor.
         /// </summary>
         internal static string MsgBox_MessageEditor {
             get {
@@ -3846,7 +3844,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Memory Module..
+        ///   Looks up a localized string similar to Memory Module.
         /// </summary>
         internal static string MsgBox_nanoMM {
             get {
@@ -3855,7 +3853,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to clear project, so its memory can be used for the new project. Do you want to proceed?.
+        ///   Looks up a localized string similar to Clear Memory Module.
         /// </summary>
         internal static string MsgBox_nanoMM_Clear {
             get {
@@ -3864,7 +3862,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Memory Module communication error, try again?.
+        ///   Looks up a localized string similar to Memory Module Communication Error.
         /// </summary>
         internal static string MsgBox_nanoMM_CommError {
             get {
@@ -3883,9 +3881,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to   Upload Project From Memory Module.
-        ///   unable to read format from Memory Module.
-        ///   The project on the Memory Module may be corrupt..
+        ///   Looks up a localized string similar to Upload Project From Memory Module.
         /// </summary>
         internal static string MsgBox_nanoMM_Upload {
             get {
@@ -3894,7 +3890,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Moving the Icons may disrupt existing logic..
+        ///   Looks up a localized string similar to Preferences.
         /// </summary>
         internal static string MsgBox_Preferences {
             get {
@@ -3903,7 +3899,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Load project at startup?.
+        ///   Looks up a localized string similar to Startup.
         /// </summary>
         internal static string MsgBox_StartupDialog {
             get {
@@ -4569,7 +4565,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Brarara-LX Save As..
+        ///   Looks up a localized string similar to Brarara-LX Save As.
         /// </summary>
         internal static string Project_SaveAsDialogTitle {
             get {
@@ -4921,7 +4917,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Brarara-LX has detected that this project now has more flowcharts than the %1 allowed..
+        ///   Looks up a localized string similar to Brarara-LX has detected that this project now has more flowcharts than are allowed..
         /// </summary>
         internal static string Utility_AddFlowcharts_LimitExceeded {
             get {
@@ -4939,7 +4935,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Listed below are %1 references to %2..
+        ///   Looks up a localized string similar to Cell {0}.
         /// </summary>
         internal static string XRef_AddressMessageFormat {
             get {
