@@ -6,6 +6,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows.Forms;
 using AppUtilities;
@@ -438,7 +439,73 @@ namespace Brarara.Tests
             }
         }
 
+        [Fact]
+        public void NewProjectVerifySaveAndOffsetsShowCaptionsThatFitAndNoPlaceholderOrControlName()
+        {
+            OnWindowThread(main =>
+            {
+                StartNewProject(main, row => true);
+                // No status bar pane reads its own name ("Block Count 2", "Caps Lock Status").
+                foreach (ToolStripItem pane in main.Controls.OfType<StatusStrip>().Single().Items)
+                    Assert.NotEqual(Regex.Replace(pane.Name, "(?<=[a-z])(?=[A-Z0-9])", " "), pane.Text);
+
+                // Controller > Verify Program on the unsaved project: its box, then the save.
+                string caption = null, message = null;
+                When("MessageBoxForm", box =>
+                {
+                    caption = box.Text;
+                    message = (string)Field(box, "msgbox_text");
+                    When("DialogForm", dialog => FileDialog(dialog, Path.Combine(_Folder, "Pump.ztart")));
+                    box.DialogResult = DialogResult.OK;
+                });
+                Call(main, "mnuVerifyProgram_Click", null, EventArgs.Empty);
+                Shown(caption, message);
+
+                // File > Save As: its title.
+                string title = null;
+                When("DialogForm", dialog =>
+                {
+                    title = dialog.Text;
+                    FileDialog(dialog, Path.Combine(_Folder, "Mixer.ztart"));
+                });
+                Call(main, "mnuFileSaveAs_Click", null, EventArgs.Empty);
+                Assert.DoesNotMatch(@"[.?!]$", title);
+
+                // Edit > Offset Data Items: an offset that moves the registers past their last one.
+                using (Form offsets = (Form)Activator.CreateInstance(typeof(FrmMain).Assembly.GetType("TELRITRO.Brarara.DlgOffsetDataItems"), true))
+                {
+                    Call(offsets, "Setup", main, Field(main, "_Project"));
+                    offsets.Show();
+                    DataGridView grid = (DataGridView)offsets.Controls.Find("dgvOffsetGrid", true).Single();
+                    DataGridViewRow registers = grid.Rows.Cast<DataGridViewRow>().Single(r => (string)r.HeaderCell.Value == "Register");
+                    grid.CurrentCell = registers.Cells[2];
+                    grid.BeginEdit(true);
+                    grid.EditingControl.Text = "1000";
+                    grid.CurrentCell = registers.Cells[0];
+                    message = null;
+                    When("MessageBoxForm", box =>
+                    {
+                        message = (string)Field(box, "msgbox_text");
+                        box.DialogResult = DialogResult.OK;
+                    });
+                    Call(offsets, "btnOK_Click", null, EventArgs.Empty);
+                    // (The dialog's boxes have no caption.)
+                    Assert.StartsWith("Register", message);
+                    Assert.DoesNotMatch(@"%\d|\{\d", message);
+                    offsets.Close();
+                }
+            });
+        }
+
         #region Helpers
+
+        /// <summary>A message box as shown: its caption names it (no sentence) and no placeholder is left unfilled.</summary>
+        private static void Shown(string caption, string message)
+        {
+            Assert.False(string.IsNullOrEmpty(caption), "The box did not show: " + message);
+            Assert.DoesNotMatch(@"[.?!]$", caption);
+            Assert.DoesNotMatch(@"%\d|\{\d", message);
+        }
 
         /// <summary>
         /// The main window on an STA thread, as FrmMainTests makes it; the action runs with it
