@@ -197,6 +197,52 @@ namespace Brarara.Tests
         }
 
         [Fact]
+        public void TheMonitorShowsARegistersNumberAndSetsAndZeroesItOnTheController()
+        {
+            // The chart also counts R-01 up, an integer register (the subtype a block's prompt gives it).
+            string file = Path.Combine(_Folder, "Count.ztart");
+            using (Project project = NewProjectWithProgram())
+            {
+                project.GetDataItem(DITypes.Register, 1).SetSubType(DISubTypes.Integer);
+                string register = new ExpressionOperand(project, DITypes.Register, 1, ExpressionOperand.ParamTypes.None, new ErrorList()).GetToken();
+                BlockBase control = project.FlowCharts[0].BlockReferenceForAddress(1, 0);
+                control.SetExpressionStr(control.ExpressionStr.Replace("))", "),Action(Incr," + register + "))"));
+                Assert.True(control.StringToExpression());
+                project.FileName = file;
+                project.Save();
+                Assert.False(project.Errors);
+            }
+            OnWindowThread(main =>
+            {
+                OpenProject(main, file);
+                UsePrimaryPort(_Address);
+                Call(main, "mnuDownloadAndGo_Click", null, EventArgs.Empty);
+                Form monitor = (Form)Field(main, "_MonitorForm");
+                DataGridView grid = (DataGridView)Field(monitor, "dgvFlowchart");
+                Call(monitor, "AutoQueryTimerTick", null, null);
+                int row = grid.Rows.Cast<DataGridViewRow>().Single(r => (string)r.Cells[0].Value == "R-01").Index;
+                Assert.Equal("0", ((string)grid[4, row].Value).Trim());
+
+                // Set Value 42, typed and entered in the value dialog, then Zero Value: the
+                // controller's item, read back by the grid, holds each.
+                When("DlgEnterDebugValue", dialog =>
+                {
+                    object panel = Field(dialog, "pnlConstantEntry");
+                    TextBox value = (TextBox)Field(panel, "txtValue");
+                    value.Text = "42";
+                    Call(panel, "TxtValueKeyDown", value, new KeyEventArgs(Keys.Return));
+                });
+                ClickGridMenu(monitor, grid, Resource("Debug_SetValue"), row);
+                Call(monitor, "AutoQueryTimerTick", null, null);
+                Assert.Equal("42", ((string)grid[4, row].Value).Trim());
+                ClickGridMenu(monitor, grid, Resource("Debug_ZeroValue"), row);
+                Call(monitor, "AutoQueryTimerTick", null, null);
+                Assert.Equal("0", ((string)grid[4, row].Value).Trim());
+                Call(main, "mnuMonitor_Click", null, EventArgs.Empty);
+            });
+        }
+
+        [Fact]
         public void LockWithANewPasswordUnlockAndSetTheClock()
         {
             ClearDevice();
@@ -261,12 +307,15 @@ namespace Brarara.Tests
                 Assert.False(((ToolStripMenuItem)Field(main, "mnuDownload")).Enabled);
                 Assert.True(((ToolStripMenuItem)Field(main, "mnuRun")).Enabled);
 
-                // The panel's Start: its buttons and the Controller menu follow the simulator.
+                // The panel's Start: its buttons, the Controller menu and the status bar follow
+                // the simulator.
+                ToolStripItem runStatus = ((StatusStrip)Field(main, "StatusBar")).Items["NanoRunStatus"];
                 Call(panel, "btnStart_MouseDown", null, null);
                 Assert.True(((Button)Field(panel, "btnStop")).Enabled);
                 Assert.False(((Button)Field(panel, "btnStart")).Enabled);
                 Assert.False(((ToolStripMenuItem)Field(main, "mnuRun")).Enabled);
                 Assert.True(((ToolStripMenuItem)Field(main, "mnuStop")).Enabled);
+                Assert.Equal(Resource("ToolTip_nanoStatus_Run_Running"), runStatus.ToolTipText);
                 for (int wait = 0; wait < 200 && project.Simulator.ScanCount < 3; wait++)
                     Thread.Sleep(20);
 
@@ -283,6 +332,7 @@ namespace Brarara.Tests
                 Call(panel, "btnStop_MouseDown", null, null);
                 Assert.True(((Button)Field(panel, "btnStart")).Enabled);
                 Assert.True(((ToolStripMenuItem)Field(main, "mnuRun")).Enabled);
+                Assert.Equal(Resource("ToolTip_nanoStatus_Run_Stopped"), runStatus.ToolTipText);
 
                 // Controller > Simulator again leaves it.
                 Call(main, "mnuSimulator_Click", null, EventArgs.Empty);
@@ -407,12 +457,13 @@ namespace Brarara.Tests
         }
 
         /// <summary>
-        /// A right-click on the grid's first row, then the item of its menu with that text.
+        /// A right-click on a row of the grid (the first unless told), then the item of its menu
+        /// with that text.
         /// </summary>
-        private static void ClickGridMenu(Form monitor, DataGridView grid, string item)
+        private static void ClickGridMenu(Form monitor, DataGridView grid, string item, int row = 0)
         {
             Call(monitor, "DebugGridCellMouseDown", grid,
-                new DataGridViewCellMouseEventArgs(0, 0, 1, 1, new MouseEventArgs(MouseButtons.Right, 1, 1, 1, 0)));
+                new DataGridViewCellMouseEventArgs(0, row, 1, 1, new MouseEventArgs(MouseButtons.Right, 1, 1, 1, 0)));
             ContextMenuStrip menu = grid.ContextMenuStrip;
             typeof(ToolStripDropDown).GetMethod("OnOpening", Any).Invoke(menu, new object[] { new CancelEventArgs() });
             menu.Items.Cast<ToolStripItem>().Single(i => i.Text == item).PerformClick();

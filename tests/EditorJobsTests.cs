@@ -137,6 +137,85 @@ namespace Brarara.Tests
         }
 
         [Fact]
+        public void TheMathDialogTakesTheRegisterAndConstantPickedFromItsLists()
+        {
+            OnUi((main, project, editor) =>
+            {
+                // R-01 an integer register, as the dialog's subtype prompt leaves a new one.
+                project.GetDataItem(DITypes.Register, 1).SetSubType(DISubTypes.Integer);
+                BlockBase block = DropAndEdit(main, editor, project, "tsbtnMath", "DlgEditMath", dialog =>
+                {
+                    Pick(dialog, "cboFirstOperandType", "Register");
+                    Enter(dialog, "diEntryFirstOperand", "txtDataItem", "1");
+                    Pick(dialog, "cboOperator", "Plus");
+                    Pick(dialog, "cboSecondOperandType", "Constant");
+                    Enter(dialog, "pnlConstantSecondOperand", "txtValue", "1");
+                    Pick(dialog, "cboResultType", "Register");
+                    Enter(dialog, "diEntryResult", "txtDataItem", "1");
+                });
+                Assert.Equal("$36600001 = $36600001 + 1", block.ExpressionStr);
+            });
+        }
+
+        [Fact]
+        public void TheCompareDialogTakesTheRegisterAndConstantPickedFromItsLists()
+        {
+            OnUi((main, project, editor) =>
+            {
+                project.GetDataItem(DITypes.Register, 1).SetSubType(DISubTypes.Integer);
+                BlockBase block = DropAndEdit(main, editor, project, "tsbtnCompare", "DlgEditCompare", dialog =>
+                {
+                    Pick(dialog, "cboFirstOperandType", "Register");
+                    Enter(dialog, "diEntryFirstOperand", "txtDataItem", "1");
+                    Pick(dialog, "cboSecondOperandType", "Constant");
+                    Enter(dialog, "pnlConstantDataEntry", "txtValue", "5");
+                });
+                Assert.Equal("= $36600001 = 5", block.ExpressionStr);
+            });
+        }
+
+        [Fact]
+        public void TheMoveDialogTakesTheConstantAndRegisterPickedFromItsLists()
+        {
+            OnUi((main, project, editor) =>
+            {
+                project.GetDataItem(DITypes.Register, 2).SetSubType(DISubTypes.Integer);
+                BlockBase block = DropAndEdit(main, editor, project, "tsbtnMove", "DlgEditMove", dialog =>
+                {
+                    // The destination waits for the source.
+                    Assert.False(dialog.Controls.Find("grpOperandTo", true).Single().Enabled);
+                    Pick(dialog, "cboFromType", "Constant");
+                    Pick(dialog, "cboFromSubType", "Integer");
+                    Enter(dialog, "pnlConstantEntry", "txtValue", "7");
+                    // The register the destination list then shows is the one it takes.
+                    Assert.Equal("Register", dialog.Controls.Find("cboToType", true).Single().Text);
+                    Enter(dialog, "diEntryToStart", "txtDataItem", "2");
+                });
+                Assert.Equal("MoveOneToOne(7,$36600002)", block.ExpressionStr);
+            });
+        }
+
+        [Fact]
+        public void TheControlDialogTurnsOnAFlagAndStartsATimerPickedFromItsLists()
+        {
+            OnUi((main, project, editor) =>
+            {
+                // TC-00 a timer (M Seconds), as the dialog's subtype prompt leaves a new one.
+                project.GetDataItem(DITypes.Timer, 0).SetSubType(DISubTypes.MSec);
+                BlockBase block = DropAndEdit(main, editor, project, "tsbtnControl", "DlgEditControl", dialog =>
+                {
+                    Pick(dialog, "cboType0", "Flag");
+                    Enter(dialog, "diEntry0", "txtDataItem", "2");
+                    Pick(dialog, "cboAction0", "Turn On");
+                    Pick(dialog, "cboType1", "Timer/Counter");
+                    Enter(dialog, "diEntry1", "txtDataItem", "0");
+                    Pick(dialog, "cboAction1", "Start");
+                });
+                Assert.Equal("ActionList(Action(TurnOn,$30200002),Action(Start,$37300000))", block.ExpressionStr);
+            });
+        }
+
+        [Fact]
         public void TheBeginDialogListsTheItemsItsObjectChartUsesAndKeepsThem()
         {
             OnUi((main, project, editor) =>
@@ -264,6 +343,50 @@ namespace Brarara.Tests
                 }
             }
             throw new MissingMethodException(owner.GetType().Name, name);
+        }
+
+        /// <summary>
+        /// A block dropped at B1 and edited in its dialog, as a double-click opens it; OK at the
+        /// end.
+        /// </summary>
+        private static BlockBase DropAndEdit(FrmMain main, Form editor, Project project, string button, string dialogType, Action<Form> edit)
+        {
+            Drop(main, editor, button, 1, 1);
+            BlockBase block = Chart(project).BlockReferenceForAddress(1, 1);
+            using (Form dialog = (Form)Activator.CreateInstance(Program.GetType("TELRITRO.Brarara." + dialogType), true))
+            {
+                Call(dialog, "Setup", main, editor, block, EditDialogTab.Expression);
+                dialog.Show();
+                edit(dialog);
+                ((Button)dialog.Controls.Find("btnOK", true).Single()).PerformClick();
+                Assert.Equal(DialogResult.OK, Get(dialog, "Result"));
+            }
+            return block;
+        }
+
+        /// <summary>
+        /// A pick from a list as the user makes it: the list opens showing what the operand holds,
+        /// then a row is clicked, which Mono commits only when it changes the selection.
+        /// </summary>
+        private static void Pick(Form dialog, string combo, string text)
+        {
+            ComboBox box = (ComboBox)dialog.Controls.Find(combo, true).Single();
+            typeof(ComboBox).GetMethod("OnDropDown", Any).Invoke(box, new object[] { EventArgs.Empty });
+            int shown = box.SelectedIndex;
+            box.SelectedIndex = box.Items.Cast<object>().Select(box.GetItemText).ToList().IndexOf(text);
+            if (box.SelectedIndex != shown)
+                typeof(ComboBox).GetMethod("OnSelectionChangeCommitted", Any).Invoke(box, new object[] { EventArgs.Empty });
+        }
+
+        /// <summary>Text typed into a data-item or constant entry, which then loses the focus
+        /// (to no other control of the dialog).</summary>
+        private static void Enter(Form dialog, string entry, string textBox, string text)
+        {
+            Control control = dialog.Controls.Find(entry, true).Single();
+            TextBox box = (TextBox)Get(control, textBox);
+            dialog.ActiveControl = box;
+            box.Text = text;
+            box.GetType().GetMethod("OnLeave", Any).Invoke(box, new object[] { EventArgs.Empty });
         }
 
         /// <summary>

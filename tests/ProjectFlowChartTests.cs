@@ -54,6 +54,13 @@ namespace Brarara.Tests
             return project;
         }
 
+        /// <summary>A text of the project's own resources.</summary>
+        private static string Text(string name)
+        {
+            return (string)typeof(Project).Assembly.GetType("BusinessObjects.Project_Resources")
+                .GetProperty(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null, null);
+        }
+
         /// <summary>
         /// FrmMain.ChartNew and FrmFlowChartEditor.New: the chart with its Enable block.
         /// </summary>
@@ -280,6 +287,41 @@ namespace Brarara.Tests
                 Assert.Equal(0, buffer.ComputeCRC(recordStart, index));
             }
             Assert.Equal(buffer.GetSectionStart(CompileBuffer.Sections.Messages), index);
+        }
+
+        [Fact]
+        public void DataItemValuesAreCheckedByTheSubtypeTheUserGivesAndVerifyCompilesThem()
+        {
+            // The data item editor's grid writes into the project's data-item views.
+            Project project = NewProjectWithProgram();
+            DataRowView register = project.DataItemView(DITypes.Register)[1];
+            DataRowView timer = project.DataItemView(DITypes.Timer)[0];
+            // New registers and timers wait for the user's subtype; bits have none.
+            Assert.Equal((long)DISubTypes.Unconfigured, register["SubType_ID"]);
+            Assert.Equal((long)DISubTypes.Unconfigured, timer["SubType_ID"]);
+            Assert.Equal((long)DISubTypes.None, project.DataItemView(DITypes.Flag)[0]["SubType_ID"]);
+
+            // Unconfigured, a value is refused with the code's message; an empty name too.
+            register["Initial_Value"] = "abc";
+            Assert.Equal(Text("DataItem_Number_SubTypeNotConfigured"), register.Row.GetColumnError("Initial_Value"));
+            Assert.Equal(string.Empty, register["Initial_Value"]);
+            register["Tag_Name"] = " ";
+            Assert.Equal(Text("DataItem_Tag_Name_Required"), register.Row.GetColumnError("Tag_Name"));
+
+            // An integer register refuses text and takes a number; a seconds timer a preset.
+            register["SubType_ID"] = (long)DISubTypes.Integer;
+            register["Initial_Value"] = "abc";
+            Assert.Equal(Text("DataItem_Integer_InitialValue_NotNumeric"), register.Row.GetColumnError("Initial_Value"));
+            register["Initial_Value"] = "42";
+            Assert.Equal(string.Empty, register.Row.GetColumnError("Initial_Value"));
+            timer["SubType_ID"] = (long)DISubTypes.MSec;
+            timer["Initial_Value"] = "2.5";
+
+            // Verify: the initial values are compiled by their subtypes.
+            project.CompileMsgTable.Clear();
+            Assert.True(project.CompileAll(false));
+            Assert.Equal(42, project.GetDataItem(DITypes.Register, 1).ConvertDataItemValueStringToInt32());
+            Assert.Equal(2500, project.GetDataItem(DITypes.Timer, 0).ConvertDataItemValueStringToInt32());
         }
 
         [Fact]

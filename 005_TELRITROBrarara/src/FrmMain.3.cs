@@ -956,6 +956,10 @@ namespace TELRITRO.Brarara
         {
             System.Diagnostics.Debug.WriteLine("FrmMain.OnSimulatorStateChange to " + e.Message);
 
+            // The status bar follows the simulator's run state as it follows the controller's.
+            _Project.ControllerCom.QueryStatus();
+            UpdateControllerUIStatus();
+
             // Run is enabled while the simulator is stopped, and Stop in every other mode, so
             // exactly one of the pair is enabled at any time.
             mnuRun.Enabled = (_Project.Simulator.ScanMode == NanoSimulator.ScanModes.Stopped);
