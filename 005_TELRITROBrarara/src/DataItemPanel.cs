@@ -1068,11 +1068,13 @@ namespace TELRITRO.Brarara
             if (_Host.Project.SaveInProcess) return;
 
             // Mono commits a combo cell's display text, which the bound column can't take; the
-            // value of the list row the user picked is written instead.
+            // value of the list row the user picked is written instead, and the edit ended (the cell
+            // shows the written value).
             ComboBox comboBox = grid.EditingControl as ComboBox;
-            if (comboBox != null && e.Context == DataGridViewDataErrorContexts.Commit)
+            if (comboBox != null && (e.Context & DataGridViewDataErrorContexts.Commit) != 0)
             {
                 ((DataRowView) grid.Rows[e.RowIndex].DataBoundItem)[grid.Columns[e.ColumnIndex].DataPropertyName] = comboBox.SelectedValue;
+                grid.CancelEdit();
                 return;
             }
 
