@@ -165,12 +165,30 @@ namespace Brarara.Tests
                 project.GetDataItem(DITypes.Register, 1).SetSubType(DISubTypes.Integer);
                 BlockBase block = DropAndEdit(main, editor, project, "tsbtnCompare", "DlgEditCompare", dialog =>
                 {
+                    // Nothing can be typed into the data-item box before its type is picked.
+                    Assert.False(((Control)Get(dialog.Controls.Find("diEntryFirstOperand", true).Single(), "txtDataItem")).Enabled);
                     Pick(dialog, "cboFirstOperandType", "Register");
                     Enter(dialog, "diEntryFirstOperand", "txtDataItem", "1");
                     Pick(dialog, "cboSecondOperandType", "Constant");
                     Enter(dialog, "pnlConstantDataEntry", "txtValue", "5");
                 });
                 Assert.Equal("= $36600001 = 5", block.ExpressionStr);
+            });
+        }
+
+        [Fact]
+        public void TheDecisionDialogTakesAFlagWithoutAskingForASubtype()
+        {
+            OnUi((main, project, editor) =>
+            {
+                BlockBase block = DropAndEdit(main, editor, project, "tsbtnDecision", "DlgEditDecision", dialog =>
+                {
+                    Pick(dialog, "cboType1", "Flag");
+                    Enter(dialog, "diEntry1", "txtDataItem", "1");
+                    Pick(dialog, "cboCondition1", "ON");
+                });
+                Assert.Equal(DISubTypes.None, project.GetDataItem(DITypes.Flag, 1).SubType);
+                Assert.Contains("$30200001", block.ExpressionStr);
             });
         }
 
