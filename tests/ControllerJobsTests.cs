@@ -17,24 +17,25 @@ namespace Brarara.Tests
 {
     /// <summary>
     /// The controller jobs (connection wizard at start-up, clear, upload, download and go, monitor,
-    /// run and stop, set and force, lock and password, date and time) against stubs/NanoDevice, and
-    /// the simulator, driven through the main window's own handlers under Xvfb. The program's
-    /// modal dialogs are answered from a timer that runs in their message loop, as a user would
-    /// answer them.
+    /// run and stop, set and force, lock and password, date and time, memory module download and
+    /// upload) against stubs/NanoDevice, and the simulator, driven through the main window's own
+    /// handlers under Xvfb. The program's modal dialogs are answered from a timer that runs in
+    /// their message loop, as a user would answer them.
     /// </summary>
     [Collection("FrmMain")]
-    public class ControllerJobsTests : IClassFixture<NanoDeviceFixture>, IDisposable
+    public class ControllerJobsTests : IClassFixture<NanoDeviceFixture>, IClassFixture<MemoryModuleFixture>, IDisposable
     {
         private const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
 
-        private readonly string _Address;
+        private readonly string _Address, _MemoryModule;
         private readonly string _Folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N"));
         private Exception _Failure;
 
-        public ControllerJobsTests(NanoDeviceFixture device)
+        public ControllerJobsTests(NanoDeviceFixture device, MemoryModuleFixture memoryModule)
         {
             ShippedFiles.Use();
             _Address = device.Address;
+            _MemoryModule = memoryModule.Address;
             Directory.CreateDirectory(_Folder);
         }
 
@@ -338,6 +339,41 @@ namespace Brarara.Tests
                 Call(main, "mnuSimulator_Click", null, EventArgs.Empty);
                 Assert.Null(Field(main, "_MonitorForm"));
                 Assert.True(((ToolStripMenuItem)Field(main, "mnuDownload")).Enabled);
+            });
+        }
+
+        [Fact]
+        public void MemoryModuleDownloadThenUploadReplacesTheProjectWithTheModules()
+        {
+            string file = SaveProjectWithProgram();
+            OnWindowThread(main =>
+            {
+                OpenProject(main, file);
+                Project opened = (Project)Field(main, "_Project");
+                App.Preferences[pt.User].Prefix = "User.Communications";
+                App.Preferences[pt.User].UpdateDataElement("Memory", _MemoryModule);
+                string message = null;
+                Action<Form> answer = box =>
+                {
+                    message = (string)Field(box, "msgbox_text");
+                    box.DialogResult = DialogResult.OK;
+                };
+
+                When("MessageBoxForm", answer);
+                Call(main, "mnuMemoryModuleDownload_Click", null, EventArgs.Empty);
+                Assert.Equal(Resource("Controller_MM_DownloadOK"), message);
+
+                // Upload: the module's project replaces the open one, then the flowchart manager.
+                message = null;
+                When("MessageBoxForm", answer);
+                When("DlgFlowChartManager", OpenFirstChart);
+                Call(main, "mnuMemoryModuleUpload_Click", null, EventArgs.Empty);
+                Project project = (Project)WaitFor(() => main.MdiChildren.Length == 1 ? Field(main, "_Project") : null);
+                Assert.Equal(Resource("Controller_MM_UploadOK"), message);
+                Assert.NotSame(opened, project);
+                FlowChart chart = Assert.Single(project.FlowCharts);
+                Assert.Equal("Main", chart.Name);
+                Assert.Equal(2, chart.Blocks.Count);
             });
         }
 

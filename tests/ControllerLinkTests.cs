@@ -23,7 +23,7 @@ namespace Brarara.Tests
     /// <summary>
     /// Runs stubs/NanoDevice on a free loopback port for one test class.
     /// </summary>
-    public sealed class NanoDeviceFixture : IDisposable
+    public class NanoDeviceFixture : IDisposable
     {
         private readonly Process _Device;
 
@@ -32,11 +32,15 @@ namespace Brarara.Tests
         /// </summary>
         public string Address { get; private set; }
 
-        public NanoDeviceFixture()
+        public NanoDeviceFixture() : this("0")
+        {
+        }
+
+        protected NanoDeviceFixture(string arguments)
         {
             string exe = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "NanoDevice.exe");
             bool mono = Type.GetType("Mono.Runtime") != null;
-            ProcessStartInfo start = new ProcessStartInfo(mono ? "mono" : exe, mono ? "\"" + exe + "\" 0" : "0");
+            ProcessStartInfo start = new ProcessStartInfo(mono ? "mono" : exe, mono ? "\"" + exe + "\" " + arguments : arguments);
             start.UseShellExecute = false;
             start.RedirectStandardOutput = true;
             // A bootloader flag of its own: FlashUpdaterTests' FLASHMAGIC_IMAGE, set in this process, would
@@ -52,6 +56,16 @@ namespace Brarara.Tests
         {
             _Device.Kill();
             _Device.Dispose();
+        }
+    }
+
+    /// <summary>
+    /// stubs/NanoDevice as the memory module.
+    /// </summary>
+    public sealed class MemoryModuleFixture : NanoDeviceFixture
+    {
+        public MemoryModuleFixture() : base("0 mm")
+        {
         }
     }
 

@@ -1,13 +1,14 @@
-// NanoDevice: a STAND-IN for the Nano controller, for tests and for running the program without
-// hardware. It is not the controller's firmware and does not run the downloaded program. It keeps
+// NanoDevice: a STAND-IN for the Nano controller (or, started with "mm", for its memory module), for
+// tests and for running the program without hardware. It is not the controller's firmware and does not run the downloaded program. It keeps
 // the state a controller reports (run/stop/bootloader mode, lock and password, clock, revision,
 // configuration, the downloaded project image, data-item values) and answers the frames of
 // BusinessObjects.ControllerComSerial from that state, over TCP on the loopback address.
 //
 // Build and run:
 //     dotnet build stubs/NanoDevice/NanoDevice.csproj
-//     mono stubs/NanoDevice/bin/Debug/net48/NanoDevice.exe <port>
-// It prints "NanoDevice listening on 127.0.0.1:<port>" (port 0 picks a free one) and serves one
+//     mono stubs/NanoDevice/bin/Debug/net48/NanoDevice.exe <port> [mm]
+// With "mm" it answers Connect as the memory module (DeviceType.nanoMM, 2) instead of the controller
+// (nanoLC, 1); everything else is the same. It prints "NanoDevice listening on 127.0.0.1:<port>" (port 0 picks a free one) and serves one
 // client at a time until killed. Point the program at it with the connection "127.0.0.1:<port>".
 //
 // Frames (little-endian; CRC-16/MODBUS as CompileBuffer.ComputeCRC over everything after A5, low
@@ -47,15 +48,15 @@ namespace NanoDevice
         private static int Main(string[] args)
         {
             int port;
-            if (args.Length != 1 || !int.TryParse(args[0], out port))
+            if (args.Length < 1 || args.Length > 2 || !int.TryParse(args[0], out port) || (args.Length == 2 && args[1] != "mm"))
             {
-                Console.Error.WriteLine("usage: mono NanoDevice.exe <tcp port>");
+                Console.Error.WriteLine("usage: mono NanoDevice.exe <tcp port> [mm]");
                 return 2;
             }
             TcpListener listener = new TcpListener(IPAddress.Loopback, port);
             listener.Start();
             Console.WriteLine("NanoDevice listening on 127.0.0.1:{0}", ((IPEndPoint)listener.LocalEndpoint).Port);
-            Device device = new Device();
+            Device device = new Device(args.Length == 2 ? (byte)2 : (byte)1);
             while (true)
             {
                 using (TcpClient client = listener.AcceptTcpClient())
@@ -83,6 +84,13 @@ namespace NanoDevice
         // The base unit this stand-in is (the configuration's base ID): the hardware catalogue's
         // first base (nano10). Its base board's hardware ID, in the module list, is 1.
         private const int BaseId = 9800000;
+        // Connect's device type: 1 nanoLC (the controller), 2 nanoMM (the memory module).
+        private readonly byte _DeviceType;
+
+        public Device(byte deviceType)
+        {
+            _DeviceType = deviceType;
+        }
 
         private class Item
         {
@@ -178,8 +186,8 @@ namespace NanoDevice
         {
             switch (command)
             {
-                case 0x80: // Connect: device type nanoLC, protocol 1
-                    reply.AddRange(new byte[] { 1, 1 });
+                case 0x80: // Connect: device type, protocol 1
+                    reply.AddRange(new byte[] { _DeviceType, 1 });
                     return Ok;
                 case 0x81: // Disconnect
                     return Ok;
