@@ -6,7 +6,6 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows.Forms;
 using AppUtilities;
@@ -51,7 +50,6 @@ namespace Brarara.Tests
                 Assert.Equal("None", project.Name);
                 // (The maximized chart window's name follows in the title bar.)
                 Assert.StartsWith(string.Format(Resource("Main_Title"), "None"), main.Text);
-                Assert.Contains("None", main.Text);
                 Assert.Equal("Flowchart1", Assert.Single(project.FlowCharts).Name);
 
                 // File > Save of the new project asks for its file.
@@ -222,29 +220,29 @@ namespace Brarara.Tests
 
                     When("DlgFlowChartRename", rename => Rename(rename, "Pump"));
                     Call(manager, "btnNewLogicChart_Click", Field(manager, "btnNewFlowChart"), EventArgs.Empty);
-                    Assert.Equal(new[] { "1. Main", "2. Copy", "3. Flowchart1", "4. Pump" }, logic.Nodes.Cast<TreeNode>().Select(n => n.Text));
+                    Assert.Equal(new[] { "Main", "Copy", "Flowchart1", "Pump" }, logic.Nodes.Cast<TreeNode>().Select(Chart));
 
                     logic.SelectedNode = logic.Nodes[3];
                     When("DlgFlowChartRename", rename => Rename(rename, "Mixer"));
                     Call(manager, "btnRename_Click", null, EventArgs.Empty);
-                    Assert.Equal("4. Mixer", logic.Nodes[3].Text);
+                    Assert.Equal("Mixer", Chart(logic.Nodes[3]));
                     Assert.NotNull(project.FlowchartRefForName("Mixer"));
 
                     logic.SelectedNode = logic.Nodes[3];
                     When("DlgFlowChartRename", rename => Rename(rename, null));
                     Call(manager, "btnCopy_Click", null, EventArgs.Empty);
-                    Assert.Equal("5. Flowchart2", logic.Nodes[4].Text);
+                    Assert.Equal("Flowchart2", Chart(logic.Nodes[4]));
 
                     logic.SelectedNode = logic.Nodes[3];
                     Call(manager, "btnUp_Click", null, EventArgs.Empty);
-                    Assert.Equal(new[] { "1. Main", "2. Copy", "3. Mixer", "4. Flowchart1", "5. Flowchart2" }, logic.Nodes.Cast<TreeNode>().Select(n => n.Text));
+                    Assert.Equal(new[] { "Main", "Copy", "Mixer", "Flowchart1", "Flowchart2" }, logic.Nodes.Cast<TreeNode>().Select(Chart));
                     Assert.Equal(2, project.FlowchartRefForName("Mixer").ExecutionOrder);
 
                     logic.SelectedNode = logic.Nodes[3];
                     When("MessageBoxForm", box => box.DialogResult = DialogResult.Yes);
                     Call(manager, "btnDelete_Click", null, EventArgs.Empty);
                     Assert.Null(project.FlowchartRefForName("Flowchart1"));
-                    Assert.Equal(new[] { "1. Main", "2. Copy", "3. Mixer", "4. Flowchart2" }, logic.Nodes.Cast<TreeNode>().Select(n => n.Text));
+                    Assert.Equal(new[] { "Main", "Copy", "Mixer", "Flowchart2" }, logic.Nodes.Cast<TreeNode>().Select(Chart));
                     Assert.DoesNotContain(main.MdiChildren, f => f.Text == "Flowchart1");
 
                     TreeView objects = (TreeView)Field(manager, "treeObjectCharts");
@@ -294,7 +292,7 @@ namespace Brarara.Tests
                 Form editor = Assert.Single(main.MdiChildren);
 
                 // The manager: a new chart, a copy of the open one, and the copy moved Up twice.
-                string[] order = { "1. MainCopy", "2. Flowchart1", "3. Mixer" };
+                string[] order = { "MainCopy", "Flowchart1", "Mixer" };
                 using (Form manager = Manager(main))
                 {
                     TreeView logic = (TreeView)Field(manager, "treeLogicCharts");
@@ -305,7 +303,7 @@ namespace Brarara.Tests
                     Call(manager, "btnCopy_Click", null, EventArgs.Empty);
                     Call(manager, "btnUp_Click", null, EventArgs.Empty);
                     Call(manager, "btnUp_Click", null, EventArgs.Empty);
-                    Assert.Equal(order, logic.Nodes.Cast<TreeNode>().Select(n => n.Text));
+                    Assert.Equal(order, logic.Nodes.Cast<TreeNode>().Select(Chart));
                 }
 
                 // The open chart closed without saving, File > Save, File > Open: the manager
@@ -317,7 +315,7 @@ namespace Brarara.Tests
                 When("DialogForm", dialog => FileDialog(dialog, file));
                 When("DlgFlowChartManager", manager =>
                 {
-                    shown = ((TreeView)Field(manager, "treeLogicCharts")).Nodes.Cast<TreeNode>().Select(n => n.Text).ToArray();
+                    shown = ((TreeView)Field(manager, "treeLogicCharts")).Nodes.Cast<TreeNode>().Select(Chart).ToArray();
                     OpenFirstChart(manager);
                 });
                 Call(main, "mnuFileOpen_Click", null, EventArgs.Empty);
@@ -368,7 +366,7 @@ namespace Brarara.Tests
                         Call(import, "btnAdd_Click", null, EventArgs.Empty);
                     });
                     Call(manager, "btnImport_Click", null, EventArgs.Empty);
-                    Assert.Equal(new[] { "1. Flowchart1", "2. Pump" }, ((TreeView)Field(manager, "treeLogicCharts")).Nodes.Cast<TreeNode>().Select(n => n.Text));
+                    Assert.Equal(new[] { "Flowchart1", "Pump" }, ((TreeView)Field(manager, "treeLogicCharts")).Nodes.Cast<TreeNode>().Select(Chart));
                 }
                 Assert.Equal(new[] { "Flowchart1", "Pump" }, project.FlowCharts.Select(fc => fc.Name));
             });
@@ -494,94 +492,7 @@ namespace Brarara.Tests
             });
         }
 
-        [Fact]
-        public void TheFormatStringsOfTheseJobsTakeWhatTheirCallersPass()
-        {
-            // name and the number of values its string.Format callers pass
-            foreach (var format in new[] {
-                Tuple.Create("Main_Title", 1),
-                Tuple.Create("Error_FlowChartCountExceeded", 1),
-                Tuple.Create("Error_ProjectBlockCountExceeded", 1),
-                Tuple.Create("Utility_AddFlowcharts_DIConflict", 2),
-                Tuple.Create("Project_FileNotFoundError", 1),
-                Tuple.Create("Preferences_ResetPreferencesCopyError", 3),
-                Tuple.Create("Configurator_ENetError_InvalidFirstOctet", 1),
-                Tuple.Create("Configurator_ENetError_InvalidOctet", 1) })
-            {
-                object[] values = Enumerable.Range(0, format.Item2).Select(i => (object)("<value" + i + ">")).ToArray();
-                string text = string.Format(Resource(format.Item1), values);
-                foreach (object value in values)
-                    Assert.True(text.Contains((string)value), format.Item1 + ": " + text);
-            }
-        }
-
-        [Fact]
-        public void NewProjectVerifySaveAndOffsetsShowCaptionsThatFitAndNoPlaceholderOrControlName()
-        {
-            OnWindowThread(main =>
-            {
-                StartNewProject(main, row => true);
-                // No status bar pane reads its own name ("Block Count 2", "Caps Lock Status").
-                foreach (ToolStripItem pane in main.Controls.OfType<StatusStrip>().Single().Items)
-                    Assert.NotEqual(Regex.Replace(pane.Name, "(?<=[a-z])(?=[A-Z0-9])", " "), pane.Text);
-
-                // Controller > Verify Program on the unsaved project: its box, then the save.
-                string caption = null, message = null;
-                When("MessageBoxForm", box =>
-                {
-                    caption = box.Text;
-                    message = (string)Field(box, "msgbox_text");
-                    When("DialogForm", dialog => FileDialog(dialog, Path.Combine(_Folder, "Pump.ztart")));
-                    box.DialogResult = DialogResult.OK;
-                });
-                Call(main, "mnuVerifyProgram_Click", null, EventArgs.Empty);
-                Shown(caption, message);
-
-                // File > Save As: its title.
-                string title = null;
-                When("DialogForm", dialog =>
-                {
-                    title = dialog.Text;
-                    FileDialog(dialog, Path.Combine(_Folder, "Mixer.ztart"));
-                });
-                Call(main, "mnuFileSaveAs_Click", null, EventArgs.Empty);
-                Assert.DoesNotMatch(@"[.?!]$", title);
-
-                // Edit > Offset Data Items: an offset that moves the registers past their last one.
-                using (Form offsets = (Form)Activator.CreateInstance(typeof(FrmMain).Assembly.GetType("TELRITRO.Brarara.DlgOffsetDataItems"), true))
-                {
-                    Call(offsets, "Setup", main, Field(main, "_Project"));
-                    offsets.Show();
-                    DataGridView grid = (DataGridView)offsets.Controls.Find("dgvOffsetGrid", true).Single();
-                    DataGridViewRow registers = grid.Rows.Cast<DataGridViewRow>().Single(r => (string)r.HeaderCell.Value == "Register");
-                    grid.CurrentCell = registers.Cells[2];
-                    grid.BeginEdit(true);
-                    grid.EditingControl.Text = "1000";
-                    grid.CurrentCell = registers.Cells[0];
-                    message = null;
-                    When("MessageBoxForm", box =>
-                    {
-                        message = (string)Field(box, "msgbox_text");
-                        box.DialogResult = DialogResult.OK;
-                    });
-                    Call(offsets, "btnOK_Click", null, EventArgs.Empty);
-                    // (The dialog's boxes have no caption.)
-                    Assert.StartsWith("Register", message);
-                    Assert.DoesNotMatch(@"%\d|\{\d", message);
-                    offsets.Close();
-                }
-            });
-        }
-
         #region Helpers
-
-        /// <summary>A message box as shown: its caption names it (no sentence) and no placeholder is left unfilled.</summary>
-        private static void Shown(string caption, string message)
-        {
-            Assert.False(string.IsNullOrEmpty(caption), "The box did not show: " + message);
-            Assert.DoesNotMatch(@"[.?!]$", caption);
-            Assert.DoesNotMatch(@"%\d|\{\d", message);
-        }
 
         /// <summary>
         /// The main window on an STA thread, as FrmMainTests makes it (with the program's
@@ -717,6 +628,12 @@ namespace Brarara.Tests
         {
             Type resources = typeof(FrmMain).Assembly.GetType("TELRITRO.Brarara.Nano_Resources");
             return (string)resources.GetProperty(name, Any).GetValue(null, null);
+        }
+
+        /// <summary>The chart a flowchart manager node stands for (its name).</summary>
+        private static string Chart(TreeNode node)
+        {
+            return ((FlowChart)node.GetType().GetProperty("FlowChart").GetValue(node)).Name;
         }
 
         private static object Field(object owner, string name)

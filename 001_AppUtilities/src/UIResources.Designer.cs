@@ -1114,7 +1114,7 @@ namespace AppUtilities {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to The product is missing its configuration file.
+        ///   Looks up a localized string similar to Product &apos;{0}&apos; is missing its configuration file.
         ///
         ///Please correct this issue and restart Brarara.
         /// </summary>
@@ -1125,7 +1125,7 @@ namespace AppUtilities {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to The product has a corrupt configuration file.
+        ///   Looks up a localized string similar to Product &apos;{0}&apos; has a corrupt configuration file.
         ///
         ///Please correct this issue and restart Brarara.
         /// </summary>
@@ -1262,7 +1262,7 @@ namespace AppUtilities {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Product Configuration.
+        ///   Looks up a localized string similar to Select ztart Product.
         /// </summary>
         internal static string MsgBox_ProductConfiguration {
             get {
@@ -1280,7 +1280,7 @@ namespace AppUtilities {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to The color {0} in {1} is not fully specified..
+        ///   Looks up a localized string similar to Error Color.
         /// </summary>
         internal static string Preferences_Error_Color {
             get {
@@ -1289,7 +1289,7 @@ namespace AppUtilities {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to The font '{0}' for {1} in {2} is not installed or not fully specified..
+        ///   Looks up a localized string similar to Error Font.
         /// </summary>
         internal static string Preferences_Error_Font {
             get {
@@ -1298,7 +1298,7 @@ namespace AppUtilities {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to The font '{0}' for {1} in {2} could not be made: {3}.
+        ///   Looks up a localized string similar to Font Exception.
         /// </summary>
         internal static string Preferences_Error_FontException {
             get {
@@ -1307,7 +1307,7 @@ namespace AppUtilities {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to The font style '{0}' for {1} in {2} is not valid..
+        ///   Looks up a localized string similar to Font Style.
         /// </summary>
         internal static string Preferences_Error_FontStyle {
             get {
@@ -1316,7 +1316,7 @@ namespace AppUtilities {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Unable to save the {0} preferences.~n{1}.
+        ///   Looks up a localized string similar to Unable to save Preferences.
         /// </summary>
         internal static string Preferences_Error_UnableToSave {
             get {

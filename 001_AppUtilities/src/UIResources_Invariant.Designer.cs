@@ -53,7 +53,7 @@ namespace AppUtilities {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Label.
+        ///   Looks up a localized string similar to A.
         /// </summary>
         internal static string Col00_Head {
             get {
@@ -62,7 +62,7 @@ namespace AppUtilities {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Attributes.
+        ///   Looks up a localized string similar to B.
         /// </summary>
         internal static string Col01_Head {
             get {
@@ -71,7 +71,7 @@ namespace AppUtilities {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Type.
+        ///   Looks up a localized string similar to C.
         /// </summary>
         internal static string Col02_Head {
             get {
@@ -80,7 +80,7 @@ namespace AppUtilities {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Setup.
+        ///   Looks up a localized string similar to D.
         /// </summary>
         internal static string Col03_Head {
             get {
@@ -89,7 +89,7 @@ namespace AppUtilities {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Format.
+        ///   Looks up a localized string similar to E.
         /// </summary>
         internal static string Col04_Head {
             get {
@@ -98,7 +98,7 @@ namespace AppUtilities {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Prec.
+        ///   Looks up a localized string similar to F.
         /// </summary>
         internal static string Col05_Head {
             get {
@@ -107,7 +107,7 @@ namespace AppUtilities {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Comment.
+        ///   Looks up a localized string similar to G.
         /// </summary>
         internal static string Col06_Head {
             get {
@@ -116,7 +116,7 @@ namespace AppUtilities {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to No.
+        ///   Looks up a localized string similar to H.
         /// </summary>
         internal static string Col07_Head {
             get {
@@ -125,7 +125,7 @@ namespace AppUtilities {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to All Flows.
+        ///   Looks up a localized string similar to I.
         /// </summary>
         internal static string Col08_Head {
             get {
@@ -134,7 +134,7 @@ namespace AppUtilities {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to This Flow.
+        ///   Looks up a localized string similar to J.
         /// </summary>
         internal static string Col09_Head {
             get {
@@ -143,7 +143,7 @@ namespace AppUtilities {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Ret.
+        ///   Looks up a localized string similar to K.
         /// </summary>
         internal static string Col10_Head {
             get {
@@ -152,7 +152,7 @@ namespace AppUtilities {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to RO.
+        ///   Looks up a localized string similar to L.
         /// </summary>
         internal static string Col11_Head {
             get {
@@ -161,7 +161,7 @@ namespace AppUtilities {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to P2L.
+        ///   Looks up a localized string similar to M.
         /// </summary>
         internal static string Col12_Head {
             get {
@@ -170,7 +170,7 @@ namespace AppUtilities {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Refs.
+        ///   Looks up a localized string similar to N.
         /// </summary>
         internal static string Col13_Head {
             get {
@@ -179,7 +179,7 @@ namespace AppUtilities {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to None.
+        ///   Looks up a localized string similar to O.
         /// </summary>
         internal static string Col14_Head {
             get {
@@ -188,7 +188,7 @@ namespace AppUtilities {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Int.
+        ///   Looks up a localized string similar to P.
         /// </summary>
         internal static string Col15_Head {
             get {
@@ -197,7 +197,7 @@ namespace AppUtilities {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Date.
+        ///   Looks up a localized string similar to Q.
         /// </summary>
         internal static string Col16_Head {
             get {
@@ -206,7 +206,7 @@ namespace AppUtilities {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Day of Week.
+        ///   Looks up a localized string similar to R.
         /// </summary>
         internal static string Col17_Head {
             get {
@@ -215,7 +215,7 @@ namespace AppUtilities {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Time HH:mm:ss.
+        ///   Looks up a localized string similar to S.
         /// </summary>
         internal static string Col18_Head {
             get {
@@ -224,7 +224,7 @@ namespace AppUtilities {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Time HH:mm:ss.fff.
+        ///   Looks up a localized string similar to T.
         /// </summary>
         internal static string Col19_Head {
             get {
@@ -233,7 +233,7 @@ namespace AppUtilities {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Counter.
+        ///   Looks up a localized string similar to U.
         /// </summary>
         internal static string Col20_Head {
             get {
@@ -242,7 +242,7 @@ namespace AppUtilities {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Enable.
+        ///   Looks up a localized string similar to V.
         /// </summary>
         internal static string Col21_Head {
             get {
@@ -251,7 +251,7 @@ namespace AppUtilities {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Done.
+        ///   Looks up a localized string similar to W.
         /// </summary>
         internal static string Col22_Head {
             get {
@@ -260,7 +260,7 @@ namespace AppUtilities {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Preset.
+        ///   Looks up a localized string similar to X.
         /// </summary>
         internal static string Col23_Head {
             get {
@@ -269,7 +269,7 @@ namespace AppUtilities {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Accumulator.
+        ///   Looks up a localized string similar to Y.
         /// </summary>
         internal static string Col24_Head {
             get {
@@ -278,7 +278,7 @@ namespace AppUtilities {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Value.
+        ///   Looks up a localized string similar to Z.
         /// </summary>
         internal static string Col25_Head {
             get {

@@ -321,7 +321,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to The first octet of the IP number cannot be {0}.
+        ///   Looks up a localized string similar to The first octet of the IP number cannot be 127.
         /// </summary>
         internal static string Configurator_ENetError_InvalidFirstOctet {
             get {
@@ -330,7 +330,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Octets must have a value between 0 and 255: {0}.
+        ///   Looks up a localized string similar to Octets must have a value between 0 and 255.
         /// </summary>
         internal static string Configurator_ENetError_InvalidOctet {
             get {
@@ -848,7 +848,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Select Port....
+        ///   Looks up a localized string similar to Back | Connect | Finish.
         /// </summary>
         internal static string ConnectionManager_0_ButtonTxt_SelectComPort {
             get {
@@ -866,7 +866,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Retry Connection....
+        ///   Looks up a localized string similar to Back | Retry | Update.
         /// </summary>
         internal static string ConnectionManager_1_ButtonTxt_ConnectFailure {
             get {
@@ -884,7 +884,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Local Debug....
+        ///   Looks up a localized string similar to Back | Retry | Finish.
         /// </summary>
         internal static string ConnectionManager_2_ButtonTxt_LocalDebug {
             get {
@@ -902,7 +902,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Download Project....
+        ///   Looks up a localized string similar to Back | Next | New Project.
         /// </summary>
         internal static string ConnectionManager_3_ButtonTxt_NoProject {
             get {
@@ -929,7 +929,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Upload Project....
+        ///   Looks up a localized string similar to Back | Upload | New Project.
         /// </summary>
         internal static string ConnectionManager_4_ButtonTxt_HasProject {
             get {
@@ -956,7 +956,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Open Project Upload Prompt....
+        ///   Looks up a localized string similar to Back | Next | Finish.
         /// </summary>
         internal static string ConnectionManager_5_ButtonTxt_OpenUploadPrompt {
             get {
@@ -974,7 +974,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Wrong Project Information....
+        ///   Looks up a localized string similar to Back | Next | Finish.
         /// </summary>
         internal static string ConnectionManager_6_ButtonTxt_WrongProject {
             get {
@@ -992,7 +992,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Online Monitoring....
+        ///   Looks up a localized string similar to Back | Next | Finish.
         /// </summary>
         internal static string ConnectionManager_7_ButtonTxt_ProjectMatch {
             get {
@@ -1010,7 +1010,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Download Project....
+        ///   Looks up a localized string similar to Back | Next | Finish.
         /// </summary>
         internal static string ConnectionManager_8_ButtonTxt_ProjectNoMatch {
             get {
@@ -1028,7 +1028,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Start Over, Upload Project....
+        ///   Looks up a localized string similar to Back | Next | Finish.
         /// </summary>
         internal static string ConnectionManager_9a_ButtonTxt_CommError {
             get {
@@ -1046,7 +1046,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Retry Connection Attempt....
+        ///   Looks up a localized string similar to Back | Next | Finish.
         /// </summary>
         internal static string ConnectionManager_9b_ButtonTxt_ConnectionAttempt {
             get {
@@ -1073,7 +1073,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Connection Manager.
+        ///   Looks up a localized string similar to Back | Next | Finish.
         /// </summary>
         internal static string ConnectionManagerTab_Default {
             get {
@@ -1091,7 +1091,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to None.
+        ///   Looks up a localized string similar to Connection Settings.
         /// </summary>
         internal static string ConnectionSettings_Default {
             get {
@@ -1145,7 +1145,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Clear the application logic stored in the controller. Are you sure?.
+        ///   Looks up a localized string similar to Clear the application logic currently stored in the controller Are you sure?.
         /// </summary>
         internal static string Controller_ClearProject_Confirmation {
             get {
@@ -1237,7 +1237,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to The hardware present does not satisfy the hardware configuration specified:{0}.
+        ///   Looks up a localized string similar to Hardware present does not satisfy hardware configuration specified..
         /// </summary>
         internal static string Controller_Connect_InsufficientHardware {
             get {
@@ -1295,7 +1295,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Brarara-LX has determined that the number of I/O modules connected to the controller does not match the number configured in this project:{0}.
+        ///   Looks up a localized string similar to Brarara-LX has determined that the number of I/O modules connected to the controller does not match the number configured in this project..
         /// </summary>
         internal static string Controller_Connect_MismatchIOCount {
             get {
@@ -1340,7 +1340,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to The flowcharts in the controller do not match the flowcharts of the project you have open. Verify the flowcharts in the project that you have opened and re-download..
+        ///   Looks up a localized string similar to Flowcharts mismatch, Controller has d and '%1' has e. Verify the flowcharts in the project that you have opened and re-download..
         /// </summary>
         internal static string Controller_Connect_ProjectMismatch_Flowcharts {
             get {
@@ -1349,7 +1349,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to The message texts in the controller do not match the messages of the project you have open. Verify the messages in the project that you have opened and re-download..
+        ///   Looks up a localized string similar to Message text mismatched, Controller has u and '%1' has i. Verify the flowcharts in the project that you have opened and re-download..
         /// </summary>
         internal static string Controller_Connect_ProjectMismatch_Messages {
             get {
@@ -1593,7 +1593,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to You must enter a password before you can lock the controller. Enter a password other than 0..
+        ///   Looks up a localized string similar to You must enter a password before you can lock the controller. Would you like to enter a password now?.
         /// </summary>
         internal static string Controller_PasswordRequiredForLocking {
             get {
@@ -1773,7 +1773,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Upload complete. The uploaded project has not been saved yet; save it to keep it..
+        ///   Looks up a localized string similar to Upload complete..
         /// </summary>
         internal static string Controller_UploadComplete {
             get {
@@ -1818,7 +1818,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to The project has changes that have not been saved. It will be saved now, then verified..
+        ///   Looks up a localized string similar to Cannot verify project that has changes that have not been downloaded..
         /// </summary>
         internal static string Controller_Verify_ProjectHasChanges {
             get {
@@ -2072,7 +2072,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Please correct these data item errors:{0}.
+        ///   Looks up a localized string similar to Error Summary.
         /// </summary>
         internal static string DataItemEditor_ErrorSummary {
             get {
@@ -2090,7 +2090,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Initial data item values must be whole numbers no greater than {0}..
+        ///   Looks up a localized string similar to Bit data item values must be either :&quot;0&quot; or &quot;1&quot;.
         /// </summary>
         internal static string DataItemEditor_InitialValue_FormattingError1 {
             get {
@@ -2099,7 +2099,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Initial data item values must be whole numbers between {0} and {1}..
+        ///   Looks up a localized string similar to Initial data item values must be between &quot;-32,768&quot; and &quot;32,767&quot;.
         /// </summary>
         internal static string DataItemEditor_InitialValue_FormattingError2 {
             get {
@@ -2180,7 +2180,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to {0}, {1}: {2}.
+        ///   Looks up a localized string similar to Row Messages.
         /// </summary>
         internal static string DataItemEditor_RowError {
             get {
@@ -2245,8 +2245,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Row {0}, column {1} ({2}): the value '{3}' is not valid.
-        ///{4}.
+        ///   Looks up a localized string similar to UnKnown DataItem type. Subtype is assigned Control type, contact isn&apos;t evaluated..
         /// </summary>
         internal static string DataItemEditor_Unknown_FormattingError {
             get {
@@ -2462,7 +2461,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to {0} - {1}: {2} block {3}.
+        ///   Looks up a localized string similar to Block Grid.
         /// </summary>
         internal static string DebugInfo_Title_BlockGrid {
             get {
@@ -2471,7 +2470,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to {0} - {1}: coil {2}.
+        ///   Looks up a localized string similar to Block Grid (Coil).
         /// </summary>
         internal static string DebugInfo_Title_BlockGrid_Coil {
             get {
@@ -2480,7 +2479,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to {0} - {1}: contact {2}.
+        ///   Looks up a localized string similar to Block Grid (Contact).
         /// </summary>
         internal static string DebugInfo_Title_BlockGrid_Contact {
             get {
@@ -2489,7 +2488,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to {0} - {1}: the selection is not in a block.
+        ///   Looks up a localized string similar to Selected element is not in a block..
         /// </summary>
         internal static string DebugInfo_Title_BlockGrid_NoBlock {
             get {
@@ -2498,7 +2497,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to {0} - {1}: no element is selected.
+        ///   Looks up a localized string similar to No element is selected..
         /// </summary>
         internal static string DebugInfo_Title_BlockGrid_NoElement {
             get {
@@ -2507,7 +2506,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to {0} - {1}.
+        ///   Looks up a localized string similar to Flowchart Lines.
         /// </summary>
         internal static string DebugInfo_Title_FlowchartGrid {
             get {
@@ -2516,7 +2515,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to {0} - Forced Data Items.
+        ///   Looks up a localized string similar to Forced Data Items.
         /// </summary>
         internal static string DebugInfo_Title_ForcesGrid {
             get {
@@ -2525,7 +2524,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Monitor - scan time {0} ms, battery {1:0.00} V, password level {2}.
+        ///   Looks up a localized string similar to FP Registers.
         /// </summary>
         internal static string DebugInfo_Title_FP {
             get {
@@ -2543,7 +2542,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to {0} - System Flags.
+        ///   Looks up a localized string similar to System Flags.
         /// </summary>
         internal static string DebugInfo_Title_SystemFlagGrid {
             get {
@@ -2552,7 +2551,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to {0} - System Registers.
+        ///   Looks up a localized string similar to System Registers.
         /// </summary>
         internal static string DebugInfo_Title_SystemRegisterGrid {
             get {
@@ -2797,7 +2796,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Enter.
+        ///   Looks up a localized string similar to Enter %1.
         /// </summary>
         internal static string DlgEnterValue_Enter {
             get {
@@ -2844,7 +2843,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to {0}: the end must not come before the start..
+        ///   Looks up a localized string similar to End must be greater than Start. You must provide both a valid subtype and index..
         /// </summary>
         internal static string DlgOffsetDI_Error_EndLessThanStart {
             get {
@@ -2871,7 +2870,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to There is no {0} data item with this index..
+        ///   Looks up a localized string similar to Index is too large. Provide both a valid subtype and index..
         /// </summary>
         internal static string DlgOffsetDI_Error_IndexTooBig {
             get {
@@ -2880,7 +2879,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to The logical ID is not one of this row's data item type..
+        ///   Looks up a localized string similar to Data Type is not boolean. Provide both a valid subtype and index..
         /// </summary>
         internal static string DlgOffsetDI_Error_InvalidDIType {
             get {
@@ -2898,7 +2897,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to The offset is not valid. It must be a whole number..
+        ///   Looks up a localized string similar to Offset &apos;%1&apos; is not valid. It must be a non-negative integer..
         /// </summary>
         internal static string DlgOffsetDI_Error_InvalidOffset {
             get {
@@ -2907,7 +2906,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to {0}: the end plus the offset is past the last data item..
+        ///   Looks up a localized string similar to Index + Offset is too large. Provide both a valid subtype and index..
         /// </summary>
         internal static string DlgOffsetDI_Error_OffsetTooLarge {
             get {
@@ -2916,7 +2915,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to {0}: the start plus the offset is before the first data item..
+        ///   Looks up a localized string similar to Start must be greater than zero. Provide both a valid subtype and index..
         /// </summary>
         internal static string DlgOffsetDI_Error_OffsetTooSmall {
             get {
@@ -2925,7 +2924,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Open Last Project
+        ///   Looks up a localized string similar to Auto-open last project utilized on startup.
         ///.
         /// </summary>
         internal static string DlgStartup_LastProject {
@@ -2935,7 +2934,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to )
+        ///   Looks up a localized string similar to .
         ///.
         /// </summary>
         internal static string DlgStartup_LastProjectDelimiterClose {
@@ -2954,7 +2953,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Max Flowchart count ({0}) is already exceeded..
+        ///   Looks up a localized string similar to Max Flowchart count is already exceeded..
         /// </summary>
         internal static string Error_FlowChartCountExceeded {
             get {
@@ -2963,7 +2962,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Max Block count ({0}) is already exceeded.
+        ///   Looks up a localized string similar to Max Block count is already exceeded.
         ///Try enabling more controlblocks, die blocks, or wait..
         /// </summary>
         internal static string Error_ProjectBlockCountExceeded {
@@ -2991,7 +2990,11 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Block {0}{1} ({2}).
+        ///   Looks up a localized string similar to Block Information: Block &apos;%1&apos; Subtype &apos;%2&apos; index &apos;%3&apos;
+        ///S/E Table &apos;%4&apos; row &apos;%5&apos;
+        ///Set Type &apos;%6&apos; and Reset Type &apos;%7&apos;
+        ///Set Action &apos;%8&apos; and Reset Action &apos;%9&apos;
+        ///S/E Debug Data: Block State &apos;%10&apos; First time &apos;%11&apos; Last State&apos;%12&apos;.
         /// </summary>
         internal static string FlowChart_Explorer_DebugBlockFormat {
             get {
@@ -3011,7 +3014,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to The flowchart is disabled. (Right-click to stop block).
+        ///   Looks up a localized string similar to The running flowchart for block &apos;{0}&apos; is disabled. (Right-click to stop block).
         /// </summary>
         internal static string FlowChart_Explorer_DisabledFlowchart {
             get {
@@ -3029,7 +3032,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to The controller reports a block that is not in this flowchart..
+        ///   Looks up a localized string similar to Block &apos;%1&apos; either does not contain a valid S/E element or does not map to a SE row..
         /// </summary>
         internal static string FlowChart_Explorer_InvalidDebugBlock {
             get {
@@ -3230,7 +3233,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Enter the new password.
+        ///   Looks up a localized string similar to Enter the new password..
         /// </summary>
         internal static string GetPasswordTitle_ChangePassword {
             get {
@@ -3239,7 +3242,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Enter the password to lock the controller.
+        ///   Looks up a localized string similar to Enter the password to lock the controller..
         /// </summary>
         internal static string GetPasswordTitle_Lock {
             get {
@@ -3248,7 +3251,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Enter the password to unlock the controller.
+        ///   Looks up a localized string similar to Enter the password to unlock the controller..
         /// </summary>
         internal static string GetPasswordTitle_UnLock {
             get {
@@ -3311,7 +3314,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Brarara-LX - {0}.
+        ///   Looks up a localized string similar to Brarara-LX.
         /// </summary>
         internal static string Main_Title {
             get {
@@ -3320,7 +3323,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Message {0} has unsaved changes. Save them?.
+        ///   Looks up a localized string similar to Changes made to message {0}..
         /// </summary>
         internal static string MesasgeEditor_ChangesMade {
             get {
@@ -3338,7 +3341,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Copy message {0} to message number:.
+        ///   Looks up a localized string similar to Copy message to message number:.
         /// </summary>
         internal static string MessageEditor_CopyToDialogLabel {
             get {
@@ -3446,7 +3449,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to The field needs {0} characters, but only {1} are left on this line..
+        ///   Looks up a localized string similar to Message is full..
         /// </summary>
         internal static string MessageEditor_Error_InsertDataEntry_NoRoom {
             get {
@@ -3527,8 +3530,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Line {0} of this message already holds a data entry field, and a message can hold only one.
-        ///Delete that field and go on?.
+        ///   Looks up a localized string similar to Message %1 contains a set DE field. Please delete the Set DE from message %1 prior to adding another Set DE to this message..
         /// </summary>
         internal static string MessageEditor_Second_DataEntryField {
             get {
@@ -3546,7 +3548,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Saved message {0}..
+        ///   Looks up a localized string similar to Saved %1 - %2..
         /// </summary>
         internal static string MessageEditor_Status_Saved {
             get {
@@ -3555,7 +3557,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Clear the data entry field of message {0}.
+        ///   Looks up a localized string similar to Clear Data Entry Field {0}.
         ///Is it OK to clear all references to this data entry field?.
         /// </summary>
         internal static string MessageEditor_Warning_Clear {
@@ -3565,7 +3567,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Message {0} is not empty. Overwrite it with message {1}?.
+        ///   Looks up a localized string similar to Overwrite message %1..
         /// </summary>
         internal static string MessageEditor_Warning_OverwriteMessage {
             get {
@@ -3646,7 +3648,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Action Incomplete.
+        ///   Looks up a localized string similar to The current action is not fully specified..
         /// </summary>
         internal static string MsgBox_ActionIncomplete {
             get {
@@ -3655,7 +3657,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Unsaved Changes.
+        ///   Looks up a localized string similar to There are unsaved changes. Save them now?.
         /// </summary>
         internal static string MsgBox_ChangesMade {
             get {
@@ -3664,7 +3666,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Configure Communication Module.
+        ///   Looks up a localized string similar to Your current modules have changed. Some changes will cause loss of IO mapping. Do you want to proceed?.
         /// </summary>
         internal static string MsgBox_ConfigureComModule {
             get {
@@ -3682,7 +3684,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Confirm.
+        ///   Looks up a localized string similar to Are you sure?.
         /// </summary>
         internal static string MsgBox_ConfirmAction {
             get {
@@ -3691,7 +3693,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Connection Settings.
+        ///   Looks up a localized string similar to Brarara-LX encountered an unexpected validation error..
         /// </summary>
         internal static string MsgBox_ConnectionSettings {
             get {
@@ -3700,7 +3702,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Controller Communication Error.
+        ///   Looks up a localized string similar to Communication error, try again?.
         /// </summary>
         internal static string MsgBox_ControllerCommError {
             get {
@@ -3709,7 +3711,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Controller.
+        ///   Looks up a localized string similar to Controller connection in progress..
         /// </summary>
         internal static string MsgBox_ControllerConnect {
             get {
@@ -3718,7 +3720,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Controller Date and Time.
+        ///   Looks up a localized string similar to  Hardware Mismatch: Do you want to update controller date and time data (not normally necessary)..
         /// </summary>
         internal static string MsgBox_ControllerDateTime {
             get {
@@ -3727,7 +3729,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Controller Download.
+        ///   Looks up a localized string similar to Controller download in progress..
         /// </summary>
         internal static string MsgBox_ControllerDownload {
             get {
@@ -3736,7 +3738,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Controller Lock / Unlock.
+        ///   Looks up a localized string similar to Controller lock operation in progress..
         /// </summary>
         internal static string MsgBox_ControllerLock {
             get {
@@ -3772,7 +3774,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Controller Monitor.
+        ///   Looks up a localized string similar to Decision blocks are running on the controller but are not being monitored..
         /// </summary>
         internal static string MsgBox_ControllerMonitor2 {
             get {
@@ -3781,7 +3783,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Controller Password.
+        ///   Looks up a localized string similar to Controller change password in progress..
         /// </summary>
         internal static string MsgBox_ControllerPassword {
             get {
@@ -3790,7 +3792,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Controller Run / Stop.
+        ///   Looks up a localized string similar to Controller run / stop in progess..
         /// </summary>
         internal static string MsgBox_ControllerRunStop {
             get {
@@ -3799,7 +3801,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Data Item Editor.
+        ///   Looks up a localized string similar to The logical ID / tag name is not fully specified for %1..
         /// </summary>
         internal static string MsgBox_DataItemEditor {
             get {
@@ -3817,7 +3819,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Flowchart Manager.
+        ///   Looks up a localized string similar to Invalid argument passed to flow chart explorer..
         /// </summary>
         internal static string MsgBox_FlowchartExplorer {
             get {
@@ -3826,7 +3828,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Brarara-LX.
+        ///   Looks up a localized string similar to Brarara-LX operation completed successfully..
         /// </summary>
         internal static string MsgBox_Brarara {
             get {
@@ -3835,7 +3837,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Message Editor.
+        ///   Looks up a localized string similar to Message Editor Error: Unexpected result in window . &apos;.
         /// </summary>
         internal static string MsgBox_MessageEditor {
             get {
@@ -3844,7 +3846,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Memory Module.
+        ///   Looks up a localized string similar to Memory Module..
         /// </summary>
         internal static string MsgBox_nanoMM {
             get {
@@ -3853,7 +3855,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Clear Memory Module.
+        ///   Looks up a localized string similar to clear project, so its memory can be used for the new project. Do you want to proceed?.
         /// </summary>
         internal static string MsgBox_nanoMM_Clear {
             get {
@@ -3862,7 +3864,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Memory Module Communication Error.
+        ///   Looks up a localized string similar to Memory Module communication error, try again?.
         /// </summary>
         internal static string MsgBox_nanoMM_CommError {
             get {
@@ -3881,7 +3883,9 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Upload Project From Memory Module.
+        ///   Looks up a localized string similar to   Upload Project From Memory Module.
+        ///   unable to read format from Memory Module.
+        ///   The project on the Memory Module may be corrupt..
         /// </summary>
         internal static string MsgBox_nanoMM_Upload {
             get {
@@ -3890,7 +3894,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Preferences.
+        ///   Looks up a localized string similar to Moving the Icons may disrupt existing logic..
         /// </summary>
         internal static string MsgBox_Preferences {
             get {
@@ -3899,7 +3903,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Startup.
+        ///   Looks up a localized string similar to Load project at startup?.
         /// </summary>
         internal static string MsgBox_StartupDialog {
             get {
@@ -4412,7 +4416,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Preference reset error, Insane state. Copying {0} to {1}: {2}.
+        ///   Looks up a localized string similar to Preference reset error, Insane state..
         /// </summary>
         internal static string Preferences_ResetPreferencesCopyError {
             get {
@@ -4565,7 +4569,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Brarara-LX Save As.
+        ///   Looks up a localized string similar to Brarara-LX Save As..
         /// </summary>
         internal static string Project_SaveAsDialogTitle {
             get {
@@ -4907,7 +4911,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Brarara-LX has detected that adding flowcharts ({0}) from {1} has invalid DI or undefined subtypes. This may cause process control or operational problems. Please verify that your project has no conflicts and re-download.
+        ///   Looks up a localized string similar to Brarara-LX has detected that adding flowcharts %1 has invalid DI or undefined subtypes. This may cause process control or operational problems. Please verify that your project has no conflicts and re-download.
         ///.
         /// </summary>
         internal static string Utility_AddFlowcharts_DIConflict {
@@ -4917,7 +4921,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Brarara-LX has detected that this project now has more flowcharts than are allowed..
+        ///   Looks up a localized string similar to Brarara-LX has detected that this project now has more flowcharts than the %1 allowed..
         /// </summary>
         internal static string Utility_AddFlowcharts_LimitExceeded {
             get {
@@ -4935,7 +4939,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Cell {0}.
+        ///   Looks up a localized string similar to Listed below are %1 references to %2..
         /// </summary>
         internal static string XRef_AddressMessageFormat {
             get {
