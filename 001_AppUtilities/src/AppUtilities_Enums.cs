@@ -602,15 +602,14 @@ namespace AppUtilities
 
 		// Other names callers use for the members above
 		Configured = Unconfigured,
+		Diagnostic = Unconfigured,	// new registers, timers and messages (Project.4.cs): no subtype chosen yet
 		diUnconfigured = Unconfigured,
 		Undefined = Unconfigured,
 		UNSPECIFIED = Unconfigured,
-		User = Unconfigured,
 		Normal = Unconfigured,		// new registers and timers: no subtype chosen yet
 		BINARY = None,
 		BooleanUnused = None,
 		Default = None,
-		Diagnostic = None,
 		diNone = None,
 		ds_NONE = None,
 		Input = None,
@@ -618,6 +617,7 @@ namespace AppUtilities
 		NONE = None,
 		OnOff = None,
 		Unspecified = None,
+		User = None,			// new flags and keypad keys (Project.4.cs): bits carry no subtype
 		CompileTimeConstantEntry = Integer,
 		Counter = Integer,
 		CounterInt = Integer,

@@ -308,8 +308,8 @@ namespace BusinessObjects
 
 			// The stored IDs are the enum values themselves, since LoadStaticTables keys SubType
 			// rows by enum.
-			long userSubTypeID = Convert.ToInt64(_ProjectDS.SubType.FindByID( (long)DISubTypes.None )["ID"]);
-			long diagnosticSubTypeID = Convert.ToInt64(_ProjectDS.SubType.FindByID( (long)DISubTypes.Unconfigured )["ID"]);
+			long userSubTypeID = Convert.ToInt64(_ProjectDS.SubType.FindByID( (long)DISubTypes.User )["ID"]);
+			long diagnosticSubTypeID = Convert.ToInt64(_ProjectDS.SubType.FindByID( (long)DISubTypes.Diagnostic )["ID"]);
             long crossUnitTransmitSubTypeID = Convert.ToInt64(_ProjectDS.SubType.FindByID( (long)DISubTypes.MiscCrossUnitTransmit )["ID"]);
 
 			// A SortedList orders the entries by DITypes value, so rows are created in enum order
@@ -385,8 +385,8 @@ namespace BusinessObjects
 					newRow.Initial_Bool_Value = false;
 					newRow.Retentive = false;
 
-					// Registers, timers and messages start unconfigured, for the user to give a
-					// subtype. Flags and keypad keys are bits, with none.
+					// Registers, timers and messages are filed as diagnostic items. Flags and
+					// keypad keys fall to the user subtype.
 					switch( (DITypes)newRow.DataType_ID )
 					{
 						case DITypes.Output:
