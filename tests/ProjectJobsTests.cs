@@ -428,6 +428,59 @@ namespace Brarara.Tests
         }
 
         [Fact]
+        public void ConfigurationFitsAnIOModuleThatVerifiesAndRemovesItsItemsAfterTheWarning()
+        {
+            OnWindowThread(main =>
+            {
+                Project project = StartNewProject(main, row => row.HardwareID == 9800000);
+
+                // Controller > Configuration: the I/O module in slot 1 and the operator display,
+                // each time after the code's warning, answered Yes.
+                List<string> warnings = new List<string>();
+                Action<string, string> configure = (slot1, display) => When("DlgConfig", config =>
+                {
+                    When("MessageBoxForm", box =>
+                    {
+                        warnings.Add((string)Field(box, "msgbox_text"));
+                        box.DialogResult = DialogResult.Yes;
+                    });
+                    Fit(config, 0, slot1);
+                    Fit(config, 6, display);
+                    Call(config, "btnOK_Click", null, EventArgs.Empty);
+                });
+                configure("I/O module", "Operator display");
+                Call(main, "mnuNanoConfiguration_Click", null, EventArgs.Empty);
+                Assert.Equal(8, project.DataItemView(DITypes.Input).Count);
+                Assert.Equal(8, project.DataItemView(DITypes.Output).Count);
+                Assert.Equal(2u, project.Configuration.ModuleConfigList[ModuleTypes.Display].HardwareID);
+
+                // Enable, then a block turning output 1 on that loops on itself, verifies.
+                FlowChart chart = Assert.Single(project.FlowCharts);
+                ControlBlock turnOn = new ControlBlock(chart) { Row = 1, Col = 0, DAL_ID = chart.NextTempBlockID() };
+                turnOn.SetExpressionStr("ActionList(Action(TurnOn," + new ExpressionOperand(project, DITypes.Output, 1, ExpressionOperand.ParamTypes.None, new ErrorList()).GetToken() + "))");
+                Assert.True(turnOn.StringToExpression());
+                chart.AddBlock(turnOn, true);
+                chart.BlockReferenceForAddress(0, 0).UpdateConnection(ConnectionTypes.Out, turnOn);
+                turnOn.UpdateConnection(ConnectionTypes.Out, turnOn);
+                Assert.True(project.CompileAll(false));
+
+                // Slot 1 emptied: the module's items go.
+                configure(Resource("Configurator_CPUSlot1_Default"), "Operator display");
+                Call(main, "mnuNanoConfiguration_Click", null, EventArgs.Empty);
+                Assert.Equal(new[] { Resource("Configurator_Warning_AddingIO"), Resource("Configurator_Warning_IOModuleRemovalWithIO") }, warnings);
+                Assert.Empty(project.DataItemView(DITypes.Input));
+                Assert.Empty(project.DataItemView(DITypes.Output));
+            });
+        }
+
+        /// <summary>DlgConfig: the catalogue module of that text in the slot line given.</summary>
+        private static void Fit(Form config, int slot, string module)
+        {
+            ComboBox box = ((List<ComboBox>)Field(config, "_SlotBoxes"))[slot];
+            box.SelectedIndex = box.Items.IndexOf(module);
+        }
+
+        [Fact]
         public void PropertiesConnectionSettingsAndPreferencesAreKept()
         {
             OnWindowThread(main =>

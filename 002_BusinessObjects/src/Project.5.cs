@@ -151,8 +151,10 @@ namespace BusinessObjects
                             // Each of these SubType lookups throws if the subtype row is missing
                             // from the project dataset, because the indexer is called on a null
                             // row.
+                            // Outputs take the subtype a base unit's outputs get
+                            // (LoadBaseUnitConfiguration), which the output list and presets read.
                             case DITypes.AnalogDINoUI:
-                                pdiRow.SubType_ID = Convert.ToInt64( _ProjectDS.SubType.FindByID( Convert.ToInt64( DISubTypes.None ) )["ID"] );
+                                pdiRow.SubType_ID = Convert.ToInt64( _ProjectDS.SubType.FindByID( Convert.ToInt64( DISubTypes.MiscCrossUnitTransmit ) )["ID"] );
                                 break;
                             case DITypes.Register:
                             case DITypes.DITMRCNTR:

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows.Forms;
 
 using AppUtilities;
@@ -16,6 +17,10 @@ namespace TELRITRO.Brarara
 	/// Below the base: the Ethernet com module's address settings (DeviceConfig.Ethernet, kept in
 	/// the project file while Available) and, when the base has local digital I/O, the direction
 	/// of each point (DeviceConfig.LocalDIO). Both are edited on copies that OK writes back.
+	/// Beside them: a catalogue module, or none, for each slot Project.ChangeModuleConfig serves,
+	/// and under each slot the settings of the module it holds that the compiler's configuration
+	/// record and the editors read (HSC modes, analog input ranges, clock, Modbus, fault actions).
+	/// OK writes the settings, then fits the changed modules through ChangeModuleConfig.
 	/// </summary>
 	internal sealed class DlgConfig : Form
 	{
@@ -26,6 +31,11 @@ namespace TELRITRO.Brarara
 		private DialogResult _Result = DialogResult.Cancel;
 
 		private DeviceConfig.LocalDioConfig _LocalDio;
+
+		private static readonly ModuleTypes[] _Slots = { ModuleTypes.IOSlot1, ModuleTypes.IOSlot2, ModuleTypes.IOSlot3,
+			ModuleTypes.BaseSlot1, ModuleTypes.BaseSlot2, ModuleTypes.ComSlot, ModuleTypes.Display };
+		private readonly List<ComboBox> _SlotBoxes = new List<ComboBox>();
+		private readonly List<(Control Box, int Value, Action<int> Set)> _Settings = new List<(Control, int, Action<int>)>();
 
 		private Label lblBase;
 		private ComboBox cboBase;
@@ -41,6 +51,8 @@ namespace TELRITRO.Brarara
 		private CtrlIPAddressEntry ctrlGateway;
 		private GroupBox grpLocalDio;
 		private Panel pnlLocalDio;
+		private GroupBox grpModules;
+		private Panel pnlModules;
 		private Button btnOK;
 		private Button btnCancel;
 
@@ -117,9 +129,131 @@ namespace TELRITRO.Brarara
 				y = grpLocalDio.Bottom + 8;
 			}
 
+			// Modules: a line per slot, the catalogue rows of its type to choose from; below it the
+			// settings of the module it holds now. The real-time clock slot holds CPU slot 1's
+			// module (Modbus RTC), base slot 1 those of CPU slot 2.
+			DeviceConfig config = _Project.Configuration;
+			pnlModules.Controls.Clear();
+			_SlotBoxes.Clear();
+			_Settings.Clear();
+			foreach (ModuleTypes type in _Slots)
+			{
+				ComboBox box = AddLine(App.ModuleNamesLocalized[type], new ComboBox(), 0);
+				List<ConfigurationDataSet.BrararaModuleRow> rows = new List<ConfigurationDataSet.BrararaModuleRow> { null };
+				box.Items.Add(type == ModuleTypes.BaseSlot1 ? Nano_Resources.Configurator_CPUSlot2_Default : Nano_Resources.Configurator_CPUSlot1_Default);
+				box.SelectedIndex = 0;
+				foreach (ConfigurationDataSet.BrararaModuleRow row in _Project.ConfigurationDS.BrararaModule.Rows)
+				{
+					if (row.TypeID != DeviceConfig.ModuleTypeID[type])
+						continue;
+					rows.Add(row);
+					box.Items.Add(row.Description);
+					if (row.HardwareID == config.ModuleConfigList[type].HardwareID)
+						box.SelectedIndex = rows.Count - 1;
+				}
+				box.Tag = rows;
+				_SlotBoxes.Add(box);
+
+				DeviceConfig.ModuleConfig module = config.ModuleConfigList[type];
+				if (module.HardwareID == 0)
+					continue;
+				for (int i = module.FirstIndex[DITypes.HSC]; i < module.FirstIndex[DITypes.HSC] + module.Count[DITypes.HSC]; i++)
+				{
+					DeviceConfig.HSC_Config hsc = config.HSC[i];
+					AddChoice(DataItem.MakeLogicalID(DITypes.HSC, i), (int)hsc.Mode, v => hsc.Mode = (DeviceConfig.HSCModes)v, null,
+						Nano_Resources.Configurator_HSCMode_0, Nano_Resources.Configurator_HSCMode_1, Nano_Resources.Configurator_HSCMode_2, Nano_Resources.Configurator_HSCMode_3);
+				}
+				for (int i = module.FirstIndex[DITypes.DIAIN]; i < module.FirstIndex[DITypes.DIAIN] + module.Count[DITypes.DIAIN]; i++)
+				{
+					DeviceConfig.AnalogConfig ain = config.AnalogIn[i];
+					AddChoice(DataItem.MakeLogicalID(DITypes.DIAIN, i), (int)ain.Mode, v => ain.Mode = (DeviceConfig.AnalogModes)v,
+						new[] { (int)DeviceConfig.AnalogModes.Current_4_20, (int)DeviceConfig.AnalogModes.Voltage_0_10, (int)DeviceConfig.AnalogModes.Voltage_Bipolar10 },
+						Nano_Resources.Configurator_AnalogInput_4_20ma, Nano_Resources.Configurator_AnalogInput_0_10Volt, Nano_Resources.Configurator_AnalogInputLevel_Bipolar10Volt);
+				}
+				switch (type)
+				{
+					case ModuleTypes.RealTimeClock:
+						DeviceConfig.RTC_Config rtc = config.RealTimeClock;
+						AddChoice(Nano_Resources.Configurator_RTC_Locale, (int)rtc.Locale, v => rtc.Locale = (DeviceConfig.RunTimeLocales)v, null,
+							Nano_Resources.Configurator_RTC_Locale_US, Nano_Resources.Configurator_RTC_Locale_Europe, Nano_Resources.Configurator_RTC_Locale_International);
+						AddChoice(Nano_Resources.Configurator_DaylightSavings, (int)rtc.DaylightSavings, v => rtc.DaylightSavings = (DeviceConfig.DaylightSavingsOptions)v, null,
+							Nano_Resources.Configurator_DaylightSavings_None, Nano_Resources.Configurator_DaylightSavings_US, Nano_Resources.Configurator_DaylightSavings_Europe);
+						AddNumber(Nano_Resources.Configurator_TimeZone, rtc.TimeZone, v => rtc.TimeZone = v, sbyte.MinValue, sbyte.MaxValue, 0);
+						AddFault(rtc.FaultAction, v => rtc.FaultAction = v);
+						if (!config.Modbus.Available)
+							break;
+						DeviceConfig.ModbusConfig modbus = config.Modbus;
+						AddNumber(Nano_Resources.Configurator_Modbus_Node, modbus.Node, v => modbus.Node = (byte)v, byte.MinValue, byte.MaxValue, 0);
+						AddChoice(Nano_Resources.Configurator_PortSettings, (int)modbus.BaudRate, v => modbus.BaudRate = (DeviceConfig.BaudRates)v, null,
+							Nano_Resources.Configurator_300Baud, Nano_Resources.Configurator_1200Baud, Nano_Resources.Configurator_2400Baud, Nano_Resources.Configurator_4800Baud,
+							Nano_Resources.Configurator_9600Baud, Nano_Resources.Configurator_19200Baud, Nano_Resources.Configurator_28800Baud, Nano_Resources.Configurator_38400Baud,
+							Nano_Resources.Configurator_57600Baud, Nano_Resources.Configurator_115200Baud);
+						AddChoice(string.Empty, (int)modbus.Parity, v => modbus.Parity = (DeviceConfig.ParitySettings)v,
+							new[] { (int)DeviceConfig.ParitySettings.None, (int)DeviceConfig.ParitySettings.Odd, (int)DeviceConfig.ParitySettings.Even },
+							Nano_Resources.Configurator_ParityNone, Nano_Resources.Configurator_ParityOdd, Nano_Resources.Configurator_ParityEven);
+						AddChoice(string.Empty, (int)modbus.StopBits, v => modbus.StopBits = (DeviceConfig.StopBitsSettings)v, null,
+							Nano_Resources.Configurator_StopBitsOne, Nano_Resources.Configurator_StopBitsOnePointFive, Nano_Resources.Configurator_StopBitsTwo);
+						AddChoice(Nano_Resources.Configurator_Modbus_WriteMode, (int)modbus.WriteMode, v => modbus.WriteMode = (DeviceConfig.ModbusWriteModes)v, null,
+							Nano_Resources.Configurator_Modbus_ReadWrite, Nano_Resources.Configurator_Modbus_RestrictedWrite, Nano_Resources.Configurator_Modbus_ReadOnly);
+						// The watchdog is kept in tenths of a second; the record takes its low byte.
+						AddNumber(Nano_Resources.Configurator_ModbusTO, modbus.WatchDog, v => modbus.WatchDog = (ushort)v, byte.MinValue, byte.MaxValue, 1);
+						AddFault(modbus.FaultAction, v => modbus.FaultAction = v);
+						break;
+					case ModuleTypes.ComSlot:
+						AddFault(config.CommModuleFault, v => config.CommModuleFault = v);
+						break;
+					case ModuleTypes.Display:
+						AddFault(config.OperatorPanelFault, v => config.OperatorPanelFault = v);
+						break;
+				}
+			}
+
+			y = Math.Max(y, grpModules.Bottom + 8);
 			btnOK.Top = y;
 			btnCancel.Top = y;
 			ClientSize = new System.Drawing.Size(ClientSize.Width, y + btnOK.Height + 12);
+		}
+
+		/// <summary>A line of the modules panel: the label, indented for a setting, and the control right of it.</summary>
+		private T AddLine<T>(string label, T control, int indent) where T : Control
+		{
+			int y = pnlModules.Controls.Count / 2 * 27;
+			pnlModules.Controls.Add(new Label { AutoSize = true, Text = label, Location = new System.Drawing.Point(indent, y + 3) });
+			control.Location = new System.Drawing.Point(130, y);
+			control.Width = 195;
+			if (control is ComboBox box)
+				box.DropDownStyle = ComboBoxStyle.DropDownList;
+			pnlModules.Controls.Add(control);
+			return control;
+		}
+
+		/// <summary>A setting chosen from texts; values gives the value of each (null: its position).</summary>
+		private void AddChoice(string label, int value, Action<int> set, int[] values, params string[] texts)
+		{
+			ComboBox box = AddLine(label, new ComboBox(), 12);
+			box.Items.AddRange(texts);
+			box.Tag = values ?? Enumerable.Range(0, texts.Length).ToArray();
+			box.SelectedIndex = Array.IndexOf((int[])box.Tag, value);
+			_Settings.Add((box, value, set));
+		}
+
+		/// <summary>A number setting; decimals 1 shows a value kept in tenths.</summary>
+		private void AddNumber(string label, int value, Action<int> set, int min, int max, int decimals)
+		{
+			decimal scale = decimals == 0 ? 1m : 10m;
+			NumericUpDown number = AddLine(label, new NumericUpDown(), 12);
+			number.DecimalPlaces = decimals;
+			number.Increment = 1 / scale;
+			number.Minimum = min / scale;
+			number.Maximum = max / scale;
+			number.Value = value / scale;
+			_Settings.Add((number, value, set));
+		}
+
+		private void AddFault(DeviceConfig.FaultOptions value, Action<DeviceConfig.FaultOptions> set)
+		{
+			AddChoice(Nano_Resources.Configurator_OnFault, (int)value, v => set((DeviceConfig.FaultOptions)v), null,
+				Nano_Resources.Configurator_FaultFault, Nano_Resources.Configurator_FaultWarning, Nano_Resources.Configurator_FaultWarnOnAccess, Nano_Resources.Configurator_FaultIgnore);
 		}
 
 		private void UpdateEthernetControls()
@@ -149,6 +283,41 @@ namespace TELRITRO.Brarara
 			if (staticIP && !ctrlSubnetMask.ValidateAddress(ctrlIPAddress.Address))
 				return;
 
+			// The modules that change get the counts of their catalogue row, as an upload gives them
+			// (Project.UnCompile); losing I/O, or moving the I/O of a project that has some, is asked.
+			List<DeviceConfig.ModuleConfig> modules = new List<DeviceConfig.ModuleConfig>();
+			for (int slot = 0; slot < _Slots.Length; slot++)
+			{
+				ConfigurationDataSet.BrararaModuleRow row = ((List<ConfigurationDataSet.BrararaModuleRow>)_SlotBoxes[slot].Tag)[_SlotBoxes[slot].SelectedIndex];
+				DeviceConfig.ModuleConfig current = _Project.Configuration.ModuleConfigList[_Slots[slot]];
+				DeviceConfig.ModuleConfig cfg = new DeviceConfig.ModuleConfig(_Slots[slot]);
+				if (row != null)
+				{
+					cfg.HardwareID = row.HardwareID;
+					cfg.Count[DITypes.DIINPUT] = row.DINCount;
+					cfg.Count[DITypes.DO] = row.DOUTCount;
+					cfg.Count[DITypes.DIAIN] = row.AINCount;
+					cfg.Count[DITypes.AO] = row.AOUTCount;
+					cfg.Count[DITypes.HSC] = row.HSCCount;
+					cfg.Count[DITypes.Flag] = row.FlagCount;
+					cfg.Count[DITypes.Register] = row.RegisterCount;
+					cfg.Count[DITypes.Tmr_Cntr] = row.TmrCntrCount;
+					cfg.Count[DITypes.SystemFlag] = row.SystemFlagCount;
+					cfg.Count[DITypes.DISYSREGISTER] = row.SystemRegCount;
+				}
+				if (cfg.HardwareID == current.HardwareID)
+					continue;
+
+				string warning = null;
+				if (current.HasDeletions(cfg))
+					warning = slot < 3 ? Nano_Resources.Configurator_Warning_IOModuleRemovalWithIO : Nano_Resources.Configurator_Warning_DeletingIO;
+				else if (!_ChooseBase && !current.IsIOCountEqual(cfg))
+					warning = Nano_Resources.Configurator_Warning_AddingIO;
+				if (warning != null && MessageBox.Show(warning, Nano_Resources.Configurator_SelectController, MessageBoxButtons.YesNo, MessageBoxIcon.Warning) != DialogResult.Yes)
+					return;
+				modules.Add(cfg);
+			}
+
 			if (_ChooseBase)
 			{
 				if (cboBase.SelectedIndex < 0)
@@ -174,6 +343,31 @@ namespace TELRITRO.Brarara
 			if (_LocalDio.Available && _LocalDio != _Project.Configuration.LocalDIO)
 			{
 				_Project.Configuration.LocalDIO = _LocalDio;
+				changed = true;
+			}
+
+			// The settings belong to the modules as they are, so they are written before modules move
+			// their tables.
+			foreach ((Control box, int value, Action<int> set) in _Settings)
+			{
+				int chosen = box is ComboBox list ? (list.SelectedIndex < 0 ? value : ((int[])list.Tag)[list.SelectedIndex])
+					: (int)(((NumericUpDown)box).Value * (((NumericUpDown)box).DecimalPlaces == 0 ? 1 : 10));
+				if (chosen != value)
+				{
+					set(chosen);
+					changed = true;
+				}
+			}
+
+			if (modules.Count > 0)
+			{
+				foreach (DeviceConfig.ModuleConfig cfg in modules)
+					_Project.ChangeModuleConfig(cfg, _ChooseBase);
+				// Descriptions and model numbers of the modules, as after an upload.
+				_Project.Configuration.InitializeIOStats(_Project.ConfigurationDS);
+				// The clock module brings Modbus with it (Modbus RTC).
+				_Project.Configuration.RealTimeClock.Available = _Project.Configuration.HasRealTimeClock();
+				_Project.Configuration.Modbus.Available = !String.IsNullOrEmpty(_Project.Configuration.BaseConfigRow.Modbus) || _Project.Configuration.HasRealTimeClock();
 				changed = true;
 			}
 
@@ -218,10 +412,13 @@ namespace TELRITRO.Brarara
 			this.ctrlGateway = new TELRITRO.Brarara.CtrlIPAddressEntry();
 			this.grpLocalDio = new System.Windows.Forms.GroupBox();
 			this.pnlLocalDio = new System.Windows.Forms.Panel();
+			this.grpModules = new System.Windows.Forms.GroupBox();
+			this.pnlModules = new System.Windows.Forms.Panel();
 			this.btnOK = new System.Windows.Forms.Button();
 			this.btnCancel = new System.Windows.Forms.Button();
 			this.grpEthernet.SuspendLayout();
 			this.grpLocalDio.SuspendLayout();
+			this.grpModules.SuspendLayout();
 			this.SuspendLayout();
 			// 
 			// lblBase
@@ -354,22 +551,40 @@ namespace TELRITRO.Brarara
 			this.pnlLocalDio.Size = new System.Drawing.Size(284, 124);
 			this.pnlLocalDio.TabIndex = 0;
 			// 
+			// grpModules
+			// 
+			this.grpModules.Controls.Add(this.pnlModules);
+			this.grpModules.Location = new System.Drawing.Point(324, 12);
+			this.grpModules.Name = "grpModules";
+			this.grpModules.Size = new System.Drawing.Size(360, 366);
+			this.grpModules.TabIndex = 4;
+			this.grpModules.TabStop = false;
+			this.grpModules.Text = "Modules";
+			// 
+			// pnlModules
+			// 
+			this.pnlModules.AutoScroll = true;
+			this.pnlModules.Location = new System.Drawing.Point(8, 18);
+			this.pnlModules.Name = "pnlModules";
+			this.pnlModules.Size = new System.Drawing.Size(344, 340);
+			this.pnlModules.TabIndex = 0;
+			// 
 			// btnOK
 			// 
-			this.btnOK.Location = new System.Drawing.Point(156, 386);
+			this.btnOK.Location = new System.Drawing.Point(528, 386);
 			this.btnOK.Name = "btnOK";
 			this.btnOK.Size = new System.Drawing.Size(75, 23);
-			this.btnOK.TabIndex = 4;
+			this.btnOK.TabIndex = 5;
 			this.btnOK.Text = "OK";
 			this.btnOK.UseVisualStyleBackColor = true;
 			this.btnOK.Click += new System.EventHandler(this.btnOK_Click);
 			// 
 			// btnCancel
 			// 
-			this.btnCancel.Location = new System.Drawing.Point(237, 386);
+			this.btnCancel.Location = new System.Drawing.Point(609, 386);
 			this.btnCancel.Name = "btnCancel";
 			this.btnCancel.Size = new System.Drawing.Size(75, 23);
-			this.btnCancel.TabIndex = 5;
+			this.btnCancel.TabIndex = 6;
 			this.btnCancel.Text = "Cancel";
 			this.btnCancel.UseVisualStyleBackColor = true;
 			this.btnCancel.Click += new System.EventHandler(this.btnCancel_Click);
@@ -379,11 +594,12 @@ namespace TELRITRO.Brarara
 			this.AcceptButton = this.btnOK;
 			this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
 			this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
-			this.ClientSize = new System.Drawing.Size(324, 421);
+			this.ClientSize = new System.Drawing.Size(696, 421);
 			this.Controls.Add(this.lblBase);
 			this.Controls.Add(this.cboBase);
 			this.Controls.Add(this.grpEthernet);
 			this.Controls.Add(this.grpLocalDio);
+			this.Controls.Add(this.grpModules);
 			this.Controls.Add(this.btnOK);
 			this.Controls.Add(this.btnCancel);
 			this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
@@ -396,6 +612,7 @@ namespace TELRITRO.Brarara
 			this.grpEthernet.ResumeLayout(false);
 			this.grpEthernet.PerformLayout();
 			this.grpLocalDio.ResumeLayout(false);
+			this.grpModules.ResumeLayout(false);
 			this.ResumeLayout(false);
 			this.PerformLayout();
 		}
