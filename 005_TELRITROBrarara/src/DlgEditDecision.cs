@@ -127,7 +127,7 @@ namespace TELRITRO.Brarara
 			// against this value forces the test list to be rebuilt.
 			_LastSubtype = new DISubTypes[2];
 			for (int i = 0; i < _LastSubtype.Length; i++)
-				_LastSubtype[i] = DISubTypes.None;
+				_LastSubtype[i] = DISubTypes.Unconfigured;
 		}
 		/// <summary>
 		/// Only decision and enable blocks are accepted; any other block type throws. When the app
@@ -208,12 +208,12 @@ namespace TELRITRO.Brarara
 				diEntry1.ResetText();
 				diEntry1.Enabled = App.OnLine ? false : false;
 				cboCondition1.Enabled = App.OnLine ? false : false;
-				_LastSubtype[0] = DISubTypes.None;
+				_LastSubtype[0] = DISubTypes.Unconfigured;
 
 				diEntry2.ResetText();
 				grpItem2.Enabled = App.OnLine ? false : false;
 				grpOperator.Enabled = App.OnLine ? false : false;
-				_LastSubtype[1] = DISubTypes.None;
+				_LastSubtype[1] = DISubTypes.Unconfigured;
 			}
 			else
 			{
@@ -373,7 +373,7 @@ namespace TELRITRO.Brarara
 			{
 				_Expression.DecisionItems[0].Operand.DiType = type;
 				_Expression.DecisionItems[0].Operand.LogicalIndex = -1;
-				_LastSubtype[0] = DISubTypes.None;
+				_LastSubtype[0] = DISubTypes.Unconfigured;
 				diEntry1.ResetText();
 				diEntry1.Enabled = App.OnLine ? false : true;
 				cboCondition1.DataSource = null;
@@ -392,7 +392,7 @@ namespace TELRITRO.Brarara
 		/// </summary>
 		private void diEntry1_Leave(object sender, System.EventArgs e)
 		{
-			if (_Expression.DecisionItems[0].Operand.DiSubType == DISubTypes.None)
+			if (_Expression.DecisionItems[0].Operand.DiSubType == DISubTypes.Unconfigured)
 			{
 				// We will force the user to enter a sub type.
 				using (DlgSelectSubType dlg = new DlgSelectSubType(_Host, _Block.FlowChart.Project,
@@ -479,7 +479,7 @@ namespace TELRITRO.Brarara
 		{
 			cboType1.DataSource = null;
 			_Expression.DecisionItems[0].Operand.DiType = DITypes.None;
-			_LastSubtype[0] = DISubTypes.None;
+			_LastSubtype[0] = DISubTypes.Unconfigured;
 			diEntry1.ResetText();
 			_Expression.DecisionItems[0].Operand.LogicalIndex = -1;
 			diEntry1.Enabled = false;
@@ -558,7 +558,7 @@ namespace TELRITRO.Brarara
 			{
 				_Expression.DecisionItems[1].Operand.DiType = type;
 				_Expression.DecisionItems[1].Operand.LogicalIndex = -1;
-				_LastSubtype[1] = DISubTypes.None;
+				_LastSubtype[1] = DISubTypes.Unconfigured;
 				diEntry2.ResetText();
 				diEntry2.Enabled = App.OnLine ? false : true;
 				cboCondition2.DataSource = null;
@@ -575,7 +575,7 @@ namespace TELRITRO.Brarara
 		private void diEntry2_Leave(object sender, System.EventArgs e)
 		{
 			// Check Subtype
-			if (_Expression.DecisionItems[1].Operand.DiSubType == DISubTypes.None)
+			if (_Expression.DecisionItems[1].Operand.DiSubType == DISubTypes.Unconfigured)
 			{
 				// We will force the user to enter a sub type.
 				using (DlgSelectSubType dlg = new DlgSelectSubType(_Host, _Block.FlowChart.Project,
@@ -655,7 +655,7 @@ namespace TELRITRO.Brarara
 
 			cboType2.DataSource = null;
 			_Expression.DecisionItems[1].Operand.DiType = DITypes.None;
-			_LastSubtype[1] = DISubTypes.None;
+			_LastSubtype[1] = DISubTypes.Unconfigured;
 			diEntry2.ResetText();
 			diEntry2.Enabled = App.OnLine ? false : false;
 			_Expression.DecisionItems[1].Operand.LogicalIndex = -1;
