@@ -454,7 +454,7 @@ namespace Brarara.Tests
                 Assert.Equal(8, project.DataItemView(DITypes.Output).Count);
                 Assert.Equal(2u, project.Configuration.ModuleConfigList[ModuleTypes.Display].HardwareID);
 
-                // Enable, then a block turning output 1 on that loops on itself, verifies.
+                // Enable, then a block turning output 1 on that loops on itself, compiles for the stand-in's schema.
                 FlowChart chart = Assert.Single(project.FlowCharts);
                 ControlBlock turnOn = new ControlBlock(chart) { Row = 1, Col = 0, DAL_ID = chart.NextTempBlockID() };
                 turnOn.SetExpressionStr("ActionList(Action(TurnOn," + new ExpressionOperand(project, DITypes.Output, 1, ExpressionOperand.ParamTypes.None, new ErrorList()).GetToken() + "))");
@@ -462,7 +462,7 @@ namespace Brarara.Tests
                 chart.AddBlock(turnOn, true);
                 chart.BlockReferenceForAddress(0, 0).UpdateConnection(ConnectionTypes.Out, turnOn);
                 turnOn.UpdateConnection(ConnectionTypes.Out, turnOn);
-                Assert.True(project.CompileAll(false));
+                Assert.True(project.CompileAll(13, false));
 
                 // Slot 1 emptied: the module's items go.
                 configure(Resource("Configurator_CPUSlot1_Default"), "Operator display");

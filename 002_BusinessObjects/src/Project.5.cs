@@ -160,6 +160,10 @@ namespace BusinessObjects
                             case DITypes.DITMRCNTR:
                                 pdiRow.SubType_ID = Convert.ToInt64( _ProjectDS.SubType.FindByID( Convert.ToInt64( DISubTypes.Normal ) )["ID"] );
                                 break;
+                            // High speed counters take the counter subtype, which their presets read.
+                            case DITypes.HSC:
+                                pdiRow.SubType_ID = Convert.ToInt64( _ProjectDS.SubType.FindByID( Convert.ToInt64( DISubTypes.Counter ) )["ID"] );
+                                break;
                             // The PtpRegister case is never reached: the row's type was already
                             // set to Register above, and diType is still PtpRegister here. The
                             // subtype comes from the configuration override, or from the row's

@@ -219,7 +219,7 @@ namespace TELRITRO.Brarara
 		{
 			int y = pnlModules.Controls.Count / 2 * 27;
 			pnlModules.Controls.Add(new Label { AutoSize = true, Text = label, Location = new System.Drawing.Point(indent, y + 3) });
-			control.Location = new System.Drawing.Point(130, y);
+			control.Location = new System.Drawing.Point(140, y);
 			control.Width = 195;
 			if (control is ComboBox box)
 				box.DropDownStyle = ComboBoxStyle.DropDownList;
@@ -284,7 +284,8 @@ namespace TELRITRO.Brarara
 				return;
 
 			// The modules that change get the counts of their catalogue row, as an upload gives them
-			// (Project.UnCompile); losing I/O, or moving the I/O of a project that has some, is asked.
+			// (Project.UnCompile). Losing I/O is asked, and so is adding I/O after the project's
+			// first configuration.
 			List<DeviceConfig.ModuleConfig> modules = new List<DeviceConfig.ModuleConfig>();
 			for (int slot = 0; slot < _Slots.Length; slot++)
 			{
@@ -310,7 +311,7 @@ namespace TELRITRO.Brarara
 
 				string warning = null;
 				if (current.HasDeletions(cfg))
-					warning = slot < 3 ? Nano_Resources.Configurator_Warning_IOModuleRemovalWithIO : Nano_Resources.Configurator_Warning_DeletingIO;
+					warning = _Slots[slot] <= ModuleTypes.IOSlot3 ? Nano_Resources.Configurator_Warning_IOModuleRemovalWithIO : Nano_Resources.Configurator_Warning_DeletingIO;
 				else if (!_ChooseBase && !current.IsIOCountEqual(cfg))
 					warning = Nano_Resources.Configurator_Warning_AddingIO;
 				if (warning != null && MessageBox.Show(warning, Nano_Resources.Configurator_SelectController, MessageBoxButtons.YesNo, MessageBoxIcon.Warning) != DialogResult.Yes)
@@ -556,7 +557,7 @@ namespace TELRITRO.Brarara
 			this.grpModules.Controls.Add(this.pnlModules);
 			this.grpModules.Location = new System.Drawing.Point(324, 12);
 			this.grpModules.Name = "grpModules";
-			this.grpModules.Size = new System.Drawing.Size(360, 366);
+			this.grpModules.Size = new System.Drawing.Size(370, 366);
 			this.grpModules.TabIndex = 4;
 			this.grpModules.TabStop = false;
 			this.grpModules.Text = "Modules";
@@ -566,12 +567,12 @@ namespace TELRITRO.Brarara
 			this.pnlModules.AutoScroll = true;
 			this.pnlModules.Location = new System.Drawing.Point(8, 18);
 			this.pnlModules.Name = "pnlModules";
-			this.pnlModules.Size = new System.Drawing.Size(344, 340);
+			this.pnlModules.Size = new System.Drawing.Size(354, 340);
 			this.pnlModules.TabIndex = 0;
 			// 
 			// btnOK
 			// 
-			this.btnOK.Location = new System.Drawing.Point(528, 386);
+			this.btnOK.Location = new System.Drawing.Point(538, 386);
 			this.btnOK.Name = "btnOK";
 			this.btnOK.Size = new System.Drawing.Size(75, 23);
 			this.btnOK.TabIndex = 5;
@@ -581,7 +582,7 @@ namespace TELRITRO.Brarara
 			// 
 			// btnCancel
 			// 
-			this.btnCancel.Location = new System.Drawing.Point(609, 386);
+			this.btnCancel.Location = new System.Drawing.Point(619, 386);
 			this.btnCancel.Name = "btnCancel";
 			this.btnCancel.Size = new System.Drawing.Size(75, 23);
 			this.btnCancel.TabIndex = 6;
@@ -594,7 +595,7 @@ namespace TELRITRO.Brarara
 			this.AcceptButton = this.btnOK;
 			this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
 			this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
-			this.ClientSize = new System.Drawing.Size(696, 421);
+			this.ClientSize = new System.Drawing.Size(706, 421);
 			this.Controls.Add(this.lblBase);
 			this.Controls.Add(this.cboBase);
 			this.Controls.Add(this.grpEthernet);
