@@ -151,12 +151,18 @@ namespace BusinessObjects
                             // Each of these SubType lookups throws if the subtype row is missing
                             // from the project dataset, because the indexer is called on a null
                             // row.
+                            // Outputs take the subtype a base unit's outputs get
+                            // (LoadBaseUnitConfiguration), which the output list and presets read.
                             case DITypes.AnalogDINoUI:
-                                pdiRow.SubType_ID = Convert.ToInt64( _ProjectDS.SubType.FindByID( Convert.ToInt64( DISubTypes.None ) )["ID"] );
+                                pdiRow.SubType_ID = Convert.ToInt64( _ProjectDS.SubType.FindByID( Convert.ToInt64( DISubTypes.MiscCrossUnitTransmit ) )["ID"] );
                                 break;
                             case DITypes.Register:
                             case DITypes.DITMRCNTR:
                                 pdiRow.SubType_ID = Convert.ToInt64( _ProjectDS.SubType.FindByID( Convert.ToInt64( DISubTypes.Normal ) )["ID"] );
+                                break;
+                            // High speed counters take the counter subtype, which their presets read.
+                            case DITypes.HSC:
+                                pdiRow.SubType_ID = Convert.ToInt64( _ProjectDS.SubType.FindByID( Convert.ToInt64( DISubTypes.Counter ) )["ID"] );
                                 break;
                             // The PtpRegister case is never reached: the row's type was already
                             // set to Register above, and diType is still PtpRegister here. The
