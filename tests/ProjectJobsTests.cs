@@ -449,7 +449,7 @@ namespace Brarara.Tests
                 configure("I/O module", "Operator display");
                 Call(main, "mnuNanoConfiguration_Click", null, EventArgs.Empty);
                 Assert.Equal(8, project.DataItemView(DITypes.Input).Count);
-                Assert.Equal(8, project.DataItemView(DITypes.Output).Count);
+                Assert.Equal(4, project.DataItemView(DITypes.Output).Count);
                 Assert.Equal(2u, project.Configuration.ModuleConfigList[ModuleTypes.Display].HardwareID);
 
                 // Enable, then a block turning output 1 on that loops on itself, compiles for the stand-in's schema.

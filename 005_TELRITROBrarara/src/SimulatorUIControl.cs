@@ -71,24 +71,25 @@ namespace TELRITRO.Brarara
                                                  _Parent, 
                                                  _Project,
                                                  _ToolTip);
-            // The base unit sits at the top left. The module panels start at x = 235 to its right.
+            // The base unit sits at the top left. The module panels start at x = 235 below it.
             _NanoLCBase.Location = new System.Drawing.Point(1, 1);
             this.Controls.Add(_NanoLCBase);
 
-            // Always three module slots, 105 pixels apart (x = 235, 340, 445). Each slot is built
-            // even when its module is not installed.
+            // Always three module slots, 105 pixels apart (x = 235, 340, 445), below the base. Each
+            // slot is built even when its module is not installed.
+            int moduleTop = _NanoLCBase.Bottom + 6;
             _IOModules = new SimulatorUI_IOModule[3];
 
             _IOModules[0] = new SimulatorUI_IOModule(_Project, ModuleTypes.IOSlot1, _IOExchange);
-            _IOModules[0].Location = new System.Drawing.Point(235, 3);
+            _IOModules[0].Location = new System.Drawing.Point(235, moduleTop);
             this.Controls.Add(_IOModules[0]);
 
             _IOModules[1] = new SimulatorUI_IOModule(_Project, ModuleTypes.IOSlot2, _IOExchange);
-            _IOModules[1].Location = new System.Drawing.Point(340, 3);
+            _IOModules[1].Location = new System.Drawing.Point(340, moduleTop);
             this.Controls.Add(_IOModules[1]);
 
             _IOModules[2] = new SimulatorUI_IOModule(_Project, ModuleTypes.IOSlot3, _IOExchange);
-            _IOModules[2].Location = new System.Drawing.Point(445, 3);
+            _IOModules[2].Location = new System.Drawing.Point(445, moduleTop);
             this.Controls.Add(_IOModules[2]);
         }
 
