@@ -462,6 +462,15 @@ namespace Brarara.Tests
                 turnOn.UpdateConnection(ConnectionTypes.Out, turnOn);
                 Assert.True(project.CompileAll(13, false));
 
+                // The modules are kept in the project file, which opens with their items.
+                project.FileName = Path.Combine(_Folder, "IO.ztart");
+                project.Save();
+                Project opened = new Project(Modes.Existing);
+                opened.FileName = project.FileName;
+                opened.Load();
+                Assert.False(opened.Errors, string.Join("\n", opened.ErrorList));
+                Assert.Equal(1u, opened.Configuration.ModuleConfigList[ModuleTypes.IOSlot1].HardwareID);
+
                 // Slot 1 emptied: the module's items go.
                 configure(Resource("Configurator_CPUSlot1_Default"), "Operator display");
                 Call(main, "mnuNanoConfiguration_Click", null, EventArgs.Empty);

@@ -807,6 +807,19 @@ namespace BusinessObjects
                 writer.WriteElementString("AllowTransitions", Convert.ToString(_Configuration.BaseAllowsTransitionsEx));
                 writer.WriteEndElement(); // "Base"
 
+                // The modules fitted beside the base, by slot; Load checks the data items against them.
+                writer.WriteStartElement("Modules");
+                foreach (ModuleTypes type in DeviceConfig.ModuleTypeList)
+                {
+                    if (type == ModuleTypes.BaseType || _Configuration.ModuleConfigList[type].HardwareID == 0)
+                        continue;
+                    writer.WriteStartElement("Module");
+                    writer.WriteAttributeString("Type", Convert.ToString((int)type));
+                    writer.WriteAttributeString("ID", Convert.ToString(_Configuration.ModuleConfigList[type].HardwareID));
+                    writer.WriteEndElement(); // "Module"
+                }
+                writer.WriteEndElement(); // "Modules"
+
                 // The Faults element is always written, and always empty.
                 writer.WriteStartElement("Faults");
                 writer.WriteEndElement(); // "Faults"

@@ -72,6 +72,14 @@ namespace BusinessObjects
 							reader.Read();
 						} while( !reader.EOF && reader.LocalName != "Base" );
 						break;
+					case "Modules":
+						do
+						{
+							reader.Read();
+							if( reader.LocalName == "Module" && reader.HasAttributes )
+								_Configuration.ModuleConfigList[(ModuleTypes)Convert.ToByte(reader.GetAttribute("Type"))].HardwareID = Convert.ToUInt32(reader.GetAttribute("ID"));
+						} while( !reader.EOF && reader.LocalName != "Modules" );
+						break;
 					case "Faults":
 						do
 						{
