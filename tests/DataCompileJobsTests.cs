@@ -175,6 +175,9 @@ namespace Brarara.Tests
                 Pump();
                 Assert.Null(Field(main, "_DataItemEditor"));
                 Assert.Empty(modals);
+
+                // Connecting or simulating afterwards tells no closed editor's grid.
+                Invoke(main, "OnConnectionStateChange", new FrmMain.NanoConnectEventArgs(true));
             });
         }
 

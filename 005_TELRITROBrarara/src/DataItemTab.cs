@@ -664,6 +664,14 @@ namespace TELRITRO.Brarara
                     break;
             }
         }
+
+        // The editor and Mono dispose the tab as a control; that reaches the cleanup above.
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && !IsDisposed)
+                ((IDisposable)this).Dispose();
+            base.Dispose(disposing);
+        }
     }
 
     #endregion
