@@ -480,6 +480,33 @@ namespace Brarara.Tests
             });
         }
 
+        [Fact]
+        public void AProjectWithTheHighSpeedCounterModuleSavesAndOpens()
+        {
+            OnWindowThread(main =>
+            {
+                Project project = StartNewProject(main, row => row.HardwareID == 9800000);
+                When("DlgConfig", config =>
+                {
+                    When("MessageBoxForm", box => box.DialogResult = DialogResult.Yes);
+                    Fit(config, 0, "High speed counter module");
+                    Call(config, "btnOK_Click", null, EventArgs.Empty);
+                });
+                Call(main, "mnuNanoConfiguration_Click", null, EventArgs.Empty);
+                Assert.Equal(2, project.DataItemView(DITypes.HSC).Count);
+                project.Configuration.HSC[0].Mode = DeviceConfig.HSCModes.RisingEdge;
+
+                project.FileName = Path.Combine(_Folder, "HSC.ztart");
+                project.Save();
+                Project opened = new Project(Modes.Existing);
+                opened.FileName = project.FileName;
+                opened.Load();
+                Assert.False(opened.Errors, string.Join("\n", opened.ErrorList));
+                Assert.Equal(2, opened.DataItemView(DITypes.HSC).Count);
+                Assert.Equal(DeviceConfig.HSCModes.RisingEdge, opened.Configuration.HSC[0].Mode);
+            });
+        }
+
         /// <summary>DlgConfig: the catalogue module of that text in the slot line given.</summary>
         private static void Fit(Form config, int slot, string module)
         {

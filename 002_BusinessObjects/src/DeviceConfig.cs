@@ -1894,6 +1894,7 @@ namespace BusinessObjects
                     DITypes.AnalogInRegister, 
                     DITypes.AnalogOutRegister, 
                     DITypes.HSCReg,
+                    DITypes.DICOUNTER,
                     DITypes.InputRegister, 
                     DITypes.OutputRegister,
                     DITypes.SystemFlag,

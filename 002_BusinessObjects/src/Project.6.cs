@@ -645,7 +645,7 @@ namespace BusinessObjects
                         // Counter in the config, so Input and Counter are checked against the
                         // shared Input item count. For example, 12 Input items with 8 Input and 4
                         // Counter configured give 12 − 4 = 8 and 12 − 8 = 4, and both match.
-                        count = DataItemView(DITypes.Input).Count - itemCount[DITypes.Counter];
+                        count = DataItemView(DITypes.Input).Count - itemCount[DITypes.DICOUNTER];
                         break;
                     // include the Registers that are comprise the High Speed Counters
                     // These are catalogued as HPM in the config
@@ -655,7 +655,7 @@ namespace BusinessObjects
                         count = DataItemView(DITypes.Register).Count - itemCount[DITypes.CounterRegister];
                         break;
                     // recast these DI types to be combined with Inputs DIs
-                    case DITypes.Counter:
+                    case DITypes.DICOUNTER:
                         count = DataItemView(DITypes.Input).Count - itemCount[DITypes.Input];
                         break;
                     // recast these DI types to be combined with Register DIs
