@@ -386,7 +386,7 @@ namespace Brarara.Tests
         /// A pick from a list as the user makes it: the list opens showing what the operand holds,
         /// then a row is clicked, which Mono commits only when it changes the selection.
         /// </summary>
-        private static void Pick(Form dialog, string combo, string text)
+        internal static void Pick(Form dialog, string combo, string text)
         {
             ComboBox box = (ComboBox)dialog.Controls.Find(combo, true).Single();
             typeof(ComboBox).GetMethod("OnDropDown", Any).Invoke(box, new object[] { EventArgs.Empty });
@@ -398,7 +398,7 @@ namespace Brarara.Tests
 
         /// <summary>Text typed into a data-item or constant entry, which then loses the focus
         /// (to no other control of the dialog).</summary>
-        private static void Enter(Form dialog, string entry, string textBox, string text)
+        internal static void Enter(Form dialog, string entry, string textBox, string text)
         {
             Control control = dialog.Controls.Find(entry, true).Single();
             TextBox box = (TextBox)Get(control, textBox);

@@ -507,6 +507,36 @@ namespace Brarara.Tests
             });
         }
 
+        [Fact]
+        public void AMessageShowsAFlagUnaskedAndANewRegisterAfterItsSubtypeIsAsked()
+        {
+            OnWindowThread(main =>
+            {
+                Project project = StartNewProject(main, row => true);
+                Call(main, "mnuViewMessages_Click", null, EventArgs.Empty);
+                Form editor = (Form)Field(main, "_MessageEditor");
+                Button insert = (Button)Field(editor, "btnInsertDataDisplay");
+
+                // Messages > Insert Display DI: a flag has no subtype to ask for.
+                EditorJobsTests.Pick(editor, "cboDataDisplayType", "Flag");
+                EditorJobsTests.Enter(editor, "diEntryDataDisplayItem", "txtDataItem", "1");
+                Call(editor, "btnInsertDataDisplayItem_Click", null, EventArgs.Empty);
+                Assert.Equal(DISubTypes.None, project.GetDataItem(DITypes.Flag, 1).SubType);
+
+                // A new register has none chosen yet, on the second line: Cancel leaves nothing to insert, OK gives it Integer.
+                editor.GetType().GetField("_FocusPnlInx", Any).SetValue(editor, 20);
+                When("DlgSelectSubType", dialog => Call(dialog, "btnCancel_Click", null, EventArgs.Empty));
+                EditorJobsTests.Pick(editor, "cboDataDisplayType", "Register");
+                EditorJobsTests.Enter(editor, "diEntryDataDisplayItem", "txtDataItem", "1");
+                Assert.False(insert.Enabled);
+                When("DlgSelectSubType", dialog => Call(dialog, "btnOK_Click", null, EventArgs.Empty));
+                EditorJobsTests.Enter(editor, "diEntryDataDisplayItem", "txtDataItem", "1");
+                Assert.True(insert.Enabled);
+                Call(editor, "btnInsertDataDisplayItem_Click", null, EventArgs.Empty);
+                Assert.Equal(DISubTypes.Integer, project.GetDataItem(DITypes.Register, 1).SubType);
+            });
+        }
+
         /// <summary>DlgConfig: the catalogue module of that text in the slot line given.</summary>
         private static void Fit(Form config, int slot, string module)
         {

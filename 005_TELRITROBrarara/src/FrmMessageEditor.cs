@@ -1058,18 +1058,18 @@ namespace TELRITRO.Brarara
     }
 
     /// <summary>
-    /// Leaving the entry with no subtype opens the subtype dialog, and an Unconfigured result keeps
-    /// focus here. An HSC item 0 or 1 whose mode is None is refused. The insert button is enabled
+    /// Leaving the entry with no subtype chosen yet opens the subtype dialog, and its Cancel result
+    /// (Unspecified) keeps focus here. An HSC item 0 or 1 whose mode is None is refused. The insert button is enabled
     /// only once these checks pass.
     /// </summary>
     private void diEntryDataDisplayItem_Leave(object sender, EventArgs e)
     {
-      if (_DisplayOperand.DiSubType == DISubTypes.None)
+      if (_DisplayOperand.DiSubType == DISubTypes.Undefined)
       {
         using (DlgSelectSubType newDlg = new DlgSelectSubType(_Host, _Project, _DisplayOperand, DlgSelectSubType.SubTypeOptions.All))
         {
           newDlg.ShowDialog();
-          if (newDlg.SelectedSubType == DISubTypes.Unconfigured)
+          if (newDlg.SelectedSubType == DISubTypes.Unspecified)
           {
             newDlg.Dispose();
             diEntryDataDisplayItem.Focus();
