@@ -237,6 +237,7 @@ namespace Brarara.Tests
                     Call(manager, "btnUp_Click", null, EventArgs.Empty);
                     Assert.Equal(new[] { "Main", "Copy", "Mixer", "Flowchart1", "Flowchart2" }, logic.Nodes.Cast<TreeNode>().Select(Chart));
                     Assert.Equal(2, project.FlowchartRefForName("Mixer").ExecutionOrder);
+                    Assert.Equal(new[] { "1. Main", "2. Copy", "3. Mixer", "4. Flowchart1", "5. Flowchart2" }, logic.Nodes.Cast<TreeNode>().Select(node => node.Text));
 
                     logic.SelectedNode = logic.Nodes[3];
                     When("MessageBoxForm", box => box.DialogResult = DialogResult.Yes);

@@ -3194,7 +3194,7 @@ namespace TELRITRO.Brarara {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Flowcharts.
+        ///   Looks up a localized string similar to {0}. {1}.
         /// </summary>
         internal static string FlowChartExplorer_TreeNode {
             get {
