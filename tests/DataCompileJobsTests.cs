@@ -181,6 +181,34 @@ namespace Brarara.Tests
             });
         }
 
+        [Fact]
+        public void TheDataItemEditorOpenedAgainShowsEveryTabsRows()
+        {
+            string file = SaveProject(NewProject(false));
+
+            RunMain(file, (main, project, modals) =>
+            {
+                ((ToolStripMenuItem)Field(main, "mnuTabViewDIEditor")).Checked = true;
+                // View > Data Items, and the editor's Close, three times.
+                for (int opening = 0; opening < 3; opening++)
+                {
+                    Invoke(main, "mnuViewDataItems_Click", null, EventArgs.Empty);
+                    Pump();
+                    Form editor = (Form)Field(main, "_DataItemEditor");
+                    TabControl tabs = (TabControl)Field(editor, "tabControlDI");
+                    foreach (TabPage tab in tabs.TabPages)
+                    {
+                        tabs.SelectedTab = tab;
+                        Pump();
+                        Assert.Equal(project.DataItemView((DITypes)Field(tab, "_type")).Count, ((DataGridView)tab.Controls[0]).Rows.Count);
+                    }
+                    Invoke(editor, "btnClose_Click", null, EventArgs.Empty);
+                    Pump();
+                    Assert.Null(Field(main, "_DataItemEditor"));
+                }
+            });
+        }
+
         /// <summary>
         /// Starts the program with a file on its command line on a window thread, lets it open the
         /// file, and runs check with the main window, its project and the modal dialogs shown.

@@ -384,6 +384,10 @@ namespace TELRITRO.Brarara
             // No AutoSize: the grid fills its parent (Dock), where .NET ignores AutoSize and Mono
             // lays the grid out again on every paint.
 
+            // Mono binds the grid when its handle is made or its binding context changes; a combo
+            // column above makes the handle while this tab has no parent yet, so the grid is given
+            // the editor's binding context here.
+            gridView.BindingContext = _hostTab.BindingContext;
             gridView.Refresh();
         }
 
