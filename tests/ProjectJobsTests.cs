@@ -464,12 +464,7 @@ namespace Brarara.Tests
                 Assert.True(project.CompileAll(13, false));
 
                 // The modules are kept in the project file, which opens with their items.
-                project.FileName = Path.Combine(_Folder, "IO.ztart");
-                project.Save();
-                Project opened = new Project(Modes.Existing);
-                opened.FileName = project.FileName;
-                opened.Load();
-                Assert.False(opened.Errors, string.Join("\n", opened.ErrorList));
+                Project opened = SavedAndOpened(project, "IO.ztart");
                 Assert.Equal(1u, opened.Configuration.ModuleConfigList[ModuleTypes.IOSlot1].HardwareID);
 
                 // Slot 1 emptied: the module's items go.
@@ -496,13 +491,7 @@ namespace Brarara.Tests
                 Call(main, "mnuNanoConfiguration_Click", null, EventArgs.Empty);
                 Assert.Equal(2, project.DataItemView(DITypes.HSC).Count);
                 project.Configuration.HSC[0].Mode = DeviceConfig.HSCModes.RisingEdge;
-
-                project.FileName = Path.Combine(_Folder, "HSC.ztart");
-                project.Save();
-                Project opened = new Project(Modes.Existing);
-                opened.FileName = project.FileName;
-                opened.Load();
-                Assert.False(opened.Errors, string.Join("\n", opened.ErrorList));
+                Project opened = SavedAndOpened(project, "HSC.ztart");
                 Assert.Equal(2, opened.DataItemView(DITypes.HSC).Count);
                 Assert.Equal(DeviceConfig.HSCModes.RisingEdge, opened.Configuration.HSC[0].Mode);
             });
@@ -536,6 +525,18 @@ namespace Brarara.Tests
                 Call(editor, "btnInsertDataDisplayItem_Click", null, EventArgs.Empty);
                 Assert.Equal(DISubTypes.Integer, project.GetDataItem(DITypes.Register, 1).SubType);
             });
+        }
+
+        /// <summary>The project saved under that name in the test folder, then opened from the file without errors.</summary>
+        private Project SavedAndOpened(Project project, string name)
+        {
+            project.FileName = Path.Combine(_Folder, name);
+            project.Save();
+            Project opened = new Project(Modes.Existing);
+            opened.FileName = project.FileName;
+            opened.Load();
+            Assert.False(opened.Errors, string.Join("\n", opened.ErrorList));
+            return opened;
         }
 
         /// <summary>DlgConfig: the catalogue module of that text in the slot line given.</summary>
