@@ -367,7 +367,7 @@ namespace Brarara.Tests
         /// A block dropped at B1 and edited in its dialog, as a double-click opens it; OK at the
         /// end.
         /// </summary>
-        private static BlockBase DropAndEdit(FrmMain main, Form editor, Project project, string button, string dialogType, Action<Form> edit)
+        internal static BlockBase DropAndEdit(FrmMain main, Form editor, Project project, string button, string dialogType, Action<Form> edit)
         {
             Drop(main, editor, button, 1, 1);
             BlockBase block = Chart(project).BlockReferenceForAddress(1, 1);

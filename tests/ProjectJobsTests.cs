@@ -477,7 +477,7 @@ namespace Brarara.Tests
         }
 
         [Fact]
-        public void AProjectWithTheHighSpeedCounterModuleSavesAndOpens()
+        public void AProjectWithTheHighSpeedCounterModuleAndAControlBlockOnItSavesAndOpens()
         {
             OnWindowThread(main =>
             {
@@ -491,9 +491,20 @@ namespace Brarara.Tests
                 Call(main, "mnuNanoConfiguration_Click", null, EventArgs.Empty);
                 Assert.Equal(2, project.DataItemView(DITypes.HSC).Count);
                 project.Configuration.HSC[0].Mode = DeviceConfig.HSCModes.RisingEdge;
+
+                // A Control block on HSC 0 with the action its list shows once opened, not picked.
+                BlockBase control = EditorJobsTests.DropAndEdit(main, main.MdiChildren.Single(), project, "tsbtnControl", "DlgEditControl", dialog =>
+                {
+                    EditorJobsTests.Pick(dialog, "cboType0", "HSC");
+                    EditorJobsTests.Enter(dialog, "diEntry0", "txtDataItem", "0");
+                    Call(dialog.Controls.Find("cboAction0", true).Single(), "OnDropDown", EventArgs.Empty);
+                });
+                Assert.Equal("ActionList(Action(Enable,$37600000))", control.ExpressionStr);
+
                 Project opened = SavedAndOpened(project, "HSC.ztart");
                 Assert.Equal(2, opened.DataItemView(DITypes.HSC).Count);
                 Assert.Equal(DeviceConfig.HSCModes.RisingEdge, opened.Configuration.HSC[0].Mode);
+                Assert.Equal(control.ExpressionStr, opened.FlowCharts[0].BlockReferenceForAddress(1, 1).ExpressionStr);
             });
         }
 

@@ -196,7 +196,7 @@ namespace TELRITRO.Brarara
         /// <summary>
         /// Binds the action list lazily on first drop-down. The flag keeps the binding's own
         /// selection events from being taken as a user choice, and an undefined action defaults to
-        /// the first row.
+        /// the first row, with the field that picking that action gives.
         /// </summary>
         private void cboAction_DropDown(object sender, EventArgs e)
         {
@@ -209,6 +209,7 @@ namespace TELRITRO.Brarara
                 if (_Item.Action == ControlItem.ActionTypes.Undefined)
                 {
                     _Item.Action = (ControlItem.ActionTypes)_ActionDataView[0]["FormattedValue"];
+                    SetTCFieldForAction();
                 }
                 _ActionDataSourceChanging = false;
             }
@@ -220,33 +221,38 @@ namespace TELRITRO.Brarara
             {
                 ControlItem.ActionTypes selectedAction = (ControlItem.ActionTypes)((DataRowView)cboAction.SelectedItem)["FormattedValue"];
                 _Item.Action = selectedAction;
-                // TC and HSC operands address a different field depending on the action: the
-                // overflow actions work on Preset, the plain ones on AccumulatedTime.
-                if ((_Item.Operand.DiType == DITypes.TC) || (_Item.Operand.DiType == DITypes.HSC))
+                SetTCFieldForAction();
+            }
+        }
+
+        private void SetTCFieldForAction()
+        {
+            // TC and HSC operands address a different field depending on the action: the
+            // overflow actions work on Preset, the plain ones on AccumulatedTime.
+            if ((_Item.Operand.DiType == DITypes.TC) || (_Item.Operand.DiType == DITypes.HSC))
+            {
+                switch (_Item.Action)
                 {
-                    switch (_Item.Action)
-                    {
-                        case ControlItem.ActionTypes.Increment:
-                        case ControlItem.ActionTypes.Decrement:
-                        case ControlItem.ActionTypes.Enable:
-                        case ControlItem.ActionTypes.Reenable:
-                            _Item.Operand.TCField = TCFields.Preset;
-                            break;
+                    case ControlItem.ActionTypes.Increment:
+                    case ControlItem.ActionTypes.Decrement:
+                    case ControlItem.ActionTypes.Enable:
+                    case ControlItem.ActionTypes.Reenable:
+                        _Item.Operand.TCField = TCFields.Preset;
+                        break;
 
-                        case ControlItem.ActionTypes.Start:
-                        case ControlItem.ActionTypes.Stop:
-                        case ControlItem.ActionTypes.Restart:
-                        case ControlItem.ActionTypes.Disable:
-                        case ControlItem.ActionTypes.Reset:
-                            _Item.Operand.TCField = TCFields.Accumulator;
-                            break;
+                    case ControlItem.ActionTypes.Start:
+                    case ControlItem.ActionTypes.Stop:
+                    case ControlItem.ActionTypes.Restart:
+                    case ControlItem.ActionTypes.Disable:
+                    case ControlItem.ActionTypes.Reset:
+                        _Item.Operand.TCField = TCFields.Accumulator;
+                        break;
 
-                        // Any other action here means the action table offered one this switch
-                        // does not map; TCField is left unchanged.
-                        default:
-                            Debug.Fail("Invalid TCField");
-                            break;
-                    }
+                    // Any other action here means the action table offered one this switch
+                    // does not map; TCField is left unchanged.
+                    default:
+                        Debug.Fail("Invalid TCField");
+                        break;
                 }
             }
         }
