@@ -1712,10 +1712,12 @@ namespace AppUtilities
                     // before the two step rule so such pairs stay equal.
                     if ((this.Descriptor == other.Descriptor) && (this.Descriptor.RoutePriority == other.Descriptor.RoutePriority))
                         return 0;
-                    // A route with exactly two steps is treated as smaller than any other route,
-                    // whatever its priority.
-                    if (this.DirectionList.Count == 2)
+                    // A route with exactly two steps is treated as smaller than any route of
+                    // another length, whatever its priority.
+                    if ((this.DirectionList.Count == 2) && (other.DirectionList.Count != 2))
                         return -1;
+                    if ((other.DirectionList.Count == 2) && (this.DirectionList.Count != 2))
+                        return 1;
                     if ((this.DirectionList[0] == other.DirectionList[0]) || (AdjacentCellRoute.StartBias == Directions.None))
                         return this.Descriptor.CompareTo(other.Descriptor);
                     if (this.DirectionList[0] == AdjacentCellRoute.StartBias)
