@@ -449,7 +449,7 @@ namespace BusinessObjects
                     break;
                 case DITypes.DI_KMatrix_Expression:
                     operand.DiType = DITypes.DI_RTDs;
-                    operand.TCField = TCFields.Count;
+                    operand.TCField = TCFields.Preset;
                     break;
 
                 default:
