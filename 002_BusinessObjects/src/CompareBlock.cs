@@ -104,11 +104,12 @@ namespace BusinessObjects
                         break;
                     }
 
-                // Current date adds no cross-reference entry, unlike the other clock types, so the
-                // lists are one entry shorter in that case.
+                // Current date adds a cross-reference entry like the other clock types, so the
+                // lists keep the same length.
                 case DITypes.DIDATE:
                     _InsideBlockOperandList.Add(FlowChart_Resources.BlockText_CurrentDate);
                     _InsideBlockOperatorList.Add(string.Empty);
+                    _OutsideBlockDiList.Add(App.DIPrefixLocalized[Expression.FirstOperand.DiType]);
                     break;
 
                 case DITypes.DITIME:
