@@ -243,13 +243,16 @@ namespace BusinessObjects
         {
             _SectionStarts.Clear();
 
-            // Messages and ModuleConfigData are not copied, so later lookups of those sections on
-            // this buffer throw.
+            // Messages and ModuleConfigData are copied only when the source buffer has them set.
             SetSectionStart(fromBuf.GetSectionStart(Sections.ProjectInfo), Sections.ProjectInfo);
             SetSectionStart(fromBuf.GetSectionStart(Sections.InitialData), Sections.InitialData);
             SetSectionStart(fromBuf.GetSectionStart(Sections.RetentiveMasks), Sections.RetentiveMasks);
             SetSectionStart(fromBuf.GetSectionStart(Sections.DataItemPresets), Sections.DataItemPresets);
             SetSectionStart(fromBuf.GetSectionStart(Sections.Flowcharts), Sections.Flowcharts);
+            if (fromBuf._SectionStarts.ContainsKey(Sections.Messages))
+                SetSectionStart(fromBuf.GetSectionStart(Sections.Messages), Sections.Messages);
+            if (fromBuf._SectionStarts.ContainsKey(Sections.ModuleConfigData))
+                SetSectionStart(fromBuf.GetSectionStart(Sections.ModuleConfigData), Sections.ModuleConfigData);
         }
 
         // Case 54251 - Don't compare the binary schema byte
