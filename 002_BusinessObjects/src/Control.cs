@@ -720,6 +720,13 @@ namespace BusinessObjects
                     Term.Operand.LogicalIndex -= Cmplr.DIFKeyOffset;
                 }
 
+                // Determine if CRIndexedBit operand
+                if (Term.Operand.DiType == DITypes.CRIndexedBit)
+                {
+                    Term.Operand.DiType = DITypes.CRBit;
+                    Term.Operand.LogicalIndex += 256;
+                }
+
                 dataItem = GetDataItem(Term.Operand);
                 if (dataItem == null)
                     throw new Exception("CompareBlock.UnCompile: Invalid second operand index!");
