@@ -453,16 +453,16 @@ namespace BusinessObjects
                 return;
 
             for (int i = 0; i < channels; i++)
-                byteList.Add((byte)AnalogIn[i].Mode);
+                byteList.Add((byte)AnalogOut[i].Mode);
             for (int i = 0; i < channels; i++)
             {
-                byteList.Add(App.lsb(AnalogIn[i].LowerScaleFactor));
-                byteList.Add(App.msb(AnalogIn[i].LowerScaleFactor));
+                byteList.Add(App.lsb(AnalogOut[i].LowerScaleFactor));
+                byteList.Add(App.msb(AnalogOut[i].LowerScaleFactor));
             }
             for (int i = 0; i < channels; i++)
             {
-                byteList.Add(App.lsb(AnalogIn[i].UpperScaleFactor));
-                byteList.Add(App.msb(AnalogIn[i].UpperScaleFactor));
+                byteList.Add(App.lsb(AnalogOut[i].UpperScaleFactor));
+                byteList.Add(App.msb(AnalogOut[i].UpperScaleFactor));
             }
         }
         
@@ -516,7 +516,7 @@ namespace BusinessObjects
                     DequeueFaultOptions(configQueue, binarySchema);
                     DequeueDateTimeOptions(configQueue, binarySchema);
                     DequeueHSCConfig(configQueue, binarySchema, 0);
-                    DequeueAnalogInConfig(configQueue, binarySchema, 0);
+                    DequeueAnalogInConfig(configQueue, binarySchema, 8);
                     DequeueModbusConfig(configQueue, binarySchema);
                     DequeueMaxRefIO(configQueue, binarySchema);
                     break;
@@ -530,9 +530,9 @@ namespace BusinessObjects
                     DequeueDateTimeOptions(configQueue, binarySchema);
                     DequeueModbusConfig(configQueue, binarySchema);
                     DequeueMaxRefIO(configQueue, binarySchema);
-                    DequeueAnalogInConfig(configQueue, binarySchema, 0);
-                    DequeueAnalogOutConfig(configQueue, binarySchema, 0);
-                    DequeueHSCConfig(configQueue, binarySchema, 0);
+                    DequeueAnalogInConfig(configQueue, binarySchema, 16);
+                    DequeueAnalogOutConfig(configQueue, binarySchema, 16);
+                    DequeueHSCConfig(configQueue, binarySchema, 8);
                     DequeueLocalDIOConfig(configQueue, binarySchema);
                     break;
             }
@@ -593,17 +593,21 @@ namespace BusinessObjects
         private void DequeueModbusConfig(Queue<byte> configQueue, UInt16 binarySchema)
         {
             Modbus.Node = configQueue.Dequeue();
-            // Determine baud rate  
-            ushort baudRate = (ushort)(configQueue.Dequeue() + (configQueue.Dequeue() << 8));
-            // Reads choose the register table by schema: schema 13 uses the 97x table and every
-            // other schema uses the 98x table.
-            SortedList<BaudRates, ushort> baudRateSpecialRegs = (binarySchema == 13) ? 
-                                                                BaudRateRegSettings97x : 
-                                                                BaudRateRegSettings98x;
-            // SortedList keeps the BaudRates keys in enum order, so the position of a value equals
-            // the enum value. An unknown register value falls back to B9600.
-            int index = baudRateSpecialRegs.IndexOfValue(baudRate);
-            Modbus.BaudRate = (index != -1) ? (BaudRates)index : BaudRates.B9600;
+            uint basePrefix = BaseID / 100000;
+            if (basePrefix >= 97 && basePrefix <= 99)
+            {
+                // Determine baud rate  
+                ushort baudRate = (ushort)(configQueue.Dequeue() + (configQueue.Dequeue() << 8));
+                // Reads choose the register table by base ID as the writer does: 97 uses the 97x
+                // table, 98 and 99 use the 98x table.
+                SortedList<BaudRates, ushort> baudRateSpecialRegs = (basePrefix == 97) ? 
+                                                                    BaudRateRegSettings97x : 
+                                                                    BaudRateRegSettings98x;
+                // SortedList keeps the BaudRates keys in enum order, so the position of a value equals
+                // the enum value. An unknown register value falls back to B9600.
+                int index = baudRateSpecialRegs.IndexOfValue(baudRate);
+                Modbus.BaudRate = (index != -1) ? (BaudRates)index : BaudRates.B9600;
+            }
 
             byte serialConfig = configQueue.Dequeue();
             Modbus.StopBits = ((serialConfig & 0x04) == 0) ? StopBitsSettings.One : 
