@@ -334,12 +334,15 @@ namespace BusinessObjects
 					break;
 			}
 			byte[] nameBytes = new byte[nameSize];
-			for (int i = 0; i < nameBytes.Length; i++)
+			for (int i = 0; i < nameBytes.Length; i++) {
                 nameBytes[i] = compileBuf.GetByte();
+				if (nameBytes[i] < 0x20)	// Change non-printable characters to blanks.
+					nameBytes[i] = 0x20;
+			}
 			ASCIIEncoding encoder = new ASCIIEncoding();
-			// Unlike FromByteBuf, the name bytes are not blanked or trimmed, so Name keeps any
+			// As in FromByteBuf, control bytes become blanks and are trimmed, so Name drops any
 			// padding.
-			Name = encoder.GetString(nameBytes);
+			Name = encoder.GetString(nameBytes).Trim(new char[] { ' ' });
 
             // Version 2 bytes are the Minor version, 1 byte is major version
             MinorVersion = compileBuf.GetByte() + (compileBuf.GetByte() << 8);
