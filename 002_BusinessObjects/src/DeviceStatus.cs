@@ -115,7 +115,8 @@ namespace BusinessObjects
 			int startOffset = offset;
 
 			// Byte 0 is current controller mode.
-			buf[offset++] = (byte)Mode;
+			buf[offset++] = (Mode == DeviceModes.Stopped && StoppedMode != DeviceStoppedMode.None)
+				? (byte)(0x80 | (byte)StoppedMode) : (byte)Mode;
 
 			// Byte 1 is some lock status.
 			byte lockStatus = (byte)((Locked ? LockedBit : 0) |
