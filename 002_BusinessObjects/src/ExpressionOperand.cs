@@ -1836,15 +1836,17 @@ namespace BusinessObjects
 				this._Ignores |= IgnoreFields.Month;
 				valueBytes[1] = 1;
 				}
-			if (valueBytes[2] == 0xFF)
+			if (valueBytes[2] == 0xFF && valueBytes[3] == 0xFF)
 				{
 				this._Ignores |= IgnoreFields.Year;
-				valueBytes[2] = 1;
+				valueBytes[2] = 2000 & 0xFF;
+				valueBytes[3] = 2000 >> 8;
 				}
 
-			// Byte 2 holds the year and is printed as a raw number, for example "0024-05-01". This
-			// is not the "2000 + year" form produced by ParseAndCheckDateToken.
-			this._Value = string.Format("{0:d4}-{1:d2}-{2:d2}", valueBytes[2], valueBytes[1], valueBytes[0]);
+			// Bytes 2 and 3 hold the whole year, low byte first, as the Compare and Move blocks
+			// write it, for example "2024-05-01". An ignored year reads as 2000, the placeholder
+			// ParseAndCheckDateToken stores for "****".
+			this._Value = string.Format("{0:d4}-{1:d2}-{2:d2}", valueBytes[2] + (valueBytes[3] << 8), valueBytes[1], valueBytes[0]);
 			}
 
 		/// <summary>
