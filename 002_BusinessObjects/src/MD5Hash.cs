@@ -43,12 +43,12 @@ namespace BusinessObjects
 
         public override int GetHashCode()
         {
-            // In C# + binds tighter than <<, so each line shifts by a sum, not by 24, 16 and 8
+            // In C# + binds tighter than <<, so each shift is parenthesised to shift by 24, 16 and 8
             // separately.
-            int hashCode = Digest[0] << 24 + Digest[1] << 16 + Digest[2] << 8 + Digest[3];
-            hashCode ^= Digest[4] << 24 + Digest[5] << 16 + Digest[6] << 8 + Digest[7];
-            hashCode ^= Digest[8] << 24 + Digest[9] << 16 + Digest[10] << 8 + Digest[11];
-            hashCode ^= Digest[12] << 24 + Digest[13] << 16 + Digest[14] << 8 + Digest[15];
+            int hashCode = (Digest[0] << 24) + (Digest[1] << 16) + (Digest[2] << 8) + Digest[3];
+            hashCode ^= (Digest[4] << 24) + (Digest[5] << 16) + (Digest[6] << 8) + Digest[7];
+            hashCode ^= (Digest[8] << 24) + (Digest[9] << 16) + (Digest[10] << 8) + Digest[11];
+            hashCode ^= (Digest[12] << 24) + (Digest[13] << 16) + (Digest[14] << 8) + Digest[15];
             return hashCode;
         }
 
