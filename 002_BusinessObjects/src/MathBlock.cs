@@ -169,6 +169,7 @@ namespace BusinessObjects
 					case DITypes.DDWord:
 					case DITypes.DReal:
 					case DITypes.DString:
+					case DITypes.DSSTRING:
 						_InsideBlockOperandList.Add(Expression.SecondOperand.TagName);
 						_InsideBlockOperatorList.Add(" ");
 						_OutsideBlockDiList.Add(Expression.SecondOperand.Logical_ID);
