@@ -523,6 +523,7 @@ namespace BusinessObjects
             // The copy starts unchanged, whatever the source's flag was.
             _ChangesMade = false;
             _DataEntryType = msg._DataEntryType;
+            _DataEntryLocation = msg._DataEntryLocation;
             // The line clears get a new builder and each field is copied, so edits to the copy
             // leave the source unchanged.
             _LineClears = new StringBuilder(msg._LineClears.ToString());
