@@ -135,10 +135,8 @@ namespace BusinessObjects
 					compileBuffer.Add(0);
 
 					string fieldChar;
-					// The result is not checked, so an empty static text still enters the loop
-					// once. Its fieldChar is empty, the line "bytes[0]" then throws, and the count
-					// would otherwise include a glyph that does not exist.
-					GetFirstFieldChar(out fieldChar);
+					// An empty static text skips the loop and leaves the count at zero.
+					if (GetFirstFieldChar(out fieldChar))
 					do
 					{
 						if (fieldChar.StartsWith("&"))
@@ -504,9 +502,10 @@ namespace BusinessObjects
 			else
 			{
 				int fieldCharS = _GetCharIndex - 1;
-				// An escape runs from '&' through the next ';'. If there is no ';', IndexOf
-				// returns -1, the index becomes 0 and the walk starts again from the beginning.
-				_GetCharIndex = _Text.IndexOf(';', fieldCharS) + 1;
+				// An escape runs from '&' through the next ';'. If there is no ';', it runs to
+				// the end of the text.
+				int fieldCharE = _Text.IndexOf(';', fieldCharS);
+				_GetCharIndex = fieldCharE < 0 ? _Text.Length : fieldCharE + 1;
 				fieldChar = _Text.Substring(fieldCharS, _GetCharIndex - fieldCharS);
 			}
 
