@@ -548,26 +548,30 @@ namespace BusinessObjects
                 case 64:
                     Expression.MoveType = MoveExpression.MoveTypes.ShiftUp;
                     Expression.ShiftRotateCount = uploadBuffer.GetByte();
-                    // Shift and rotate act on one item in place, so the end operand mirrors the
-                    // start.
-                    Expression.OperandFromEnd.Copy(Expression.OperandFromStart);
+                    // A non-boolean source is one item acted on in place, so the end operand
+                    // mirrors the start.
+                    if (!Expression.OperandFromStart.IsBooleanDI())
+                        Expression.OperandFromEnd.Copy(Expression.OperandFromStart);
                     break;
                 case 65:
                     Expression.MoveType = MoveExpression.MoveTypes.ShiftDown;
                     // Down variants store the count negated, undoing the unsigned byte written by
                     // Compile.
                     Expression.ShiftRotateCount = -uploadBuffer.GetByte();
-                    Expression.OperandFromEnd.Copy(Expression.OperandFromStart);
+                    if (!Expression.OperandFromStart.IsBooleanDI())
+                        Expression.OperandFromEnd.Copy(Expression.OperandFromStart);
                     break;
                 case 66:
                     Expression.MoveType = MoveExpression.MoveTypes.RotateUp;
                     Expression.ShiftRotateCount = uploadBuffer.GetByte();
-                    Expression.OperandFromEnd.Copy(Expression.OperandFromStart);
+                    if (!Expression.OperandFromStart.IsBooleanDI())
+                        Expression.OperandFromEnd.Copy(Expression.OperandFromStart);
                     break;
                 case 67:
                     Expression.MoveType = MoveExpression.MoveTypes.RotateDown;
                     Expression.ShiftRotateCount = -uploadBuffer.GetByte();
-                    Expression.OperandFromEnd.Copy(Expression.OperandFromStart);
+                    if (!Expression.OperandFromStart.IsBooleanDI())
+                        Expression.OperandFromEnd.Copy(Expression.OperandFromStart);
                     break;
                 default:
                     diType = Cmplr.TokenToDiType[b];
