@@ -256,9 +256,9 @@ namespace BusinessObjects
         /// <returns>true, or false</returns>
         static private Boolean StringToBool(object rowItem)
         {
-            // Only a lower-case "y" counts as valid; "Y", blanks and any other text all read as
-            // false, so the sheet's Y/N entries depend on their case.
-            return (rowItem != DBNull.Value) && ((String)rowItem == "y");
+            // A "Y" in either case counts as valid; blanks and any other text all read as
+            // false.
+            return (rowItem != DBNull.Value) && String.Equals((String)rowItem, "y", StringComparison.OrdinalIgnoreCase);
         }
 
         /// <summary>
