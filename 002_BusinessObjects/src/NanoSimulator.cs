@@ -1004,11 +1004,13 @@ namespace BusinessObjects
 
                 if (TraceTest(TraceFlags.Control))
                     App.SimulatorTrace.TraceEvent(TraceEventType.Information, 1, string.Format("{0,8}: Start Simulator", MSecFromStart()));
+				_TimeAtLastScan = DateTime.Now.Ticks / 10;
 				_ScanMode = ScanModes.Running;
                 RaiseStateChangeEvent();
             }
             else if (_ScanMode == ScanModes.Paused)
             {
+                _TimeAtLastScan = DateTime.Now.Ticks / 10;
                 _ScanMode = ScanModes.Running;
                 RaiseStateChangeEvent();
             }
