@@ -38,7 +38,7 @@ namespace BusinessObjects
 				reader.Read();
 				// An empty element such as <Faults/> is skipped at the top level, so its section
 				// is never entered and the defaults in the new DeviceConfig stay in place.
-				if( reader.IsEmptyElement )  /* Single elements have no value */
+				if( reader.IsEmptyElement && reader.LocalName != "Base" )  /* Single elements have no value */
 					continue;
 
 				// Each section case reads forward until it reaches its own end tag, so the outer
@@ -297,7 +297,8 @@ namespace BusinessObjects
             LoadStaticTables();
 
             // The catalogue must be open before ResetBaseConfigRow searches it.
-            OpenConfigurationDS();
+            if( !OpenConfigurationDS() )
+                return;
             ResetBaseConfigRow(_Configuration.BaseID);
 
 			// A schema of 0 is treated as not set, and it takes the catalogue default for this
