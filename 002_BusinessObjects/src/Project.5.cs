@@ -278,13 +278,12 @@ namespace BusinessObjects
                     switch( diType )
                     {
                         // Sequence messages are stored as flags, so flags are deleted. PtpRegister
-                        // keeps its own type id here, even though its rows were created with the
-                        // Register type.
+                        // rows were created with the Register type, so registers are deleted.
                         case DITypes.SeqMessage:
                             deleteType = DITypes.Flag;
                             break;
                         case DITypes.PtpRegister:
-                            deleteType = DITypes.PtpRegister;
+                            deleteType = DITypes.Register;
                             break;
                         default:
                             // In the default case, rows are deleted by the offset item's Type,
@@ -312,12 +311,12 @@ namespace BusinessObjects
                     // Adjust the internal hardware configuration
                     switch( diType )
                     {
-                        // Entries move left from the module's first index by the number removed.
+                        // Entries move left from the module's new end by the number removed.
                         // Slots that have no source past the end of the array are reset to
                         // defaults.
                         case DITypes.AnalogDI:
                         {
-                            int endIndex = moduleCfg.FirstIndex[diType];
+                            int endIndex = moduleCfg.FirstIndex[diType] + moduleCfg.Count[diType] + deltaCount;
                             for( int i = endIndex; i < _Configuration.AnalogIn.Length; i++ )
                             {
                                 if( i - deltaCount < _Configuration.AnalogIn.Length )
@@ -333,7 +332,7 @@ namespace BusinessObjects
                         break;
                         case DITypes.AnalogDO:
                         {
-                            int index = moduleCfg.FirstIndex[diType];
+                            int index = moduleCfg.FirstIndex[diType] + moduleCfg.Count[diType] + deltaCount;
                             for( int i = index; i < _Configuration.AnalogOut.Length; i++ )
                             {
                                 if( i - deltaCount < _Configuration.AnalogOut.Length )
@@ -349,7 +348,7 @@ namespace BusinessObjects
                         break;
                         case DITypes.HSC:
                         {
-                            int index = moduleCfg.FirstIndex[diType];
+                            int index = moduleCfg.FirstIndex[diType] + moduleCfg.Count[diType] + deltaCount;
                             for( int i = index; i < _Configuration.HSC.Length; i++ )
                             {
                                 if( i - deltaCount < _Configuration.HSC.Length )
@@ -465,10 +464,10 @@ namespace BusinessObjects
             // has not been vacated yet.
             string sortStr = offsetItem.Offset > 0 ? "Logical_ID DESC" : "Logical_ID";
             // Maps the type the same way as the delete step: sequence messages select Flag rows,
-            // and PtpRegister selects its own type id.
+            // and PtpRegister selects Register rows.
             int sysType = ( offsetItem.Type == AppUtilities.DITypes.SeqMessage ) ? 
                 (int)DITypes.Flag : ( offsetItem.Type == AppUtilities.DITypes.PtpRegister )? 
-                (int)DITypes.PtpRegister : (int)offsetItem.Type;
+                (int)DITypes.Register : (int)offsetItem.Type;
             DataRow[] existingPoints = _ProjectDS.DataItem.Select( String.Format( "DataType_ID={0}", sysType ), 
                 sortStr, DataViewRowState.CurrentRows );
             // Process each of the data items since they may be sorted in any order...iterate
@@ -862,9 +861,10 @@ namespace BusinessObjects
                             }
                             else
                             {
-                                // If there is no ';' after the '&', the length becomes negative
-                                // and Substring throws.
-                                int sublen = mf.Text.IndexOf( ';', j ) - j + 1;
+                                // If there is no ';' after the '&', the symbol runs to the end
+                                // of the text.
+                                int semi = mf.Text.IndexOf( ';', j );
+                                int sublen = ( semi < 0 ? mf.Text.Length - 1 : semi ) - j + 1;
                                 Screen[k] = mf.Text.Substring( j, sublen );
                                 k++;
                                 j += sublen;
