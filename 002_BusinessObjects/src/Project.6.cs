@@ -472,9 +472,8 @@ namespace BusinessObjects
                     if (idt)
                     {
                         e.Row.SetColumnError("SubType_ID", Project_Resources.DataItem_SubTypeInUse);
-                        // A rejected change reverts to the current subtype. The code below still
-                        // runs with that value, so the initial value is reset to that subtype's
-                        // default.
+                        // A rejected change reverts to the current subtype, and the initial value
+                        // is left as it is.
                         e.ProposedValue = e.Row["SubType_ID"];
                     }
                     // Set even when the change was rejected, so listeners are notified either way.
@@ -483,6 +482,7 @@ namespace BusinessObjects
                     // The row is found again through its type view by ID, so the initial value is
                     // written in the same edit context the views use.
                     DataView view = _DataItemViews[diType];
+                    if (!idt)
                     foreach (DataRowView rowView in view)
                     {
                         if (Convert.ToInt64(rowView["ID"]) == Convert.ToInt64(e.Row["ID"]))
@@ -591,7 +591,7 @@ namespace BusinessObjects
         {
             ErrorList validationErrors = new ErrorList();
             Validate(validationErrors);
-            Debug.Assert(false, "Debug Trap - Error during Validate!");
+            Debug.Assert(validationErrors.Count == 0, "Debug Trap - Error during Validate!");
             return validationErrors.Count == 0;
         }
 
@@ -707,6 +707,7 @@ namespace BusinessObjects
                 // Commits the deletions on the whole table, so they can no longer be rolled back,
                 // together with any other pending changes in it.
                 view.Table.AcceptChanges();
+                view.RowStateFilter = preDeleteState;
             }
         }
 
