@@ -137,10 +137,10 @@ namespace BusinessObjects
             }
             else
             {
-                // With ExitType Unknown no token is written, yet the two ID bytes still follow,
-                // which leaves a block two bytes long.
+                // An exit type of Unknown is written with the plain logic return token, as Aux is.
                 switch (Expression.ExitType)
                 {
+                    case ConnectionTypes.Unknown:
                     case ConnectionTypes.Aux:
                         FlowChart.CompiledOutput.Add(97); //Logic return token
                         break;
