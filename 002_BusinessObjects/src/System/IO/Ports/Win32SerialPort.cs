@@ -21,7 +21,7 @@ namespace System.IO.Ports
     private int BaudRate_ = 9600;
     private int DataBits_ = 8;
     private Handshake Handshake_ = Handshake.None;
-    private Parity Parity_ = Parity.Odd;
+    private Parity Parity_ = Parity.None;
     private StopBits StopBits_ = StopBits.One;
     private bool BreakState_ = false;
     private bool DtrEnable_ = false;
@@ -419,7 +419,7 @@ namespace System.IO.Ports
       // left for the next read.
       int nCount = BytesToRead;
       Byte[] aBuf = new Byte[nCount];
-      int done = Read(aBuf, nCount);
+      int done = (nCount > 0) ? Read(aBuf, nCount) : 0;
       if (done > 0)
       {
           for (uint i = 0; i <= aBuf.GetUpperBound(0); i++)
@@ -452,7 +452,7 @@ namespace System.IO.Ports
     {
         Byte[] aBytes = new Byte[count];
         for (uint i=0; i <= aBytes.GetUpperBound(0); i++)
-            aBytes[i]=(Byte)buffer[i];
+            aBytes[i]=(Byte)buffer[offset + i];
         Write(aBytes, 0, count);
     }
     public void Write(string text)
