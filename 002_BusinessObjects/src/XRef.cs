@@ -231,9 +231,9 @@ namespace BusinessObjects
             {
                 FlowChart referringChart = _Project.FlowchartRefForDalID(refRow.Chart_DAL_ID);
                 System.Diagnostics.Debug.Assert(referringChart != null, "callingChart != null");
-                // A logic chart ends the chain, and this returns false for the whole check at
-                // once. Any callers still left unvisited in this loop are skipped.
-                if (referringChart.IsLogicChart) return false;
+                // A logic chart ends this branch of the chain. The remaining callers in this loop
+                // are still checked.
+                if (referringChart.IsLogicChart) continue;
                 // Recursion depth grows with the length of the call chain. A cycle that is already
                 // present among charts other than calleeChart never reaches a logic chart and does
                 // not end.
