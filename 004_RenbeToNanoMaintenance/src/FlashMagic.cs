@@ -16,30 +16,30 @@ namespace RenbeTo.NanoMaintenance
 		/// Returns a pointer to a native Result block; read it with Marshal.PtrToStructure into
 		/// Result, whose layout must match the library's.
 		/// </summary>
-		[DllImport("flashmagicarm.dll", EntryPoint = "_fm_connect")]
+		[DllImport("flashmagicarm.dll", EntryPoint = "_fm_connect", CallingConvention = CallingConvention.Cdecl)]
 		public static extern IntPtr Connect(double osc, int port, int baudrate, int device,
 			int highspeed, int clocks, int halfduplex, int hwconfig, int hwt1, int hwt2, byte reserved1, int maxbaudrate, ref ConnectOptions options);
 
-		[DllImport("flashmagicarm.dll", EntryPoint = "_fm_set_timeouts")]
+		[DllImport("flashmagicarm.dll", EntryPoint = "_fm_set_timeouts", CallingConvention = CallingConvention.Cdecl)]
 		public static extern void SetTimeouts(uint shortTimeout, uint longTimeout);
 
-		[DllImport("flashmagicarm.dll", EntryPoint = "_fm_disconnect")]
+		[DllImport("flashmagicarm.dll", EntryPoint = "_fm_disconnect", CallingConvention = CallingConvention.Cdecl)]
 		public static extern IntPtr Disconnect();
 
-        [DllImport("flashmagicarm.dll", EntryPoint = "_fm_erase", CharSet = CharSet.Ansi)]
+        [DllImport("flashmagicarm.dll", EntryPoint = "_fm_erase", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.Cdecl)]
         public static extern IntPtr Erase(int mode, uint blocks, int protectisp, ProgressCallBack progressCallBack, IntPtr callbackparam, string path);
 
-		[DllImport("flashmagicarm.dll", EntryPoint = "_fm_set_default_timeouts")]
+		[DllImport("flashmagicarm.dll", EntryPoint = "_fm_set_default_timeouts", CallingConvention = CallingConvention.Cdecl)]
 		public static extern void SetDefaultTimeouts();
 
-		[DllImport("flashmagicarm.dll", EntryPoint = "_fm_program", CharSet = CharSet.Ansi)]
+		[DllImport("flashmagicarm.dll", EntryPoint = "_fm_program", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.Cdecl)]
 		public static extern IntPtr Program(string path, int checksums, int fill, byte fillbyte, int protectisp,
 			string jitcmd, string jitoptions, int jittimeout, int finishopt, uint options, ProgressCallBack progressCallBack, IntPtr callbackparam);
 
-		[DllImport("flashmagicarm.dll", EntryPoint = "_fm_verify", CharSet = CharSet.Ansi)]
+		[DllImport("flashmagicarm.dll", EntryPoint = "_fm_verify", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.Cdecl)]
 		public static extern IntPtr Verify(string path, int ignorechecksumlocs, ProgressCallBack progressCallBack, IntPtr callbackparam);
 
-		[DllImport("flashmagicarm.dll", EntryPoint = "_fm_reset", CharSet = CharSet.Ansi)]
+		[DllImport("flashmagicarm.dll", EntryPoint = "_fm_reset", CharSet = CharSet.Ansi, CallingConvention = CallingConvention.Cdecl)]
 		public static extern IntPtr Reset(int type, uint address, uint options);
 		#endregion
 
