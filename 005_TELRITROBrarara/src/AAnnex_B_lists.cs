@@ -101,8 +101,8 @@ namespace TELRITRO.Brarara
             // If both are null, or both are same instance, return false.
             if ((object)S1 == null && (object)S2 == null) return false;
 
-            // If the first is null, return false.
-            if ((object)S1 == null) return false;
+            // If the first is null, but not both, return true.
+            if ((object)S1 == null) return true;
 
             return !S1.Equals(S2);
         }
@@ -372,7 +372,7 @@ namespace TELRITRO.Brarara
         {
             // The start of the first segment is checked, then the end of every segment. Since the
             // segments are expected to be joined, this covers every point of the connector.
-            if (base[0].Start == segmentPoint) { return true; }
+            if (Count > 0 && base[0].Start == segmentPoint) { return true; }
             foreach (Segment segment in this)
             {
                 if (segment.End == segmentPoint) return true;
@@ -427,7 +427,7 @@ namespace TELRITRO.Brarara
             // running from BlockBackRight to BlockBackTop. Only the first mismatch is traced.
             if (Count == 1)
             {
-                if (base[0].Type != LineTypes.DoLoop)
+                if (base[0].Type != LineTypes.LoopBack)
                     App.TraceEditEvent(TraceEventType.Verbose, EditEventID.FCECon_1SegNotLoopback, "Connector with only one segment is not flagged as a loopback segment.");
                 else if (base[0].Start.Address != base[0].End.Address)
                     App.TraceEditEvent(TraceEventType.Verbose, EditEventID.FCECon_LoopbackToDiffBlock, "Start and end points of a loopback segment have different addresses.");
@@ -440,8 +440,8 @@ namespace TELRITRO.Brarara
             {
                 for (int srcSegmentIndex = 0; srcSegmentIndex < Count; ++srcSegmentIndex)
                 {
-                    if (base[srcSegmentIndex].Type == LineTypes.Normal ||
-                        base[srcSegmentIndex].Type == LineTypes.DoLoop)
+                    if (base[srcSegmentIndex].Type != LineTypes.Normal &&
+                        base[srcSegmentIndex].Type != LineTypes.DoLoop)
                         App.TraceEditEvent(TraceEventType.Verbose, EditEventID.FCECon_LoopbackNot1Seg, "Normal or DoLoop segment marked as a LoopBack.");
 
                     // Every segment has to span exactly one step in its stated direction. The
