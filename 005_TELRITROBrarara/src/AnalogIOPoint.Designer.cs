@@ -34,6 +34,9 @@ namespace TELRITRO.Brarara
 				upDnInValue.UpDownAlign = LeftRightAlignment.Right;
 				upDnInValue.Maximum		= 9999;
 				upDnInValue.Minimum		= 0;
+				upDnInValue.ValueChanged += new System.EventHandler(this.upDnValue_ValueChanged);
+				upDnInValue.Leave += new System.EventHandler(this.upDnValue_Leave);
+				upDnInValue.MouseDown += new System.Windows.Forms.MouseEventHandler(this.upDnValue_MouseDown);
 				Controls.Add(upDnInValue);
 			}
 			else										// this supports DIAOUT and error
@@ -86,7 +89,7 @@ namespace TELRITRO.Brarara
 
 		private void upDnValue_ValueChanged(object sender, EventArgs e)
 		{
-			_ValuesArray[_Index] = (int)upDnValue.Value;
+			_ValuesArray[_Index] = (int)((NumericUpDown)sender).Value;
 			_InputActive = false;
 		}
 
