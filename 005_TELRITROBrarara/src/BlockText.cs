@@ -88,6 +88,8 @@ namespace TELRITRO.Brarara
                 // For initial centering, we must use the true text height, not the occupied text height.
                 // otherwise multi-line-text won't be correctly centered.
                 case TextAlignments.Center:
+                    if (Count == 0)
+                        return;
                     // This needs at least one line. For example, center 50, height 30 and first
                     // top 10 give an offset of 25, so the lines span 35 to 65 around 50.
                     offset = center - TextHeight / 2 - this[0].TextRect.Top;
