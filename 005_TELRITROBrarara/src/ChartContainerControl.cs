@@ -379,7 +379,7 @@ namespace TELRITRO.Brarara
         public void ScrollToBottom()
         {
             // The row passed on is not clamped; it must keep rowNumber * 5 within 0..Maximum.
-            ScrollToRow(NumberOfRows - (BottomRow - TopRow));
+            ScrollToRow(Math.Min(NumberOfRows - (BottomRow - TopRow), NumberOfRows));
         }
 
         public void ScrollDownOnePage()
@@ -468,15 +468,18 @@ namespace TELRITRO.Brarara
 
         private void VScroll_ValueChanged(object sender, System.EventArgs e)
         {   //Call the container to say we're done
-            // The event is invoked directly with this control as sender, so a handler has to be
-            // attached before the bar value first changes.
-            VerticalScroll(this, e);
+            // The event is raised with this control as sender when a handler is attached.
+            EventHandler handler = VerticalScroll;
+            if (handler != null)
+                handler(this, e);
         }
 
         private void HScroll_ValueChanged(object sender, System.EventArgs e)
         {   //Call the container to say we're done
-            // Same rule as VerticalScroll: a handler must exist before HorzScroll changes.
-            HorizontalScroll(this, e);
+            // Same rule as VerticalScroll: raised only when a handler is attached.
+            EventHandler handler = HorizontalScroll;
+            if (handler != null)
+                handler(this, e);
         }
         
         #endregion
