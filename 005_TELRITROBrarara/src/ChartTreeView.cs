@@ -36,6 +36,7 @@ namespace TELRITRO.Brarara
 		}
 		protected override void OnResize(EventArgs e)
 		{
+			base.OnResize(e);
 			if (_Buffer == null || _Buffer.Width != this.Width || _Buffer.Height != this.Height)
 			{
 				// A zero-sized bitmap cannot be created, so a minimised or collapsed control keeps
