@@ -599,7 +599,7 @@ namespace TELRITRO.Brarara
                   if (_ShowRetentiveColumn
                     )
                     {
-                    LastTextColumn.ValueType = typeof(Int32);
+                    LastTextColumn.ValueType = typeof(String);
 
                     //Add
                     dataGrid1.Columns.Add(new DataGridViewCheckBoxColumn());
@@ -805,7 +805,8 @@ namespace TELRITRO.Brarara
                   throw new Exception(@"FrmDataItemEditor.DataItemPanel - Unhandled DITypes passed");
               }
 
-            LastTextColumn.ValueType = typeof(Int32);
+            if (LastTextColumn.DataPropertyName == @"Initial_Value")
+              LastTextColumn.ValueType = typeof(Int32);
 
             //Add
             dataGrid1.Columns.Add(new DataGridViewTextBoxColumn());
@@ -1185,7 +1186,7 @@ namespace TELRITRO.Brarara
               if ((Boolean) e.Value)
                 e.Value = App.SetPointToLog(aAttributes);
               else
-                e.Value = App.SetPointToLog(aAttributes);
+                e.Value = App.ClearPointToLog(aAttributes);
 
               e.ParsingApplied = true;
               }
