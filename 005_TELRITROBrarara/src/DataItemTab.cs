@@ -367,9 +367,10 @@ namespace TELRITRO.Brarara
 
             }
             // Applies to the last text box column built in the switch, the value column of the
-            // DigitalOut, Timer or Register case. For a type whose case adds no columns it still
-            // points at the Tag_Name column, which then gets an int value type.
-            textBoxColumn.ValueType = typeof(int);
+            // DigitalOut, Timer or Register case. For a type whose case adds no value column it
+            // still points at the Tag_Name column, which keeps its string value type.
+            if (textBoxColumn.DataPropertyName == "Initial_Value")
+                textBoxColumn.ValueType = typeof(int);
 
             gridView.Columns.Add(new DataGridViewTextBoxColumn());
             textBoxColumn = (DataGridViewTextBoxColumn)gridView.Columns[i];
@@ -589,7 +590,7 @@ namespace TELRITRO.Brarara
             // rows stay in the same order as that view.
             uint attrib = Convert.ToUInt32(dv[e.RowIndex]["Attributes"]);
             if ((bool)e.Value) e.Value = App.SetPointToLog(attrib);
-            else e.Value = App.SetPointToLog(attrib);
+            else e.Value = App.ClearPointToLog(attrib);
             e.ParsingApplied = true;
         }
 
