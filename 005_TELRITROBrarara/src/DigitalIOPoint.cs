@@ -93,7 +93,8 @@ namespace TELRITRO.Brarara
     public void Setup(DITypes type, int index, IOExchangeData ioExchange)
     {
       // VS-generated Windows Forms Designer boilerplate initialization
-      InitializeComponent();
+      if (pnlIOPoint == null)
+        InitializeComponent();
 
       Debug.Assert(type == DITypes.DIINPUT || type == DITypes.DIOUTPUT || type == DITypes.DIFKEY, "type == DITypes.DIINPUT || type == DITypes.DIOUTPUT || type == DITypes.DIFKEY");
 
@@ -111,6 +112,8 @@ namespace TELRITRO.Brarara
       lblLogicalID.Text = DataItem.MakeLogicalID(_Type, _Index);
 
       // Outputs get no mouse handlers, so clicking never writes an output bit.
+      pnlIOPoint.MouseDown -= new MouseEventHandler(pnlIOPoint_MouseDown);
+      pnlIOPoint.MouseUp -= new MouseEventHandler(pnlIOPoint_MouseUp);
       if (type == DITypes.DIINPUT || type == DITypes.DIFKEY)
       {
         pnlIOPoint.MouseDown += new MouseEventHandler(pnlIOPoint_MouseDown);
