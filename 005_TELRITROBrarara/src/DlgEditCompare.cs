@@ -976,6 +976,7 @@ namespace TELRITRO.Brarara
 				case DITypes.diIntegerDI:
 				case DITypes.diCharacterDI:
 				case DITypes.diTimerDI:
+				case DITypes.diTimerDateDI:
 					_Expression.GetSecondOperandSubTypeList();
 					diEntrySecondOperand.SubTypeList = _Expression.SecondOperandSubTypeList;
 					diEntrySecondOperand.Visible = true;
