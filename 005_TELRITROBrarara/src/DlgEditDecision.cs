@@ -569,7 +569,7 @@ namespace TELRITRO.Brarara
 		}
 
 		/// <summary>
-		/// Mirrors the item 1 leave handler. Here the chosen test is not cleared when the subtype
+		/// Mirrors the item 1 leave handler. Here too the chosen test is cleared when the subtype
 		/// changes.
 		/// </summary>
 		private void diEntry2_Leave(object sender, System.EventArgs e)
@@ -610,6 +610,7 @@ namespace TELRITRO.Brarara
 				_Expression.GetTestConditionDataTable(1, _Expression.DecisionItems[1].Operand, _AllowTransitionTests);
 				cboCondition2.Enabled = App.OnLine ? false : true;
 				cboCondition2.DataSource = null;
+				this._Expression.DecisionItems[1].Condition = DecisionItem.TestCondition.None;
 			}
 
 			//Store this so we can check it the next time we leave this control
