@@ -1011,6 +1011,7 @@ namespace TELRITRO.Brarara
 			diEntryToEnd.Visible    = false ;
 			switch ( _Expression.OperandToStart.DiType )
 			{
+				case DITypes.BOOLEAN    :
 				case DITypes.INTEGER32  :
 				case DITypes.FLOAT      :
 					{
