@@ -84,6 +84,7 @@ namespace TELRITRO.Brarara
                 Cursor.Current = Cursors.Default;
                 _SourceProject.Dispose();
                 _SourceProject = null;
+                UpdateUI(false);
                 return;
             }
 
