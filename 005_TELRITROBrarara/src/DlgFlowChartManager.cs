@@ -272,7 +272,7 @@ namespace TELRITRO.Brarara
 
         private void DlgFlowChartManager_FormClosing(object sender, FormClosingEventArgs e)
             {
-            if (App.MonitorMode && _Project.ControllerCom.Connected)
+            if (App.MonitorMode)
                 {
                 // Set before disposing, so a tick or paint already queued returns without using
                 // freed fonts or the brush.
@@ -730,7 +730,15 @@ namespace TELRITRO.Brarara
                 newFC.UpdateXRef();
                 RefreshLogicChartTree();
                 RefreshObjectChartTree();
-                _CurrentTree.SelectedNode = treeLogicCharts.Nodes[treeLogicCharts.Nodes.Count - 1];
+                ChartTreeView copyTree = newFC.IsObjectChart ? treeObjectCharts : treeLogicCharts;
+                foreach (FlowChartNode copyNode in copyTree.Nodes)
+                    {
+                    if (copyNode.FlowChart == newFC)
+                        {
+                        copyTree.SelectedNode = copyNode;
+                        break;
+                        }
+                    }
                 }
             }
 
