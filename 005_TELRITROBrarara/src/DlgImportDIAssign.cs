@@ -64,7 +64,8 @@ namespace TELRITRO.Brarara
                 // than the target project's own item.
                 for (int j = 0; j < _Project.ImportDICount; j++)
                 {
-                    if (_Project.ImportDIAction[j] == ResImportDI && i == j)
+                    if (_Project.ImportDIAction[j] == ResImportDI && i == _SourceProject.GetDataItem(_Project.ImportDItoResolve[j]).LogicalIndex
+                        && _SrcDI.Type == _SourceProject.GetDataItem(_Project.ImportDItoResolve[j]).Type)
                     {
                         d = _SourceProject.GetDataItem(_Project.ImportDItoResolve[j]);
                         bImpDI = true;
