@@ -97,20 +97,21 @@ namespace TELRITRO.Brarara
                 _SrcDILo.Type == DITypes.DITMRCNTR)
             {
                 DataItem srcDI = new DataItem(srcProject, _SrcDILo.Logical_ID);
-                DataItem dstDI = new DataItem(project, _SrcDILo.Logical_ID);
+                DataItem dstDI = project.GetDataItem(_SrcDILo.Logical_ID);
                 // Walks every logical index from Lo to Hi inclusive, pairing each source item with
                 // the destination item at the same index. A single mismatch is enough to disable
                 // both buttons.
-                while (srcDI.LogicalIndex <= _SrcDIHi.LogicalIndex)
+                while (srcDI != null && srcDI.LogicalIndex <= _SrcDIHi.LogicalIndex)
                 {
-                    if (srcDI.SubType != dstDI.SubType)
+                    if (dstDI == null || srcDI.SubType != dstDI.SubType)
                     {
                         btnUseCur.Enabled = false;
                         btnOvrWrt.Enabled = false;
                     }
 
                     srcDI = srcProject.GetDataItem(srcDI.Type, srcDI.LogicalIndex + 1);
-                    dstDI = project.GetDataItem(srcDI.Type, srcDI.LogicalIndex);
+                    if (srcDI != null)
+                        dstDI = project.GetDataItem(srcDI.Type, srcDI.LogicalIndex);
                 }
             }
 
