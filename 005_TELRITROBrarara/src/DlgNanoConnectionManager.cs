@@ -299,6 +299,7 @@ namespace TELRITRO.Brarara
                         {
                             _NextStep = Steps.CommError;
                             _CurrentTab = Tabs.CommError;
+                            break;
                         } //if
                     }
                     else if (_NanoDevice.ConnectedDevice == DeviceType.MemoryModule)
@@ -307,6 +308,7 @@ namespace TELRITRO.Brarara
                         {
                             _NextStep = Steps.CommError;
                             _CurrentTab = Tabs.CommError;
+                            break;
                         } //if
                     }
 
