@@ -983,6 +983,9 @@ namespace TELRITRO.Brarara
                         _Preferences.UpdateDataElement("Height", Convert.ToString(dwSize.Height));
                         _Preferences.UpdateDataElement("Left", Convert.ToString(dwPoint.X));
                         _Preferences.UpdateDataElement("Top", Convert.ToString(dwPoint.Y));
+                        _Project.Preferences = _Preferences.PreferencesContent();
+                        App.Preferences[pt.Application].Save();
+                        App.Preferences[pt.Application].ChangesMade = false;
                         break;
                     case PreferencesSaveActions.ChangeNothing:
                         break;
