@@ -76,6 +76,8 @@ namespace TELRITRO.Brarara
 		private void btnOK_Click(object sender, System.EventArgs e)
 		{
 			btnApply_Click(sender, e);
+			if (_Result == DialogResult.Abort)
+				return;
 			_Result = DialogResult.OK;
 			this.Close();
 		}
