@@ -102,9 +102,9 @@ namespace TELRITRO.Brarara
 
         private void DlgSetNanoPassword_KeyDown(object sender, KeyEventArgs e)
         {
-            // KeyPreview is set, so Return pressed in any control runs the OK checks. btnOK_Click
-            // ignores its arguments, so nulls are passed.
-            if (e.KeyCode == Keys.Return)
+            // KeyPreview is set, so Return pressed in any control runs the OK checks while OK is
+            // enabled. btnOK_Click ignores its arguments, so nulls are passed.
+            if ((e.KeyCode == Keys.Return) && btnOK.Enabled)
             {
                 e.Handled = true;
                 btnOK_Click(null, null);
