@@ -378,6 +378,7 @@ namespace TELRITRO.Brarara
                     }
                     // Start.Origin and End.End tell the drawer whether this piece begins or ends
                     // the whole line. The selected flag is false here.
+                    overlaycheckState = FCE_Paint_GetSegmentEasyTracState(CreateSegment);
                     _Draw.Segment(g, LineStyles.Permanent, CreateSegment, nextsegdirection, _Cells[row, col], CreateSegment.Start.Origin, CreateSegment.End.End, false, true, _CrossOverOption, overlaycheckState);
                 }
 
