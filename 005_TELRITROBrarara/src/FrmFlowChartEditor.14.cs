@@ -658,7 +658,7 @@ namespace TELRITRO.Brarara
 
 			for (int x = 0; x < this.FlowChartContainer.RightCol + 1; x++)
 			{
-				_X = (int)((x - this.FlowChartContainer.HorizontalScrollBar.ColumnValue) * _CellWidth);
+				_X = (int)((x - this.FlowChartContainer.HorizontalScrollBar.ColumnValue) * _CellWidth) + 21;
 				RectangleF _Rect = new RectangleF(_X, 0, _CellWidth, this.ColSelectorPnl.Height);
 
 				if (Rectangle.Ceiling(_Rect).Contains(e.Location))
