@@ -298,10 +298,10 @@ namespace TELRITRO.Brarara
 				if (fce[fce.Count - 1].End.Address.Row > deleteRow)
 					fce[fce.Count - 1].End.Address.Row--;
 				// Each captured connector is rerouted between its first start and last end, with
-				// its rows shifted like everything below the deleted row. The end anchor is always
-				// BottomCenter, whatever anchor it had before.
+				// its rows shifted like everything below the deleted row. Both ends keep the
+				// anchors they had before.
 				IPL_AutoRoute(new FlowChartPoint(fce[0].Start.Address, fce[0].Start.Anchor),
-									   new FlowChartPoint(fce[fce.Count - 1].End.Address, Anchors.BottomCenter), 
+									   new FlowChartPoint(fce[fce.Count - 1].End.Address, fce[fce.Count - 1].End.Anchor), 
 									   false, false, true, false);
 			}
 			// Adjust any notes below the deleted line
@@ -532,8 +532,8 @@ namespace TELRITRO.Brarara
 				// Here iterate over the segments to see how they fit
 				FCEConnector connector = _FCEConnectors[connectorNumber];
 				// Count is re-read on every pass because inserting a split segment grows the list.
-				// The loop bound keeps the last segment from being measured.
-				for (int segmentNumber = 0; segmentNumber < connector.Count - 1; segmentNumber++)
+				// Every segment, the last one included, is measured.
+				for (int segmentNumber = 0; segmentNumber < connector.Count; segmentNumber++)
 				{
 					// Test the segments (direction first) and see what needs to be (or not) added
 					Measurement measure = FCEUtil.MeasureDistance(connector[segmentNumber].Start.Address, connector[segmentNumber].Start.Anchor,
