@@ -260,10 +260,9 @@ namespace TELRITRO.Brarara
                     block2 = _Flowchart.BlockReferenceForAddress(index);
                     if (block2 != null)
                     {
-                        // Unlike the source search above, this test uses >= so a cell on the last
-                        // row of a multi-row block is treated as outside it; the source test uses
-                        // >, which counts that row as inside.
-                        if ((address.Row - index.Row) >= (block2.Height - 1)) block2 = null; // we are not inside a multiline block
+                        // Like the source search above, this test uses > so a cell on the last
+                        // row of a multi-row block is treated as inside it.
+                        if ((address.Row - index.Row) > (block2.Height - 1)) block2 = null; // we are not inside a multiline block
                         break;
                     }
                 }
@@ -290,6 +289,7 @@ namespace TELRITRO.Brarara
                     case Anchors.Right:
                         connection = block.Connections.Find(Connections.RightSideAnchor_Source);
                         if (connection == null) _Errors.Add("Source block does not have a RightSide connection.");
+                        else if (connection.DestBlock == null) _Errors.Add("Connection's destination is null.");
                         else if (connection.DestBlock.Address != pointList[pointList.Count - 1].Address) _Errors.Add("Connection's destination address does not match connector's.");
                         else if (connection.DestAnchor != pointList[pointList.Count - 1].Anchor) _Errors.Add("Connection's destination anchor does not match connector's.");
                         break;
@@ -304,6 +304,7 @@ namespace TELRITRO.Brarara
                     case Anchors.BlockLeftSide:
                         connection = block.Connections.Find(Connections.LeftSideAnchor_Source);
                         if (connection == null) _Errors.Add("Source block does not have a LeftSide connection.");
+                        else if (connection.DestBlock == null) _Errors.Add("Connection's destination is null.");
                         else if (connection.DestBlock.Address != pointList[pointList.Count - 1].Address) _Errors.Add("Connection's destination address does not match connector's.");
                         else if (connection.DestAnchor != pointList[pointList.Count - 1].Anchor) _Errors.Add("Connection's destination anchor does not match connector's.");
                         break;
