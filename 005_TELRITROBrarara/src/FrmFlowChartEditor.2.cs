@@ -51,13 +51,13 @@ namespace TELRITRO.Brarara {
 						_Mouse.Row -= _Mouse.DragStart.Row - pasteBufferExtent.Top;
 					}
 					else {
-						_Mouse.Row += _Mouse.DragStart.Row - pasteBufferExtent.Top;
+						_Mouse.Row += pasteBufferExtent.Top - _Mouse.DragStart.Row;
 					}
 					if (_Mouse.DragStart.Col > pasteBufferExtent.Left) {
 						_Mouse.Col -= _Mouse.DragStart.Col - pasteBufferExtent.Left;
 					}
 					else {
-						_Mouse.Col += _Mouse.DragStart.Col - pasteBufferExtent.Left;
+						_Mouse.Col += pasteBufferExtent.Left - _Mouse.DragStart.Col;
 					}
 					_Mouse.DragStart = new BlockAddress(pasteBufferExtent.Top, pasteBufferExtent.Left);
 				}
