@@ -877,9 +877,21 @@ namespace TELRITRO.Brarara
                         CurrentSegment.Direction == Directions.Left) && CurrentSegment.End.Corner == false)
                     {
                         SegmentCollection[Counter].End.CrossOver = SetFlag;
-                        // This assumes another segment follows in the list. If the matching
-                        // segment is the last one, Counter + 1 is out of range.
-                        SegmentCollection[Counter + 1].Start.CrossOver = SetFlag;
+                        // The next segment of the same connector, when there is one, starts at
+                        // this crossing too. The line being drawn is in no connector yet, so its
+                        // next segment is the next one in its own list.
+                        if (SegmentCollection == _InProcessLine)
+                        {
+                            if (Counter + 1 < SegmentCount)
+                                SegmentCollection[Counter + 1].Start.CrossOver = SetFlag;
+                        }
+                        else foreach (FCEConnector Owner in _FCEConnectors.Values)
+                        {
+                            if (Owner == null) continue;
+                            int OwnerIndex = Owner.IndexOf(CurrentSegment);
+                            if (OwnerIndex >= 0 && OwnerIndex + 1 < Owner.Count)
+                                Owner[OwnerIndex + 1].Start.CrossOver = SetFlag;
+                        }
                     }
                 }
                 else if (CurrentSegment.End.Address == TargetSegment.Start.Address &&
