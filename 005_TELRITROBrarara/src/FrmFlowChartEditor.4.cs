@@ -240,7 +240,7 @@ namespace TELRITRO.Brarara
 				this.IPL_ExtendbyOne(paintFlag, connectFlag, recordFlag, false, true);
 				// The loop stops at the first refused step, so the line keeps every step that was
 				// already added before the failure.
-				if (this._IPLError == true) return;
+				if (this._IPLError == true || this._InProcessSegmentStart.Anchor == Anchors.None) return;
 			}
 		}
 		/// <summary>(FlowChart) Determines a new segment based on a starting point and a direction.</summary>
