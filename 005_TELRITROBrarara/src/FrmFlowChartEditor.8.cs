@@ -825,7 +825,7 @@ namespace TELRITRO.Brarara
                     // that segment crosses into another cell.
                     Segment grabHandleSegment = lineSegments[lineSegments.Count / 2];
                     // The previous segment is preferred when the middle one spans two cells.
-                    if (grabHandleSegment.Start.Address != grabHandleSegment.End.Address)
+                    if (grabHandleSegment.Start.Address != grabHandleSegment.End.Address && lineSegments.Count > 1)
                     {
                         grabHandleSegment = lineSegments[lineSegments.Count / 2 - 1];
                     }
