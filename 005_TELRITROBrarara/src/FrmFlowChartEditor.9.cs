@@ -319,6 +319,7 @@ namespace TELRITRO.Brarara
             exTestBlock.Col = exActionBlock.Col;
             // Added with false, unlike the dropped block, which is added with true.
             _Flowchart.AddBlock(exTestBlock, false);
+            _Recorder.RecordBlockStep(RecorderStepActions.Create, exTestBlock);
             App.PaintTrace.TraceEvent(TraceEventType.Verbose, 20, string.Format("CreateBlock: New Block created in cell [{0},{1}]", exTestBlock.Row, exTestBlock.Col));
 
             var newConnector = new List<Segment>();
