@@ -77,7 +77,7 @@ namespace TELRITRO.Brarara
 			}
 
 			var maxLength = Math.Max(
-				Math.Max(startPoint.Address.Row, finalPoint.Address.Row)-Math.Min(startPoint.Address.Row, finalPoint.Address.Row) * 3,
+				(Math.Max(startPoint.Address.Row, finalPoint.Address.Row)-Math.Min(startPoint.Address.Row, finalPoint.Address.Row)) * 3,
 				Math.Max(startPoint.Address.Col, finalPoint.Address.Col)-Math.Min(startPoint.Address.Col, finalPoint.Address.Col)) * 3;
 
 			// Starting from BottomMiddle allows one extra hop.
@@ -598,7 +598,7 @@ namespace TELRITRO.Brarara
 				{
 					if( segmentList.Count > 1 && !segmentList[0].End.End )
 					{
-						segmentList = new List<Segment>();
+						segmentList.Clear();
 						return PathStatuses.Blocked;
 					}
 
@@ -642,7 +642,7 @@ namespace TELRITRO.Brarara
 					if( badSegmentIndex == 0 )
 					{
 						// wipe out
-						segmentList = new List<Segment>();
+						segmentList.Clear();
 						return PathStatuses.Blocked;
 					}
 					h = workingSegmentListCount -1;
@@ -714,7 +714,7 @@ namespace TELRITRO.Brarara
 				if( badSegmentIndex == 0 )
 				{
 					// wipe out
-					segmentList = new List<Segment>();
+					segmentList.Clear();
 					return PathStatuses.Blocked;
 				}
 				h = workingSegmentListCount -1;
