@@ -285,9 +285,9 @@ namespace TELRITRO.Brarara
 				int UpperBoundRow = _Cells._Cells.GetUpperBound(0);
 				int UpperBoundCol = _Cells._Cells.GetUpperBound(1);
 
-				for (int row = 0; row < UpperBoundRow; row++)
+				for (int row = 0; row <= UpperBoundRow; row++)
 				{
-					for (int col = 0; col < UpperBoundCol; col++)
+					for (int col = 0; col <= UpperBoundCol; col++)
 					{
 						if ((this.Cells[row, col] != null) && !_Cells[row, col].IsEmpty())
 						{
