@@ -164,8 +164,8 @@ namespace TELRITRO.Brarara
             if (AppUtilities.App.Preferences[AppUtilities.pt.Project] != null)
                 AppUtilities.App.Preferences[AppUtilities.pt.Project] = null;
             AppUtilities.App.Preferences[AppUtilities.pt.Project] = new AppUtilities.Preferences(AppUtilities.App.Preferences, AppUtilities.pt.Project.ToString());
-            // This loads preferences from the current Project, not from the new local project,
-            // because _Project has not been replaced yet.
+            // This keeps the current Project's preferences while the upload runs; the new local
+            // project's are loaded once it replaces _Project.
             AppUtilities.App.Preferences[AppUtilities.pt.Project].Load(Project.Preferences);
             project.Description = String.Empty;
 
@@ -197,6 +197,7 @@ namespace TELRITRO.Brarara
                 Project.Dispose();
                 // Substitute
                 _Project = project;
+                AppUtilities.App.Preferences[AppUtilities.pt.Project].Load(project.Preferences);
                 mnuViewFlowCharts_Click(this, new EventArgs());
             }
             else
