@@ -13,6 +13,11 @@ namespace TELRITRO.Brarara
         #region Main Event Handlers
 
         /// <summary>
+        /// Set by the project save handler when its last run wrote the project without errors
+        /// </summary>
+        private bool _ProjectSaveSucceeded;
+
+        /// <summary>
         /// Upload the project from the controller (or a log file) into memory
         /// </summary>
         /// <returns>true if the project is loaded into memory, else false</returns>
@@ -207,6 +212,7 @@ namespace TELRITRO.Brarara
                         if (_Project.Mode == Modes.UploadMode || _Project.Mode == Modes.NewMode)
                         {
                             mnuFileSave_Click(null, null);
+                            if (!_ProjectSaveSucceeded) return;
                         }
                         else
                         {
@@ -362,6 +368,7 @@ namespace TELRITRO.Brarara
                         if (_Project.Mode == Modes.UploadMode || _Project.Mode == Modes.NewMode)
                         {
                             mnuFileSave_Click(null, null);
+                            if (!_ProjectSaveSucceeded) return;
                         }
                         else
                         {
@@ -539,6 +546,7 @@ namespace TELRITRO.Brarara
         /// <param name="e">standard event arguments</param>
         private void mnuFileSave_Click(object sender, EventArgs e)
         {
+            _ProjectSaveSucceeded = false;
             // Try to save the active data editor cell first
             // if its actually active...
             if (_DataItemEditor != null)
@@ -623,6 +631,10 @@ namespace TELRITRO.Brarara
             {
                 MessageBox.Show(App.ErrorListToMsgBox(_Project.ErrorList), Nano_Resources.MsgBox_Brarara, MessageBoxButtons.OK, MessageBoxIcon.Error);
             }
+            else
+            {
+                _ProjectSaveSucceeded = true;
+            }
             // Update the just in case...
             App.Preferences[pt.User].Save();
 
@@ -666,6 +678,7 @@ namespace TELRITRO.Brarara
                         if (_Project.Mode == Modes.UploadMode || _Project.Mode == Modes.NewMode)
                         {
                             mnuFileSave_Click(null, null);
+                            if (!_ProjectSaveSucceeded) return;
                         }
                         else
                         {
