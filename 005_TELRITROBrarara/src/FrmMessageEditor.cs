@@ -316,7 +316,7 @@ namespace TELRITRO.Brarara
 
 
       // Force the combo box code to run
-      cboMessages.SelectedIndex = 0;
+      cboMessages.SelectedIndex = _InitialMessageIndex;
 
       // Force panel resizing code to run.
       _OkToResize = true;
@@ -328,8 +328,10 @@ namespace TELRITRO.Brarara
       LoadMessagePanel(_WorkingMessage);
       _PrevMessageIndex = _InitialMessageIndex;
 
-      btnFirstMessage.Enabled = (false);
-      btnPrevMessage.Enabled = (false);
+      btnFirstMessage.Enabled = (_PrevMessageIndex != 0);
+      btnPrevMessage.Enabled = (_PrevMessageIndex != 0);
+      btnNextMessage.Enabled = (_PrevMessageIndex != _Project.Configuration.GetMaxDICount(DITypes.Message)-1);
+      btnLastMessage.Enabled = (_PrevMessageIndex != _Project.Configuration.GetMaxDICount(DITypes.Message)-1);
 
       this.grpMessage.BackColor = Color.Gainsboro;
       LooseFocus(_FocusPnlInx);
@@ -824,22 +826,27 @@ namespace TELRITRO.Brarara
         switch (thisPanel.Image)
         {
           case MessageSymbols.UpDiamond:
+          case MessageSymbols.UpArrow:
             bitMap =
             Nano_Resources_Invariant.Diamond_Up.ToBitmap();
             break;
           case MessageSymbols.DownDiamond:
+          case MessageSymbols.DownArrow:
             bitMap =
             Nano_Resources_Invariant.Diamond_Down.ToBitmap();
             break;
           case MessageSymbols.RightDiamond:
+          case MessageSymbols.RightArrow:
             bitMap =
             Nano_Resources_Invariant.Diamond_Right.ToBitmap();
             break;
           case MessageSymbols.LeftDiamond:
+          case MessageSymbols.LeftArrow:
             bitMap =
             Nano_Resources_Invariant.Diamond_Left.ToBitmap();
             break;
           case MessageSymbols.OK:
+          case MessageSymbols.Blob:
             bitMap = Nano_Resources_Invariant.oK.ToBitmap();
             break;
         }
@@ -979,8 +986,9 @@ namespace TELRITRO.Brarara
       LooseFocus(_FocusPnlInx);
       _FocusPnlInx = 0;
       SetFocus();
-      // The panel is reloaded unless both the old and the new stored messages are blank.
-      if (!_Project.Messages[_PrevMessageIndex].IsBlank() || !_Project.Messages[cboMessages.SelectedIndex].IsBlank())
+      // The panel is reloaded unless both the old and the new stored messages are blank and the
+      // panel holds no discarded edits.
+      if (!_Project.Messages[_PrevMessageIndex].IsBlank() || !_Project.Messages[cboMessages.SelectedIndex].IsBlank() || _WorkingMessage != _Project.Messages[_PrevMessageIndex])
         LoadMessagePanel(_Project.Messages[cboMessages.SelectedIndex]);
 
       // The working message is always rebuilt from the newly selected stored message, and the old
@@ -1173,6 +1181,7 @@ namespace TELRITRO.Brarara
       _WorkingMessage.LogicalID = _Project.Messages[toInx].LogicalID;
       _WorkingMessage.ChangesMade = false;
       SaveWorkingToMiddleTier(toInx);
+      _WorkingMessage = new BusinessObjects.Message(_Project.Messages[_PrevMessageIndex]);
     }
 
     /// <summary>
@@ -1605,8 +1614,9 @@ namespace TELRITRO.Brarara
               {
                 // A symbol runs from '&' to the next ';' and fills one cell. For "A&UpD;B" at
                 // textPos 1, IndexOf gives 5, so symLength is 5 - 1 + 1 = 5 and the cell gets
-                // "&UpD;".
-                int symLength = msgField.Text.IndexOf(';', textPos) - textPos + 1;
+                // "&UpD;". Without a ';' the symbol runs to the end of the text.
+                int symEnd = msgField.Text.IndexOf(';', textPos);
+                int symLength = (symEnd < 0 ? msgField.Text.Length - 1 : symEnd) - textPos + 1;
                 _CharPanels[cell].Value = msgField.Text.Substring(textPos, symLength);
                 _CharPanels[cell].Type = CharTypes.Symbol;
                 if (_CharPanels[cell].Value == "&amp;") // Special case, since "&" is used to start a symbol.
