@@ -506,7 +506,7 @@ namespace TELRITRO.Brarara
                     BlockBase block = flowchart.BlockReferenceForDalID(blockDALID);
                     //if the associated block is null, we must have deleted the block inadvertently
                     if (block == null)
-                        break;
+                        continue;
 
                     int rowIndex = dgvXRef.Rows.Add();
 
