@@ -62,9 +62,8 @@ namespace TELRITRO.Brarara
         public static object Create(Type type)
         {
             object result;
-            // The lookup runs by full name in the executing assembly only; types from other
-            // assemblies give null here.
-            result = System.Reflection.Assembly.GetExecutingAssembly().CreateInstance(type.FullName);
+            // The lookup runs by full name in the assembly that defines the type.
+            result = type.Assembly.CreateInstance(type.FullName);
             System.Diagnostics.Debug.Assert(result != null);
             Inject(result);
             return result;
