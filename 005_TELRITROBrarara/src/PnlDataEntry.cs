@@ -298,6 +298,8 @@ namespace TELRITRO.Brarara
 					_EntryBox.EntryField[0].Set("Month", 2, 1, 1, 12, 1);
 					_EntryBox.EntryField[1].Set("Day", 2, 4, 1, 31, 1);
 					_EntryBox.EntryField[2].Set("Year", 2, 7, 0, 99, 0);
+					_CurrentDataEntryValue = (_EntryBox.EntryField[2].Value << 16) + 
+						(_EntryBox.EntryField[0].Value << 8) + _EntryBox.EntryField[1].Value;
 					break;
 				case DISubTypes.DITIME: 
 					_EntryBox.Type = "Time";
