@@ -1379,6 +1379,7 @@ namespace TELRITRO.Brarara
             // Change the address
             if (targetNote.Address != noteStep.RecordedNote.Address)
             {
+                _Editor.Cells[targetNote.Address].Notes.Remove(noteStep.NoteID);
                 targetNote.Address = new BlockAddress(noteStep.RecordedNote.Address.Row,
                                                       noteStep.RecordedNote.Address.Col);
             }
