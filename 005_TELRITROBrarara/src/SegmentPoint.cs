@@ -455,7 +455,8 @@ namespace TELRITRO.Brarara
         /*! <inheritdoc/> */
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            // Built from the same members that Equals compares.
+            return ((int)Anchor * 397) ^ (Address.Row * 31 + Address.Col);
         }
 
         /*! <inheritdoc/> */
