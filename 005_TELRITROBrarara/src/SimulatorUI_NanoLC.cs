@@ -108,9 +108,8 @@ namespace TELRITRO.Brarara
             pos = new Point(120, 164);
 
             int firstOutput = _ModuleConfig.FirstIndex[DITypes.diOutput];
-            // Always 32 output points, whatever the configured count. The last one sits at x = 120
-            // + 31 × 25 = 895.
-            _Outputs = new DigitalIOPoint[32];
+            // One output point per configured output, each placed 25 to the right of the last.
+            _Outputs = new DigitalIOPoint[_ModuleConfig.Count[DITypes.diOutput]];
 
             DigitalIOPoint output;
             for (int i = 0; i < _Outputs.Length; i++)
@@ -195,7 +194,7 @@ namespace TELRITRO.Brarara
             // Update the NanoLC's LEDs
             lock (_IOExchange)
             {
-                // The lock is held around the whole loop, so all 32 LEDs are read in one hold of
+                // The lock is held around the whole loop, so all the LEDs are read in one hold of
                 // the exchange object's monitor rather than one per output.
                 for (int i = 0; i < _Outputs.Length; i++)
                     _Outputs[i].UpdateOutput();
