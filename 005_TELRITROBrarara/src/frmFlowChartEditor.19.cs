@@ -621,9 +621,9 @@ namespace TELRITRO.Brarara
 				if (frmInfo.OpenChart)
 				{
 					int execOrder = -1;
-					// Online, this path assumes the object's chart is a task chart, unlike
-					// OpenObjectChart, which checks the type first.
-					if (App.OnLine)
+					// Online, the execution order is sent only when the object's chart is a task
+					// chart, as in OpenObjectChart.
+					if (App.OnLine && objChart.Type == ChartTypes.Task)
 					{
 						// only send execOrder from online Task Chart
 						Debug.Assert(objChart.Type == ChartTypes.Task, "objChart.Type == ChartTypes.TaskChart");
