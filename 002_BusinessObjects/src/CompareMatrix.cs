@@ -248,8 +248,8 @@ namespace BusinessObjects
         {
             if (rowItem == DBNull.Value)
                 return false;
-            // Only a lowercase "y" counts; "Y" or "yes" read as false.
-            return ((String)rowItem == "y");
+            // A "Y" in either case counts; "yes" reads as false.
+            return String.Equals((String)rowItem, "y", StringComparison.OrdinalIgnoreCase);
         }
 
         private class ColType
