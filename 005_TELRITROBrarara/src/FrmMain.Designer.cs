@@ -39,6 +39,7 @@ namespace TELRITRO.Brarara {
                         _FlowChartSessions.ForEach(FlowChartSave);
                         if (_Project.Mode == AppUtilities.Modes.Uploaded || _Project.Mode == AppUtilities.Modes.New) {
                             mnuFileSave_Click(null, null);
+                            if (!_ProjectSaveSucceeded) return;
                         } else {
                             _Project.Save();
                             if (_Project.Errors) {
