@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.IO;
+using System.Linq;
 using AppUtilities;
 using BusinessObjects;
 using DataAccessLayer;
@@ -327,9 +328,24 @@ namespace Brarara.Tests
         [Fact]
         public void UnCompileOfTheBufferGivesBackTheCharts()
         {
-            // The image as FrmMain.3.cs writes it to a log file.
+            // The image as FrmMain.3.cs writes it to a log file, with a chart that compares the
+            // date with a date constant, then a timer's preset with a number.
             Project project = NewProjectWithProgram();
-            Assert.True(project.CompileAll(false));
+            FlowChart dates = NewChart(project, "Dates");
+            project.GetDataItem(DITypes.Timer, 1).SetSubType(DISubTypes.Integer);
+            BlockBase[] compares = new[] { "= Date = Date:2024-05-01nnn", "= $37200001 > 5" }.Select((text, row) =>
+            {
+                CompareBlock block = new CompareBlock(dates) { Row = row + 1, Col = 0, DAL_ID = dates.NextTempBlockID() };
+                dates.AddBlock(block, true);
+                block.ExpressionStr = text;
+                return (BlockBase)block;
+            }).ToArray();
+            Connect(dates, dates.Blocks[0], ConnectionTypes.Out, Anchors.BottomCenter, compares[0]);
+            Connect(dates, compares[0], ConnectionTypes.Yes, Anchors.BottomCenter, compares[1]);
+            Connect(dates, compares[0], ConnectionTypes.No, Anchors.BlockRightSide, compares[1]);
+            Connect(dates, compares[1], ConnectionTypes.Yes, Anchors.BottomCenter, compares[0]);
+            Connect(dates, compares[1], ConnectionTypes.No, Anchors.BlockRightSide, compares[0]);
+            Assert.True(project.CompileAll(false), string.Join("\n", project.ErrorList));
             project.CompileBuffer.WriteToLogFile(_File);
 
             // FrmMain.UploadProject from that file.
