@@ -172,6 +172,7 @@ namespace Brarara.Tests
         public void UploadGivesBackTheDownloadedProject()
         {
             ControllerComBase com = Connect();
+            _Project.Configuration.Modbus.Node = 7;
             CompileBuffer compiled = Download(com);
 
             CompileBuffer uploaded = new CompileBuffer(4000);
@@ -183,6 +184,9 @@ namespace Brarara.Tests
             Assert.True(com.QueryConfig());
             Assert.False(com.ProjectInfo.IsNullProject);
             Assert.Equal(compiled.ByteBuffer[0], com.ProjectInfo.BinarySchema);
+            // The configuration read back is the one that went down.
+            Assert.Equal(7, com.Configuration.Modbus.Node);
+            Assert.Equal(_Project.Configuration.LocalDIO.Direction, com.Configuration.LocalDIO.Direction);
         }
 
         [Fact]
