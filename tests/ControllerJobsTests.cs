@@ -276,6 +276,15 @@ namespace Brarara.Tests
                 Call(main, "mnuLockUnlock_Click", null, EventArgs.Empty);
                 Assert.False(Device(com => { Assert.True(com.QueryStatus()); return com.Status; }).Locked);
 
+                // Set Password: Return before the current code is checked sets nothing.
+                When("DlgSetNanoPassword", dialog =>
+                {
+                    Call(dialog, "DlgSetNanoPassword_KeyDown", dialog, new KeyEventArgs(Keys.Return));
+                    Call(dialog, "btnCancel_Click", null, EventArgs.Empty);
+                });
+                Call(main, "mnuSetPassword_Click", null, EventArgs.Empty);
+                Assert.Equal(1234, (int)Device(com => { Assert.True(com.QueryStatus()); return com.Status; }).Password);
+
                 // Set Date/Time: the dialog shows the controller's clock; OK sets the one chosen.
                 DateTime chosen = new DateTime(2030, 5, 6, 7, 8, 9);
                 When("DlgSetNanoDateTime", dialog =>
