@@ -52,6 +52,13 @@ namespace Brarara.Tests
                 Assert.StartsWith(string.Format(Resource("Main_Title"), "None"), main.Text);
                 Assert.Equal("Flowchart1", Assert.Single(project.FlowCharts).Name);
 
+                // File > Close Project, Yes to saving it, then Cancel in the file dialog: the
+                // project stays open.
+                When("MessageBoxForm", box => box.DialogResult = DialogResult.Yes);
+                When("DialogForm", dialog => dialog.Controls.OfType<Button>().First(button => button.Text == "Cancel").PerformClick());
+                Call(main, "mnuFileClose_Click", null, EventArgs.Empty);
+                Assert.Same(project, Field(main, "_Project"));
+
                 // File > Save of the new project asks for its file.
                 string file = Path.Combine(_Folder, "Pump.ztart");
                 When("DialogForm", dialog => FileDialog(dialog, file));
