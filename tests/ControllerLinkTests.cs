@@ -2,8 +2,8 @@
 // the stand-in controller, next to the tests.
 //
 // Tests of the controller link as the program joins it: Project.ControllerCom connected like
-// FrmMain.4.cs (primary port + "," + Configuration.ConnectionString, Configuration.ConnectionMethod)
-// to the stand-in over TCP, and ControllerComSimulator started like FrmMain.3.cs.
+// FrmMain.ControllerActions.cs (primary port + "," + Configuration.ConnectionString, Configuration.ConnectionMethod)
+// to the stand-in over TCP, and ControllerComSimulator started like FrmMain.ControllerMenus.cs.
 // The small program (an Enable block, then an action block that turns on the first flag and loops
 // to itself) is built through the FlowChart/block API; if that API settles differently, only
 // NewProjectWithProgram needs adjusting.
@@ -127,7 +127,7 @@ namespace Brarara.Tests
         }
 
         /// <summary>
-        /// As FrmMain.4.cs ConnectToNano.
+        /// As FrmMain.ControllerActions.cs ConnectToNano.
         /// </summary>
         private ControllerComBase Connect()
         {
@@ -139,7 +139,7 @@ namespace Brarara.Tests
         }
 
         /// <summary>
-        /// Compiles against the controller's newest schema (FrmMain.3.cs) and downloads.
+        /// Compiles against the controller's newest schema (FrmMain.ControllerMenus.cs) and downloads.
         /// </summary>
         private CompileBuffer Download(ControllerComBase com)
         {
@@ -228,7 +228,7 @@ namespace Brarara.Tests
         [Fact]
         public void SimulatorRunsTheProgramAndShowsTheFlagItSet()
         {
-            // As FrmMain.3.cs (simulator on).
+            // As FrmMain.ControllerMenus.cs (simulator on).
             App.Config_SimulatorScanInterval = 20;
             Assert.True(_Project.CompileAll(false));
             _Project.SelectedDeviceType = DeviceType.nanoSimulator;

@@ -244,7 +244,7 @@ namespace Brarara.Tests
         [Fact]
         public void VerifyCompilesARecordPerChartFromItsBlocks()
         {
-            // FrmMain.3.cs VerifyProgram.
+            // FrmMain.ControllerMenus.cs VerifyProgram.
             Project project = NewProjectWithProgram();
             project.CompileMsgTable.Clear();
             Assert.True(project.CompileAll(false));
@@ -328,7 +328,7 @@ namespace Brarara.Tests
         [Fact]
         public void UnCompileOfTheBufferGivesBackTheCharts()
         {
-            // The image as FrmMain.3.cs writes it to a log file, with a chart that compares the
+            // The image as FrmMain.ControllerMenus.cs writes it to a log file, with a chart that compares the
             // date with a date constant, then a timer's preset with a number.
             Project project = NewProjectWithProgram();
             FlowChart dates = NewChart(project, "Dates");
