@@ -250,7 +250,7 @@ namespace Brarara.Tests
             Assert.True(project.CompileAll(false));
 
             // The flowchart section: the chart count, then per chart the record of
-            // FlowChart.3.cs (length, name, ID, version, block count, blocks, CRC).
+            // FlowChart.Compile.cs (length, name, ID, version, block count, blocks, CRC).
             CompileBuffer buffer = project.CompileBuffer;
             Assert.Equal(project.BinarySchema, buffer[0]);
             int index = buffer.GetSectionStart(CompileBuffer.Sections.Flowcharts);

@@ -602,7 +602,7 @@ namespace AppUtilities
 
 		// Other names callers use for the members above
 		Configured = Unconfigured,
-		Diagnostic = Unconfigured,	// new registers, timers and messages (Project.4.cs): no subtype chosen yet
+		Diagnostic = Unconfigured,	// new registers, timers and messages (Project.Configuration.cs): no subtype chosen yet
 		diUnconfigured = Unconfigured,
 		Undefined = Unconfigured,
 		UNSPECIFIED = Unconfigured,
@@ -617,7 +617,7 @@ namespace AppUtilities
 		NONE = None,
 		OnOff = None,
 		Unspecified = None,
-		User = None,			// new flags and keypad keys (Project.4.cs): bits carry no subtype
+		User = None,			// new flags and keypad keys (Project.Configuration.cs): bits carry no subtype
 		CompileTimeConstantEntry = Integer,
 		Counter = Integer,
 		CounterInt = Integer,
