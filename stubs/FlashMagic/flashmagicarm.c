@@ -1,6 +1,6 @@
 /*
  * flashmagicarm: a STAND-IN for flashmagicarm.dll, the Flash Magic library that
- * 004_RenbeToNanoMaintenance/src/FlashMagic.cs imports. It is not Flash Magic and speaks to no
+ * RenbeTo.NanoMaintenance/src/FlashMagic.cs imports. It is not Flash Magic and speaks to no
  * serial port: it is the programmer and the chip's flash together. The flash (512 KB, 4 KB
  * sectors, erased = 0xFF, programming can only clear bits) is kept in an image file; erase,
  * program and verify read the Intel HEX file they are given and act on that image.
@@ -23,7 +23,7 @@
  *     gcc -shared -fPIC -O2 -o stubs/FlashMagic/bin/libflashmagicarm.so stubs/FlashMagic/flashmagicarm.c
  * Mono loads it for DllImport("flashmagicarm.dll") with no mapping when it lies beside the assembly
  * that imports it (RenbeTo.NanoMaintenance.dll) or in a folder on LD_LIBRARY_PATH, e.g.
- *     LD_LIBRARY_PATH=$PWD/stubs/FlashMagic/bin mono 005_TELRITROBrarara/bin/Debug/net48/Brarara.exe
+ *     LD_LIBRARY_PATH=$PWD/stubs/FlashMagic/bin mono TELRITRO.Brarara/bin/Debug/net48/Brarara.exe
  */
 
 #include <stdio.h>
