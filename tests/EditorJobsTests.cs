@@ -16,7 +16,7 @@ using Xunit;
 namespace Brarara.Tests
 {
     /// <summary>
-    /// Editing inside a flowchart (jobs §4) as the program joins it: the block tool bar of the
+    /// Editing inside a flowchart as the program joins it: the block tool bar of the
     /// main window, the mouse events of the chart surface, the block dialogs' own Setup and
     /// handlers, under Xvfb with a new project.
     /// </summary>

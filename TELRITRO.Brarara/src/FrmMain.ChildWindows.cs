@@ -65,7 +65,7 @@ namespace TELRITRO.Brarara
                 _MessageEditor.Show();
                 // The first call passes this and EventArgs.Empty, while the reuse path passes
                 // nulls. FrmMessageEditor_Resize must therefore work without using its arguments.
-                _MessageEditor.FrmMessageEditor_Resize(this, System.EventArgs.Empty);  // FLP-41
+                _MessageEditor.FrmMessageEditor_Resize(this, System.EventArgs.Empty);
             }
             else
             {
@@ -430,10 +430,9 @@ namespace TELRITRO.Brarara
             }
 
 
-            //FLP-69 Issue 4. End
             if (!flowChart.IsObjectChart || App.Config_OpenLastChartOption == 0)  //version 2
             {
-                //update on App.Preferences save FLP-80
+                //update on App.Preferences save
                 //other wise comes to prefference of last opened chart
                 App.Preferences[pt.ProjectSettings].Prefix = "Nano.Project";
                 App.Preferences[pt.ProjectSettings].UpdateDataElementEx("LastFlowChart", fcName);
@@ -531,7 +530,6 @@ namespace TELRITRO.Brarara
 
         private void FlowChartMenu_Click(object sender, EventArgs e)
         {
-            //FLP-69 issue 3
             string fcName = ((ToolStripMenuItem)sender).Text;
 
             FlowChartOpen(fcName);
@@ -630,7 +628,7 @@ namespace TELRITRO.Brarara
                 _EasyTracSessionManager.Deactivate(sessionToClose);
                 _CurrentEasyTracFlowchartSession = null;
 
-                // FLP-73: If only 1 FlowChart Editor Window when MchtCFG or MchtLC closes
+                // If only 1 FlowChart Editor Window when MchtCFG or MchtLC closes
                 // just clear the grid.  Its faster and less prone to failure.
 
                 if (_FlowChartSessions.Count == 1)
@@ -893,7 +891,7 @@ namespace TELRITRO.Brarara
             }
         }
 
-        #endregion FLP-51 Misc
+        #endregion Misc
 
         private void FrmMain_HelpRequested(object sender, HelpEventArgs hlpevent)
         {
@@ -923,10 +921,10 @@ namespace TELRITRO.Brarara
         {
             // _NoSaveClose suppresses the prompt. When no prompt is shown, _CloseOption keeps its
             // previous value.
-            if (!_NoSaveClose && ((_Project != null && _Project.ChangesMade == ChangeTypes.Changes) || _MessageEditor != null && _MessageEditor.HasPendingChange))  //FLP-40
+            if (!_NoSaveClose && ((_Project != null && _Project.ChangesMade == ChangeTypes.Changes) || _MessageEditor != null && _MessageEditor.HasPendingChange))
             {
-                // FLP-53 Need YesNoCancel...
-                switch (MessageBox.Show(Nano_Resources.Project_ChangesMadeOnExit, Nano_Resources.MsgBox_ChangesMade, MessageBoxButtons.YesNoCancel, MessageBoxIcon.Warning))  // FLP-40 - Changed 'No' to 'Yes'
+                // Need YesNoCancel...
+                switch (MessageBox.Show(Nano_Resources.Project_ChangesMadeOnExit, Nano_Resources.MsgBox_ChangesMade, MessageBoxButtons.YesNoCancel, MessageBoxIcon.Warning))
                 {
                     case DialogResult.Yes:
                         this._CloseOption = CloseOptions.SaveAll;
