@@ -327,11 +327,7 @@ namespace TELRITRO.Brarara
       _WorkingMessage = new BusinessObjects.Message(_Project.Messages[_InitialMessageIndex]);
       LoadMessagePanel(_WorkingMessage);
       _PrevMessageIndex = _InitialMessageIndex;
-
-      btnFirstMessage.Enabled = (_PrevMessageIndex != 0);
-      btnPrevMessage.Enabled = (_PrevMessageIndex != 0);
-      btnNextMessage.Enabled = (_PrevMessageIndex != _Project.Configuration.GetMaxDICount(DITypes.Message)-1);
-      btnLastMessage.Enabled = (_PrevMessageIndex != _Project.Configuration.GetMaxDICount(DITypes.Message)-1);
+      EnableSelectionTools();
 
       this.grpMessage.BackColor = Color.Gainsboro;
       LooseFocus(_FocusPnlInx);
@@ -996,7 +992,14 @@ namespace TELRITRO.Brarara
       _WorkingMessage = new BusinessObjects.Message(_Project.Messages[cboMessages.SelectedIndex]);
       _PrevMessageIndex = cboMessages.SelectedIndex;
 
-      // set up selection tools
+      EnableSelectionTools();
+    }
+
+    /// <summary>
+    /// Sets up the selection tools for the message at _PrevMessageIndex.
+    /// </summary>
+    private void EnableSelectionTools()
+    {
       btnFirstMessage.Enabled = (_PrevMessageIndex != 0);
       btnPrevMessage.Enabled = (_PrevMessageIndex != 0);
       // The last message index is GetMaxDICount(Message) - 1.
