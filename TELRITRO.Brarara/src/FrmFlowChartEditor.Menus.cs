@@ -626,7 +626,6 @@ namespace TELRITRO.Brarara
 					if (App.OnLine && objChart.Type == ChartTypes.Task)
 					{
 						// only send execOrder from online Task Chart
-						Debug.Assert(objChart.Type == ChartTypes.Task, "objChart.Type == ChartTypes.TaskChart");
 						ChartExecutionTreeNode node = _Project.ExecutionTreeRoot.FindNodeRecursive(_Flowchart.Type, EasyTracExecutionOrder);
 						Debug.Assert(node != null, "node != null");
 						ChartExecutionTreeNode childNode = node.FindNode(objChart.ExecutionID);
