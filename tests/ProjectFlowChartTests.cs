@@ -326,6 +326,19 @@ namespace Brarara.Tests
         }
 
         [Fact]
+        public void VerifyCompilesARetentiveMarkOnTheLastTimer()
+        {
+            // The data item editor's Retentive column, on the last of the base unit's timers.
+            Project project = NewProjectWithProgram();
+            DataView timers = project.DataItemView(DITypes.Timer);
+            Assert.Equal(project.Configuration.BaseConfigRow.TmrCntrCount, timers.Count);
+            timers[timers.Count - 1]["Retentive"] = true;
+
+            project.CompileMsgTable.Clear();
+            Assert.True(project.CompileAll(false), string.Join("\n", project.ErrorList));
+        }
+
+        [Fact]
         public void UnCompileOfTheBufferGivesBackTheCharts()
         {
             // The image as FrmMain.ControllerMenus.cs writes it to a log file, with a chart that compares the

@@ -137,7 +137,7 @@ namespace BusinessObjects
             {DITypes.DI_Output, 0},
             {DITypes.DI_AnalogIn, 0},
             {DITypes.DI_AnalogOut, 0},
-            {DITypes.DI_RTDs, 0},
+            {DITypes.Tmr_Cntr, 0},
             {DITypes.DI_RTC_Msec, 0},
             {DITypes.DI_Accumulator, 0},
             {DITypes.DI_HSC, 0},
@@ -403,14 +403,13 @@ namespace BusinessObjects
         /// <param name="configuration"></param>
         public static void SetCompilerLimits(DeviceConfig configuration)
         {
-            // Items not set from the device configuration take their limits from App. Note that
-            // RTDs take the HSC maximum.
+            // Items not set from the device configuration take their limits from App.
             MaxDataItems[DITypes.DI_Input] = App.Max_Inputs;
             MaxDataItems[DITypes.DI_Output] = App.Max_Outputs;
             MaxDataItems[DITypes.DI_AnalogIn] = App.Max_AnalogIns;
             MaxDataItems[DITypes.DI_AnalogOut] = App.Max_AnalogOuts;
-            // The RTD limit is taken from App.Max_HSCs.
-            MaxDataItems[DITypes.DI_RTDs] = App.Max_HSCs;
+            // Timers/counters take the device configuration's count.
+            MaxDataItems[DITypes.Tmr_Cntr] = configuration.GetMaxDICount(DITypes.Tmr_Cntr);
 
             MaxDataItems[DITypes.DI_TCStatus] = configuration.GetMaxDICount(DITypes.DI_TCStatus);
             MaxDataItems[DITypes.DI_HSC] = configuration.GetMaxDICount(DITypes.DI_HSC);
