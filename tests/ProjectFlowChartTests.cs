@@ -339,6 +339,31 @@ namespace Brarara.Tests
         }
 
         [Fact]
+        public void AWaitOfAPlainMillisecondCountComesBackFromAnUpload()
+        {
+            // A wait stored as a count of milliseconds, "Wait(250)", looping on itself.
+            Project project = NewProjectWithProgram();
+            FlowChart waits = NewChart(project, "Waits");
+            WaitBlock wait = new WaitBlock(waits) { Row = 1, Col = 0, DAL_ID = waits.NextTempBlockID() };
+            waits.AddBlock(wait, true);
+            wait.ExpressionStr = "Wait(250)";
+            Connect(waits, waits.Blocks[0], ConnectionTypes.Out, Anchors.BottomCenter, wait);
+            Connect(waits, wait, ConnectionTypes.Out, Anchors.BottomCenter, wait);
+            Assert.True(project.CompileAll(false), string.Join("\n", project.ErrorList));
+            project.CompileBuffer.WriteToLogFile(_File);
+
+            // FrmMain.UploadProject from that file: the same wait, in seconds.
+            Project uploaded = new Project(Modes.NewMode);
+            uploaded.New();
+            CompileBuffer cb = new CompileBuffer(4000);
+            cb.ReadFromLogFile(_File);
+            Assert.True(uploaded.UnCompile(cb, true), string.Join("\n", uploaded.ErrorList));
+            FlowChart uploadedWaits = uploaded.FlowchartRefForName("Waits");
+            Assert.Equal(new[] { BlockTypes.Enable, BlockTypes.Wait }, uploadedWaits.Blocks.ConvertAll(b => b.Type).ToArray());
+            Assert.Equal("Wait(Sec:0.250)", uploadedWaits.Blocks[1].ExpressionStr);
+        }
+
+        [Fact]
         public void UnCompileOfTheBufferGivesBackTheCharts()
         {
             // The image as FrmMain.ControllerMenus.cs writes it to a log file, with a chart that compares the

@@ -168,18 +168,17 @@ namespace BusinessObjects
                                 temp >>= 8;
                             }
                             break;
+                        case DISubTypes.Integer: // a count of msec
                         case DISubTypes.mSec:
                             FlowChart.CompiledOutput.Add(124); //Wait constant msec token
                             //Write the unint32 msec value, LSB first
-                            int temp2 = operand1.GetMSecValue();
+                            int temp2 = (operand1.DiSubType == DISubTypes.Integer) ? operand1.GetIntegerValue() : operand1.GetMSecValue();
                             for (int i = 0; i < 4; i++)
                             {
                                 FlowChart.CompiledOutput.Add((Byte)(temp2 & 0xFF));
                                 temp2 >>= 8;
                             }
                             break;
-                        // An Integer constant writes nothing at all, and a wait typed that way
-                        // (for instance the empty-text default) leaves no wait token in the block.
                         default:
                             break;
                     }

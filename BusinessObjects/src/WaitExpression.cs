@@ -80,8 +80,7 @@ namespace BusinessObjects
             switch (_WaitTimeOperand.DiType)
             {
                 case DITypes.Constant:
-                    // Integer, mSec and HMS constants are accepted here, though Compile writes
-                    // bytes only for mSec and HMS.
+                    // Integer (a count of msec), mSec and HMS constants are accepted here.
                     return (_WaitTimeOperand.DiSubType == DISubTypes.Integer) ||
                            (_WaitTimeOperand.DiSubType == DISubTypes.mSec) ||
                            (_WaitTimeOperand.DiSubType == DISubTypes.HMS);
