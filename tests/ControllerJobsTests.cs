@@ -91,7 +91,11 @@ namespace Brarara.Tests
         [Fact]
         public void StartupConnectUploadsTheControllersProject()
         {
-            DownloadToDevice(NewProjectWithProgram());
+            // Configuration the image carries: an analog output's mode and the local I/O directions.
+            Project sent = NewProjectWithProgram();
+            sent.Configuration.AnalogOut[0].Mode = DeviceConfig.AnalogModes.Voltage_0_10;
+            sent.Configuration.LocalDIO.Direction = 0x0F;
+            DownloadToDevice(sent);
             OnWindowThread(main =>
             {
                 UsePrimaryPort(_Address);
@@ -110,6 +114,8 @@ namespace Brarara.Tests
                 FlowChart chart = Assert.Single(project.FlowCharts);
                 Assert.Equal("Main", chart.Name);
                 Assert.Equal(2, chart.Blocks.Count);
+                Assert.Equal(DeviceConfig.AnalogModes.Voltage_0_10, project.Configuration.AnalogOut[0].Mode);
+                Assert.Equal(0x0FUL, project.Configuration.LocalDIO.Direction);
             });
         }
 

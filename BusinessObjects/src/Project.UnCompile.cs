@@ -851,8 +851,12 @@ namespace BusinessObjects
                 // Will not have the proper initial value/presets until this is called
                 _Configuration.InitializeIOStats(ConfigurationDS);
 
-                // Restore saved config
+                // Restore saved config (the base unit's local DIO keeps its availability and count)
                 _Configuration.AnalogIn = analogIn;
+                _Configuration.AnalogOut = analogOut;
+                _Configuration.HSC = hscConfig;
+                _Configuration.LocalDIO.SpiType = localDio.SpiType;
+                _Configuration.LocalDIO.Direction = localDio.Direction;
             }
 
             return true;
