@@ -947,6 +947,12 @@ namespace BusinessObjects
 
             switch (Cmplr.Schema)
             {
+                case Cmplr.UMC800_v1GUID: // fall through
+                case Cmplr.UMC800_v2GUID: // fall through
+                case Cmplr.MRC1GUID:
+                    // These schemas have no size prefix: the masks fill the section up to its CRC.
+                    uploadBuffer.SetReadIndex(uploadBuffer.GetSectionStart(CompileBuffer.Sections.DataItemPresets) - 2);
+                    return true;
                 case Cmplr.MRC2GUID: // fall through
                 case Cmplr.UMC800_v3GUID: // fall through
                 case Cmplr.UMK33GUID: // fall through
