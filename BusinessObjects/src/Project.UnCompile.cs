@@ -851,8 +851,12 @@ namespace BusinessObjects
                 // Will not have the proper initial value/presets until this is called
                 _Configuration.InitializeIOStats(ConfigurationDS);
 
-                // Restore saved config
+                // Restore saved config (the base unit's local DIO keeps its availability and count)
                 _Configuration.AnalogIn = analogIn;
+                _Configuration.AnalogOut = analogOut;
+                _Configuration.HSC = hscConfig;
+                _Configuration.LocalDIO.SpiType = localDio.SpiType;
+                _Configuration.LocalDIO.Direction = localDio.Direction;
             }
 
             return true;
@@ -943,6 +947,12 @@ namespace BusinessObjects
 
             switch (Cmplr.Schema)
             {
+                case Cmplr.UMC800_v1GUID: // fall through
+                case Cmplr.UMC800_v2GUID: // fall through
+                case Cmplr.MRC1GUID:
+                    // These schemas have no size prefix: the masks fill the section up to its CRC.
+                    uploadBuffer.SetReadIndex(uploadBuffer.GetSectionStart(CompileBuffer.Sections.DataItemPresets) - 2);
+                    return true;
                 case Cmplr.MRC2GUID: // fall through
                 case Cmplr.UMC800_v3GUID: // fall through
                 case Cmplr.UMK33GUID: // fall through
