@@ -381,6 +381,81 @@ namespace Brarara.Tests
         }
 
         [Fact]
+        public void AnImportedChartOnAnOutputTheProjectLacksIsAssignedOneItHas()
+        {
+            OnWindowThread(main =>
+            {
+                // A project with I/O modules in slots 1 and 2 and a chart "Pump" turning output 5
+                // (the second module's) on, saved.
+                Project source = StartNewProject(main, row => row.HardwareID == 9800000);
+                for (int count = 1; count <= 2; count++)
+                {
+                    When("DlgConfig", config => FitIOModules(config, count));
+                    Call(main, "mnuNanoConfiguration_Click", null, EventArgs.Empty);
+                }
+                using (Form manager = Manager(main))
+                {
+                    When("DlgFlowChartRename", rename => Rename(rename, "Pump"));
+                    Call(manager, "btnNewLogicChart_Click", Field(manager, "btnNewFlowChart"), EventArgs.Empty);
+                }
+                FlowChart pumpChart = source.FlowCharts.Single(fc => fc.Name == "Pump");
+                ControlBlock turnOn = new ControlBlock(pumpChart) { Row = 1, Col = 0, DAL_ID = pumpChart.NextTempBlockID() };
+                turnOn.SetExpressionStr("ActionList(Action(TurnOn," + new ExpressionOperand(source, DITypes.Output, 5, ExpressionOperand.ParamTypes.None, new ErrorList()).GetToken() + "))");
+                Assert.True(turnOn.StringToExpression());
+                pumpChart.AddBlock(turnOn, true);
+                string file = Path.Combine(_Folder, "Outputs.ztart");
+                When("DialogForm", dialog => FileDialog(dialog, file));
+                Call(main, "mnuFileSave_Click", null, EventArgs.Empty);
+
+                // File > New with one I/O module, then Import of "Pump": output 5 is offered to
+                // resolve with nothing to use or overwrite, and Assign puts it on output 0.
+                When("DlgConfig", config =>
+                {
+                    ((ComboBox)Field(config, "cboBase")).SelectedIndex = ((List<ConfigurationDataSet.BrararaModuleRow>)Field(config, "_BaseRows")).FindIndex(row => row.HardwareID == 9800000);
+                    FitIOModules(config, 1);
+                });
+                Call(main, "mnuFileNew_Click", null, EventArgs.Empty);
+                Project project = (Project)Field(main, "_Project");
+                Assert.Equal(4, project.DataItemView(DITypes.Output).Count);
+                using (Form manager = Manager(main))
+                {
+                    When("DlgFlowChartImport", import =>
+                    {
+                        When("DialogForm", dialog => FileDialog(dialog, file));
+                        Call(import, "btnBrowse_Click", null, EventArgs.Empty);
+                        TreeView charts = (TreeView)Field(import, "chartTreeView");
+                        TreeNode pump = charts.Nodes[0].Nodes.Cast<TreeNode>().Single(node => node.Text == "Pump");
+                        pump.Checked = true;
+                        Call(import, "treeViewFlowcharts_AfterCheck", charts, new TreeViewEventArgs(pump, TreeViewAction.ByMouse));
+                        When("DlgImportDIResolve", resolve =>
+                        {
+                            Assert.Equal(source.GetDataItem(DITypes.Output, 5).DisplayText, ((Label)Field(resolve, "lblSourceText")).Text);
+                            Assert.False(((Button)Field(resolve, "btnOvrWrt")).Enabled);
+                            Assert.False(((Button)Field(resolve, "btnUseCur")).Enabled);
+                            When("DlgImportDIAssign", assign => Call(assign, "btnOK_Click", null, EventArgs.Empty));
+                            Call(resolve, "btnAssign_Click", null, EventArgs.Empty);
+                        });
+                        When("MessageBoxForm", box => box.DialogResult = DialogResult.OK);
+                        Call(import, "btnAdd_Click", null, EventArgs.Empty);
+                    });
+                    Call(manager, "btnImport_Click", null, EventArgs.Empty);
+                }
+                FlowChart imported = project.FlowCharts.Single(fc => fc.Name == "Pump");
+                ControlBlock control = Assert.Single(imported.Blocks.OfType<ControlBlock>());
+                Assert.Equal(0, ((ControlExpression)control.ExpressionObj).ControlItems[0].Operand.LogicalIndex);
+            });
+        }
+
+        /// <summary>DlgConfig: the I/O module in the first count slots, after the warning, then OK.</summary>
+        private void FitIOModules(Form config, int count)
+        {
+            When("MessageBoxForm", box => box.DialogResult = DialogResult.Yes);
+            for (int slot = 0; slot < count; slot++)
+                Fit(config, slot, "I/O module");
+            Call(config, "btnOK_Click", null, EventArgs.Empty);
+        }
+
+        [Fact]
         public void ConfigurationSetsTheEthernetAddressesAndTheLocalDigitalDirections()
         {
             OnWindowThread(main =>

@@ -49,13 +49,13 @@ namespace BusinessObjects
              */
             bool addToImportList = true;
             // A target item counts as free when it has no subtype or nothing refers to it in the
-            // cross reference.
-            bool localDINoRef = (item.SubType == DISubTypes.ds_NONE) || (XRef.GetReferences(item).Length == 0);
-            bool isSameSubType = item.SubType == add.SubType;
-            bool isItemTagNameDefault = (item.TagName == DataItem.MakeDefaultTagName(item.Type, item.LogicalIndex));
+            // cross reference. Without a target item all the comparisons below are false.
+            bool localDINoRef = item != null && ((item.SubType == DISubTypes.ds_NONE) || (XRef.GetReferences(item).Length == 0));
+            bool isSameSubType = item != null && item.SubType == add.SubType;
+            bool isItemTagNameDefault = item != null && (item.TagName == DataItem.MakeDefaultTagName(item.Type, item.LogicalIndex));
             bool isAddTagNameDefault = (add.TagName == DataItem.MakeDefaultTagName(add.Type, add.LogicalIndex));
-            bool isSameTagName = item.TagName == add.TagName;
-            bool isSameInitValue = item.InitialValue == add.InitialValue;
+            bool isSameTagName = item != null && item.TagName == add.TagName;
+            bool isSameInitValue = item != null && item.InitialValue == add.InitialValue;
 
             if (overwriteTagName == false)
             {
