@@ -381,34 +381,41 @@ namespace Brarara.Tests
         }
 
         [Fact]
-        public void AnImportedChartOnAnOutputTheProjectLacksIsAssignedOneItHas()
+        public void ImportedChartsOnOutputsTheProjectLacksAreAssignedOnesItHas()
         {
             OnWindowThread(main =>
             {
-                // A project with I/O modules in slots 1 and 2 and a chart "Pump" turning output 5
-                // (the second module's) on, saved.
+                // A project with I/O modules in slots 1 and 2 (outputs 0 to 7), a chart "Pump"
+                // turning output 5 on and a chart "Fill" moving flag 0 to outputs 4 to 5, saved.
                 Project source = StartNewProject(main, row => row.HardwareID == 9800000);
                 for (int count = 1; count <= 2; count++)
                 {
                     When("DlgConfig", config => FitIOModules(config, count));
                     Call(main, "mnuNanoConfiguration_Click", null, EventArgs.Empty);
                 }
-                using (Form manager = Manager(main))
+                Func<int, string> output = index => new ExpressionOperand(source, DITypes.Output, index, ExpressionOperand.ParamTypes.None, new ErrorList()).GetToken();
+                Action<string, Func<FlowChart, BlockBase>, string> addChart = (name, newBlock, expression) =>
                 {
-                    When("DlgFlowChartRename", rename => Rename(rename, "Pump"));
-                    Call(manager, "btnNewLogicChart_Click", Field(manager, "btnNewFlowChart"), EventArgs.Empty);
-                }
-                FlowChart pumpChart = source.FlowCharts.Single(fc => fc.Name == "Pump");
-                ControlBlock turnOn = new ControlBlock(pumpChart) { Row = 1, Col = 0, DAL_ID = pumpChart.NextTempBlockID() };
-                turnOn.SetExpressionStr("ActionList(Action(TurnOn," + new ExpressionOperand(source, DITypes.Output, 5, ExpressionOperand.ParamTypes.None, new ErrorList()).GetToken() + "))");
-                Assert.True(turnOn.StringToExpression());
-                pumpChart.AddBlock(turnOn, true);
+                    using (Form manager = Manager(main))
+                    {
+                        When("DlgFlowChartRename", rename => Rename(rename, name));
+                        Call(manager, "btnNewLogicChart_Click", Field(manager, "btnNewFlowChart"), EventArgs.Empty);
+                    }
+                    FlowChart chart = source.FlowCharts.Single(fc => fc.Name == name);
+                    BlockBase block = newBlock(chart);
+                    block.Row = 1;
+                    block.DAL_ID = chart.NextTempBlockID();
+                    block.SetExpressionStr(expression);
+                    Assert.True(block.StringToExpression());
+                    chart.AddBlock(block, true);
+                };
+                addChart("Pump", chart => new ControlBlock(chart), "ActionList(Action(TurnOn," + output(5) + "))");
+                addChart("Fill", chart => new MoveBlock(chart), "MoveOneToMany(" + new ExpressionOperand(source, DITypes.Flag, 0, ExpressionOperand.ParamTypes.None, new ErrorList()).GetToken() + "," + output(4) + "," + output(5) + ")");
                 string file = Path.Combine(_Folder, "Outputs.ztart");
                 When("DialogForm", dialog => FileDialog(dialog, file));
                 Call(main, "mnuFileSave_Click", null, EventArgs.Empty);
 
-                // File > New with one I/O module, then Import of "Pump": output 5 is offered to
-                // resolve with nothing to use or overwrite, and Assign puts it on output 0.
+                // File > New with one I/O module (outputs 0 to 3).
                 When("DlgConfig", config =>
                 {
                     ((ComboBox)Field(config, "cboBase")).SelectedIndex = ((List<ConfigurationDataSet.BrararaModuleRow>)Field(config, "_BaseRows")).FindIndex(row => row.HardwareID == 9800000);
@@ -417,32 +424,52 @@ namespace Brarara.Tests
                 Call(main, "mnuFileNew_Click", null, EventArgs.Empty);
                 Project project = (Project)Field(main, "_Project");
                 Assert.Equal(4, project.DataItemView(DITypes.Output).Count);
-                using (Form manager = Manager(main))
+
+                // The flowchart manager's Import of one chart, the resolve dialog answered.
+                Action<string, string, Action<Form>> import = (name, resolveDialog, resolve) =>
                 {
-                    When("DlgFlowChartImport", import =>
+                    using (Form manager = Manager(main))
                     {
-                        When("DialogForm", dialog => FileDialog(dialog, file));
-                        Call(import, "btnBrowse_Click", null, EventArgs.Empty);
-                        TreeView charts = (TreeView)Field(import, "chartTreeView");
-                        TreeNode pump = charts.Nodes[0].Nodes.Cast<TreeNode>().Single(node => node.Text == "Pump");
-                        pump.Checked = true;
-                        Call(import, "treeViewFlowcharts_AfterCheck", charts, new TreeViewEventArgs(pump, TreeViewAction.ByMouse));
-                        When("DlgImportDIResolve", resolve =>
+                        When("DlgFlowChartImport", dialog =>
                         {
-                            Assert.Equal(source.GetDataItem(DITypes.Output, 5).DisplayText, ((Label)Field(resolve, "lblSourceText")).Text);
-                            Assert.False(((Button)Field(resolve, "btnOvrWrt")).Enabled);
-                            Assert.False(((Button)Field(resolve, "btnUseCur")).Enabled);
-                            When("DlgImportDIAssign", assign => Call(assign, "btnOK_Click", null, EventArgs.Empty));
-                            Call(resolve, "btnAssign_Click", null, EventArgs.Empty);
+                            When("DialogForm", browse => FileDialog(browse, file));
+                            Call(dialog, "btnBrowse_Click", null, EventArgs.Empty);
+                            TreeView charts = (TreeView)Field(dialog, "chartTreeView");
+                            TreeNode node = charts.Nodes[0].Nodes.Cast<TreeNode>().Single(n => n.Text == name);
+                            node.Checked = true;
+                            Call(dialog, "treeViewFlowcharts_AfterCheck", charts, new TreeViewEventArgs(node, TreeViewAction.ByMouse));
+                            When(resolveDialog, resolve);
+                            When("MessageBoxForm", box => box.DialogResult = DialogResult.OK);
+                            Call(dialog, "btnAdd_Click", null, EventArgs.Empty);
                         });
-                        When("MessageBoxForm", box => box.DialogResult = DialogResult.OK);
-                        Call(import, "btnAdd_Click", null, EventArgs.Empty);
-                    });
-                    Call(manager, "btnImport_Click", null, EventArgs.Empty);
-                }
-                FlowChart imported = project.FlowCharts.Single(fc => fc.Name == "Pump");
-                ControlBlock control = Assert.Single(imported.Blocks.OfType<ControlBlock>());
+                        Call(manager, "btnImport_Click", null, EventArgs.Empty);
+                    }
+                };
+
+                // "Pump": output 5 is offered with nothing to use or overwrite; Assign puts it on
+                // output 0.
+                import("Pump", "DlgImportDIResolve", resolve =>
+                {
+                    Assert.Equal(source.GetDataItem(DITypes.Output, 5).DisplayText, ((Label)Field(resolve, "lblSourceText")).Text);
+                    Assert.False(((Button)Field(resolve, "btnOvrWrt")).Enabled);
+                    Assert.False(((Button)Field(resolve, "btnUseCur")).Enabled);
+                    When("DlgImportDIAssign", assign => Call(assign, "btnOK_Click", null, EventArgs.Empty));
+                    Call(resolve, "btnAssign_Click", null, EventArgs.Empty);
+                });
+                ControlBlock control = Assert.Single(project.FlowCharts.Single(fc => fc.Name == "Pump").Blocks.OfType<ControlBlock>());
                 Assert.Equal(0, ((ControlExpression)control.ExpressionObj).ControlItems[0].Operand.LogicalIndex);
+
+                // "Fill": outputs 4 to 5 are offered as a sequence with nothing to use or
+                // overwrite; the assignment finds outputs 1 to 2, the first free ones.
+                import("Fill", "DlgImportDISeqResolve", resolve =>
+                {
+                    Assert.Equal(source.GetDataItem(DITypes.Output, 4).DisplayText, ((Label)Field(resolve, "lblSourceText")).Text);
+                    Assert.False(((Button)Field(resolve, "btnOvrWrt")).Enabled);
+                    Assert.False(((Button)Field(resolve, "btnUseCur")).Enabled);
+                    Call(resolve, "btnDynAsg_Click", null, EventArgs.Empty);
+                });
+                MoveExpression move = (MoveExpression)Assert.Single(project.FlowCharts.Single(fc => fc.Name == "Fill").Blocks.OfType<MoveBlock>()).ExpressionObj;
+                Assert.Equal(new[] { 1, 2 }, new[] { move.OperandToStart.LogicalIndex, move.OperandToEnd.LogicalIndex });
             });
         }
 

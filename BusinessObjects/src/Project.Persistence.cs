@@ -165,16 +165,16 @@ namespace BusinessObjects
             DataItem add = new DataItem(sourceProject, DataItem.MakeLogicalID(operand.DiType, operand.LogicalIndex));
 
             DataItem item = GetDataItem(DataItem.MakeLogicalID(operand.DiType, operand.LogicalIndex));
+            if (item == null)
+            {
+                return false;
+            }
             bool localDINoRef = (item.SubType == DISubTypes.ds_NONE) || (XRef.GetReferences(item).Length == 0);
             bool isSameSubType = item.SubType == add.SubType;
             bool isItemTagNameDefault = item.TagName == DataItem.MakeDefaultTagName(item.Type, item.LogicalIndex);
             bool isAddTagNameDefault = add.TagName == DataItem.MakeDefaultTagName(add.Type, add.LogicalIndex);
             bool isSameTagName = item.TagName == add.TagName;
             bool isSameInitValue = item.InitialValue == add.InitialValue;
-            if (item == null)
-            {
-                return false;
-            }
 
             if (localDINoRef == false || isItemTagNameDefault == false)
             {
