@@ -586,6 +586,43 @@ namespace Brarara.Tests
         }
 
         [Fact]
+        public void AnIOModuleTakenOutMovesTheOutputsAfterItInLogicAndObjectCharts()
+        {
+            OnWindowThread(main =>
+            {
+                // I/O modules in slots 1 and 2 (outputs 0 to 7); a logic chart and an action
+                // object each turn output 5 on.
+                Project project = StartNewProject(main, row => row.HardwareID == 9800000);
+                for (int count = 1; count <= 2; count++)
+                {
+                    When("DlgConfig", config => FitIOModules(config, count));
+                    Call(main, "mnuNanoConfiguration_Click", null, EventArgs.Empty);
+                }
+                FlowChart[] charts = { project.FlowCharts[0], project.AddFlowChart("Lamp", ChartTypes.ActionObj, true) };
+                List<ControlExpression> turnOns = new List<ControlExpression>();
+                foreach (FlowChart chart in charts)
+                {
+                    ControlBlock turnOn = new ControlBlock(chart) { Row = 1, Col = 0, DAL_ID = chart.NextTempBlockID() };
+                    turnOn.SetExpressionStr("ActionList(Action(TurnOn," + new ExpressionOperand(project, DITypes.Output, 5, ExpressionOperand.ParamTypes.None, new ErrorList()).GetToken() + "))");
+                    Assert.True(turnOn.StringToExpression());
+                    chart.AddBlock(turnOn, true);
+                    turnOns.Add((ControlExpression)turnOn.ExpressionObj);
+                }
+
+                // Slot 1 emptied: the second module's outputs become 0 to 3 in both charts.
+                When("DlgConfig", config =>
+                {
+                    When("MessageBoxForm", box => box.DialogResult = DialogResult.Yes);
+                    Fit(config, 0, Resource("Configurator_CPUSlot1_Default"));
+                    Call(config, "btnOK_Click", null, EventArgs.Empty);
+                });
+                Call(main, "mnuNanoConfiguration_Click", null, EventArgs.Empty);
+                Assert.Equal(4, project.DataItemView(DITypes.Output).Count);
+                Assert.Equal(new[] { 1, 1 }, turnOns.Select(turnOn => turnOn.ControlItems[0].Operand.LogicalIndex));
+            });
+        }
+
+        [Fact]
         public void AProjectWithTheHighSpeedCounterModuleAndAControlBlockOnItSavesAndOpens()
         {
             OnWindowThread(main =>

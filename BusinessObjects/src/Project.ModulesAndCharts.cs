@@ -518,7 +518,8 @@ namespace BusinessObjects
             return specificDefaultTagName;
         }
         /// <summary>
-        /// The flowchart list holds only logic charts; object charts are not visited here.
+        /// The flowchart list holds only logic charts; the object charts are visited from their
+        /// own list.
         /// </summary>
         private void OffsetAllDataItemReferences( DataItemOffsetObject dioo )
         {
@@ -526,6 +527,8 @@ namespace BusinessObjects
             // a 'OffsetDataItems' function on ALL blocks within each Flowchart and Message,
             // regardless of flowchart type.
             foreach( FlowChart flowchart in _FlowCharts )
+                flowchart.OffsetDataItems( dioo );
+            foreach( FlowChart flowchart in _ObjectCharts )
                 flowchart.OffsetDataItems( dioo );
             foreach( Message mesg in _Messages )
                 mesg.OffsetDataItems( dioo );
