@@ -381,6 +381,108 @@ namespace Brarara.Tests
         }
 
         [Fact]
+        public void ImportedChartsOnOutputsTheProjectLacksAreAssignedOnesItHas()
+        {
+            OnWindowThread(main =>
+            {
+                // A project with I/O modules in slots 1 and 2 (outputs 0 to 7), a chart "Pump"
+                // turning output 5 on and a chart "Fill" moving flag 0 to outputs 4 to 5, saved.
+                Project source = StartNewProject(main, row => row.HardwareID == 9800000);
+                for (int count = 1; count <= 2; count++)
+                {
+                    When("DlgConfig", config => FitIOModules(config, count));
+                    Call(main, "mnuNanoConfiguration_Click", null, EventArgs.Empty);
+                }
+                Func<int, string> output = index => new ExpressionOperand(source, DITypes.Output, index, ExpressionOperand.ParamTypes.None, new ErrorList()).GetToken();
+                Action<string, Func<FlowChart, BlockBase>, string> addChart = (name, newBlock, expression) =>
+                {
+                    using (Form manager = Manager(main))
+                    {
+                        When("DlgFlowChartRename", rename => Rename(rename, name));
+                        Call(manager, "btnNewLogicChart_Click", Field(manager, "btnNewFlowChart"), EventArgs.Empty);
+                    }
+                    FlowChart chart = source.FlowCharts.Single(fc => fc.Name == name);
+                    BlockBase block = newBlock(chart);
+                    block.Row = 1;
+                    block.DAL_ID = chart.NextTempBlockID();
+                    block.SetExpressionStr(expression);
+                    Assert.True(block.StringToExpression());
+                    chart.AddBlock(block, true);
+                };
+                addChart("Pump", chart => new ControlBlock(chart), "ActionList(Action(TurnOn," + output(5) + "))");
+                addChart("Fill", chart => new MoveBlock(chart), "MoveOneToMany(" + new ExpressionOperand(source, DITypes.Flag, 0, ExpressionOperand.ParamTypes.None, new ErrorList()).GetToken() + "," + output(4) + "," + output(5) + ")");
+                string file = Path.Combine(_Folder, "Outputs.ztart");
+                When("DialogForm", dialog => FileDialog(dialog, file));
+                Call(main, "mnuFileSave_Click", null, EventArgs.Empty);
+
+                // File > New with one I/O module (outputs 0 to 3).
+                When("DlgConfig", config =>
+                {
+                    ((ComboBox)Field(config, "cboBase")).SelectedIndex = ((List<ConfigurationDataSet.BrararaModuleRow>)Field(config, "_BaseRows")).FindIndex(row => row.HardwareID == 9800000);
+                    FitIOModules(config, 1);
+                });
+                Call(main, "mnuFileNew_Click", null, EventArgs.Empty);
+                Project project = (Project)Field(main, "_Project");
+                Assert.Equal(4, project.DataItemView(DITypes.Output).Count);
+
+                // The flowchart manager's Import of one chart, the resolve dialog answered.
+                Action<string, string, Action<Form>> import = (name, resolveDialog, resolve) =>
+                {
+                    using (Form manager = Manager(main))
+                    {
+                        When("DlgFlowChartImport", dialog =>
+                        {
+                            When("DialogForm", browse => FileDialog(browse, file));
+                            Call(dialog, "btnBrowse_Click", null, EventArgs.Empty);
+                            TreeView charts = (TreeView)Field(dialog, "chartTreeView");
+                            TreeNode node = charts.Nodes[0].Nodes.Cast<TreeNode>().Single(n => n.Text == name);
+                            node.Checked = true;
+                            Call(dialog, "treeViewFlowcharts_AfterCheck", charts, new TreeViewEventArgs(node, TreeViewAction.ByMouse));
+                            When(resolveDialog, resolve);
+                            When("MessageBoxForm", box => box.DialogResult = DialogResult.OK);
+                            Call(dialog, "btnAdd_Click", null, EventArgs.Empty);
+                        });
+                        Call(manager, "btnImport_Click", null, EventArgs.Empty);
+                    }
+                };
+
+                // "Pump": output 5 is offered with nothing to use or overwrite; Assign puts it on
+                // output 0.
+                import("Pump", "DlgImportDIResolve", resolve =>
+                {
+                    Assert.Equal(source.GetDataItem(DITypes.Output, 5).DisplayText, ((Label)Field(resolve, "lblSourceText")).Text);
+                    Assert.False(((Button)Field(resolve, "btnOvrWrt")).Enabled);
+                    Assert.False(((Button)Field(resolve, "btnUseCur")).Enabled);
+                    When("DlgImportDIAssign", assign => Call(assign, "btnOK_Click", null, EventArgs.Empty));
+                    Call(resolve, "btnAssign_Click", null, EventArgs.Empty);
+                });
+                ControlBlock control = Assert.Single(project.FlowCharts.Single(fc => fc.Name == "Pump").Blocks.OfType<ControlBlock>());
+                Assert.Equal(0, ((ControlExpression)control.ExpressionObj).ControlItems[0].Operand.LogicalIndex);
+
+                // "Fill": outputs 4 to 5 are offered as a sequence with nothing to use or
+                // overwrite; the assignment finds outputs 1 to 2, the first free ones.
+                import("Fill", "DlgImportDISeqResolve", resolve =>
+                {
+                    Assert.Equal(source.GetDataItem(DITypes.Output, 4).DisplayText, ((Label)Field(resolve, "lblSourceText")).Text);
+                    Assert.False(((Button)Field(resolve, "btnOvrWrt")).Enabled);
+                    Assert.False(((Button)Field(resolve, "btnUseCur")).Enabled);
+                    Call(resolve, "btnDynAsg_Click", null, EventArgs.Empty);
+                });
+                MoveExpression move = (MoveExpression)Assert.Single(project.FlowCharts.Single(fc => fc.Name == "Fill").Blocks.OfType<MoveBlock>()).ExpressionObj;
+                Assert.Equal(new[] { 1, 2 }, new[] { move.OperandToStart.LogicalIndex, move.OperandToEnd.LogicalIndex });
+            });
+        }
+
+        /// <summary>DlgConfig: the I/O module in the first count slots, after the warning, then OK.</summary>
+        private void FitIOModules(Form config, int count)
+        {
+            When("MessageBoxForm", box => box.DialogResult = DialogResult.Yes);
+            for (int slot = 0; slot < count; slot++)
+                Fit(config, slot, "I/O module");
+            Call(config, "btnOK_Click", null, EventArgs.Empty);
+        }
+
+        [Fact]
         public void ConfigurationSetsTheEthernetAddressesAndTheLocalDigitalDirections()
         {
             OnWindowThread(main =>
@@ -480,6 +582,43 @@ namespace Brarara.Tests
                 Assert.Equal(new[] { Resource("Configurator_Warning_AddingIO"), Resource("Configurator_Warning_IOModuleRemovalWithIO") }, warnings);
                 Assert.Empty(project.DataItemView(DITypes.Input));
                 Assert.Empty(project.DataItemView(DITypes.Output));
+            });
+        }
+
+        [Fact]
+        public void AnIOModuleTakenOutMovesTheOutputsAfterItInLogicAndObjectCharts()
+        {
+            OnWindowThread(main =>
+            {
+                // I/O modules in slots 1 and 2 (outputs 0 to 7); a logic chart and an action
+                // object each turn output 5 on.
+                Project project = StartNewProject(main, row => row.HardwareID == 9800000);
+                for (int count = 1; count <= 2; count++)
+                {
+                    When("DlgConfig", config => FitIOModules(config, count));
+                    Call(main, "mnuNanoConfiguration_Click", null, EventArgs.Empty);
+                }
+                FlowChart[] charts = { project.FlowCharts[0], project.AddFlowChart("Lamp", ChartTypes.ActionObj, true) };
+                List<ControlExpression> turnOns = new List<ControlExpression>();
+                foreach (FlowChart chart in charts)
+                {
+                    ControlBlock turnOn = new ControlBlock(chart) { Row = 1, Col = 0, DAL_ID = chart.NextTempBlockID() };
+                    turnOn.SetExpressionStr("ActionList(Action(TurnOn," + new ExpressionOperand(project, DITypes.Output, 5, ExpressionOperand.ParamTypes.None, new ErrorList()).GetToken() + "))");
+                    Assert.True(turnOn.StringToExpression());
+                    chart.AddBlock(turnOn, true);
+                    turnOns.Add((ControlExpression)turnOn.ExpressionObj);
+                }
+
+                // Slot 1 emptied: the second module's outputs become 0 to 3 in both charts.
+                When("DlgConfig", config =>
+                {
+                    When("MessageBoxForm", box => box.DialogResult = DialogResult.Yes);
+                    Fit(config, 0, Resource("Configurator_CPUSlot1_Default"));
+                    Call(config, "btnOK_Click", null, EventArgs.Empty);
+                });
+                Call(main, "mnuNanoConfiguration_Click", null, EventArgs.Empty);
+                Assert.Equal(4, project.DataItemView(DITypes.Output).Count);
+                Assert.Equal(new[] { 1, 1 }, turnOns.Select(turnOn => turnOn.ControlItems[0].Operand.LogicalIndex));
             });
         }
 
