@@ -97,6 +97,40 @@ namespace Brarara.Tests
         }
 
         [Fact]
+        public void DeletingADecisionsConnectorWithAnotherLeavesBothBlocksLinkedButUndrawn()
+        {
+            OnUi((main, project, editor) =>
+            {
+                Drop(main, editor, "tsbtnDecision", 1, 1);
+                Drop(main, editor, "tsbtnControl", 2, 1);
+                Drop(main, editor, "tsbtnControl", 3, 1);
+                Type metrics = Program.GetType("TELRITRO.Brarara.DrawingMetrics");
+                RectangleF blockTop = (RectangleF)metrics.GetField("BlockTop", Any).GetValue(null);
+                RectangleF blockBottom = (RectangleF)metrics.GetField("BlockBottom", Any).GetValue(null);
+                Click(editor, 1, 1, Centre(blockBottom));
+                Click(editor, 2, 1, Centre(blockTop));
+                Click(editor, 2, 1, Centre(blockBottom));
+                Click(editor, 3, 1, Centre(blockTop));
+
+                // Both connectors selected, the decision's first, then Edit > Delete.
+                IDictionary connectors = (IDictionary)Get(editor, "_FCEConnectors");
+                List<int> selected = (List<int>)Get(Get(editor, "_Selection"), "ConnectorIDs");
+                foreach (int row in new[] { 1, 2 })
+                    selected.Add(connectors.Keys.Cast<int>().Single(id => ((BlockAddress)Get(connectors[id], "StartCellAddress")).Row == row));
+                Call(editor, "mnuEditDelete_Click", null, EventArgs.Empty);
+
+                FlowChart chart = Chart(project);
+                Assert.Empty(connectors);
+                Connection no = chart.BlockReferenceForAddress(1, 1).FindConnection(ConnectionTypes.No);
+                Connection outConn = chart.BlockReferenceForAddress(2, 1).FindConnection(ConnectionTypes.Out);
+                Assert.Same(chart.BlockReferenceForAddress(2, 1), no.DestBlock);
+                Assert.Same(chart.BlockReferenceForAddress(3, 1), outConn.DestBlock);
+                Assert.Equal(Anchors.None, no.DestAnchor);
+                Assert.Equal(Anchors.None, outConn.DestAnchor);
+            });
+        }
+
+        [Fact]
         public void ACompareOnARegisterIsLaidOutInItsBlock()
         {
             OnUi((main, project, editor) =>

@@ -280,8 +280,6 @@ namespace TELRITRO.Brarara
                                 nextBlock.UpdateConnection(ConnectionTypes.No, noConn.DestBlock, noConn.SourceAnchor, Anchors.None);
                                 break;
                         }
-
-                        break;
                     }
                     
                 }  
