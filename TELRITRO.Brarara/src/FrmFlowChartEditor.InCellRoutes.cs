@@ -146,10 +146,10 @@ namespace TELRITRO.Brarara {
                             }
                         }
                         if (item.OpenRoute == InCellRoutes.NoOpenRoute) {
-                            if (!IPL_SegmentExistsInCell(targetCell, Anchors.BottomLeft, Anchors.Left, Directions.Right) &&
+                            if (!IPL_SegmentExistsInCell(targetCell, Anchors.BottomLeft, Anchors.Left, Directions.Up) &&
                                 !IPL_SegmentExistsInCell(targetCell, Anchors.BottomCenter, Anchors.BottomLeft, Directions.Left) &&
                                 !IPL_SegmentExistsInCell(targetCell, Anchors.BottomRight, Anchors.BottomCenter, Directions.Left) &&
-                                !IPL_SegmentExistsInCell(targetCell, Anchors.BottomRight, Anchors.Right, Directions.Up)) {
+                                !IPL_SegmentExistsInCell(targetCell, Anchors.Right, Anchors.BottomRight, Directions.Right)) {
 
                                 bool Deig = false;
                                 foreach (InCellRouteAround outer in Results) {
