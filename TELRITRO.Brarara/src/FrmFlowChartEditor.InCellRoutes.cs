@@ -158,7 +158,7 @@ namespace TELRITRO.Brarara {
                                 }
                                 if (!Deig) {
                                     item.OpenRoute = InCellRoutes.AcrossTheBottomRightLeft;
-                                    item.RouteAround = new RouteList(Directions.Right, Directions.Left, Directions.Left, Directions.Up);
+                                    item.RouteAround = new RouteList(Directions.Up, Directions.Left, Directions.Left, Directions.Right);
                                 }
                             }
                         }
