@@ -146,10 +146,10 @@ namespace TELRITRO.Brarara {
                             }
                         }
                         if (item.OpenRoute == InCellRoutes.NoOpenRoute) {
-                            if (!IPL_SegmentExistsInCell(targetCell, Anchors.BottomLeft, Anchors.Left, Directions.Right) &&
+                            if (!IPL_SegmentExistsInCell(targetCell, Anchors.BottomLeft, Anchors.Left, Directions.Up) &&
                                 !IPL_SegmentExistsInCell(targetCell, Anchors.BottomCenter, Anchors.BottomLeft, Directions.Left) &&
                                 !IPL_SegmentExistsInCell(targetCell, Anchors.BottomRight, Anchors.BottomCenter, Directions.Left) &&
-                                !IPL_SegmentExistsInCell(targetCell, Anchors.BottomRight, Anchors.Right, Directions.Up)) {
+                                !IPL_SegmentExistsInCell(targetCell, Anchors.Right, Anchors.BottomRight, Directions.Right)) {
 
                                 bool Deig = false;
                                 foreach (InCellRouteAround outer in Results) {
@@ -158,7 +158,7 @@ namespace TELRITRO.Brarara {
                                 }
                                 if (!Deig) {
                                     item.OpenRoute = InCellRoutes.AcrossTheBottomRightLeft;
-                                    item.RouteAround = new RouteList(Directions.Right, Directions.Left, Directions.Left, Directions.Up);
+                                    item.RouteAround = new RouteList(Directions.Up, Directions.Left, Directions.Left, Directions.Right);
                                 }
                             }
                         }
