@@ -251,7 +251,13 @@ namespace Brarara.Tests
             OnWindowThread(main =>
             {
                 OpenProject(main, file);
+                Project project = (Project)Field(main, "_Project");
                 UsePrimaryPort(_Address);
+
+                // Lock/Unlock cancelled at its password dialog closes the link it opened.
+                When("DlgSetNanoPassword", dialog => Call(dialog, "btnCancel_Click", null, EventArgs.Empty));
+                Call(main, "mnuLockUnlock_Click", null, EventArgs.Empty);
+                Assert.False(project.ControllerCom.Connected);
 
                 // No password yet: Lock/Unlock asks for a new one, sets it and locks.
                 When("DlgSetNanoPassword", dialog =>
@@ -265,6 +271,10 @@ namespace Brarara.Tests
                 DeviceStatus status = Device(com => { Assert.True(com.QueryStatus()); return com.Status; });
                 Assert.True(status.Locked);
                 Assert.Equal(1234, (int)status.Password);
+
+                When("DlgGetNanoPassword", dialog => Call(dialog, "btnCancel_Click", null, EventArgs.Empty));
+                Call(main, "mnuLockUnlock_Click", null, EventArgs.Empty);
+                Assert.False(project.ControllerCom.Connected);
 
                 // Lock/Unlock again takes that password and unlocks.
                 When("DlgGetNanoPassword", dialog =>

@@ -671,7 +671,11 @@ namespace TELRITRO.Brarara
                                   DlgGetNanoPassword.Reason.LockNanoLC);
 
                     dlg.ShowDialog();
-                    if (dlg.Results != DialogResult.OK) return;
+                    if (dlg.Results != DialogResult.OK)
+                    {
+                        if (disconnect) DisconnectFromNanoLC();
+                        return;
+                    }
 
                     // The target lock mode is the opposite of the current one.
                     DeviceStatus.LockMode lockMode = _Project.ControllerCom.Status.Locked ? DeviceStatus.LockMode.UnLock : DeviceStatus.LockMode.locked;
@@ -692,7 +696,11 @@ namespace TELRITRO.Brarara
                         dlg.Setup(this, _Project.ControllerCom.Status.Password);
 
                         dlg.ShowDialog();
-                        if (dlg.Results != DialogResult.OK) return;
+                        if (dlg.Results != DialogResult.OK)
+                        {
+                            if (disconnect) DisconnectFromNanoLC();
+                            return;
+                        }
                         // Zero stands for "no password", so it is refused here and the dialog is
                         // shown again until a nonzero value or Cancel.
                         if (dlg.New != 0)
