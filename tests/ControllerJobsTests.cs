@@ -362,6 +362,29 @@ namespace Brarara.Tests
         }
 
         [Fact]
+        public void SimulatorModulePanelShowsItsAnalogOutputs()
+        {
+            using (Project project = NewProjectWithProgram())
+            {
+                // Slot 1 holds a module with two analog outputs, AO-3 and AO-4; the simulator put 7 out on AO-4.
+                DeviceConfig.ModuleConfig module = project.Configuration.ModuleConfigList[ModuleTypes.IOSlot1];
+                module.Count[DITypes.DIAOUT] = 2;
+                module.FirstIndex[DITypes.DIAOUT] = 3;
+                project.Simulator.Initialize(App.Config_SimulatorScanInterval);
+                project.Simulator.IOExchange.AnalogOutputs[4] = 7;
+                Type type = typeof(FrmMain).Assembly.GetType("TELRITRO.Brarara.SimulatorUI_IOModule");
+                using (UserControl panel = (UserControl)Activator.CreateInstance(type, project, ModuleTypes.IOSlot1, project.Simulator.IOExchange))
+                {
+                    Call(panel, "UpdateUI");
+                    AnalogIOPoint[] points = panel.Controls.OfType<AnalogIOPoint>().ToArray();
+                    Assert.Equal(2, points.Length);
+                    Assert.Equal("7", points[1].Controls.OfType<Label>().Last().Text);
+                }
+                project.Simulator.Terminate();
+            }
+        }
+
+        [Fact]
         public void MemoryModuleDownloadThenUploadReplacesTheProjectWithTheModules()
         {
             string file = SaveProjectWithProgram();

@@ -13,6 +13,7 @@ namespace TELRITRO.Brarara
 	{
 		private System.Windows.Forms.Label lblLogicalID;
 		private System.Windows.Forms.NumericUpDown upDnValue;
+		private System.Windows.Forms.Label lblOutValue;
 		
 		public AnalogIOPoint(DITypes type, int index, BusinessObjects.NanoSimulator.IOExchangeData ioExchange): base()
 		{
@@ -42,7 +43,7 @@ namespace TELRITRO.Brarara
 			else										// this supports DIAOUT and error
 			{
 				_ValuesArray = ioExchange.AnalogOutputs;
-				Label lblOutValue = new Label();
+				lblOutValue = new Label();
 				lblOutValue.TextAlign	= ContentAlignment.MiddleLeft;
 				lblOutValue.Size		= new Size(60,20);
 				lblOutValue.Location	= new Point(10,20);
@@ -61,6 +62,12 @@ namespace TELRITRO.Brarara
 			set { _Value = value;}
 		} 
 		public bool InputActive { get {return _InputActive;}}
+
+		// Shows the analog output's value from the exchange.
+		public void UpdateOutput()
+		{
+			lblOutValue.Text = _ValuesArray[_Index].ToString();
+		}
 
 		private void upDnValue_MouseDown(object sender, System.Windows.Forms.MouseEventArgs e)
 		{

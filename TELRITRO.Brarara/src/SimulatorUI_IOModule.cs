@@ -127,6 +127,24 @@ namespace TELRITRO.Brarara
 
                 pos.Y += vStepAnalog;
             }
+
+            // Analog Outputs continue the analog column below the inputs.
+            _FirstAOUT = _ModuleConfig.FirstIndex[DITypes.DIAOUT];
+            _AOUTs = new AnalogIOPoint[_ModuleConfig.Count[DITypes.DIAOUT]];
+
+            AnalogIOPoint aout;
+            for (int i = 0; i < _AOUTs.Length; i++)
+            {
+                aout = new AnalogIOPoint(DITypes.DIAOUT,
+                                         i + _FirstAOUT,
+                                         _IOExchange);
+
+                aout.Location = pos;
+                Controls.Add(aout);
+                _AOUTs[i] = aout;
+
+                pos.Y += vStepAnalog;
+            }
         }
 
         /// <summary>
@@ -149,7 +167,7 @@ namespace TELRITRO.Brarara
 
         /// <summary>
         /// Only outputs are refreshed, read from the exchange at their global index i +
-        /// _FirstOutput.
+        /// _FirstOutput (digital) or i + _FirstAOUT (analog).
         /// </summary>
         public override void UpdateUI()
         {
@@ -159,6 +177,10 @@ namespace TELRITRO.Brarara
                 if (_Outputs[i] != null)
                     _Outputs[i].State = _IOExchange.Outputs[i + _FirstOutput];
             }
+
+            // Update the analog outputs.
+            for (int i = 0; i < _AOUTs.Length; i++)
+                _AOUTs[i].UpdateOutput();
         }
 
         protected override void Dispose(bool disposing)
