@@ -396,6 +396,21 @@ namespace TELRITRO.Brarara
 			// With Scale3D 0.9 this gives (23.4, -23.4).
 			Offset3D = new PointF(BlockRect.Width * (1.0F - Scale3D), -BlockRect.Height * (1.0F - Scale3D));
 
+			// Out connector point for "Normal" enable. The out connector metrics come before the
+			// first CalculateEnableBlockMetrics call: it and the oval connector lengths below read them.
+			OutConnectorStart = new PointF(BlockRect.Left + BlockRect.Width/2.0F, BlockRect.Bottom);
+
+			// Geometry for out connectors ...
+			OutConnectorIPLExtension = 9;		// ipl/message exchange box extension.
+			OutConnectorNullConnectionLength = 10;
+
+			OutConnectorBlockNumber = new PointF(OutConnectorStart.X + 4, BlockRect.Bottom - 1);	// +4, -1 not clear.
+
+			// NOTE: OutConnectorConnectionLength is combined with OutConnectorIPLExtension
+			OutConnectorConnectionLength = OutConnectorNullConnectionLength + OutConnectorIPLExtension;
+
+			OutConnectorWaitOneScan = new PointF(OutConnectorStart.X - 60, OutConnectorStart.Y-1);	// why -1?
+
 			// This must be set before the first CalculateEnableBlockMetrics call, because that
 			// method does not assign it.
 			EnableExprTextWidth	= BlockDescTextWidth; 
@@ -788,20 +803,6 @@ namespace TELRITRO.Brarara
 			Segment_LoopBack[0] = new RectangleF(150, 15, 200, 10);
 			Segment_LoopBack[1] = new RectangleF(350-11, 15, 10, 140);
 			Segment_LoopBack[2] = Segment_BlockRightSide_Right;
-
-			// Out connector point for "Normal" enable.
-			OutConnectorStart = new PointF(BlockRect.Left + BlockRect.Width/2.0F, BlockRect.Bottom);
-
-			// Geometry for out connectors ...
-			OutConnectorIPLExtension = 9;		// ipl/message exchange box extension.
-			OutConnectorNullConnectionLength = 10;
-
-			OutConnectorBlockNumber = new PointF(OutConnectorStart.X + 4, BlockRect.Bottom - 1);	// +4, -1 not clear.
-
-			// NOTE: OutConnectorConnectionLength is combined with OutConnectorIPLExtension
-			OutConnectorConnectionLength = OutConnectorNullConnectionLength + OutConnectorIPLExtension;
-
-			OutConnectorWaitOneScan = new PointF(OutConnectorStart.X - 60, OutConnectorStart.Y-1);	// why -1?
 
 			RightConnectorStart = new PointF(BlockRect.X + BlockRect.Width, BlockRect.Y + BlockRect.Height/2.0F);
 			RightConnectorBlockNumber = new PointF(RightConnectorStart.X + 13, RightConnectorStart.Y );
