@@ -257,7 +257,13 @@ namespace Brarara.Tests
             OnWindowThread(main =>
             {
                 OpenProject(main, file);
+                Project project = (Project)Field(main, "_Project");
                 UsePrimaryPort(_Address);
+
+                // Lock/Unlock cancelled at its password dialog closes the link it opened.
+                When("DlgSetNanoPassword", dialog => Call(dialog, "btnCancel_Click", null, EventArgs.Empty));
+                Call(main, "mnuLockUnlock_Click", null, EventArgs.Empty);
+                Assert.False(project.ControllerCom.Connected);
 
                 // No password yet: Lock/Unlock asks for a new one, sets it and locks.
                 When("DlgSetNanoPassword", dialog =>
@@ -271,6 +277,10 @@ namespace Brarara.Tests
                 DeviceStatus status = Device(com => { Assert.True(com.QueryStatus()); return com.Status; });
                 Assert.True(status.Locked);
                 Assert.Equal(1234, (int)status.Password);
+
+                When("DlgGetNanoPassword", dialog => Call(dialog, "btnCancel_Click", null, EventArgs.Empty));
+                Call(main, "mnuLockUnlock_Click", null, EventArgs.Empty);
+                Assert.False(project.ControllerCom.Connected);
 
                 // Lock/Unlock again takes that password and unlocks.
                 When("DlgGetNanoPassword", dialog =>
@@ -355,6 +365,29 @@ namespace Brarara.Tests
                 Assert.Null(Field(main, "_MonitorForm"));
                 Assert.True(((ToolStripMenuItem)Field(main, "mnuDownload")).Enabled);
             });
+        }
+
+        [Fact]
+        public void SimulatorModulePanelShowsItsAnalogOutputs()
+        {
+            using (Project project = NewProjectWithProgram())
+            {
+                // Slot 1 holds a module with two analog outputs, AO-3 and AO-4; the simulator put 7 out on AO-4.
+                DeviceConfig.ModuleConfig module = project.Configuration.ModuleConfigList[ModuleTypes.IOSlot1];
+                module.Count[DITypes.DIAOUT] = 2;
+                module.FirstIndex[DITypes.DIAOUT] = 3;
+                project.Simulator.Initialize(App.Config_SimulatorScanInterval);
+                project.Simulator.IOExchange.AnalogOutputs[4] = 7;
+                Type type = typeof(FrmMain).Assembly.GetType("TELRITRO.Brarara.SimulatorUI_IOModule");
+                using (UserControl panel = (UserControl)Activator.CreateInstance(type, project, ModuleTypes.IOSlot1, project.Simulator.IOExchange))
+                {
+                    Call(panel, "UpdateUI");
+                    AnalogIOPoint[] points = panel.Controls.OfType<AnalogIOPoint>().ToArray();
+                    Assert.Equal(2, points.Length);
+                    Assert.Equal("7", points[1].Controls.OfType<Label>().Last().Text);
+                }
+                project.Simulator.Terminate();
+            }
         }
 
         [Fact]
