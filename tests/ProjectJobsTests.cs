@@ -387,12 +387,7 @@ namespace Brarara.Tests
             {
                 // A project with I/O modules in slots 1 and 2 (outputs 0 to 7), a chart "Pump"
                 // turning output 5 on and a chart "Fill" moving flag 0 to outputs 4 to 5, saved.
-                Project source = StartNewProject(main, row => row.HardwareID == 9800000);
-                for (int count = 1; count <= 2; count++)
-                {
-                    When("DlgConfig", config => FitIOModules(config, count));
-                    Call(main, "mnuNanoConfiguration_Click", null, EventArgs.Empty);
-                }
+                Project source = StartNewProjectWithTwoIOModules(main);
                 Func<int, string> output = index => new ExpressionOperand(source, DITypes.Output, index, ExpressionOperand.ParamTypes.None, new ErrorList()).GetToken();
                 Action<string, Func<FlowChart, BlockBase>, string> addChart = (name, newBlock, expression) =>
                 {
@@ -471,6 +466,18 @@ namespace Brarara.Tests
                 MoveExpression move = (MoveExpression)Assert.Single(project.FlowCharts.Single(fc => fc.Name == "Fill").Blocks.OfType<MoveBlock>()).ExpressionObj;
                 Assert.Equal(new[] { 1, 2 }, new[] { move.OperandToStart.LogicalIndex, move.OperandToEnd.LogicalIndex });
             });
+        }
+
+        /// <summary>A new nano10 project with I/O modules in slots 1 and 2 (outputs 0 to 7), fitted one at a time.</summary>
+        private Project StartNewProjectWithTwoIOModules(FrmMain main)
+        {
+            Project project = StartNewProject(main, row => row.HardwareID == 9800000);
+            for (int count = 1; count <= 2; count++)
+            {
+                When("DlgConfig", config => FitIOModules(config, count));
+                Call(main, "mnuNanoConfiguration_Click", null, EventArgs.Empty);
+            }
+            return project;
         }
 
         /// <summary>DlgConfig: the I/O module in the first count slots, after the warning, then OK.</summary>
@@ -592,12 +599,7 @@ namespace Brarara.Tests
             {
                 // I/O modules in slots 1 and 2 (outputs 0 to 7); a logic chart and an action
                 // object each turn output 5 on.
-                Project project = StartNewProject(main, row => row.HardwareID == 9800000);
-                for (int count = 1; count <= 2; count++)
-                {
-                    When("DlgConfig", config => FitIOModules(config, count));
-                    Call(main, "mnuNanoConfiguration_Click", null, EventArgs.Empty);
-                }
+                Project project = StartNewProjectWithTwoIOModules(main);
                 FlowChart[] charts = { project.FlowCharts[0], project.AddFlowChart("Lamp", ChartTypes.ActionObj, true) };
                 List<ControlExpression> turnOns = new List<ControlExpression>();
                 foreach (FlowChart chart in charts)
